@@ -1,0 +1,12 @@
+namespace Valvobex.Cronos.IR
+{
+    /// <summary>
+    /// How a scale range is chosen; the default is Fixed.
+    /// </summary>
+    public enum ScaleType
+    {
+        Fixed,
+        AutoAdjust,
+        Original
+    }
+}

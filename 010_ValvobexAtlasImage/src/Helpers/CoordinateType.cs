@@ -1,0 +1,17 @@
+namespace Valvobex.Atlas.Image.Helpers
+{
+	/// <summary>
+	/// Describes coordinate types
+	/// </summary>
+	public enum CoordinateType
+	{
+		/// <summary>
+		/// Longitude
+		/// </summary>
+		Longitude,
+		/// <summary>
+		/// Latitude
+		/// </summary>
+		Latitude
+	}
+}

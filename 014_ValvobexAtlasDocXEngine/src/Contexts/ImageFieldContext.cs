@@ -1,0 +1,9 @@
+namespace Valvobex.Atlas.DocXEngine.Contexts
+{
+    /// <summary>
+    /// Adds no members to GrouppedFieldContext and is used as a marker type.
+    /// </summary>
+    public class ImageFieldContext : GrouppedFieldContext
+    {
+    }
+}

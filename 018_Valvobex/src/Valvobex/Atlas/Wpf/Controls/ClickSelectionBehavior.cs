@@ -1,0 +1,12 @@
+namespace Valvobex.Atlas.Wpf.Controls
+{
+    /// <summary>
+    /// Controls whether clicking selects the whole text.
+    /// </summary>
+    public enum ClickSelectionBehavior
+    {
+        Default,
+        SelectAllOnSingleClick,
+        SelectAllOnDoubleClick
+    }
+}

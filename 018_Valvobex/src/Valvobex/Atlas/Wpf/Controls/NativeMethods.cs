@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+
+namespace Valvobex.Atlas.Wpf.Controls
+{
+    internal static class NativeMethods
+    {
+        /// <summary>
+        /// Only this import sets the last Win32 error, so Marshal.GetLastWin32Error is meaningful
+        /// only after it fails.
+        /// </summary>
+        [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        internal static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
+
+        [DllImport("user32.dll")]
+        internal static extern int TrackPopupMenuEx(IntPtr hmenu, uint fuFlags, int x, int y, IntPtr hwnd, IntPtr lptpm);
+
+        [DllImport("user32.dll")]
+        internal static extern IntPtr PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        internal static extern bool EnableMenuItem(IntPtr hMenu, uint uIDEnableItem, uint uEnable);
+    }
+}

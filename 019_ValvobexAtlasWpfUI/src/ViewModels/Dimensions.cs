@@ -1,0 +1,10 @@
+namespace Valvobex.Atlas.Wpf.UI.ViewModels
+{
+    /// <summary>
+    /// Number of dimensions of a measurement.
+    /// </summary>
+    enum Dimensions
+    {
+        OneDimension, TwoDimensions, ThreeDimensions
+    }
+}

@@ -1,0 +1,13 @@
+using System.Linq.Expressions;
+using Atlas = Valvobex.Atlas.Image;
+
+namespace Valvobex.Atlas.Wpf.UI.ViewModels
+{
+    /// <summary>
+    /// Units a temperature value can be shown in.
+    /// </summary>
+    enum Temperature
+    {
+        Kelvin, Celsius, Fahrenheit, Signal, ObjectSignal, Radiance, Unknown
+    }
+}

@@ -1,0 +1,18 @@
+namespace Valvobex.Atlas.Wpf.UI.ViewModels
+{
+    /// <summary>
+    /// Defines a unit type
+    /// </summary>
+    public enum UnitType
+	{
+        /// <summary>
+        /// temperature unit
+        /// </summary>
+		Temp,
+
+        /// <summary>
+        /// distance unit
+        /// </summary>
+		Dist
+	}
+}

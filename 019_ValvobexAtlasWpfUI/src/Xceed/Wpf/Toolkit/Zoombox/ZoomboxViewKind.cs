@@ -1,0 +1,17 @@
+using Xceed.Wpf.Toolkit;
+
+namespace Xceed.Wpf.Toolkit.Zoombox
+{
+    /// <summary>
+    /// Negative values are fixed view kinds, and Region is zero.
+    /// </summary>
+    public enum ZoomboxViewKind
+    {
+        Absolute = -5,
+        Fit = -4,
+        Fill = -3,
+        Center = -2,
+        Empty = -1,
+        Region = 0
+    }
+}

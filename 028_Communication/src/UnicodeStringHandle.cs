@@ -1,0 +1,53 @@
+using System;
+using System.Runtime.InteropServices;
+
+internal class UnicodeStringHandle : RuntimeDefaults, IDisposable
+{
+    private IntPtr m_handle;
+
+    /// <summary>
+    /// Copies value into unmanaged UTF-16 memory and writes its address to target, which stays
+    /// valid only until this handle is disposed.
+    /// </summary>
+    unsafe public UnicodeStringHandle(char** target, string value)
+    {
+        IntPtr handle = Marshal.StringToHGlobalUni(value);
+        m_handle = handle;
+        *target = (char*)m_handle.ToPointer();
+    }
+
+    private void ReleaseManaged()
+    {
+        this.ReleaseString();
+    }
+
+    /// <summary>
+    /// Frees only a non-zero handle, and the handle is not reset, so it stays non-zero after
+    /// freeing.
+    /// </summary>
+    private void ReleaseString()
+    {
+        if (m_handle != IntPtr.Zero)
+        {
+            Marshal.FreeHGlobal(m_handle);
+        }
+    }
+
+    protected virtual void Dispose4([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        if (disposing)
+        {
+            this.ReleaseManaged();
+        }
+        else
+        {
+            this.ReleaseString();
+        }
+    }
+
+    public void Dispose()
+    {
+        Dispose4(true);
+        GC.SuppressFinalize(this);
+    }
+};

@@ -1,0 +1,10 @@
+namespace Valvobex.Reporting.Common.Fxplr.Structures.Interfaces
+{
+    /// <summary>
+    /// Exposes preview data for an item.
+    /// </summary>
+    public interface IPreviewInfo
+    {
+        PreviewInformation PreviewInformation { get; }
+    }
+}

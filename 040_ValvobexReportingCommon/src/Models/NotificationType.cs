@@ -1,0 +1,11 @@
+namespace Valvobex.Reporting.Common.Models
+{
+    /// <summary>
+    /// Severity of a notification shown to the user.
+    /// </summary>
+    public enum NotificationType
+    {
+        Information,
+        Warning
+    }
+}
