@@ -76,7 +76,14 @@ namespace Valvobex.Tools.LicCopy
                 tgt.Create();
                 DirectoryInfo backupfolder = tgt.CreateSubdirectory("Backup");
 
-                SetAcl(tgt.FullName, USERS, FileSystemRights.FullControl); // Full control for all local users
+                try
+                {
+                    SetAcl(tgt.FullName, USERS, FileSystemRights.FullControl); // Full control for all local users
+                }
+                catch (PlatformNotSupportedException)
+                {
+                    // no NTFS access rules on this platform (Mono on Linux): the copy goes on
+                }
 
                 DirectoryInfo sgr = new DirectoryInfo(source);
                 foreach (FileInfo fi in sgr.GetFiles("*.lic"))
@@ -176,7 +183,7 @@ namespace Valvobex.Tools.LicCopy
 
         private static void SendErrormessage(string msg)
         {
-            System.Windows.MessageBox.Show(msg, "Application failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error, System.Windows.MessageBoxResult.None, System.Windows.MessageBoxOptions.ServiceNotification);
+            MessageBox.Show(msg, "Application failed", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
     }
 }

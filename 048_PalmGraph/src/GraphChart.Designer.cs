@@ -40,7 +40,7 @@ namespace Palm_Graph
             // GraphChart
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.Controls.Add(this.pbGraphView);
             this.Name = "GraphChart";
             this.Size = new System.Drawing.Size(894, 558);

@@ -19,11 +19,13 @@ namespace Palm_Graph
         {
             Select,
             Add,
-            Delete
+            Delete,
+            EDIT = Select, ADD = Add, DELETE = Delete
         }
 
         public event EventHandler GraphChanged = delegate { };          // Create handler-event for graph being changed (point edited)
         public event EventHandler GraphEditCompleted = delegate { };    // Create handler-event for graph edit completed (mouse up)
+        public event MouseEventHandler MouseMoved = delegate { };       // Mouse moved over the chart (chart coordinates)
         
         private EditModes m_enEditMode;
         private Graphics m_clGraphicsDevice;
@@ -123,10 +125,9 @@ namespace Palm_Graph
         // Editable properties
         public EditModes EditMode { get { return m_enEditMode; } set { m_enEditMode = value; } }
         /// <summary>
-        /// The setter swaps the list reference without clearing the selection indices. Stored
-        /// [graph, point] pairs can then point into the new list.
+        /// The setter swaps the list reference and drops the stored selection indices.
         /// </summary>
-        public List<GraphObject> Graphs { get { return m_colGraphs; } set { m_colGraphs = value; } }
+        public List<GraphObject> Graphs { get { return m_colGraphs; } set { m_colGraphs = value; m_colSelectedPoints.Clear(); m_bMultiSelectionActive = false; } }
         public bool LockToVertical { get { return m_bLockToVertical; } set { m_bLockToVertical = value; } }
 
         /// <summary>
@@ -411,9 +412,8 @@ namespace Palm_Graph
 
                                 GraphChanged(this, EventArgs.Empty);
                                 GraphEditCompleted(this, EventArgs.Empty);
-                                // This break leaves only the point loop, so points under the
-                                // cursor on other graphs are also deleted in the same click.
-                                break;
+                                // Only one point is deleted per click.
+                                return;
                             }
                             else
                             {
@@ -427,6 +427,7 @@ namespace Palm_Graph
 
         private void PbGraphView_MouseMove(object sender, MouseEventArgs e)
         {
+            MouseMoved(this, e);
             if (m_bDragGraphPointActive && !m_bMultiSelectionActive)
             {
                 // Moving a point and is only selected point
@@ -686,12 +687,12 @@ namespace Palm_Graph
                         }
                     }
                 }
-                
-                // Draw selection rectangle if active
-                if (m_bSelectToolActive)
-                {
-                    m_clGraphicsDevice.DrawRectangle(m_clSelectionPen, m_clSelectionRect);
-                }
+            }
+
+            // Draw selection rectangle if active
+            if (m_bSelectToolActive)
+            {
+                m_clGraphicsDevice.DrawRectangle(m_clSelectionPen, m_clSelectionRect);
             }
 
             pbGraphView.Refresh();

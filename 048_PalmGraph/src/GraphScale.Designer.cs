@@ -45,7 +45,7 @@ namespace Palm_Graph
             // GraphScale
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.Controls.Add(this.pbScale);
             this.Name = "GraphScale";
             this.Size = new System.Drawing.Size(147, 688);

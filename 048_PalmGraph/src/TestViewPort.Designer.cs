@@ -80,7 +80,7 @@ namespace Palm_Graph
             // TestViewPort
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.ClientSize = new System.Drawing.Size(923, 622);
             this.Controls.Add(this.graphChart1);
             this.Controls.Add(this.graphScaleHorizontal);
