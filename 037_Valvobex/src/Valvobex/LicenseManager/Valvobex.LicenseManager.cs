@@ -45,6 +45,18 @@ namespace Valvobex.LicenseManager
 
 		public LicenseManager()
 		{
+			this.m_mutex = MonitorHelper.CreateMutexW();
+		}
+
+		private unsafe void Init(string licenseFile, [MarshalAs(UnmanagedType.U1)] bool A_1)
+		{
+			this.m_mutex = MonitorHelper.CreateMutexW(licenseFile);
+			this.m_licenseHelper = NativeMethods.LicenseHelper_Create(licenseFile, A_1);
+		}
+
+		private unsafe void SetLanguage()
+		{
+			NativeMethods.LicenseHelper_SetLanguage(this.m_licenseHelper, System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
 		}
 
 		public unsafe void ShowLicenseViewer()
@@ -114,6 +126,38 @@ namespace Valvobex.LicenseManager
 			return text;
 		}
 
+		/// <summary>
+		/// Asks the engine for the key's tag. A refused key gives no tag; with abortOnFail it aborts.
+		/// </summary>
+		private unsafe string CheckLicense(string key, [MarshalAs(UnmanagedType.U1)] bool abortOnFail)
+		{
+			string tag = null;
+			if (!NativeMethods.LicenseHelper_CheckLicense(this.m_licenseHelper, key, abortOnFail, ref tag) && abortOnFail)
+			{
+				throw new LicenseManagerActivationAbortedException($"License '{key}' is not activated.");
+			}
+			return tag;
+		}
+
+		private unsafe void RegisterCustomer()
+		{
+			using (CustomerRegistrationDialog dialog = new CustomerRegistrationDialog())
+			{
+				dialog.Cameras = NativeMethods.LicenseHelper__GetCameras(this.m_licenseHelper);
+				dialog.Applications = NativeMethods.LicenseHelper__GetApplications(this.m_licenseHelper);
+				if (dialog.ShowDialog() == DialogResult.OK)
+				{
+					NativeMethods.LicenseHelper_RegisterCustomer(this.m_licenseHelper, dialog.SelectedCameras, dialog.SelectedApplications);
+				}
+			}
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		private unsafe bool HelperGetConfigValue(string key, ref string val)
+		{
+			return NativeMethods.LicenseHelper_GetConfigValue(this.m_licenseHelper, key, ref val);
+		}
+
 		public T GetConfigValue<T>(string key, params object[] args)
 		{
 			T result;
@@ -128,13 +172,13 @@ namespace Valvobex.LicenseManager
 
 		private void DisposeManaged()
 		{
-			this.Destroy(true);
+			this.Destroy();
 			GC.SuppressFinalize(this);
 		}
 
 		private void DisposeUnmanaged()
 		{
-			this.Destroy(false);
+			this.Destroy();
 		}
 
 		/// <summary>
@@ -242,11 +286,11 @@ namespace Valvobex.LicenseManager
 		{
 			if (A_0)
 			{
-				this.Destroy(true);
+				this.Destroy();
 				GC.SuppressFinalize(this);
 				return;
 			}
-			this.Destroy(false);
+			this.Destroy();
 		}
 
 		public void Dispose()
