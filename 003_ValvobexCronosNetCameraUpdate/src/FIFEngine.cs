@@ -151,15 +151,15 @@ namespace Valvobex.Cronos.Net.CameraUpdate
                                 // while the engine is being torn down.
                                 StopRegisterResponse();
 
+                                // Callbacks are removed before the timer and the handle are
+                                // released so the engine cannot call into this object afterwards.
+                                UnRegisterNativeCallbacks();
+
                                 if (_unresponsiveTimer != null)
                                     _unresponsiveTimer.Dispose();
 
                                 if (_powerGuardian != null)
                                     _powerGuardian.Dispose();
-
-                                // Callbacks are removed before the handle is released so the
-                                // engine cannot call into this object afterwards.
-                                UnRegisterNativeCallbacks();
 
                                 if ((_handle != null) && (!(_handle.IsInvalid)))
                                     _handle.Dispose();

@@ -1,4 +1,5 @@
 using System.Drawing;
+using Valvobex.Cronos.IR.Formats;
 
 
 /// <summary>

@@ -1,3 +1,5 @@
+using System;
+
 namespace RennoTo
 {
     partial class Form1
@@ -39,6 +41,10 @@ namespace RennoTo
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                ((IDisposable)_engine).Dispose();
             }
             base.Dispose(disposing);
         }

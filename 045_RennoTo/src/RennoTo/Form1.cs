@@ -376,6 +376,12 @@ namespace RennoTo
                 MessageBox.Show("Backup failed" + Environment.NewLine + ex.Message);
                 throw;
             }
+            finally
+            {
+                // Backup leaves the engine on its deleted temporary package; go back to the user's.
+                _engine.Open(_fileName ?? string.Empty);
+                AfterOpen();
+            }
         }
 
         /// <summary>
@@ -417,6 +423,8 @@ namespace RennoTo
         private void ButtonRefreshClick(object sender, EventArgs e)
         {
             comboBoxAdapters.Items.Clear();
+            comboBoxAdapters.Items.Add(NoCameraSelected);
+            comboBoxAdapters.SelectedIndex = 0;
             ScanAdapters();
             ScanLocalUvc();
         }

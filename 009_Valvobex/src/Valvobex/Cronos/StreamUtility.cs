@@ -154,9 +154,8 @@ namespace Valvobex.Cronos
             // An empty seekable stream also takes this branch and yields an empty MemoryStream.
             if (!StreamUtility.StreamHasMinimumCapacity(input))
             {
-                // Reading Position on a non-seekable stream usually throws NotSupportedException,
-                // so this branch is only reliable for seekable inputs.
-                long startingPosition = input.Position;
+                // Position is read and restored only where the input can seek.
+                long startingPosition = input.CanSeek ? input.Position : 0;
                 try
                 {
                     System.IO.MemoryStream copyBuffer = new System.IO.MemoryStream();
@@ -167,15 +166,18 @@ namespace Valvobex.Cronos
                         copyBuffer.Write(buffer, 0, bytesRead);
                         bytesRead = input.Read(buffer, 0, buffer.Length);
                     }
-                    // The copy is returned with its position at the end, so callers must rewind it
-                    // before reading.
+                    // The copy is returned rewound, ready to be read.
+                    copyBuffer.Position = 0;
                     return copyBuffer;
                 }
                 finally
                 {
                     // Restores the input's position even when the copy fails, so the caller's
                     // stream is left where it was.
-                    input.Position = startingPosition;
+                    if (input.CanSeek)
+                    {
+                        input.Position = startingPosition;
+                    }
                 }
             }
             else

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Valvobex.Cronos.Camera;
 using Valvobex.Cronos.Measurements;
 
 namespace Valvobex.Cronos

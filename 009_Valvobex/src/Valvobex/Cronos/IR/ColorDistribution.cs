@@ -12,6 +12,19 @@ namespace Valvobex.Cronos.IR
         Ade,
         Entropy,
         PlateauHistogramEq,
-        GuidedFilterDDE
+        GuidedFilterDDE,
+        // Names used by callers in other parts.
+        DigitalDetailEnhancement = DDE,
+        ADE = Ade,
+        PlateauHistogramEqualisation = PlateauHistogramEq,
+        Linear = TemperatureLinear,
+        LINEAR = TemperatureLinear,
+        Temperature_Linear = TemperatureLinear,
+        Signal_Linear = SignalLinear,
+        Sqrt = HistogramEqualization,
+        Gamma = Ade,
+        PiecewiseLinear = Entropy,
+        Speed = PlateauHistogramEq,
+        Aurora = GuidedFilterDDE,
     };
 }

@@ -10,6 +10,11 @@ namespace Valvobex.Cronos.IR
         Ok,
         Overflow,
         Underflow,
-        Warning
+        Warning,
+        // Names used by callers in other parts.
+        PartialValid,
+        ParameterError,
+        OK = Ok,
+        Valid = Ok,
     }
 }

@@ -10,6 +10,17 @@ namespace Valvobex.Cronos.IR
     {
         None = 0,
         Horizontal = 1,
-        Vertical = 2
+        Vertical = 2,
+        // Names used by callers in other parts.
+        NoMirror = None,
+        HorizontalMirror = Horizontal,
+        VerticalMirror = Vertical,
+        MirrorNone = None,
+        MirrorHorizontal = Horizontal,
+        MirrorVertical = Vertical,
+        MirrorBoth = Horizontal | Vertical,
+        Off = None,
+        Left = Vertical,
+        Top = Horizontal,
     }
 }

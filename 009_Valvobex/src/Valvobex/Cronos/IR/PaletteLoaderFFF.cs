@@ -388,23 +388,35 @@ namespace Valvobex.Cronos.IR
 			return ConvertFromRGBAToYCbCr(rgbaColors);
 		}
 
+		/// <summary>
+		/// Four bytes per colour: Y, Cb, Cr, A. This is the studio-range inverse of the conversion
+		/// the reader applies (PaletteLoaderUtility, ColorType.YCrCb); the reader truncates, so each
+		/// channel is taken at the middle of its step before converting.
+		/// </summary>
 		private static byte[] ConvertFromRGBAToYCbCr(RGBA[] specialColorsRGBA)
 		{
-			// The stream is given an array of four bytes per colour, so the writes below fit
-			// exactly.
-			var ms = new MemoryStream(new byte[specialColorsRGBA.Length * 4]);
+			byte[] dataDst = new byte[specialColorsRGBA.Length * 4];
 
+			int i = 0;
 			foreach (byte[] rgba in specialColorsRGBA)
 			{
-				// Write RGBA bytes to stream memory.
-				ms.Write(rgba, 0, 4);
+				float r = rgba[0] + 0.5f;
+				float g = rgba[1] + 0.5f;
+				float b = rgba[2] + 0.5f;
+
+				dataDst[i] = ToByte(16f + 0.257f * r + 0.504f * g + 0.098f * b);
+				dataDst[i + 1] = ToByte(128f - 0.148f * r - 0.291f * g + 0.439f * b);
+				dataDst[i + 2] = ToByte(128f + 0.439f * r - 0.368f * g - 0.071f * b);
+				dataDst[i + 3] = rgba[3];
+				i += 4;
 			}
 
-			ms.Flush();
-			ms.Close();
-
-			byte[] dataDst = new byte[specialColorsRGBA.Length * 4];
 			return dataDst;
+		}
+
+		private static byte ToByte(float value)
+		{
+			return (byte)System.Math.Min(255, System.Math.Max(0, (int)System.Math.Round(value)));
 		}
 	}
 }

@@ -9,6 +9,12 @@ namespace Valvobex.Cronos.IR
         Rotate180,
         Rotate270,
         FlipX,
-        FlipY
+        FlipY,
+        // Names used by callers in other parts.
+        Rotate90FlipNone = Rotate90,
+        Rotate180FlipNone = Rotate180,
+        Rotate270FlipNone = Rotate270,
+        Rotate0FlipHorizontal = FlipX,
+        Rotate180FlipHorizontal = FlipY,
     }
 }

@@ -7,6 +7,8 @@ namespace Valvobex.Cronos.IR
     {
         Fixed,
         AutoAdjust,
-        Original
+        Original,
+        // Names used by callers in other parts.
+        Manual = Fixed,
     }
 }

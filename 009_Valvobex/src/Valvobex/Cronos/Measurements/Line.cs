@@ -3,6 +3,7 @@ using Valvobex.Cronos.IR.Formats;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
 namespace Valvobex.Cronos.Measurements
 {

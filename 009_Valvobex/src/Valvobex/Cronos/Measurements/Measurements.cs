@@ -419,13 +419,13 @@ namespace Valvobex.Cronos.Measurements
 			RotateFlipType? rotateType = _rotateType;
 			Flip = MirrorMode.None;
 			Rotate = null;
-			// After a quarter turn recorded as Rotate90Flip0 or Rotate270, the stored rectangle
+			// After a quarter turn recorded as Rotate90 or Rotate270, the stored rectangle
 			// holds the rotated size. Width and height are swapped back, after the shapes were
 			// reset with the rotated rectangle.
 			if (rotateType.HasValue)
 			{
 				RotateFlipType valueOrDefault = rotateType.GetValueOrDefault();
-				if (valueOrDefault == RotateFlipType.Rotate90Flip0 || valueOrDefault == RotateFlipType.Rotate270)
+				if (valueOrDefault == RotateFlipType.Rotate90 || valueOrDefault == RotateFlipType.Rotate270)
 				{
 					_imageRect = new System.Drawing.Rectangle(0, 0, _imageRect.Height, _imageRect.Width);
 				}

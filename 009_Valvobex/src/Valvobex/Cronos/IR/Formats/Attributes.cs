@@ -23,7 +23,20 @@ namespace Valvobex.Cronos.IR.Formats
         /// <summary>
         /// Unknown takes the next implicit value, so adding members above it changes its number.
         /// </summary>
-        Unknown
+        Unknown,
+        // Names used by callers in other parts.
+        MIN = Min,
+        MAX = Max,
+        AVERAGE = Avg,
+        VALUE = Value,
+        TEMP_REF = RefTemp,
+        NONE = Unknown,
+        MinTemp = Min,
+        MaxTemp = Max,
+        Average = Avg,
+        ReferenceTemp = RefTemp,
+        ReferenceTemperature = RefTemp,
+        Temperature = RefTemp,
     } ;
 
     /// <summary>Specify the settings state for the advanced imagers.</summary>
@@ -55,7 +68,11 @@ namespace Valvobex.Cronos.IR.Formats
         Contrast,
         Palette,
         Linked,
-        FollowY
+        FollowY,
+        // Names used by callers in other parts.
+        Line,
+        Fill,
+        IrImage,
     }
     /// <summary>Specify the isotherm type.</summary>
     public enum IsothermType
@@ -65,7 +82,9 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         Above = 0,
         Below,
-        Interval
+        Interval,
+        // Names used by callers in other parts.
+        BLUE_COLD = Below,
     }
 
     public enum MeasurementShapeResultType
@@ -87,7 +106,9 @@ namespace Valvobex.Cronos.IR.Formats
         Iso,
         Last,
         Inc,
-        OffsAlarm
+        OffsAlarm,
+        // Names used by callers in other parts.
+        Maximum = Max,
     }
     public enum MeterType
     {
@@ -113,7 +134,7 @@ namespace Valvobex.Cronos.IR.Formats
     }
 
     /// <summary>
-    /// These are bit flags, and LoadAll is 0xFFF. Any new flag must be added to LoadAll as well, or
+    /// These are bit flags, and LoadAll is 0x3FFFF. Any new flag must be added to LoadAll as well, or
     /// LoadAll will skip it.
     /// </summary>
     [Flags]
@@ -132,10 +153,30 @@ namespace Valvobex.Cronos.IR.Formats
         LoadGPS = 0x200,
         LoadTemperatureUnit = 0x400,
         LoadRotateFlip = 0x800,
+        LoadIRImage = 0x1000,
+        LoadVisualImage = 0x2000,
+        LoadData = 0x4000,
+        LoadMarkers = 0x8000,
+        LoadMetaData = 0x10000,
+        LoadSegmentationImages = 0x20000,
 
         LoadAll = LoadAlarms | LoadImageFusion | LoadIsotherms | LoadMeasurements
                 | LoadPalette | LoadTextAnnotations | LoadObjectParameters | LoadScale
-                | LoadExternalSensors | LoadGPS | LoadTemperatureUnit | LoadRotateFlip,
+                | LoadExternalSensors | LoadGPS | LoadTemperatureUnit | LoadRotateFlip
+                | LoadIRImage | LoadVisualImage | LoadData | LoadMarkers | LoadMetaData | LoadSegmentationImages,
+
+        // Names used by callers in other parts.
+        All = LoadAll,
+        None = LoadNone,
+        Alarms = LoadAlarms,
+        Isotherms = LoadIsotherms,
+        Measurements = LoadMeasurements,
+        Palette = LoadPalette,
+        TextAnnotations = LoadTextAnnotations,
+        Annotations = LoadTextAnnotations,
+        ObjectParameters = LoadObjectParameters,
+        Scale = LoadScale,
+        Unit = LoadTemperatureUnit,
     }
 
     /// <summary>Unit to use in a temperature calculation.</summary>
@@ -150,6 +191,9 @@ namespace Valvobex.Cronos.IR.Formats
         Signal = 3,
         ObjectSignal = 4,
         SpecialUnit = 5,
+        // Names used by callers in other parts.
+        RadianceSignal = 6,
+        SIGNAL = Signal,
     }
 
     /// <summary>Format of the individual pixels of an image.</summary>
@@ -166,6 +210,13 @@ namespace Valvobex.Cronos.IR.Formats
         Format32f = 5,
         Format32s = 6,
         Format32f_C3 = 7,
+        // Names used by callers in other parts.
+        ARGB32 = Format32bppArgb,
+        BGRA = Format32bppArgb,
+        Bgra = Format32bppArgb,
+        BGRA32 = Format32bppArgb,
+        Convergence16 = Format16u,
+        Gray16 = Format16u,
     }
 
     public enum SoundFormat
@@ -175,7 +226,11 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         None,
         Mp3,
-        Wav
+        Wav,
+        // Names used by callers in other parts.
+        Mpeg = Mp3,
+        Pcm = Wav,
+        MPEG = Mp3,
     }
 }
 namespace Valvobex.Cronos.Metadata
@@ -288,7 +343,18 @@ namespace Valvobex.Cronos.Metadata
         ///<summary> Illuminance, measured in lx  (lx = lm.m^-2)</summary>
         Illuminance,
         ///<summary> Power factor, dimensionless (0..1)</summary>
-        PowerFactor
+        PowerFactor,
+        // Names used by callers in other parts.
+        AirSpeed = Airspeed,
+        AngularQuantity = Angle,
+        Humidity = AbsHumidity,
+        RelativeHumidity = RelHumidity,
+        Moisture = RelMoisture,
+        MassFraction = MassMassFrac,
+        MagneticField = MagField,
+        MagneticFlux = MagFlux,
+        RadiantFlux = RadFlux,
+        LuminousFlux = LumFlux,
     } ;
     public enum ExternalSensorValueType
     {
@@ -302,7 +368,11 @@ namespace Valvobex.Cronos.Metadata
         Ascii = 4,
         Unicode = 7,
         /// <summary>valueExtra can define a Mime type</summary>
-        Transparent = 8
+        Transparent = 8,
+        // Names used by callers in other parts.
+        UInt32 = 9,
+        String = 10,
+        Blob = 11,
     } ;
     public enum ExternalSensorGeneralState
     {
@@ -335,7 +405,18 @@ namespace Valvobex.Cronos.Metadata
         AcDc = 15,
         VariableFrequencyDrives = 16, // (i.e.,VFD) false is mapped to 5 and true is mapped to 6.
         TotalHarmonicMode = 17, // Also known as "WthdTj" in Clamp Raw Data spec. Named "Total harmonic mode" here to stay with Clamp spec.
-        PowerFactor = 18 // Power factor
+        PowerFactor = 18, // Power factor
+        // Names used by callers in other parts.
+        DC = Dc,
+        AC = Ac,
+        AC_DC = AcDc,
+        VFD = VariableFrequencyDrives,
+        THD = TotalHarmonicMode,
+        DEW = Dew,
+        IR = IRTemperature,
+        K = KTemperature,
+        external = External,
+        @internal = Internal,
     } ;
     public enum ExternalSensorMeasurementInfo
     {
@@ -354,6 +435,14 @@ namespace Valvobex.Cronos.Metadata
         Alarm = 9,
         Hold = 10,
         Error = 11,
+        // Names used by callers in other parts.
+        Minimum = Min,
+        Maximum = Max,
+        PMin = PeakMin,
+        PMax = PeakMax,
+        P2P = PeakToPeak,
+        Average = Mean,
+        ErrorCode = Error,
     } ;
 }
 namespace ImgProc
@@ -382,6 +471,14 @@ namespace ImgProc
         Thv500 = 1024,
         Thv400 = 2048,
         Fcf = 4096,
+        Jpg = 8192,
+        MsxJpg = 16384,
+        Ats = 32768,
+        Fpf = 65536,
+        Stream = 131072,
+        Sfmov = 262144,
+        JpgAppended = 524288,
+        MultiPart = 1048576,
         Img = Thv1000 | Thv900 | Thv500 | Thv400,
         RadiometricVideo = Seq | Csq | Fff,
     }

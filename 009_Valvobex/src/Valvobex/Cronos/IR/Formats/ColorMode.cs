@@ -6,6 +6,10 @@ namespace Valvobex.Cronos.IR.Formats
     public enum ColorMode
     {
         Color,
-        BlackAndWhite
+        BlackAndWhite,
+        // Names used by callers in other parts.
+        Bw = BlackAndWhite,
+        Thermal = Color,
+        FusionColorMonochrome = BlackAndWhite,
     }
 }

@@ -14,6 +14,8 @@ namespace Valvobex.Cronos.IR.Formats
         Gray,
         Palette1,
         Palette2,
-        YCbCr
+        YCbCr,
+        // Names used by callers in other parts.
+        Grey = Gray,
     }
 }

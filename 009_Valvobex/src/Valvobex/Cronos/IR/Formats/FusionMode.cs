@@ -8,7 +8,10 @@ namespace Valvobex.Cronos.IR.Formats
         None,
         Zoom,
         PictureInPicture,
-        HighContrast
+        HighContrast,
+        // Names used by callers in other parts.
+        Thermal,
+        Msx,
     }
 
     public enum FusionLevelSpanMode
@@ -17,6 +20,10 @@ namespace Valvobex.Cronos.IR.Formats
         Above,
         Below,
         Interval,
-        IROnly
+        IROnly,
+        // Names used by callers in other parts.
+        None,
+        Thermal = IROnly,
+        Visual = DCOnly,
     }
 }

@@ -6,6 +6,8 @@ namespace Valvobex.Cronos.IR.Formats
     public enum HistogramScale
     {
         Fixed,
-        Auto
+        Auto,
+        // Names used by callers in other parts.
+        Linear,
     }
 }

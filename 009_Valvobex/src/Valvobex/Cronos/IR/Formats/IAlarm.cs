@@ -14,7 +14,10 @@ namespace Valvobex.Cronos.IR.Formats
     public enum ArrowType
     {
         Plain,
-        Arrow
+        Arrow,
+        // Names used by callers in other parts.
+        None = Plain,
+        FilledArrow = Arrow,
     }
 
     /// <summary>

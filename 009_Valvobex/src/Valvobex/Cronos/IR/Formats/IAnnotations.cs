@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Valvobex.Cronos.IR;
-using Valvobex.Cronos.Units;
 
 namespace Valvobex.Cronos.IR.Formats
 {

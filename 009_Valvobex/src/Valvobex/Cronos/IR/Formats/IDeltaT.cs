@@ -10,7 +10,12 @@ namespace Valvobex.Cronos.IR.Formats
         Unknown,
         Analysis,
         Image,
-        Isotherm
+        Isotherm,
+        // Names used by callers in other parts.
+        NONE = Unknown,
+        MEASUREMENT = Analysis,
+        IMAGE = Image,
+        Measurement = Analysis,
     }
 
     //

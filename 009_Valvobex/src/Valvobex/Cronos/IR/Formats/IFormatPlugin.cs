@@ -7,6 +7,7 @@ namespace Valvobex.Cronos.IR.Formats
     using System.IO;
     using System.Xml.Linq;
     using ImgProc;
+    using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
     /// <summary>
     /// Delegate for supplying an instance creator method.
@@ -1004,7 +1005,7 @@ namespace Valvobex.Cronos.IR.Formats
         /// Arrays are passed by ref, so the implementation may replace them. Read the variable
         /// again after the call.
         /// </summary>
-        IRValueState GetValues(ref double[] values, Rectangle rectangle, IRadiometricData objectParameters, IntPtr mask);
+        IRValueState GetValues(ref double[] values, Rectangle rectangle, IRadiometricData objectParameters = null, IntPtr mask = default(IntPtr));
         IRValueState GetValues(ref float[] values, Rectangle rectangle, IRadiometricData objectParameters);
         IRValueState GetValues(ref float[] values, Point[] points, IRadiometricData objectParameters);
 

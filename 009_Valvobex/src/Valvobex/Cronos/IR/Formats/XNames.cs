@@ -209,5 +209,9 @@ namespace Valvobex.Cronos.IR.Formats
         public static readonly XName HasContourAttributeXName = "HasContour";
         public static readonly XName ContourHeightAttributeXName = "ContourHeight";
         public static readonly XName ContourWidthAttributeXName = "ContourWidth";
+
+        public static readonly XName FiltersParametersXName = "FiltersParameters";
+        public static readonly XName IdAttributeXName = "Id";
+        public static readonly XName ValueAttributeXName = "Value";
     }
 }

@@ -8,7 +8,7 @@ using Valvobex.Cronos.IR.Formats;
 using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
 
-namespace Valvobex.GALVEFEN.IR.Formats.Measurement
+namespace Valvobex.Cronos.Measurements
 {
 	/// <summary>
 	/// Bresenham-style edge state for scan-line polygon filling. LeftX and RightX give the span the

@@ -1,4 +1,4 @@
-namespace Valvobex.GALVEFEN.IR.Formats.Measurement
+namespace Valvobex.Cronos.Measurements
 {
     using Valvobex.Cronos.IR.Formats;
     using System;

@@ -1,40 +1,32 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
-using System.Runtime.InteropServices;
-using Valvobex.Cronos;
 using Valvobex.Cronos.IR;
 using Valvobex.Cronos.IR.Formats;
-using Valvobex.Cronos.Measurements;
 using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
-namespace Valvobex.GALVEFEN.IR.Formats.Measurement
+namespace Valvobex.Cronos.Measurements
 {
-    [DefaultMember("Item")]
+    /// <summary>
+    /// Single-pixel measurement. The position is kept in unrotated, unmirrored image space.
+    /// </summary>
     public class Spot : Measurement, ISpot
     {
         private Point _position;
 
         /// <summary>
-        /// Stores the position in unrotated, unmirrored image space. The mirror is undone first and
-        /// then the rotation, which is the reverse of the order the Point getter applies them.
+        /// The mirror is undone first and then the rotation, the reverse of the order the Point
+        /// getter applies them.
         /// </summary>
         public Spot(string name, Guid guid, Point position, IRadiometric radiometric, RotateFlipType? rotationType, MirrorMode flipType, Rectangle imageRect) : base(guid, rotationType, flipType, imageRect)
         {
-            Point position2;
-            var tmp = GetOriginMirrorPosition(position, _flipType);
-            position2 = GetOriginRotatePosition(tmp);
-            _position = position2;
+            _position = GetOriginRotatePosition(GetOriginMirrorPosition(position, _flipType));
             _radiometric = radiometric;
             _name = name;
             _statistics = new StatisticsValues();
             _isdirty = true;
         }
 
-        /// <summary>
-        /// Leaves _position at its default (0,0) and _radiometric null, so Update and GetValues
-        /// need a radiometric source assigned before they can be used.
-        /// </summary>
         public Spot(Guid guid, RotateFlipType? rotationType, MirrorMode flipType, Rectangle imageRect) : base(guid, rotationType, flipType, imageRect)
         {
             _radiometric = null;
@@ -45,10 +37,7 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
 
         public Spot(string name, Point position, IRadiometric radiometric, RotateFlipType? rotationType, MirrorMode flipType, Rectangle imageRect) : base(rotationType, flipType, imageRect)
         {
-            Point position2;
-            var tmp = GetOriginMirrorPosition(position, _flipType);
-            position2 = GetOriginRotatePosition(tmp);
-            _position = position2;
+            _position = GetOriginRotatePosition(GetOriginMirrorPosition(position, _flipType));
             _radiometric = radiometric;
             _name = name;
             _statistics = new StatisticsValues();
@@ -61,10 +50,6 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
             _name = "";
             _statistics = new StatisticsValues();
             _isdirty = true;
-        }
-
-        private void ClearCachedState()
-        {
         }
 
         /// <summary>
@@ -87,64 +72,45 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
         {
             get
             {
-                Point result = GetRotatePosition(_position);
-                return GetMirrorPosition(result, _flipType);
+                return GetMirrorPosition(GetRotatePosition(_position), _flipType);
             }
             set
             {
-                Point point;
-                var tmp_1 = GetOriginMirrorPosition(value, _flipType);
-                point = GetOriginRotatePosition(tmp_1);
-                _position = point;
+                _position = GetOriginRotatePosition(GetOriginMirrorPosition(value, _flipType));
                 _isdirty = true;
             }
         }
 
         /// <summary>
-        /// Statistics are computed at the stored origin position, not at the displayed one, because
-        /// the radiometric data is indexed in unrotated image space.
+        /// Statistics are computed at the stored origin position, because the radiometric data is
+        /// indexed in unrotated image space.
         /// </summary>
         public override void Update()
         {
-            var points = new Point[]
-            {
-                _position
-            };
-            _statistics = _radiometric.GetStatistics(points, _radiometricData);
+            var points = new Point[] { _position };
+            _statistics = RadiometricData == null
+                        ? _radiometric.GetStatistics(points)
+                        : _radiometric.GetStatistics(points, RadiometricData);
             _isdirty = false;
         }
 
-        /// <summary>
-        /// Always returns a one-element array that the radiometric source fills in place.
-        /// </summary>
         public override IRValue[] GetValues()
         {
-            var points = new Point[]
-            {
-                _position
-            };
+            var points = new Point[] { _position };
             var array = new IRValue[1];
             _radiometric.GetValues(points, array);
             return array;
         }
 
-        /// <summary>
-        /// Base disposal runs in finally, so it still happens if clearing the cached state throws.
-        /// </summary>
-        [global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected override List<Point> GetVerticesPosition()
         {
-            try
-            {
-                if (disposing)
-                {
-                    ClearCachedState();
-                }
-            }
-            finally
-            {
-                base.Dispose(disposing);
-            }
+            return new List<Point> { _position };
+        }
+
+        protected override void SetVerticesPosition(List<Point> pt)
+        {
+            _position = pt[0];
+            _isdirty = true;
         }
     }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Image mode of ImageOptions; no source names its values.
+/// </summary>
+public enum ImageMode
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Reflected parameter of ObjectParametersCollection; no source names its members.
+/// </summary>
+public class Item
+{
+}
