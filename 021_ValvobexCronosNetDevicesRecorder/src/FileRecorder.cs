@@ -72,6 +72,7 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         {
             XElement RecorderPersistChild = null;
             RecorderPersistChild = SaveXmlToElement();
+            OpenRecordingFile();
             StartWriteToFileThread();
             return RecorderPersistChild;
         }
@@ -81,10 +82,10 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         {
             UriBuilder u = null;
             m_Directory = settings.Directory;
-            // Ensures a trailing backslash so the subfolder or file name prefix appended below
+            // Ensures a trailing separator so the subfolder or file name prefix appended below
             // forms a path inside the directory.
-            if (!m_Directory.EndsWith("\\"))
-                m_Directory += "\\";
+            if (!m_Directory.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                m_Directory += Path.DirectorySeparatorChar;
 
             //check if save at subfolder
             if (settings.SubFolder)
@@ -106,7 +107,7 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
                     m_Directory += settings.FolderName;
 
                 // Ends the subfolder with a separator so the file name prefix lands inside it.
-                m_Directory += "\\";
+                m_Directory += Path.DirectorySeparatorChar;
             }
 
             m_FileNamePrefix = settings.FileNamePrefix;

@@ -187,6 +187,13 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
 					
 					m_numImages = -1;
 				}
+				catch(Exception e) when (e is NotImplementedException || e is PlatformNotSupportedException)
+				{
+					// Where the runtime has no memory fail point (Mono), the buffer is allocated
+					// without the check.
+					m_numImages = (int)mem * 1024 * 1024 / size;
+					m_mem = new Byte[m_numImages * size];
+				}
 				finally 
 				{
 					if (failPoint != null) 

@@ -59,7 +59,7 @@ internal sealed partial class WebMenuItem
         // The pack URI names the running assembly, so the icon must be embedded as a resource in
         // this assembly.
         var uri = new Uri(
-            @"pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + @"/Images/external-link.png",
+            @"pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + @";component/Images/external-link.png",
             UriKind.RelativeOrAbsolute);
         
         Icon = new Image

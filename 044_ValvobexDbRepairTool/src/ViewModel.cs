@@ -174,11 +174,18 @@ namespace Valvobex.DbRepairTool
 
         private bool TryVerify(VerifyOption option)
         {
-            // Verify returns false on a detected problem; exceptions, such as a missing or locked
-            // file, are not caught here and end the awaiting async void method.
+            // Verify returns false on a detected problem; an engine error, such as a missing or
+            // locked file, counts as a failed verification.
             using (SqlCeEngine engine = new SqlCeEngine($"Data Source = {DatabasePath}"))
             {
-                return engine.Verify(option);
+                try
+                {
+                    return engine.Verify(option);
+                }
+                catch (SqlCeException)
+                {
+                    return false;
+                }
             }
         }
 
@@ -206,7 +213,7 @@ namespace Valvobex.DbRepairTool
             {
                 // The backup goes into a "bkp" subfolder beside the database; the dialogs tell the
                 // user this path, so keep them in step if it changes.
-                var backupFolder = Path.GetDirectoryName(DatabasePath) + "\\bkp";
+                var backupFolder = Path.Combine(Path.GetDirectoryName(DatabasePath), "bkp");
                 // The timestamp has second resolution, e.g. "data.sdf" at 14:03:09 on a given day
                 // becomes "data_yyyyMMdd140309.sdf"; two backups within one second collide and
                 // File.Copy throws, which is reported as a failed backup.
@@ -227,13 +234,13 @@ namespace Valvobex.DbRepairTool
             }
         }
 
-        private static void ShowOkDialog(string message)
+        protected virtual void ShowOkDialog(string message)
         {
             // Dialogs are owned by the main window so they stay modal to it.
             MessageBox.Show(Application.Current.MainWindow, message, "", MessageBoxButton.OK);
         }
 
-        private static bool ShowYesNoDialog(string message)
+        protected virtual bool ShowYesNoDialog(string message)
         {
             MessageBoxResult result = MessageBox.Show(Application.Current.MainWindow, message, "Repair", MessageBoxButton.YesNo);
             return (result == MessageBoxResult.Yes);

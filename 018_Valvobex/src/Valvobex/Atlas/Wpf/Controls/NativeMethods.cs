@@ -6,6 +6,10 @@ namespace Valvobex.Atlas.Wpf.Controls
 {
     internal static class NativeMethods
     {
+        internal const uint TPM_LEFTALIGN = 0x0000;
+        internal const uint TPM_RETURNCMD = 0x0100;
+        internal const uint WM_SYSCOMMAND = 0x0112;
+
         /// <summary>
         /// Only this import sets the last Win32 error, so Marshal.GetLastWin32Error is meaningful
         /// only after it fails.

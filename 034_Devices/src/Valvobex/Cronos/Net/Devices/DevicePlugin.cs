@@ -71,7 +71,7 @@ namespace Valvobex.Cronos.Net.Devices
 			};
 			this._aFormats = new string[]
 			{
-				"2BCCDA76-3A41-48ec-99D4-C3289324D535;FFF"
+				"2BCCDA76-3A41-48ec-99D4-C3289324D535;IR;FFF"
 			};
 		}
 		private void DisposeManaged()

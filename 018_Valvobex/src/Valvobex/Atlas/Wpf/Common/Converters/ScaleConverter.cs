@@ -29,7 +29,7 @@ namespace Valvobex.Atlas.Wpf.Common.Converters
         /// <param name="value">the scalar value manipulated by the converstion.</param>
         /// <param name="targetType">the target type for the conversion.</param>
         /// <param name="parameter">the scalar parameter value to be manipulated.</param>
-        /// <param name="culture">the geo location for the conversions, not used as a property in this converter.</param>
+        /// <param name="culture">the culture a string parameter is parsed with.</param>
         /// <returns>the converted value.</returns>
         /// <exception cref="ArgumentException">Scale convertion failed</exception>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -43,15 +43,15 @@ namespace Valvobex.Atlas.Wpf.Common.Converters
             }
             else if (parameter is string)
             {
-                // This parse uses the current thread culture rather than the culture argument, so
-                // a decimal separator in the parameter string depends on the machine locale.
-                intParameter = double.Parse((string)parameter);
+                // Parsed with the binding's culture, so the decimal separator does not depend on
+                // the machine locale.
+                intParameter = double.Parse((string)parameter, culture);
             }
 
             // The bound value must be a boxed double; other numeric types throw
             // InvalidCastException here.
             var intValue = (double)value;
-            if (intValue == 0 || intParameter == double.NaN)
+            if (intValue == 0 || double.IsNaN(intParameter))
             {
                 throw new ArgumentException("Scale convertion failed");
             }

@@ -1,7 +1,6 @@
 using Valvobex.Cronos.Windows.Shell.Dialogs;
 using Valvobex.Cronos.Windows.Shell.Infrastructure;
 using Valvobex.Cronos.Windows.Shell.Infrastructure.Localization;
-using Valvobex.Cronos.Windows.Shell.Infrastructure.Model;
 using Valvobex.Cronos.Windows.Shell.Modules.Settings;
 using Valvobex.Cronos.Windows.Shell.Modules.Shared;
 using Valvobex.Cronos.Windows.Shell.Modules.Shared.About;
@@ -56,14 +55,8 @@ namespace Valvobex.Cronos.Windows.Shell.Modules.Help
 
             var helpRegion = RegionManager.Regions[ShellRegionHelper.HelpMenu];
 
+            // Each WebMenuItem opens its own entry's address when clicked.
             var userManual = new WebMenuItem(WebMenuItemType.UserManual);
-            // UseShellExecute must be true in .NET to open a URL in the default browser. The URL
-            // is read from app settings at click time, not at startup.
-            userManual.Click += (_, _) => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
-            {
-                FileName = ConfigurationManager.AppSettings["ValvobexOneProUserDocumentationUrl"],
-                UseShellExecute = true
-            });
 
             // The order of the Add calls is the menu order: manual, news, language, about, with
             // separators between them.
@@ -71,11 +64,6 @@ namespace Valvobex.Cronos.Windows.Shell.Modules.Help
             helpRegion.Add(new Separator());
 
             var latestNews = new WebMenuItem(WebMenuItemType.LatestNews);
-            latestNews.Click += (_, _) => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
-            {
-                FileName = ConfigurationManager.AppSettings["ReleaseNotesUrl"],
-                UseShellExecute = true
-            });
 
             helpRegion.Add(latestNews);
             helpRegion.Add(new Separator());

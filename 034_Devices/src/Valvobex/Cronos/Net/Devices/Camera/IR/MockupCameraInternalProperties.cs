@@ -102,10 +102,8 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             // working directory. Path() can replace it later.
             directory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             path = System.IO.Path.Combine(directory, "Sequence.seq");
-            // The default format index is 1. GetSelectedDataFormat reports this value until
-            // SelectDataFormat changes it, even though EnumDataFormats always lists one format
-            // with index 0 selected.
-            dataFormat = 1;
+            // The default format index is the one format EnumDataFormats lists selected.
+            dataFormat = 0;
         }
     }
 }

@@ -115,6 +115,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
 				Recorder = new Valvobex.Cronos.Net.Devices.Recorder.FFFRecorder();
 				Recorder.RecorderStatusChanged += RecorderStatusUpdated;
 			}
+			Recorder.SetImageSize(FrameSize());
 
             // The connected flag is set only after format validation and recorder creation
             // succeed.
@@ -306,11 +307,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
 		}
 
 		/// <summary>
-		/// Lost frames always reads 0, independent of the lostImages counter reported in XMLData.
+		/// The lostImages counter also reported in XMLData.
 		/// </summary>
 		int IGrabContinous.LostFrames
 		{
-			get { return 0; }
+			get { return (int)lostImages; }
 		}
         /// <summary>
         /// Indicates if grabber is running.
@@ -582,13 +583,14 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
         {
 
             System.Threading.Thread.Sleep(55);
-            // The field stores the index reversed, as 4 - index, clamped to 0..4. For example,
-            // index 1 is stored as 3 and reads back as 1. Index -2 gives 6, is clamped to 4 and
-            // reads back as 0. Index 7 gives -3, is clamped to 0 and reads back as 4.
+            // The field stores the index reversed, as 4 - index, clamped to 1..4 (indices 3..0).
+            // For example, index 1 is stored as 3 and reads back as 1. Index -2 gives 6, is
+            // clamped to 4 and reads back as 0. Index 7 gives -3, is clamped to 1 and reads back
+            // as 3.
             this.frameRate = 5 - frameRate - 1; 
-            if (this.frameRate < 0)
+            if (this.frameRate < 1)
             {
-                this.frameRate = 0;
+                this.frameRate = 1;
             }
             else if (this.frameRate >= 5)
             {
@@ -793,7 +795,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             }
 
             // check if backbuffer need resize
-            if ((global::Module1.IsReady(backBuffer) == true) ||
+            if ((global::Module1.IsReady(backBuffer) == false) ||
                 (width != global::Module1.GetWidth(backBuffer)) ||
                 (height != global::Module1.GetHeight(backBuffer)))
             {

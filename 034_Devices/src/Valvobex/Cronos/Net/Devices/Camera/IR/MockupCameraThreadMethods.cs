@@ -55,10 +55,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
         /// <returns>True if a file has been selected.</returns>
         private bool SequenceFound()
         {
-           // This checks a relative name against the current working directory, not the path
-           // field.
-           string path = "Sequence.seq";
-            return File.Exists(path);    
+            return File.Exists(this.path);    
         }
 
         /// <summary>
