@@ -3,8 +3,6 @@ using System.Runtime.ExceptionServices;
 using System.Drawing.Imaging;
 using Valvobex.Cronos.IR;
 using Valvobex.Cronos.IR.Formats;
-using Valvobex.Cronos.ImageProcessing;
-using Valvobex.Cronos.ImageAlgorithms;
 
 namespace Valvobex.Cronos.SegmentationTools
 {
@@ -20,11 +18,6 @@ namespace Valvobex.Cronos.SegmentationTools
         /// Percent of the allocated temperature range: _spanTemps = _maxTemps - _minTemps
         /// </summary>
         private float _toleranceLevel;
-
-        /// <summary>
-        /// Internal MagicWand implementation
-        /// </summary>
-        private unsafe ImageProcessing.MagicWand* _magicWand;
 
         /// <summary>
         /// Gets the tolerance level

@@ -9,6 +9,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Permissions;
+using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
 namespace Valvobex.Cronos.SegmentationTools
 {
