@@ -5,7 +5,7 @@ namespace Valvobex.Cronos.ImageProcessing
 {
 	public class MultiResolution : global::System.IDisposable
 	{
-		private unsafe ῡ* panorama;
+		private Panorama panorama;
 		private global::System.ValueType roi1;
 		private global::System.ValueType roi2;
 		private Point shift;
@@ -17,7 +17,7 @@ namespace Valvobex.Cronos.ImageProcessing
 		private int secondBufferHeight;
 		private int secondBufferLength;
 		private unsafe ushort* secondBuffer;
-		public unsafe MultiResolution(ῡ* panorama)
+		public unsafe MultiResolution(Panorama panorama)
 		{
 			this.panorama = panorama;
 			global::System.Drawing.Rectangle rectangle,
@@ -136,6 +136,133 @@ namespace Valvobex.Cronos.ImageProcessing
 				while (next < count);
 			}
 			return result;
+		}
+		/// <summary>
+		/// Finds where the second image overlaps the first on images smoothed and scaled down by
+		/// ScaleDownFactor until they would fall below MinDownsampleSize, with the coarse parameters.
+		/// Shift is the second image's origin in the first image's pixels; Roi1 and Roi2 the overlap in each.
+		/// </summary>
+		public unsafe bool ExtractOverlap(ImageData imageData, ImageData imageData2)
+		{
+			Parameters parameters = DefaultParameters.Course;
+			Valvobex.Cronos.IR.Formats.IPixels pixels = imageData.Pixels;
+			Valvobex.Cronos.IR.Formats.IPixels pixels2 = imageData2.Pixels;
+			int level = 1;
+			while (Math.Min(pixels.Height, pixels2.Height) / (level * parameters.ScaleDownFactor) >= parameters.MinDownsampleSize)
+			{
+				level *= parameters.ScaleDownFactor;
+			}
+			FreeBuffers();
+			firstBufferWidth = pixels.Width / level;
+			firstBufferHeight = pixels.Height / level;
+			firstBufferLength = firstBufferWidth * firstBufferHeight;
+			firstBuffer = (ushort*)ValvobexImg._malloc((ulong)(firstBufferLength * 2));
+			secondBufferWidth = pixels2.Width / level;
+			secondBufferHeight = pixels2.Height / level;
+			secondBufferLength = secondBufferWidth * secondBufferHeight;
+			secondBuffer = (ushort*)ValvobexImg._malloc((ulong)(secondBufferLength * 2));
+			pixels.LockPixelData();
+			pixels2.LockPixelData();
+			try
+			{
+				Smooth(imageData, imageData2, level);
+			}
+			finally
+			{
+				pixels2.UnlockPixelData();
+				pixels.UnlockPixelData();
+			}
+			Size spot = panorama.SpotSize;
+			Size minimum = new Size(Math.Max(1, spot.Width / level), Math.Max(1, spot.Height / level));
+			Rectangle shifts = Rectangle.FromLTRB(minimum.Width - secondBufferWidth, minimum.Height - secondBufferHeight, firstBufferWidth - minimum.Width + 1, firstBufferHeight - minimum.Height + 1);
+			Point found;
+			if (!Match(firstBuffer, firstBufferWidth, firstBufferHeight, firstBufferWidth * 2, secondBuffer, secondBufferWidth, secondBufferHeight, secondBufferWidth * 2, shifts, minimum, parameters, out found))
+			{
+				return false;
+			}
+			shift = new Point(found.X * level, found.Y * level);
+			Rectangle overlap = Rectangle.Intersect(new Rectangle(0, 0, pixels.Width, pixels.Height), new Rectangle(shift, new Size(pixels2.Width, pixels2.Height)));
+			roi1 = overlap;
+			roi2 = new Rectangle(overlap.X - shift.X, overlap.Y - shift.Y, overlap.Width, overlap.Height);
+			return true;
+		}
+		/// <summary>
+		/// Tries every origin of the second 16-bit image in the shifts rectangle (in the first image's
+		/// pixels) whose overlap is at least minimum, and takes the one of least mean absolute difference.
+		/// The match is judged by Utilities.ThresholdResult: distance is that difference over the mean
+		/// absolute deviation of the first image in the overlap, the outlier ratio the share of pixels
+		/// differing by more than that deviation, the peak sharpness the mean difference over all tried
+		/// origins divided by the least.
+		/// </summary>
+		internal static unsafe bool Match(ushort* first, int width, int height, int stride, ushort* second, int width2, int height2, int stride2, Rectangle shifts, Size minimum, Parameters parameters, out Point shift)
+		{
+			float[] costs = new float[shifts.Width * shifts.Height];
+			float sum = 0f;
+			int tried = 0;
+			for (int index = 0; index < costs.Length; index++)
+			{
+				costs[index] = float.MaxValue;
+				Point origin = new Point(shifts.X + index % shifts.Width, shifts.Y + index / shifts.Width);
+				Rectangle overlap = Rectangle.Intersect(new Rectangle(0, 0, width, height), new Rectangle(origin, new Size(width2, height2)));
+				if (overlap.Width >= minimum.Width && overlap.Height >= minimum.Height)
+				{
+					double total = 0;
+					for (int y = overlap.Top; y < overlap.Bottom; y++)
+					{
+						ushort* row = (ushort*)((byte*)first + y * stride);
+						ushort* row2 = (ushort*)((byte*)second + (y - origin.Y) * stride2);
+						for (int x = overlap.Left; x < overlap.Right; x++)
+						{
+							total += Math.Abs(row[x] - row2[x - origin.X]);
+						}
+					}
+					costs[index] = (float)(total / (overlap.Width * overlap.Height));
+					sum += costs[index];
+					tried++;
+				}
+			}
+			int best = IndexOfMinimum(costs);
+			shift = best < 0 ? default(Point) : new Point(shifts.X + best % shifts.Width, shifts.Y + best / shifts.Width);
+			if (best < 0)
+			{
+				return false;
+			}
+			Rectangle area = Rectangle.Intersect(new Rectangle(0, 0, width, height), new Rectangle(shift, new Size(width2, height2)));
+			int count = area.Width * area.Height;
+			double mean = 0, deviation = 0;
+			for (int y = area.Top; y < area.Bottom; y++)
+			{
+				ushort* row = (ushort*)((byte*)first + y * stride);
+				for (int x = area.Left; x < area.Right; x++)
+				{
+					mean += row[x];
+				}
+			}
+			mean /= count;
+			for (int y = area.Top; y < area.Bottom; y++)
+			{
+				ushort* row = (ushort*)((byte*)first + y * stride);
+				for (int x = area.Left; x < area.Right; x++)
+				{
+					deviation += Math.Abs(row[x] - mean);
+				}
+			}
+			deviation /= count;
+			int outliers = 0;
+			for (int y = area.Top; y < area.Bottom; y++)
+			{
+				ushort* row = (ushort*)((byte*)first + y * stride);
+				ushort* row2 = (ushort*)((byte*)second + (y - shift.Y) * stride2);
+				for (int x = area.Left; x < area.Right; x++)
+				{
+					if (Math.Abs(row[x] - row2[x - shift.X]) > deviation)
+					{
+						outliers++;
+					}
+				}
+			}
+			float distance = costs[best] == 0f ? 0f : (float)(costs[best] / deviation);
+			return Utilities.ThresholdResult(distance, (float)outliers / count, sum / tried / costs[best], parameters);
 		}
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose(bool disposing)

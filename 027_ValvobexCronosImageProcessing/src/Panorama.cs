@@ -237,7 +237,7 @@ namespace Valvobex.Cronos.ImageProcessing
                                     dictionary.Remove(secondGroup);
                                     RenumberGroups(dictionary);
                                 }
-                                nextGroup = dictionary.Count - 1;
+                                nextGroup = dictionary.Count;
                             }
                             else
                             {
@@ -692,7 +692,7 @@ namespace Valvobex.Cronos.ImageProcessing
 
         public virtual PixelFormat PixelFormat
         {
-            get { return PixelFormat.RGB; }
+            get { return PixelFormat.Format32bppArgb; }
         }
 
         public virtual uint PixelMask
