@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Valvobex.Cronos.IR.Formats;
 using Valvobex.GALVEFEN.IR.Formats;
 
-public class IdentityComparer : IComparer<IDeltaT>
+internal class IdentityComparer : IComparer<IDeltaT>
 {
 	#region IComparer<IDeltaT> Members
 

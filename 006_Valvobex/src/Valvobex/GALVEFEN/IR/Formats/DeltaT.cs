@@ -17,13 +17,13 @@ namespace Valvobex.GALVEFEN.IR.Formats
 		{
 			_radiometric = radiometric;
 
-			// Both sides start with PlanckX2Multiplication, which no branch of GetValueFromMember
+			// Both sides start with Unknown, which no branch of GetValueFromMember
 			// handles, so Update yields Invalid until a member is set.
-			_valueMember1 = ValueMember.PlanckX2Multiplication;
+			_valueMember1 = ValueMember.Unknown;
 			_deltaType1 = default(DeltaType);
 			_measurement1 = null;
 
-			_valueMember2 = ValueMember.PlanckX2Multiplication;
+			_valueMember2 = ValueMember.Unknown;
 			_deltaType2 = default(DeltaType);
 			_measurement2 = null;
 
@@ -138,7 +138,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 							case ValueMember.MinTemp:
 							case ValueMember.MaxTemp:
 							case ValueMember.Average:
-							case ValueMember.PlanckX1Multiplication:
+							case ValueMember.Value:
 								value = spot.Value;
 								break;
 						}
@@ -156,7 +156,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 							case ValueMember.MaxTemp:
 							// PlanckX1Multiplication reads the maximum for areas, ellipses and
 							// lines.
-							case ValueMember.PlanckX1Multiplication:
+							case ValueMember.Value:
 								value = area.Max;
 								break;
 
@@ -176,7 +176,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 								break;
 
 							case ValueMember.MaxTemp:
-							case ValueMember.PlanckX1Multiplication:
+							case ValueMember.Value:
 								value = ellipse.Max;
 								break;
 
@@ -196,7 +196,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 								break;
 
 							case ValueMember.MaxTemp:
-							case ValueMember.PlanckX1Multiplication:
+							case ValueMember.Value:
 								value = line.Max;
 								break;
 
@@ -213,7 +213,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 						{
 							case ValueMember.MinTemp:
 							case ValueMember.MaxTemp:
-							case ValueMember.PlanckX1Multiplication:
+							case ValueMember.Value:
 							case ValueMember.Average:
 								value = deltaT.Value;
 								break;

@@ -19,7 +19,6 @@ using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
 namespace Valvobex.GALVEFEN.IR.Formats
 {
-	[DefaultMember("Item")]
 	public partial class Frame : IFrame2, IRadiometric2, IRadiometricData, IAnnotations, IScale2, IPalette, IIsotherms, IMeasurements,
 		IHistogram, IDeltas, ISegmentationTools, ICorrection, IAGC, IDisposable
 	{

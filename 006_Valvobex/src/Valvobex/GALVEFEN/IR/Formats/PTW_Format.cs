@@ -50,7 +50,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
         {
             if (string.IsNullOrEmpty(uri))
                 return false;
-            return false;
+            return string.Equals(Path.GetExtension(uri), ".ptw", StringComparison.OrdinalIgnoreCase);
         }
 
         public virtual event EventHandler<EventArgs> AvailableUnitsMayHaveChanged;
@@ -807,6 +807,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
                 // The header gets the counted total, and the crop rectangle is passed as a boxed
                 // value or null. The counter is then reused to track progress.
                 m_io.UpdateChangeInSequenceHeader(destination, frameCount, cropRect);
+                uint total = frameCount;
                 frameCount = 0;
                 // The current position is remembered so the viewer returns to the same frame after
                 // extraction moves through the sequence.
@@ -833,7 +834,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
                             break;
 
                         frameCount += (uint)step;
-                        progress(new Progress((int)frameCount, stop - start + 1));
+                        progress(new Progress((int)frameCount, (int)total));
                     }
                 }
 

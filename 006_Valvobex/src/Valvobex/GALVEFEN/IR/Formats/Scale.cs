@@ -1,5 +1,4 @@
 using System;
-using Valvobex.Cronos.Drawing;
 using Valvobex.GALVEFEN.IR.Formats.Measurement;
 
 using Valvobex.Cronos.IR;

@@ -2,6 +2,7 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
 {
     using Cronos.IR;
     using Cronos.IR.Formats;
+    using ScanLineResolver = Valvobex.Cronos.Measurements.ScanLineResolver;
     using System;
     using System.Collections.Generic;
     using System.Drawing;

@@ -4,10 +4,10 @@ using Valvobex.Cronos.IR.Formats;
 using System.Drawing;
 
 using Valvobex.Cronos.Common;
-using Valvobex.Cronos.Drawing;
 
 
 using Valvobex.Cronos.IR;
+using Spot = Valvobex.Cronos.Measurements.Spot;
 using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
 
@@ -279,7 +279,6 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
       if (string.IsNullOrEmpty(name))
         name = FindNextDefaultName("Sp", _spots);
       Spot measurement = new Spot(name, guid, position, radiometric, _rotateType, _flipType, _imageRect);
-      measurement.Io = m_io;
       _spots.Add(measurement);
     }
 
@@ -294,7 +293,6 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
       if (string.IsNullOrEmpty(name))
         name = FindNextDefaultName("Sp", _spots);
       Spot measurement = new Spot(name, position, radiometric, _rotateType, _flipType, _imageRect);
-      measurement.Io = m_io;
       _spots.Add(measurement);
     }
 
@@ -306,7 +304,6 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
     {
       Spot measurement = new Spot(guid, _rotateType, _flipType, _imageRect);
       measurement.Name = FindNextDefaultName("Sp", _spots);
-      measurement.Io = m_io;
       _spots.Add(measurement);
     }
 
@@ -317,7 +314,6 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
     {
       Spot measurement = new Spot(_rotateType, _flipType, _imageRect);
       measurement.Name = FindNextDefaultName("Sp", _spots);
-      measurement.Io = m_io;
       _spots.Add(measurement);
     }
     #endregion

@@ -14,7 +14,6 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
     /// <summary>
     /// Abstract base class for measurements.
     /// </summary>
-    [DefaultMember("Item")]
     public abstract partial class Measurement : IMeasurement, IHistogram, IDisposable
     {
         protected Guid _UniqueIdentifier;

@@ -5,11 +5,11 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Valvobex.Cronos.IR;
 using Valvobex.Cronos.IR.Formats;
+using ScanLineResolver = Valvobex.Cronos.Measurements.ScanLineResolver;
 
 namespace Valvobex.GALVEFEN.IR.Formats.Measurement
 {
-    [DefaultMember("Item")]
-    public class Polygon : Measurement, IPolygon
+    public partial class Polygon : Measurement, IPolygon
     {
         protected Rectangle _rectangle;
         protected IRValue[] _values;
