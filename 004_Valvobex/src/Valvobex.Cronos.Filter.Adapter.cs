@@ -69,25 +69,25 @@ internal static class ImagingHelpers
         global::System.Drawing.Color result = global::System.Drawing.Color.FromArgb(128, 128, 128);
         switch (color)
         {
-            case global::Valvobex.Cronos.IR.Formats.ContrastColor.RedColor:
+            case global::Valvobex.Cronos.IR.Formats.ContrastColor.Red:
                 result = global::System.Drawing.Color.FromArgb(191, 0, 0);
                 break;
-            case global::Valvobex.Cronos.IR.Formats.ContrastColor.BlueColor:
+            case global::Valvobex.Cronos.IR.Formats.ContrastColor.Blue:
                 result = global::System.Drawing.Color.FromArgb(0, 0, 191);
                 break;
-            case global::Valvobex.Cronos.IR.Formats.ContrastColor.LimeColor:
+            case global::Valvobex.Cronos.IR.Formats.ContrastColor.Green:
                 result = global::System.Drawing.Color.FromArgb(0, 191, 0);
                 break;
-            case global::Valvobex.Cronos.IR.Formats.ContrastColor.YellowColor:
+            case global::Valvobex.Cronos.IR.Formats.ContrastColor.Yellow:
                 result = global::System.Drawing.Color.FromArgb(191, 191, 0);
                 break;
-            case global::Valvobex.Cronos.IR.Formats.ContrastColor.AquaColor:
+            case global::Valvobex.Cronos.IR.Formats.ContrastColor.Cyan:
                 result = global::System.Drawing.Color.FromArgb(0, 191, 191);
                 break;
-            case global::Valvobex.Cronos.IR.Formats.ContrastColor.FuchsiaColor:
+            case global::Valvobex.Cronos.IR.Formats.ContrastColor.Magenta:
                 result = global::System.Drawing.Color.FromArgb(191, 0, 191);
                 break;
-            case global::Valvobex.Cronos.IR.Formats.ContrastColor.GrayColor:
+            case global::Valvobex.Cronos.IR.Formats.ContrastColor.Gray:
                 result = global::System.Drawing.Color.FromArgb(128, 128, 128);
                 break;
         }

@@ -1,6 +1,8 @@
 namespace Valvobex.Cronos.Filter.Adapter
 {
     using System;
+    using System.Collections.Generic;
+    using System.Drawing;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using Valvobex.Cronos.ImageProcessing;
@@ -65,30 +67,54 @@ namespace Valvobex.Cronos.Filter.Adapter
             Module1.or_agc_set_color_distribution(_agc, (int)colorDistribution);
         }
 
-        /// <summary>
-        /// Reads each setting but forwards none of them to the native AGC.
-        /// </summary>
-        public void setColorDistributionSettings(ColorDistributionSettings settings)
+        public unsafe void setColorDistributionSettings(ColorDistributionSettings settings)
         {
-            _ = settings.AlphaNoise;
-            _ = settings.BetaHf;
-            _ = settings.BetaLf;
-            _ = settings.BetaMix;
-            _ = settings.DetailHeadroom;
-            _ = settings.DetailToBackground;
-            _ = settings.FootRoom;
-            _ = settings.Gain;
-            _ = settings.Gamma;
-            _ = settings.HeadRoom;
-            _ = settings.HighLimit;
-            _ = settings.HpBlendingAmount;
-            _ = settings.LinearMix;
-            _ = settings.LinearPercent;
-            _ = settings.LowLimit;
-            _ = settings.MaxGain;
-            _ = settings.OutlierPercent;
-            _ = settings.PercentPerBin;
-            _ = settings.SmoothingFactor;
+            Module1.agc_of(_agc).Settings = settings;
+        }
+
+        /// <summary>
+        /// Colours of the palette from first to last, reversed when inverted.
+        /// </summary>
+        public unsafe void setPalette(List<Color> colors, [MarshalAs(UnmanagedType.U1)] bool inverted)
+        {
+            int[] palette = new int[colors.Count];
+            for (int i = 0; i < palette.Length; i++)
+                palette[inverted ? palette.Length - 1 - i : i] = colors[i].ToArgb();
+            Module1.agc_of(_agc).Palette = palette;
+        }
+
+        /// <summary>
+        /// A fixed scale sets the AGC limits to the scale's limits as signals; any other scale
+        /// type lets the AGC find them in each frame.
+        /// </summary>
+        public unsafe void setScaleData(IScale3 scale, IRadiometric2 radiometric, IRadiometricData2 radiometricData)
+        {
+            ColorAgc agc = Module1.agc_of(_agc);
+            agc.FixedLimits = scale.ScaleType == ScaleType.Fixed;
+            agc.LimitMin = GetValueAsSignal(scale.Min, radiometric);
+            agc.LimitMax = GetValueAsSignal(scale.Max, radiometric);
+        }
+
+        /// <summary>
+        /// Colours src into dst like Create(src, dst, scalePtr); with fusion blending on and a
+        /// 32-bit visual image of the same size, dst is then blended with the visual image by
+        /// fusion.Blending (the weight of the IR colour).
+        /// </summary>
+        public unsafe void Create(IPixels src, IPixels visual, IPixels dst, IntPtr scalePtr, IRadiometric radiometric, IFusion fusion)
+        {
+            Create(src, dst, scalePtr);
+            if (visual == null || fusion == null || !fusion.UseBlending || visual.PixelFormat != PixelFormat.Format32bppArgb ||
+                visual.Width != dst.Width || visual.Height != dst.Height)
+                return;
+            double a = fusion.Blending;
+            for (int y = 0; y < dst.Height; y++)
+            {
+                byte* d = (byte*)dst.PixelData.ToPointer() + y * dst.Stride;
+                byte* v = (byte*)visual.PixelData.ToPointer() + y * visual.Stride;
+                for (int i = 0; i < dst.Width * 4; i++)
+                    if ((i & 3) != 3)
+                        d[i] = (byte)(a * d[i] + (1 - a) * v[i] + 0.5);
+            }
         }
 
         public unsafe void applyIsothermLut(IPixels srcSignal, IPixels srcDst, PaletteLUT lut)

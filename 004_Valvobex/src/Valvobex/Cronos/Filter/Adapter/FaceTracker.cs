@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Valvobex.Cronos.IR.Formats;
 using Valvobex.Cronos.IR;
-using Valvobex.IRSdk.IRImageProcessing;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valvobex.Cronos.IO.Palette;
 using Valvobex.Cronos.ImageProcessing;
 using Valvobex.Cronos.IR.Formats;
 using System.Drawing;

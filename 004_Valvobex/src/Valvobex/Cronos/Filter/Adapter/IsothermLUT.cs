@@ -2,7 +2,7 @@ using Valvobex.Cronos.IR.Formats;
 
 namespace Valvobex.Cronos.Filter.Adapter
 {
-    public class IsothermLUT
+    public partial class IsothermLUT
     {
         /// <summary>
         /// Non-signal units are converted back to a raw signal through the radiometric model; the

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valvobex.IRSdk.IRImageProcessing;
 using Valvobex.Cronos.IR.Formats;
 using Valvobex.Cronos.IR;
 using System.Runtime.InteropServices;
@@ -10,7 +9,7 @@ namespace Valvobex.Cronos.Filter.Adapter
     /// <summary>
     /// Holds a palette table, isotherm limits and a 17-point sample strip for a color scale.
     /// </summary>
-    public class ScaleColorization : IDisposable
+    public partial class ScaleColorization : IDisposable
     {
         #region members
         
