@@ -560,7 +560,7 @@ namespace Valvobex.Cronos.Filter
             {
                 // The exception is logged and not rethrown, so Update still clears the dirty flags
                 // and raises Updated.
-                System.Diagnostics.Trace.TraceError("Failed to create scale", ex);
+                System.Diagnostics.Trace.TraceError("Failed to create scale: {0}", ex);
             }
             finally
             {
@@ -1194,7 +1194,7 @@ namespace Valvobex.Cronos.Filter
             catch (Exception ex)
             {
                 // The failure is logged and not rethrown, and the bits are still unlocked below.
-                System.Diagnostics.Trace.TraceError("Failed to create scale", ex);
+                System.Diagnostics.Trace.TraceError("Failed to create scale: {0}", ex);
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 
 using Valvobex.Cronos.IR.Formats;
+using Valvobex.Cronos.Isotherms;
 
 namespace Valvobex.Cronos.Filter
 {

@@ -319,7 +319,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
                     GrabContinous_Start();
 
                 // The stored value is a frame-rate index, not a rate; Control_SetFrameRate maps it
-                // back to a native rate and restarts the stream.
+                // back to a native rate and restarts the stream when grabbing.
                 Control_SetFrameRate(framerate);
             }
         }
@@ -861,23 +861,24 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
         /// <seealso cref="IIRControl.SetFramerate"/>
         protected virtual void Control_SetFrameRate(int frameRate)
         {
-            // frameRate is an exposed index from 0 to size-1, not a rate.
-            if (frameRate >= system.get_format_rates_size(mGTL) || frameRate < 0)
-                throw new ArgumentOutOfRangeException("SetFrameRate");
-
-            // Maps the exposed index back to native order: with 4 rates, index 1 becomes native 2.
-            frameRate = (int)system.get_format_rates_size(mGTL) - frameRate - 1;
-
             lock (mLock)
             {
                 if (Device_IsConnected() == false) throw new InvalidOperationException("Not connected");
 
-                // The stream is stopped for the change and started again afterwards.
+                // frameRate is an exposed index from 0 to size-1, not a rate.
+                if (frameRate >= system.get_format_rates_size(mGTL) || frameRate < 0)
+                    throw new ArgumentOutOfRangeException("SetFrameRate");
+
+                // Maps the exposed index back to native order: with 4 rates, index 1 becomes native 2.
+                frameRate = (int)system.get_format_rates_size(mGTL) - frameRate - 1;
+
+                // The stream is stopped for the change and started again afterwards if grabbing.
                 GTL_Interop.StopStream(mGTL);
 
                 GTL_Interop.SetFrameRate(mGTL, system.get_format_rates_value(mGTL, (uint)frameRate));
 
-                GTL_Interop.StartStream(mGTL);
+                if (mIsGrabbing)
+                    GTL_Interop.StartStream(mGTL);
                 
             }
         }
@@ -1099,10 +1100,18 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             }
             
         }
-        private void allocateImageHandler()
+        private unsafe void allocateImageHandler()
         {
             try
             {
+                // The frame handler is installed once per connection; releaseHandler removes it.
+                if (mNewImageHandler == null)
+                {
+                    mNewImageHandler = new NativeHandlerNewImage(NewImage);
+                    mNewImageDelegateHandle = GCHandle.Alloc(mNewImageHandler);
+                    GTL_Interop.SetNewImageHandler(mGTL, Marshal.GetFunctionPointerForDelegate(mNewImageHandler));
+                }
+
                 // if recording allocate recording instance
                 if (mRecorder != null)
                 {
