@@ -6,6 +6,7 @@ namespace Valvobex.Login
     public enum LoginThemes
     {
         Dark,
-        Light
+        Light,
+        SFO
     }
 }

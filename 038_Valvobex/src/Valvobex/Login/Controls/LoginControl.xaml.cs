@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using Valvobex.Atlas.Wpf.Common.Threading;
 using Valvobex.Login.Common;
 using Visibility = System.Windows.Visibility;
 
