@@ -1,7 +1,6 @@
 namespace Valvobex.Cronos.IR.Formats
 {
     using Valvobex.Cronos;
-    using Valvobex.Cronos.Helpers;
     using Valvobex.Cronos.Metadata;
     using Valvobex.IRSdk;
     using System;
@@ -137,7 +136,7 @@ namespace Valvobex.Cronos.IR.Formats
         {
             get
             {
-                return OutputUnit.OU_T1na;
+                return OutputUnit.Kelvin;
             }
             set
             {

@@ -1,6 +1,5 @@
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using Valvobex.IRSdk.IO;
 
 namespace Valvobex.Cronos.IR.Formats
 {

@@ -17,7 +17,6 @@ using System.Runtime.ExceptionServices;
 using IRImage = Valvobex.IRSdk.IImage;
 using IRSignal = Valvobex.IRSdk.ISignal;
 using Exif = Valvobex.IRSdk.IO.Exif.IExif;
-using Valvobex.Utilities.Linq;
 using System.Xml.XPath;
 using System.Xml.Linq;
 using System.Drawing.Imaging;
@@ -38,8 +37,6 @@ namespace Valvobex.Cronos.IR.Formats
          IExternalSensors2,
          IFusion,
          IAlarms,
-         IGasQuantificationInput,
-         IGasQuantificationResult,
          IGPS,
          IDeltas,
          IMarkers,
@@ -529,6 +526,10 @@ namespace Valvobex.Cronos.IR.Formats
             {
                 Resize(value);
             }
+            get
+            {
+                return _histogram == null ? 0 : _histogram.Length;
+            }
         }
         /// <summary>
         /// Runs at most once, because _disposed is set in the finally block even if releasing a
@@ -585,6 +586,10 @@ namespace Valvobex.Cronos.IR.Formats
         {
             set
             {
+            }
+            get
+            {
+                return IntPtr.Zero;
             }
         }
 
@@ -645,11 +650,13 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual  RotateFlipType? Rotate
         {
             get { return _measurements.Rotate; }
+            set { _measurements.Rotate = value; }
         }
 
         public virtual  MirrorMode Flip
         {
             get { return _measurements.Flip; }
+            set { _measurements.Flip = value; }
         }
 
         public virtual void IMeasurements_Update()
@@ -810,7 +817,7 @@ namespace Valvobex.Cronos.IR.Formats
                 {
                     _externalSensors = new Valvobex.Cronos.IR.Formats.ExternalSensors();
                 }
-                return _externalSensors.ExternalSensors;
+                return ((IExternalSensors)_externalSensors).ExternalSensors;
             }
         }
 
@@ -1172,12 +1179,12 @@ namespace Valvobex.Cronos.IR.Formats
                             if (outdoorAirTemperature < indoorAirTemperature)
                             {
                                 iso.Type = IsothermType.Above;
-                                iso.ContrastColor = Cronos.ContrastColor.Blue;
+                                iso.ContrastColor = ContrastColor.Blue;
                             }
                             else
                             {
                                 iso.Type = IsothermType.Below;
-                                iso.ContrastColor = Cronos.ContrastColor.Red;
+                                iso.ContrastColor = ContrastColor.Red;
                             }
                             insAlarm.Isotherm = iso;
                             found = true;
@@ -1191,12 +1198,12 @@ namespace Valvobex.Cronos.IR.Formats
                         if (outdoorAirTemperature < indoorAirTemperature)
                         {
                             isot.Type = IsothermType.Above;
-                            isot.ContrastColor = Cronos.ContrastColor.Blue;
+                            isot.ContrastColor = ContrastColor.Blue;
                         }
                         else
                         {
                             isot.Type = IsothermType.Below;
-                            isot.ContrastColor = Cronos.ContrastColor.Red;
+                            isot.ContrastColor = ContrastColor.Red;
                         }
                         // A new isotherm gets the next identifier after the current count. This
                         // assumes the existing identifiers run 1..count.
@@ -1269,12 +1276,12 @@ namespace Valvobex.Cronos.IR.Formats
                             if (insAlarm.OutdoorAirTemperature < insAlarm.IndoorAirTemperature)
                             {
                                 insAlarm.Isotherm.Type = IsothermType.Above;
-                                insAlarm.Isotherm.ContrastColor = Cronos.ContrastColor.Blue;
+                                insAlarm.Isotherm.ContrastColor = ContrastColor.Blue;
                             }
                             else
                             {
                                 insAlarm.Isotherm.Type = IsothermType.Below;
-                                insAlarm.Isotherm.ContrastColor = Cronos.ContrastColor.Red;
+                                insAlarm.Isotherm.ContrastColor = ContrastColor.Red;
                             }
                         }
                         double insulationLimit = insAlarm.InsulationLimit();
@@ -1382,7 +1389,7 @@ namespace Valvobex.Cronos.IR.Formats
                     {
                         Valvobex.Cronos.Isotherms.Isotherm isot = new Valvobex.Cronos.Isotherms.Isotherm();
                         isot.FillMode = IsothermFillMode.IrImage;
-                        isot.ContrastColor = Cronos.ContrastColor.Red;
+                        isot.ContrastColor = ContrastColor.Red;
                         isot.Type = IsothermType.Above;
                         isot.Identifier = _isotherms.IsothermCollection.Count + 1;
                         humAlarm.Isotherm = isot;
@@ -1928,15 +1935,15 @@ namespace Valvobex.Cronos.IR.Formats
         {
             double hh, ww;
             float fw = (float)width;
-            int iw = (int)Math.Round(fw * 0.5);
+            int iw = (int)System.Math.Round(fw * 0.5);
             float fh = (float)height;
-            int ih = (int)Math.Round(fh * 0.5);
+            int ih = (int)System.Math.Round(fh * 0.5);
             ww = (double)fw / (double)zoomFactor;
 
-            int nw2 = iw - (int)Math.Round(ww * 0.5) + panX;
+            int nw2 = iw - (int)System.Math.Round(ww * 0.5) + panX;
             hh = (double)fh / (double)zoomFactor;
 
-            int nh = ih - (int)Math.Round(hh * 0.5) + panY;
+            int nh = ih - (int)System.Math.Round(hh * 0.5) + panY;
 
             Rectangle rect = new Rectangle(nw2, nh, (int)ww, (int)hh);
             return rect;
@@ -1968,7 +1975,7 @@ namespace Valvobex.Cronos.IR.Formats
             for (int i = 0; i < this.ExternalSensors.Count; i++)
             {
                 IExternalSensor extRef = this.ExternalSensors[i];
-                ExternalSensorValue metadataValue = extRef.Value;
+                ExternalSensorValue metadataValue = (ExternalSensorValue)extRef.Value;
                 // The unit must be set before the label resource id and value are read, so both
                 // follow the frame's output unit.
                 if (metadataValue != null)
@@ -2171,21 +2178,11 @@ namespace Valvobex.Cronos.IR.Formats
             item.unitPrefix = "";
 
         
-            // Quantities listed in the first group are auto-prefixed, and their unit string gets
-            // the chosen prefix in front of it. The other cases format the raw value with no
-            // prefix.
+            // Dimensionless quantities are auto-prefixed, and their unit string gets the chosen
+            // prefix in front of it. The other cases format the raw value with no prefix.
             switch (currentSensor.Value.Quantity)
             {
-                case ExternalSensorValue.MeasuredQuantity.SealingAreaPressure:
-                case ExternalSensorValue.MeasuredQuantity.BarometricPressure:
-                case ExternalSensorValue.MeasuredQuantity.HydrogenCyanidFlow:
-                case ExternalSensorValue.MeasuredQuantity.HydrogenCyanidVolumeRatio:
-                case ExternalSensorValue.MeasuredQuantity.HydrogenSulfideFlow:
-                case ExternalSensorValue.MeasuredQuantity.HydrogenSulfideVolumeRatio:
-                case ExternalSensorValue.MeasuredQuantity.SulfurDioxideFlow:
-                case ExternalSensorValue.MeasuredQuantity.SulfurHexafluorideFlow:
-                case ExternalSensorValue.MeasuredQuantity.AmmoniaFlow:
-                case ExternalSensorValue.MeasuredQuantity.Dimensionless:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.PowerFactor:
                     // A missing value leaves the value text unset while the scale stays "1" and
                     // the prefix stays empty.
                     if (currentSensor.Value.Value == null)
@@ -2193,7 +2190,7 @@ namespace Valvobex.Cronos.IR.Formats
                     item = FormatValue((double)currentSensor.Value.Value, currentSensor.Value.Precision.ToString());
                     item.unit = item.unitPrefix + currentSensor.Value.Unit;
                     break;
-                case ExternalSensorValue.MeasuredQuantity.Temperature:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.Temperature:
 
                     // A differential temperature is a span, not an absolute reading, so it is only
                     // scaled and never offset. For example, a 10 K difference becomes 18 in
@@ -2224,7 +2221,7 @@ namespace Valvobex.Cronos.IR.Formats
                     
                     break;
 
-                case ExternalSensorValue.MeasuredQuantity.HydrogenCyanidPressure:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.Pressure:
 
 
                     // Uses the same Fahrenheit-only pascal-to-bar scaling as PressureConversion,
@@ -2239,26 +2236,6 @@ namespace Valvobex.Cronos.IR.Formats
 
                     break;
 
-                // These qunatities need individual handling.
-
-                case ExternalSensorValue.MeasuredQuantity.HydrogenCyanidLineSpectrumPolar:
-                case ExternalSensorValue.MeasuredQuantity.HydrogenSulfideLineSpectrumPolar:
-                case ExternalSensorValue.MeasuredQuantity.SulfurDioxideLineSpectrumPolar:
-
-                    double fred = (double)currentSensor.Value.Value;
-                    item.value = fred.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
-                    item.unit = currentSensor.Value.Unit;
-                    break;
-
-                case ExternalSensorValue.MeasuredQuantity.Pulse:
-
-                    double temp1 = 1000;
-                    if (this.OutputUnit == OutputUnit.Fahrenheit)
-                        temp1 = 7000;
-                    double fhdfx = (double)currentSensor.Value.Value * temp1;
-                    item.value = fhdfx.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
-                    item.unit = currentSensor.Value.Unit;
-                    break;
                 default:
                     double temp4 = (double)currentSensor.Value.Value;
                     item.value = temp4.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
@@ -2283,15 +2260,15 @@ namespace Valvobex.Cronos.IR.Formats
 
             if (rot > 0)
             {
-                cos1 = (float)Math.Cos(rot);
-                sin1 = (float)Math.Sin(rot);
+                cos1 = (float)System.Math.Cos(rot);
+                sin1 = (float)System.Math.Sin(rot);
                 xr = cos1 * x - sin1 * y;
                 yr = sin1 * x + cos1 * y;
             }
             else
             {
-                cos1 = (float)Math.Cos(rot);
-                sin1 = (float)Math.Sin(rot);
+                cos1 = (float)System.Math.Cos(rot);
+                sin1 = (float)System.Math.Sin(rot);
                 xr = sin1 * y + cos1 * x;
                 yr = cos1 * y - sin1 * x;
             }
@@ -2330,11 +2307,11 @@ namespace Valvobex.Cronos.IR.Formats
 
         #region IZoomSettings Members
 
-        public virtual  int PanX
+        public virtual  double PanX
         {
             set 
             {
-                _panx = value;
+                _panx = (int)value;
             }
             get 
             {
@@ -2344,11 +2321,11 @@ namespace Valvobex.Cronos.IR.Formats
         }
 
        
-        public virtual int PanY
+        public virtual double PanY
         {
             set
             {
-                _pany = value;
+                _pany = (int)value;
             }
             get
             {

@@ -1,24 +1,24 @@
 namespace Valvobex.Cronos.IR.Formats
 {
     using Valvobex.Cronos;
-    using Valvobex.Cronos.Helpers;
     using Valvobex.Cronos.Measurements;
+    using Valvobex.IRSdk;
     using System;
     using System.Drawing;
     using System.Drawing.Imaging;
 
-    public class FromImage
+    public partial class FromImage
     {
         public FromImage() { }
 
         /// <summary>
         /// Classifies a palette colour by which RGB channels are non-zero, ignoring their
         /// magnitude. For example (200,0,0) gives Red and (10,10,0) gives Yellow. Black, white,
-        /// greys and any mix of all three channels give Unknown.
+        /// greys give Gray; any other mix of all three channels gives Red, the default.
         /// </summary>
         private static ContrastColor GetContrastColorFromPalette(System.Drawing.Color color)
         {
-            ContrastColor red = ContrastColor.Unknown;
+            ContrastColor red = ContrastColor.Red;
           
             if ((color.R != 0) && (color.G == 0) && (color.B == 0))
             {
@@ -46,7 +46,7 @@ namespace Valvobex.Cronos.IR.Formats
             }
             else if (color.R == color.G)
             {
-                red = ((color.G == color.B) ? ContrastColor.Unknown : red);
+                red = ((color.G == color.B) ? ContrastColor.Gray : red);
             }
 
             return red;

@@ -76,8 +76,8 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         public virtual void Detach()
         {
-            FusionMode mode = FusionMode.FusionModeBlending;
-            FusionLevelSpanMode levelSpanMode = FusionLevelSpanMode.FusionLevelSpanAuto;
+            FusionMode mode = FusionMode.None;
+            FusionLevelSpanMode levelSpanMode = FusionLevelSpanMode.None;
             double thresholdMax = 0;
             double thresholdMin = 0;
             bool useBlending = false;

@@ -125,7 +125,7 @@ namespace Valvobex.Cronos.IR.Formats
 		}
 
 		/// <summary>
-		/// Index of each GPS tag. The numbering skips from 8 to 17.
+		/// EXIF id of each GPS tag. The numbering skips from 8 to 11 and 18.
 		/// </summary>
 		private static int GpsVer = 0;
 		private static int GpsLatitudeRef = 1;
@@ -136,7 +136,7 @@ namespace Valvobex.Cronos.IR.Formats
 		private static int GpsAltitude = 6;
 		private static int GpsGpsTime = 7;
 		private static int GpsGpsSatellites = 8;
-		private static int GpsGpsDop = 17;
+		private static int GpsGpsDop = 11;
 		private static int GpsMapDatum = 18;
 
 		private unsafe IIO* _iio;

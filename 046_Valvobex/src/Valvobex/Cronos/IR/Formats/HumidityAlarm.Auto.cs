@@ -23,7 +23,7 @@ namespace Valvobex.Cronos.IR.Formats
             _relativeHumidityAlarmLevel = (0.0);
             _atmosphericTemperature = (0.0);
             _relativeAirHumidity = (0.0);
-            _alarmCondition = AlarmCondition.AlarmConditionWithinRange;
+            _alarmCondition = AlarmCondition.Match;
             _isotherm = null;
             _measurementRectangle = null;
             _isoCoverageThreshold = (0.0);
@@ -134,7 +134,7 @@ namespace Valvobex.Cronos.IR.Formats
             // calculate relative humidity alarm temperature using
             // the Magnus formula
             double dPartialPressure = (relHum * 0.611) * 100.0 / (iRelativeHumidityAlarmValue * 0.611);
-            double dTempTemp = (17.27 / (Math.Log(Math.Pow(Math.E, ((iAtmosphericTemp * 17.27) / (iAtmosphericTemp + 237.3))) * dPartialPressure))) - 1;
+            double dTempTemp = (17.27 / (System.Math.Log(System.Math.Pow(System.Math.E, ((iAtmosphericTemp * 17.27) / (iAtmosphericTemp + 237.3))) * dPartialPressure))) - 1;
             return CelsiusToKelvin(237.3 / dTempTemp);
         }
 

@@ -32,7 +32,7 @@ namespace Valvobex.Cronos.IR.Formats
                         ._externalPix
                         .PixelFormat;
                 }
-                return PixelFormat.PixelFormatA8R8G8B8;
+                return PixelFormat.Format32bppArgb;
             }
         }
 

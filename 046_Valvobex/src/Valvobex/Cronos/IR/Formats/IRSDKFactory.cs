@@ -4,7 +4,6 @@ using System.Text;
 using System.Resources;
 using System.Reflection;
 using System.IO;
-using Valvobex.IRSdk.IO;
 using FileStreamPtr = System.IntPtr;
 using Size = System.UInt64;
 using System.Xml.Linq;
@@ -17,38 +16,13 @@ namespace Valvobex.Cronos.IR.Formats
     public partial class IRSDKFactory : IDisposable
     {
         protected bool _disposed;
-        protected unsafe IRImageIOFactoryPtr2 *_IOfactory;
-        protected unsafe IIO* _iio;
         protected string _pluginID;
         protected string[] _ID;
         protected string[] _singleFrameExtensions;
         protected string[] _multiFrameExtensions;
-        public unsafe IRSDKFactory([MarshalAs(UnmanagedType.U1)] bool noDynamicLoadOfIdentifiers)
+        public IRSDKFactory([MarshalAs(UnmanagedType.U1)] bool noDynamicLoadOfIdentifiers)
         {
             _disposed = false;
-            IRImageIOFactoryPtr2 * _Factory;
-            IRImageIOFactoryPtr2* _IOfactoryL;
-            bool constructed = false;
-            // Allocates 16 bytes of native memory before construction. If construction throws, the
-            // finally block frees the block so it does not leak.
-            _IOfactoryL = (IRImageIOFactoryPtr2*)Module1.@new(16ul);
-            try
-            {
-                // A failed allocation leaves the factory pointer null instead of constructing into
-                // a null block.
-                _Factory = _IOfactoryL == null ? null : Module1.aft(_IOfactoryL);
-                constructed = true;
-                _IOfactory = _Factory;
-            }
-            finally
-            {
-                if (!constructed)
-                {
-                    Module1.delete(_IOfactoryL, 16ul);
-                }
-            }
-            // Requires the factory built above, so this must stay after the try/finally.
-            _iio = Module1.afs(_IOfactory);
             // The order of these '|'-separated entries sets the _ID indexes that Create(string)
             // compares against. Inserting or reordering one shifts every index below it, e.g.
             // _ID[11] is JPEGFFF_FUSION only because it is the twelfth entry.
@@ -73,27 +47,9 @@ namespace Valvobex.Cronos.IR.Formats
             GC.KeepAlive(this);
         }
 
-        public unsafe IRSDKFactory()
+        public IRSDKFactory()
         {
             _disposed = false;
-            IRImageIOFactoryPtr2 * _Factory;
-            IRImageIOFactoryPtr2* _IOfactoryL;
-            bool constructed = false;
-            _IOfactoryL = (IRImageIOFactoryPtr2*)Module1.@new(16ul);
-            try
-            {
-                _Factory = _IOfactoryL == null ? null : Module1.aft(_IOfactoryL);
-                constructed = true;
-                _IOfactory = _Factory;
-            }
-            finally
-            {
-                if (!constructed)
-                {
-                    Module1.delete(_IOfactoryL, 16ul);
-                }
-            }
-            _iio = Module1.afs(_IOfactory);
             // The identifiers come from resources here. If loading fails, the error is traced and
             // _ID stays null, so Create(string) then traces an exception and returns null.
             InitIDs();
@@ -136,7 +92,7 @@ namespace Valvobex.Cronos.IR.Formats
             }
             catch (Exception e)
             {
-                System.Diagnostics.Trace.TraceError("Exception while creating format", e);
+                System.Diagnostics.Trace.TraceError("Exception while creating format: {0}", e);
             }
             return null;
         }
@@ -215,7 +171,7 @@ namespace Valvobex.Cronos.IR.Formats
             }
             catch (Exception e)
             {
-                Trace.TraceError("Exception while creating format", e);
+                Trace.TraceError("Exception while creating format: {0}", e);
             }
             finally
             { }
@@ -266,7 +222,7 @@ namespace Valvobex.Cronos.IR.Formats
             }
             catch (Exception e)
             {
-                Trace.TraceError("Exception while initializing plugin ID's", e);
+                Trace.TraceError("Exception while initializing plugin ID's: {0}", e);
             }
         }
 

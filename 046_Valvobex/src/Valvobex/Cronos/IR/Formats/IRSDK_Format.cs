@@ -13,9 +13,7 @@ namespace Valvobex.Cronos.IR.Formats
 
 	using Valvobex.Utilities;
 	using Valvobex.IRSdk;
-	using Valvobex.ColorManagementCommon;
 
-	using Valvobex.Cronos.FormatPlugin;
 	using Valvobex.Cronos.Isotherms;
 	using Valvobex.Cronos.SegmentationTools;
 
@@ -147,13 +145,13 @@ namespace Valvobex.Cronos.IR.Formats
 		private Valvobex.Cronos.SegmentationTools.SegmentationTools _segmentationTools = null;
 
 		/// <summary>Temporary cache for fusion.</summary>
-		private Valvobex.Cronos.Common.Fusion _fusion = null;
+		private Fusion _fusion = null;
 
 		/// <summary>Temporary cache for gps.</summary>
-		private Valvobex.Cronos.Common.GPSInfo _gpsInfo = null;
+		private GPSInfo _gpsInfo = null;
 
 		/// <summary>Temporary cache for delta collection.</summary>
-		private Valvobex.Cronos.Common.DeltaTCollection _deltas = null;
+		private DeltaTCollection _deltas = null;
 
 		/// <summary>Temporary cache for line markers.</summary>
 		private List<ILineMarker> _lineMarkers = null;
@@ -427,7 +425,7 @@ namespace Valvobex.Cronos.IR.Formats
 		public virtual void Extract(Marks[] markers, int skipCount, PresetSettings preset, Stream destination, Action<Progress> progress, Rectangle cropRect)
 		{
 			// The crop rectangle is not passed on; both overloads extract the full frame.
-			InternalExtract(markers, skipCount, preset, destination, progress, null);
+			InternalExtract(markers, skipCount, preset, destination, progress, Rectangle.Empty);
 		}//Extract
 
 		/// <summary>
@@ -440,7 +438,7 @@ namespace Valvobex.Cronos.IR.Formats
 		/// <param name="progress">A progress handle</param>
 		public virtual void Extract(Marks[] markers, int skipCount, PresetSettings preset, Stream destination, Action<Progress> progress)
 		{
-			InternalExtract(markers, skipCount, preset, destination, progress, null);
+			InternalExtract(markers, skipCount, preset, destination, progress, Rectangle.Empty);
 		}//Extract
 
 		/// <summary>

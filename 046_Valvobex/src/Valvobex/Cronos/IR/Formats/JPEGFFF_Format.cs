@@ -7,19 +7,15 @@ using System.Xml.Linq;
 using System.Runtime.InteropServices;
 using Valvobex.Cronos.Isotherms;
 using Valvobex.Cronos.IR;
-using Valvobex.Cronos.Properties;
 using Valvobex.Utilities;
 using Valvobex.IRSdk;
-using Valvobex.IRSdk.Types;
 using Valvobex.IRSdk.IO;
 using Valvobex.IRSdk.IO.Exif;
 using Valvobex.Cronos;
 using Valvobex.Cronos.Common;
-using Valvobex.Utilities.Common;
 
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
-using Valvobex.Cronos.Common.Panorama;
 
 
 

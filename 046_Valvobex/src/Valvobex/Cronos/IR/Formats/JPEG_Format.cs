@@ -4,12 +4,9 @@ using System.Drawing;
 using System.Xml.Linq;
 using System.Runtime.InteropServices;
 using Valvobex.Cronos.IR;
-using Valvobex.Cronos.Properties;
 using Valvobex.IRSdk;
-using Valvobex.IRSdk.Types;
 using Valvobex.IRSdk.IO;
 using Valvobex.IRSdk.IO.Exif;
-using Valvobex.Utilities.Pixel;
 
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;

@@ -14,9 +14,7 @@ namespace Valvobex.Cronos.IR.Formats
 
 	using Valvobex.Utilities;
 	using Valvobex.IRSdk;
-	using Valvobex.ColorManagementCommon;
 
-	using Valvobex.Cronos.FormatPlugin;
 
 	using Valvobex.Cronos.Common;
 
@@ -494,6 +492,12 @@ namespace Valvobex.Cronos.IR.Formats
 						{
 							_offscreenBitmap.Dispose();
 							_offscreenBitmap = null;
+						}//if
+
+						if (_pixels != IntPtr.Zero)
+						{
+							Marshal.FreeHGlobal(_pixels);
+							_pixels = IntPtr.Zero;
 						}//if
 
 						if (_gpsInfo != null)

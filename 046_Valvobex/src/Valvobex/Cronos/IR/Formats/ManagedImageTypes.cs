@@ -55,6 +55,20 @@ namespace Valvobex.Cronos.IR.Formats
             return null;
         }
 
+        /// <summary>
+        /// The name 016 calls for the formatted file data.
+        /// </summary>
+        public byte[] GetValvobexFileFormat()
+        {
+            return GetFormattedFff();
+        }
+
+        protected void Clear(bool disposing)
+        {
+            _disposed = true;
+            format_ = null;
+        }
+
         public unsafe float GetRotation()
         {
             if (fff_ == null)

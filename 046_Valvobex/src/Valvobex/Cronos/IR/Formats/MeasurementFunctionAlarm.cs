@@ -14,12 +14,12 @@ namespace Valvobex.Cronos.IR.Formats
         private double _thresholdTemp;
 
         /// <summary>
-        /// Defaults are a filtered temperature-exceeded condition on the shape's maximum, a 0.0
+        /// Defaults are a temperature-above condition on the shape's maximum, a 0.0
         /// threshold, and no isotherm or shape attached.
         /// </summary>
         public MeasurementFunctionAlarm()
         {
-            this._alarmCondition = AlarmCondition.TemperatureExceededokFiltered;
+            this._alarmCondition = AlarmCondition.Above;
             this._isotherm = null;
             this._measurementShape = null;
             this._measurementShapeResultType = MeasurementShapeResultType.Maximum;

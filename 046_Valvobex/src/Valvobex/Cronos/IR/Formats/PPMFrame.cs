@@ -1,6 +1,5 @@
 namespace Valvobex.Cronos.IR.Formats
 {
-    using ILLib.ImageLib;
     using System;
     using System.Drawing;
     using System.Drawing.Imaging;

@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 
 using Valvobex.Cronos.IR;
-using Valvobex.IRSdk.Types;
 using Valvobex.IRSdk.IO;
 
 namespace Valvobex.Cronos.IR.Formats

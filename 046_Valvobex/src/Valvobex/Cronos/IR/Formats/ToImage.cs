@@ -4,7 +4,7 @@ using Valvobex.IRSdk;
 
 namespace Valvobex.Cronos.IR.Formats
 {
-    public class ToImage
+    public partial class ToImage
     {
         public ToImage()
         {

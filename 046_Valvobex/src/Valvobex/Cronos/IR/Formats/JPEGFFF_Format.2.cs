@@ -1,0 +1,55 @@
+using System;
+using System.Drawing;
+using System.IO;
+
+namespace Valvobex.Cronos.IR.Formats
+{
+    public partial class JPEGFFF_Format
+    {
+        public virtual void Clear() { throw ImagingEngine.NotAvailable("Clear"); }
+        public virtual byte[] Fetch(short @identifier) { throw ImagingEngine.NotAvailable("Fetch"); }
+        public virtual void Store(byte[] @appData, short @identifier) { throw ImagingEngine.NotAvailable("Store"); }
+        public virtual void Extract(Marks[] @markers, int @skipCount, PresetSettings @preset, Stream @destination, System.Action<Progress> @progress) { throw ImagingEngine.NotAvailable("Extract"); }
+        public virtual void Extract(Marks[] @markers, int @skipCount, PresetSettings @preset, Stream @destination, System.Action<Progress> @progress, Rectangle @cropRect) { throw ImagingEngine.NotAvailable("Extract"); }
+        public virtual void Load(System.IntPtr @buffer, int @length) { throw ImagingEngine.NotAvailable("Load"); }
+        public virtual void LoadMetaData(IFrame @frame) { throw ImagingEngine.NotAvailable("LoadMetaData"); }
+        public virtual global::System.Xml.Linq.XElement MetaData() { throw ImagingEngine.NotAvailable("MetaData"); }
+        public virtual void Save(Stream @stream) { throw ImagingEngine.NotAvailable("Save"); }
+        public virtual void Save(Stream @stream, Bitmap @thumbNail) { throw ImagingEngine.NotAvailable("Save"); }
+        public virtual byte[] GetData() { throw ImagingEngine.NotAvailable("GetData"); }
+
+        public JPEGFFF_Format(string id)
+        {
+            _ID = id;
+            _sync = new ImageSync();
+            _commonFrameParameters = new CommonFrameSettings();
+        }
+
+        protected void Clear(bool disposing)
+        {
+            _frame = null;
+        }
+
+        /// <summary>
+        /// Joins the FFF payload of the JPEG's APPn segments (009's JpgUtility) and decodes it
+        /// into the frame. False when the JPEG carries no FFF payload.
+        /// </summary>
+        private unsafe bool ExtractAndLoadIRDataFromJpeg(byte[] data, int length)
+        {
+            Stream fff = ImgProc.Helpers.JpgUtility.ExtractFff(new MemoryStream(data, 0, length, false));
+            if (fff == null)
+                return false;
+            Valvobex.IRSdk.IImage* image = Valvobex.IRSdk.IImage.Read(fff);
+            Valvobex.IRSdk.IImage.Free(_image);
+            _image = image;
+            _frame = new Frame(_image, _commonFrameParameters, _sync, 0, 0L);
+            return true;
+        }
+
+        private bool ExtractAndLoadIRDataFromJpeg(string fileName)
+        {
+            byte[] data = File.ReadAllBytes(fileName);
+            return ExtractAndLoadIRDataFromJpeg(data, data.Length);
+        }
+    }
+}

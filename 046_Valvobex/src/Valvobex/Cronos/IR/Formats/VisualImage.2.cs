@@ -1,0 +1,18 @@
+using System;
+using System.Drawing;
+using System.IO;
+
+namespace Valvobex.Cronos.IR.Formats
+{
+    public partial class VisualImage
+    {
+        public virtual int Height { get { throw ImagingEngine.NotAvailable("Height"); } }
+        public virtual System.IntPtr PixelData { get { throw ImagingEngine.NotAvailable("PixelData"); } }
+        public virtual PixelFormat PixelFormat { get { throw ImagingEngine.NotAvailable("PixelFormat"); } }
+        public virtual uint PixelMask { get { throw ImagingEngine.NotAvailable("PixelMask"); } }
+        public virtual void SetSize(int @width, int @height) { throw ImagingEngine.NotAvailable("SetSize"); }
+        public virtual int Stride { get { throw ImagingEngine.NotAvailable("Stride"); } }
+        public virtual int Width { get { throw ImagingEngine.NotAvailable("Width"); } }
+        public virtual void CopyTo(IPixels @dstPixels) { throw ImagingEngine.NotAvailable("CopyTo"); }
+    }
+}

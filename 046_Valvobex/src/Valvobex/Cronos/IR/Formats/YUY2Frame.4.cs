@@ -1,0 +1,42 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Valvobex.Cronos.IR.Formats
+{
+    public partial class YUY2Frame
+    {
+        private ImageSync _sync;
+        private IPixels _externalPixels;
+        private int _width;
+        private int _height;
+        private int _stride;
+        private long _pixels;
+        private short _timeZoneBias;
+        private uint _imageTime;
+        private uint _imageMilliSec;
+
+        /// <summary>
+        /// Sizes the frame's own 32-bit buffer; an unchanged size keeps the buffer.
+        /// </summary>
+        private void Allocate(int width, int height)
+        {
+            if (_pixels != 0L && width == _width && height == _height)
+                return;
+            Cleanup();
+            _width = width;
+            _height = height;
+            _stride = width * 4;
+            _pixels = Marshal.AllocHGlobal(_stride * height).ToInt64();
+            GC.AddMemoryPressure((long)(_stride * _height));
+        }
+
+        /// <summary>
+        /// A frame from a single native YUY2 buffer would need its size and time stamp in front of
+        /// the pixels; that layout is written nowhere, so such a buffer is refused.
+        /// </summary>
+        private unsafe void Load(byte* pData)
+        {
+            throw ImagingEngine.NotAvailable("YUY2Frame.Load");
+        }
+    }
+}
