@@ -12,6 +12,9 @@ namespace Valvobex.Atlas.Image
         /// <summary>
         /// Distances are measured in feet.
         /// </summary>
-        Feet
+        Feet,
+
+        // Name used by other parts.
+        Meters = Meter
     }
 }

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.IO;
 using Valvobex.Cronos.IR;
 using Valvobex.Cronos.IR.Formats;
-using Valvobex.Cronos.Filter.Panorama;
 using Valvobex.Atlas.Image.Interfaces;
 using Valvobex.Atlas.Image.Helpers;
 using System.Threading;
@@ -200,7 +199,7 @@ namespace Valvobex.Atlas.Image
         {
             try
             {
-                LoadParameters loadParameters1 = loadParams;
+                LoadParameters loadParameters1 = (LoadParameters)loadParams;
                 _dirty = true;
                 // The format's load parameters are swapped only for this call and restored after
                 // the subclass hook. On an exception they are not restored.
@@ -717,6 +716,22 @@ namespace Valvobex.Atlas.Image
                     gpsInformation.Satellites = gps.Satellites;
                     gpsInformation.MapDatum = gps.MapDatum;
                     return gpsInformation;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Holds the compass reading (<c>null</c> if not available).
+        /// </summary>
+        public CompassInfo CompassInformation
+        {
+            get
+            {
+                int deg, roll, pitch;
+                if (IrsdkWrapper.Frame is ICompassInfo compass && compass.GetCompassInformation(out deg, out roll, out pitch))
+                {
+                    return new CompassInfo(deg, roll, pitch);
                 }
                 return null;
             }

@@ -308,43 +308,41 @@ namespace Valvobex.Atlas.Image
             ImgProc.ThermalImageType imgType = ImgProc.ValvobexFileFormat.ImageIdentifier.GetImageType(myStream);
             switch (imgType)
             {
-                case ImgProc.ThermalImageType.FLIRFFF:
+                case ImgProc.ThermalImageType.Fff:
                     iformat = _irsdkFactory.Create(IrImageType.Fff);
                     break;
-                case ImgProc.ThermalImageType.FLIRSEQ:
-                case ImgProc.ThermalImageType.FLIRCSQ:
+                case ImgProc.ThermalImageType.Seq:
+                case ImgProc.ThermalImageType.Csq:
                     iformat = _irsdkFactory.Create(IrImageType.Fsq);
                     break;
-                case ImgProc.ThermalImageType.FLIRJPG:
-                case ImgProc.ThermalImageType.FLIRRJPG:
-                case ImgProc.ThermalImageType.FLIRMSXJPG:
+                case ImgProc.ThermalImageType.Jpg:
                     iformat = _irsdkFactory.Create(IrImageType.Jpg);
                     break;
-                case ImgProc.ThermalImageType.FLIRATS:
+                case ImgProc.ThermalImageType.JpgFff:
+                case ImgProc.ThermalImageType.MsxJpg:
+                    iformat = _irsdkFactory.Create(IrImageType.JpgFff);
+                    break;
+                case ImgProc.ThermalImageType.Ats:
                     // ATS and the format's own Open get the original stream, not the copy.
                     iformat = _atsFactory.Create(stream);
                     break;
-                case ImgProc.ThermalImageType.FLIRPTW:
+                case ImgProc.ThermalImageType.Ptw:
                     iformat = _irsdkFactory.Create(IrImageType.Ptw);
                     break;
-                case ImgProc.ThermalImageType.FLIRFPF:
+                case ImgProc.ThermalImageType.Fpf:
                     iformat = _irsdkFactory.Create(IrImageType.Fpf);
                     break;
-                case ImgProc.ThermalImageType.FLIRSTREAM:
+                case ImgProc.ThermalImageType.Stream:
                     iformat = _irsdkFactory.Create(IrImageType.Seq);
                     break;
-                case ImgProc.ThermalImageType.FLIRSFMOV:
+                case ImgProc.ThermalImageType.Sfmov:
                     iformat = _irsdkFactory.Create(IrImageType.Sfmov);
                     break;
-                case ImgProc.ThermalImageType.FLIRIMG:
+                case ImgProc.ThermalImageType.Img:
                     iformat = _irsdkFactory.Create(IrImageType.Img);
                     break;
-                case ImgProc.ThermalImageType.FLIRGATE:
-                    using (var formatPlugin = new FCFPlugin.FormatPlugin())
-                    {
-                        iformat = formatPlugin.Create(myStream);
-
-                    }
+                case ImgProc.ThermalImageType.Fcf:
+                    // The FCF container plugin is not built (its IO library is not in the repo).
                     break;
             }
 

@@ -35,7 +35,7 @@ namespace Valvobex.Atlas.Image
 
         public Valvobex.Cronos.IR.Formats.PixelFormat PixelFormat
         {
-            get { return ImagePixels.PixelFormat; }
+            get { return (Cronos.IR.Formats.PixelFormat)ImagePixels.PixelFormat; }
         }
 
         public uint PixelMask

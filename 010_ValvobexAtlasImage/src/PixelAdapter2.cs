@@ -22,7 +22,7 @@ namespace Valvobex.Atlas.Image
 
         public IntPtr PixelData => ImagePixels.PixelData;
 
-        public Interfaces.ImagePixelFormat PixelFormat => ImagePixels.PixelFormat;
+        public Interfaces.ImagePixelFormat PixelFormat => (Interfaces.ImagePixelFormat)ImagePixels.PixelFormat;
 
         /// <summary>
         /// Every bit of a pixel is reported as significant.

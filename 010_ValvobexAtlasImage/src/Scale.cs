@@ -304,7 +304,7 @@ namespace Valvobex.Atlas.Image
                         if (_irsdk.Frame is IPalette)
                         {
                             var palette = _irsdk.Frame as IPalette;
-                            bitmap = new Bitmap(1, palette.PaletteColors.Count, PixelFormat.Format32bppArgb);
+                            bitmap = new Bitmap(1, palette.PaletteColors.Count, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
                             for (int i = 0; i < palette.PaletteColors.Count; i++)
                             {
                                 var color = System.Drawing.Color.FromArgb(

@@ -18,12 +18,9 @@ using Valvobex.Atlas.Image.Isotherms;
 using Valvobex.Atlas.Image.Measurements;
 using Valvobex.Atlas.Image.Palettes;
 using Valvobex.Atlas.Image.SegmentationTools;
-using Valvobex.Atlas.Image.Util;
-using Valvobex.Cronos.Common.Utilities;
 using Valvobex.Cronos.Filter;
 using Valvobex.Cronos.Filter.Adapter;
 using Valvobex.Cronos.IR;
-using Valvobex.Cronos.IR.Data.MeasurementData;
 using Valvobex.Cronos.IR.Formats;
 using Valvobex.Cronos.IR.Math;
 using IFilter = Valvobex.Cronos.Filter.IFilter;
@@ -34,6 +31,12 @@ using Pipeline = Valvobex.Cronos.Filter.Pipeline;
 using IPixels = Valvobex.Cronos.IR.Formats.IPixels;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
 using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
+using IColorizationFilter = Valvobex.Cronos.Filter.IColorizationFilter;
+using TemperatureLinearColorizationFilter = Valvobex.Cronos.Filter.TemperatureLinearColorizationFilter;
+using HistogramEqualizationColorizationFilter = Valvobex.Cronos.Filter.HistogramEqualizationColorizationFilter;
+using SignalLinearColorizationFilter = Valvobex.Cronos.Filter.SignalLinearColorizationFilter;
+using DDEColorizationFilter = Valvobex.Cronos.Filter.DDEColorizationFilter;
+using AgcColorizationFilter = Valvobex.Cronos.Filter.AgcColorizationFilter;
 
 #endregion
 
@@ -471,7 +474,7 @@ namespace Valvobex.Atlas.Image
         /// </summary>
         public ThermalValue GetValueAt(Point location)
         {
-            double value = IrsdkWrapper.RadioMetric.GetValue(GetRotatePosition(location));
+            var value = IrsdkWrapper.RadioMetric.GetValue(GetRotatePosition(location));
             return new ThermalValue(value);
         }
 
@@ -649,7 +652,7 @@ namespace Valvobex.Atlas.Image
                     result = EmissivityCalculator.CalculateEmissivityFromReferenceRadiation(
                             data2.ConvertIRValue(
                             data2.OutputUnit, radiationMeasured, OutputUnit.RadianceSignal),
-                            emissivityMeasured ?? data2.Emissivity, data2.ConvertIRValue(data2.OutputUnit, radiationKnown,
+                            emissivityMeasured ?? data.Emissivity, data2.ConvertIRValue(data2.OutputUnit, radiationKnown,
                             OutputUnit.RadianceSignal),
                             data2.ConvertIRValue(data2.OutputUnit, radiationReflected, OutputUnit.RadianceSignal));
                 }
@@ -1192,7 +1195,7 @@ namespace Valvobex.Atlas.Image
 
         #region members and properties
 
-        private void PaletteChanged(object sender, PaletteChangedEventArgs e)
+        private void PaletteChanged(object sender, Palettes.PaletteChangedEventArgs e)
         {
             ImageChangedEventArgs empty = ImageChangedEventArgs.Empty;
             OnChanged(empty);
@@ -1306,7 +1309,7 @@ namespace Valvobex.Atlas.Image
                 if (palette != null)
                 {
                     palette.Set(value.GetPalette());
-                    PaletteChanged(this, new PaletteChangedEventArgs());
+                    PaletteChanged(this, new Palettes.PaletteChangedEventArgs());
                 }
                 _palette?.RaiseChangedEvent();
             }
@@ -2183,7 +2186,7 @@ namespace Valvobex.Atlas.Image
         {
             // Every alarm's isotherm is taken out of the isotherm collection, so alarm isotherms
             // are not listed twice.
-            foreach (Alarm alarm in alarms)
+            foreach (Valvobex.Atlas.Image.Alarms.Alarm alarm in alarms)
             {
                 isotherms.RemoveAlarmIsotherm(alarm.Isotherm);
             }
@@ -2312,11 +2315,6 @@ namespace Valvobex.Atlas.Image
         internal IThermalImageExt GetThermalImageExt()
         {
             return thermalImageExt ?? (thermalImageExt = new ThermalImageExt(this));
-        }
-
-        internal Stream FormatImage(Stream image)
-        {
-            return ThermalImageExt.FormatImage(image);
         }
     }
 }

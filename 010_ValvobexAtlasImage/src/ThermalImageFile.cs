@@ -21,8 +21,7 @@ namespace Valvobex.Atlas.Image
     {
         /// <summary>
         /// Created once in each constructor; the Stream and path constructors chain through the
-        /// parameterless one, so this field is assigned twice there and the last player created is
-        /// the one kept.
+        /// parameterless one and replace its player, disposing it first.
         /// </summary>
         private readonly ThermalSequencePlayer _sequencePlayer;
         
@@ -122,6 +121,7 @@ namespace Valvobex.Atlas.Image
             Open(path);
             TemperatureUnit = DefaultTemperatureUnit;
             DistanceUnit = DefaultDistanceUnit;
+            _sequencePlayer.Dispose();
             _sequencePlayer = new ThermalSequencePlayer(this);
         }
 
@@ -140,6 +140,7 @@ namespace Valvobex.Atlas.Image
             Open(path, metaData);
             TemperatureUnit = DefaultTemperatureUnit;
             DistanceUnit = DefaultDistanceUnit;
+            _sequencePlayer.Dispose();
             _sequencePlayer = new ThermalSequencePlayer(this);
         }
 

@@ -5,13 +5,10 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using Valvobex.Atlas.Image.ImageProcessing;
 using Valvobex.Atlas.Image.Interfaces;
-using Valvobex.Atlas.Image.Ptw;
 using Valvobex.Cronos.Filter;
 using Valvobex.Cronos.Filter.Adapter;
 using Valvobex.Cronos.IR;
-using Valvobex.Cronos.IR.Annotation;
 using Valvobex.Cronos.IR.Formats;
-using Valvobex.Cronos.IR.Ptw;
 using PixelFormat = Valvobex.Cronos.IR.Formats.PixelFormat;
 using IPixels = Valvobex.Cronos.IR.Formats.IPixels;
 using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
@@ -31,7 +28,7 @@ namespace Valvobex.Atlas.Image
         /// The filters are run by Run in list order, overlay and then resize. Changing the order
         /// changes the result.
         /// </summary>
-        internal readonly List<IFilter> _filters;
+        internal readonly List<Valvobex.Cronos.Filter.IFilter> _filters;
 
         private readonly ResizeFilter _resizeFilter;
 
@@ -54,7 +51,7 @@ namespace Valvobex.Atlas.Image
         {
             Pipeline = new VisualImageFilterPipeline();
 
-            _filters = new List<IFilter>();
+            _filters = new List<Valvobex.Cronos.Filter.IFilter>();
 
             // Configure ImageOverlayColorizationFilter - only used for Diff. Images
             _imageOverlayFilter = new ImageOverlayColorizationFilter();

@@ -227,5 +227,16 @@ namespace Valvobex.Atlas.Image
         }
 
         #endregion
+
+        /// <summary>
+        /// Copies 32-bit ARGB rows from the source to the destination; each side has its own stride.
+        /// </summary>
+        internal unsafe void ConvertBitmapToPixels(IntPtr src, int srcStride, IntPtr dst, int dstStride, int width, int height)
+        {
+            for (int y = 0; y < height; y++)
+            {
+                Buffer.MemoryCopy((byte*)src + (long)y * srcStride, (byte*)dst + (long)y * dstStride, dstStride, width * 4);
+            }
+        }
     }
 }

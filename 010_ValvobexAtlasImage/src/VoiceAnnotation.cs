@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.IO;
 using System.Runtime.InteropServices;
-using Valvobex.Cronos.IR.Annotation;
 using VALVOBEX=Valvobex.Cronos.IR.Formats;
 
 namespace Valvobex.Atlas.Image

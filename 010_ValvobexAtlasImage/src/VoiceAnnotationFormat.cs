@@ -16,6 +16,8 @@ namespace Valvobex.Atlas.Image
 		/// <summary>
 		/// Stored as Wave file
 		/// </summary>
-		Wav
+		Wav,
+		// Name used by other parts.
+		Unknown = None
 	}
 }

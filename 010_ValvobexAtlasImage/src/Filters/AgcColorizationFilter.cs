@@ -33,7 +33,7 @@ namespace Valvobex.Atlas.Image.Filters
         /// <param name="colorDistribution">Color distribution type.</param>
         public AgcColorizationFilter(ColorDistribution colorDistribution)
         {
-            _filter = new Cronos.Filter.AgcColorizationFilter(colorDistribution);
+            _filter = new Cronos.Filter.AgcColorizationFilter((Cronos.IR.ColorDistribution)colorDistribution);
         }
 
         /// <summary>
@@ -44,10 +44,10 @@ namespace Valvobex.Atlas.Image.Filters
         /// </value>
         public ColorDistribution ColorDistribution
         {
-            get { return _filter.ColorDistribution; }
+            get { return (ColorDistribution)_filter.ColorDistribution; }
             // Takes effect on the wrapped filter immediately, including when that filter is
             // already in a pipeline.
-            set { _filter.ColorDistribution = value; }
+            set { _filter.ColorDistribution = (Cronos.IR.ColorDistribution)value; }
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Valvobex.Atlas.Image.Filters
         /// </value>
         public ImagePixelFormat PixelFormatIn
         {
-            get { return _filter.PixelFormatIn; }
+            get { return (ImagePixelFormat)_filter.PixelFormatIn; }
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Valvobex.Atlas.Image.Filters
         /// </value>
         public ImagePixelFormat PixelFormatOut
         {
-            get { return _filter.PixelFormatOut; }
+            get { return (ImagePixelFormat)_filter.PixelFormatOut; }
         }
 
         #endregion

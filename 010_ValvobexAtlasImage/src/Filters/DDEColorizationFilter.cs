@@ -105,7 +105,7 @@ namespace Valvobex.Atlas.Image.Filters
         /// </value>
         public ImagePixelFormat PixelFormatIn
         {
-            get { return _filter.PixelFormatIn; }
+            get { return (ImagePixelFormat)_filter.PixelFormatIn; }
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Valvobex.Atlas.Image.Filters
         /// </value>
         public ImagePixelFormat PixelFormatOut
         {
-            get { return _filter.PixelFormatOut; }
+            get { return (ImagePixelFormat)_filter.PixelFormatOut; }
         }
 
         #endregion

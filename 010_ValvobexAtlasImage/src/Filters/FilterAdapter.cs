@@ -8,43 +8,18 @@ namespace Valvobex.Atlas.Image.Filters
     internal static class FilterAdapter
     {
         /// <summary>
-        /// Returns null for any filter type not listed, including MathlabFilter, and for a null
-        /// argument.
+        /// Returns null for any filter type not listed, and for a null argument.
         /// </summary>
         public static Valvobex.Cronos.Filter.IFilter GetCoreFilter(IFilter filter)
         {           
             Valvobex.Cronos.Filter.IFilter parent = null;
             // Each test is by exact wrapper type, so a new wrapper needs its own branch here or it
             // yields null.
-            if (filter is Filters.ExpFilter)
-            {
-                parent = (filter as Filters.ExpFilter).GetFilter;
-            }
-            else if (filter is AverageFilter)
-            {
-                parent = (filter as AverageFilter).GetFilter;
-            }
-            else if (filter is SubtractionFilter)
-            {
-                parent = (filter as SubtractionFilter).GetFilter;
-            }
-            else if (filter is PixelBinning)
-            {
-                parent = (filter as PixelBinning).GetFilter;
-            }
-            else if (filter is HighSensitivityModeEnhanced)
-            {
-                parent = (filter as HighSensitivityModeEnhanced).GetFilter;
-            }
-            else if (filter is DDEColorizationFilter)
+            if (filter is DDEColorizationFilter)
             {
                 // Colorization wrappers expose GetFilter as a method, while the others expose it
                 // as a property, hence the mixed call forms.
                 parent = (filter as DDEColorizationFilter).GetFilter();
-            }
-            else if (filter is GasColorizationFilter)
-            {
-                parent = (filter as GasColorizationFilter).GetFilter();
             }
             else if (filter is HistogramEqualizationColorizationFilter)
             {
@@ -57,10 +32,6 @@ namespace Valvobex.Atlas.Image.Filters
             else if (filter is TemperatureLinearColorizationFilter)
             {
                 parent = (filter as TemperatureLinearColorizationFilter).GetFilter();
-            }
-            else if (filter is HighSensitivityModeFilter)
-            {
-                parent = (filter as HighSensitivityModeFilter).GetFilter;
             }
             
             return parent;

@@ -101,7 +101,7 @@ namespace Valvobex.Atlas.Image.Filters
         {
             get
             {
-                return _filter.PixelFormatIn;
+                return (ImagePixelFormat)_filter.PixelFormatIn;
             }
         }
 
@@ -109,7 +109,7 @@ namespace Valvobex.Atlas.Image.Filters
         {
             get
             {
-                return _filter.PixelFormatOut;
+                return (ImagePixelFormat)_filter.PixelFormatOut;
             }
         }
 

@@ -67,7 +67,7 @@ namespace Valvobex.Atlas.Image.Filters
         {
             get
             {
-                return _filter.PixelFormatIn;
+                return (ImagePixelFormat)_filter.PixelFormatIn;
             }
         }
 
@@ -75,7 +75,7 @@ namespace Valvobex.Atlas.Image.Filters
         {
             get
             {
-                return _filter.PixelFormatOut;
+                return (ImagePixelFormat)_filter.PixelFormatOut;
             }
         }
 

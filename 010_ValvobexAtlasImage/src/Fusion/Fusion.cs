@@ -11,14 +11,10 @@ using System.Xml.Linq;
 using Valvobex.Atlas.Image.Filters;
 using Valvobex.Atlas.Image.Interfaces;
 
-using Valvobex.Atlas.Image.SimpleXYR;
 
 using Valvobex.Cronos.Common;
-using Valvobex.Cronos.Common.Utilities;
 using Valvobex.Cronos.Filter;
 using Valvobex.Cronos.IR.Formats;
-using Valvobex.Cronos.Panorama;
-using Valvobex.Cronos.IR.PCMP.MSX;
 using Valvobex.Cronos.Filter.Adapter;
 
 using ColorMode = Valvobex.Cronos.IR.Formats.ColorMode;
@@ -30,7 +26,6 @@ using PixelFormat = Valvobex.Cronos.IR.Formats.PixelFormat;
 using Pipeline = Valvobex.Cronos.Filter.Pipeline;
 using Rectangle = System.Drawing.Rectangle;
 
-using Valvobex.Atlas.Image.Exceptions;
 #endregion
 
 namespace Valvobex.Atlas.Image.Fusion
@@ -180,11 +175,11 @@ namespace Valvobex.Atlas.Image.Fusion
                 try
                 {
                     IFrame frame = _irsdk.Frame;
-                    IPixels frame2 = frame;
+                    Valvobex.Cronos.IR.Formats.IPixels frame2 = frame;
                     if (frame2 != null)
                     {
                         var image = new Byte[frame2.Height,frame2.Width,3];
-                        IPixels pixelsOut;
+                        Valvobex.Cronos.IR.Formats.IPixels pixelsOut;
 
                         // The caller's extra filters are converted from Atlas filters to Cronos
                         // core filters before being added to the fusion pipeline on every render.
@@ -260,7 +255,7 @@ namespace Valvobex.Atlas.Image.Fusion
                 Bitmap image = null;
                 if (frame2 != null)
                 {
-                    IPixels pixelsOut;
+                    Valvobex.Cronos.IR.Formats.IPixels pixelsOut;
                     if (_imagePipeline != null && _imagePipeline.Count > 0)
                     {
                         List<IFilter> newpipeline = new List<IFilter>();
@@ -614,7 +609,7 @@ namespace Valvobex.Atlas.Image.Fusion
         private void SetThermalFusion(ThermalFusion fusionSettings)
         {
             FusionImpl.Mode = CronosFusionMode.Thermal;
-            FusionImpl.ColorMode = fusionSettings.Color == ThermalColorMode.BlackAndWhite ? ColorMode.Bw : ColorMode.Thermal;
+            FusionImpl.ColorMode = fusionSettings.Color == VisualColorMode.BlackAndWhite ? ColorMode.Bw : ColorMode.Thermal;
             FusionImpl.LevelSpanMode = fusionSettings.LevelSpanMode;
             // LevelSpanMode is written before SetThreshold, and both Min and Max are always passed
             // whatever the span mode is.

@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using Valvobex.Cronos.Drawing;
 using Valvobex.Cronos.IR.Formats;
 
 namespace Valvobex.Atlas.Image.Fusion

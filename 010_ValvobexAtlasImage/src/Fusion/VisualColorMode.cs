@@ -13,6 +13,10 @@ namespace Valvobex.Atlas.Image.Fusion
         /// <summary>
         /// Black and White
         /// </summary>
-        BlackAndWhite = 1
+        BlackAndWhite = 1,
+
+        Palette = Color,
+
+        GrayScale = BlackAndWhite
     }
 }

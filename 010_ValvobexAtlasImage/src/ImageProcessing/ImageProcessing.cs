@@ -1,5 +1,4 @@
 using System.Drawing;
-using Valvobex.Atlas.Image.TemperatureConverters;
 using Valvobex.Cronos.Filter.Adapter;
 
 namespace Valvobex.Atlas.Image.ImageProcessing
@@ -9,7 +8,6 @@ namespace Valvobex.Atlas.Image.ImageProcessing
 
     using Cronos.Filter;
     using Cronos.IR.Formats;
-    using Cronos.Panorama;
     using Filters;
     using Interfaces;
     using Palettes;
@@ -27,73 +25,9 @@ namespace Valvobex.Atlas.Image.ImageProcessing
         /// </summary>
         private readonly ThermalImage _irImage;
 
-        private readonly VisualImage _videoFrame;
+        private readonly Valvobex.Atlas.Image.VisualImage _videoFrame;
 
         private FaceTracker _faceTracker;
-
-        /// <summary>
-        /// Gets a value indicating whether gas colorization is enabled.
-        /// </summary>
-        /// <value>
-        ///   <c>true</c> if gas colorization is enabled; otherwise, <c>false</c>.
-        /// </value>
-        internal bool IsGasColorizationEnabled { get; private set; }
-
-        /// <summary>
-        /// Snapshot taken when gas colorization is enabled and restored when it is disabled.
-        /// </summary>
-        private ColorDistribution _colorDistribution;
-        private string _savedPaletteName;
-
-        /// <summary>
-        /// Enables the gas colorization filter.
-        /// </summary>
-        internal void EnableGasColorizationFilter()
-        {
-            // The distribution and palette name are saved so DisableGasColorizationFilter can
-            // restore them. A second call while enabled saves again and overwrites the first
-            // snapshot.
-            IsGasColorizationEnabled = true;
-
-            // Save colordistribution
-            _colorDistribution = _irImage.ColorDistribution;
-            // Save palette
-            _savedPaletteName = _irImage.Palette.Name;
-
-            // Clear filters and add a gascolorization filter
-            _irImage.Pipeline = new Pipeline();
-            // The pipeline now holds only the gas filter. Settings changed later through GasFilter
-            // act on this same filter instance.
-            _irImage.Pipeline.Add(GasFilter.Filter);
-        }
-
-        /// <summary>
-        /// Disables the gas colorization filter.
-        /// </summary>
-        internal void DisableGasColorizationFilter()
-        {
-            // Does nothing unless gas colorization is enabled, so a call without a prior enable
-            // leaves the image untouched.
-            if (IsGasColorizationEnabled)
-            {
-                _irImage.ColorDistribution = _colorDistribution;
-                var palette = PaletteManager.FromString(_savedPaletteName);
-                // If the saved name no longer resolves to a palette, the current palette is kept.
-                if (palette != null)
-                {
-                    _irImage.Palette = palette;
-                }
-                IsGasColorizationEnabled = false;
-            }
-        }
-
-        /// <summary>
-        /// Gets the IR settings gas filter.
-        /// </summary>
-        /// <value>
-        /// The image settings return gas filter.
-        /// </value>
-        internal GasFilterSettings GasFilter { get; private set; }
 
         /// <summary>
         /// Gets or sets a value indicating that frame copies should be created on RunPipeline().
@@ -132,7 +66,7 @@ namespace Valvobex.Atlas.Image.ImageProcessing
         /// </summary>
         /// <param name="image">The IR image.</param>
         /// <param name="videoFrame">The visual image.</param>
-        internal ImageProcessing(IrsdkWrapper image, VisualImage videoFrame)
+        internal ImageProcessing(IrsdkWrapper image, Valvobex.Atlas.Image.VisualImage videoFrame)
             : this(image)
         {
             _videoFrame = videoFrame;
@@ -143,7 +77,6 @@ namespace Valvobex.Atlas.Image.ImageProcessing
             _irsdk = image;
             Pipeline = new Pipeline();
             ThermalPipeline = new ThermalPipeline(_irImage);
-            GasFilter = new GasFilterSettings();
         }
 
         /// <summary>
@@ -196,7 +129,7 @@ namespace Valvobex.Atlas.Image.ImageProcessing
                 // A fused image in ThermalOnly mode is rendered through the fusion pipeline
                 // instead of the image's own pipeline.
                 if (_irImage.Fusion != null &&                          // If image is fused
-                    _irImage.Fusion.Mode is Fusion.ThermalOnly)
+                    _irImage.Fusion.Mode is Valvobex.Atlas.Image.Fusion.ThermalOnly)
                 {
                     pipeline = _irImage.Fusion.Pipeline;
                 }
@@ -281,7 +214,7 @@ namespace Valvobex.Atlas.Image.ImageProcessing
                 // Lock and unlock bracket the tracking call. The pixel format check runs while the
                 // data is locked.
                 processedImage.LockPixelData();               
-                if (processedImage.PixelFormat == PixelFormat.Celsius)
+                if (processedImage.PixelFormat == PixelFormat.Format32f)
                 {
                     bodies = _faceTracker.TrackBodies(
                         processedImage,
@@ -318,7 +251,7 @@ namespace Valvobex.Atlas.Image.ImageProcessing
             {
                 var processedImage = (_irImage != null) ? _irImage.Pipeline.Run(ref frame) : _videoFrame.Pipeline.Run(ref frame, image);
                 processedImage.LockPixelData();
-                if (processedImage.PixelFormat == PixelFormat.Celsius)
+                if (processedImage.PixelFormat == PixelFormat.Format32f)
                 {
                     faces = _faceTracker.Track(
                         processedImage,

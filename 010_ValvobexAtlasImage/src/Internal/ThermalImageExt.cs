@@ -63,11 +63,6 @@ namespace Valvobex.Atlas.Image.Internal
             }
         }
 
-        internal static Stream FormatImage(Stream stream)
-        {
-            return IrsdkWrapper.FormatImage(stream);
-        }
-
 
         public void UpdateBackBuffer(byte[] image)
         {

@@ -51,5 +51,8 @@ namespace Valvobex.Atlas.Image.Isotherms
         /// <summary>
         /// Colors are based on the current scale and mapped accordingly.
         /// </summary>
-        YCbCr}
+        YCbCr,
+
+        // Name used by other parts.
+        Gray = Grey}
 }

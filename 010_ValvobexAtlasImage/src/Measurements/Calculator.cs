@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using Valvobex.Cronos.IR.Formats;
 using Valvobex.Cronos.Measurements;
-using Valvobex.Cronos.Utils;
 
 namespace Valvobex.Atlas.Image.Measurements
 {

@@ -1,6 +1,7 @@
 namespace Valvobex.Atlas.Image.Measurements
 {
     using Cronos.IR;
+    using Cronos.IR.Formats;
     using System;
     using System.Drawing;
     using System.Globalization;

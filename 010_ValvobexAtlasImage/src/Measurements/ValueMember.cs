@@ -28,6 +28,10 @@ namespace Valvobex.Atlas.Image.Measurements
 		/// <summary>
 		/// Unknown value
 		/// </summary>
-		Unknown
+		Unknown,
+		// Names used by other parts.
+		Average = Avg,
+		AvgTemperature = Avg,
+		MaxTemperature = Max
 	}
 }

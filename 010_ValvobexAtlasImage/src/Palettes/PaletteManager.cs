@@ -132,7 +132,7 @@ namespace Valvobex.Atlas.Image.Palettes
             // would throw a less specific exception for them.
             if (String.IsNullOrEmpty(fileName))
             {
-                throw new ArgumentException(Resources.AllResources.PathMustBeValid, "fileName");
+                throw new ArgumentException(AllResources.PathMustBeValid, "fileName");
             }
             // The path is made absolute before the permission demand, so the demand covers the
             // exact file that is then opened.
@@ -140,7 +140,7 @@ namespace Valvobex.Atlas.Image.Palettes
             FileIOPermission permission = new FileIOPermission(FileIOPermissionAccess.Read, fileName);
             permission.Demand();
             if (File.Exists(fileName) == false) 
-                throw new FileNotFoundException(Resources.AllResources.FileDoesNotExist, fileName);
+                throw new FileNotFoundException(AllResources.FileDoesNotExist, fileName);
             // FileShare.ReadWrite lets the file be opened even while another process has it open
             // for writing.
             return Open(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));

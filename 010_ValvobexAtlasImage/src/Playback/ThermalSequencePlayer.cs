@@ -442,7 +442,10 @@ namespace Valvobex.Atlas.Image.Playback
             /// <summary>
             /// Thread player is paused.
             /// </summary>
-            Paused
+            Paused,
+
+            // Name used by other parts.
+            Play = Playing
         }
     }
 }

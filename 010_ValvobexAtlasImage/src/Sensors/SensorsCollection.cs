@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Valvobex.Cronos.Common;
-using Valvobex.Cronos.Common.Extensions.Strings;
 using Valvobex.Cronos.IR.Formats;
 
 namespace Valvobex.Atlas.Image.Sensors

@@ -100,9 +100,8 @@ namespace Valvobex.Atlas.Image.Serialize
             foreach (Alarm alrm in image.Alarms)
             {
 
-                // Each alarm must get its own element; if GetElement returns an existing child of
-                // that name, later alarms write over the same element.
-                XElement alarm = XmlHelper.GetElement(alarms, XmlNames.ImageProcessor.AlarmXName);
+                // Each alarm gets its own element.
+                XElement alarm = XmlHelper.AddElement(alarms, XmlNames.ImageProcessor.AlarmXName);
 
                 // HumidityAlarm is tested before InsulationAlarm; an alarm of neither type still
                 // gets an element with only its isotherm and no type, which the reader skips.

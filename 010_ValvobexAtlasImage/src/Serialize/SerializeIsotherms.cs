@@ -73,7 +73,7 @@ namespace Valvobex.Atlas.Image.Serialize
                 iso.Appearance = (Appearance)System.Enum.Parse(typeof(Appearance), appearanceAttrib.Value);
             }
 
-            if (iso.Appearance == Appearance.Color)
+            if (iso.Appearance == Appearance.Solid)
             {
                 // Components are read without alpha, so the restored colour is fully opaque; any
                 // value outside 0 to 255 makes FromArgb throw.

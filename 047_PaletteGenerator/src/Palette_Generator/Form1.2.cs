@@ -142,26 +142,25 @@ namespace Palette_Generator
             {
                 return;
             }
+            DataGridViewCell cell = dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
             try
             {
-                // The edited cell is read through SelectedCells[0], not through the event
-                // arguments.
-                if (!Microsoft.VisualBasic.Information.IsNumeric(dataGridView.SelectedCells[0].Value))
+                if (!Microsoft.VisualBasic.Information.IsNumeric(cell.Value))
                 {
                     MessageBox.Show("An invalid value is written into the parameter.");
                     return;
                 }
                 // Stored with one decimal and clamped to 0..100. Example: "42.37" becomes "42.4",
                 // "105" becomes "100.0", "-3" becomes "0.0".
-                float fValue = Convert.ToSingle(dataGridView.SelectedCells[0].Value);
-                dataGridView.SelectedCells[0].Value = fValue.ToString("#0.0");
+                float fValue = Convert.ToSingle(cell.Value);
+                cell.Value = fValue.ToString("#0.0");
                 if (fValue > 100)
                 {
-                    dataGridView.SelectedCells[0].Value = 100.0f.ToString("#0.0");
+                    cell.Value = 100.0f.ToString("#0.0");
                 }
                 else if (fValue < 0)
                 {
-                    dataGridView.SelectedCells[0].Value = 0f.ToString("#0.0");
+                    cell.Value = 0f.ToString("#0.0");
                 }
             }
             catch (Exception)

@@ -282,7 +282,7 @@ namespace Palette_Generator
             // hex. Example: 255 shows as "0xFF".
             if (nReturnValue == 0)
             {
-                System.Windows.Forms.MessageBox.Show("Palette saved to path:\n" + Settings.PaletteExportPath + "\\" + txtName.Text + ".pal");
+                System.Windows.Forms.MessageBox.Show("Palette saved to path:\n" + Path.Combine(Settings.PaletteExportPath, txtName.Text + ".pal"));
             }
             else if (nReturnValue == 1)
             {
@@ -542,13 +542,13 @@ namespace Palette_Generator
             switch (Settings.ImageScalingMode)
             {
                 case Settings.ImageScalingModes.Histogram:
-                    m_clValvobexImage.ColorDistribution = ColorDistribution.Histogram;
+                    m_clValvobexImage.ColorDistribution = ColorDistribution.HistogramEqualization;
                     break;
                 case Settings.ImageScalingModes.Signal:
-                    m_clValvobexImage.ColorDistribution = ColorDistribution.Signal;
+                    m_clValvobexImage.ColorDistribution = ColorDistribution.SignalLinear;
                     break;
                 case Settings.ImageScalingModes.Linear:
-                    m_clValvobexImage.ColorDistribution = ColorDistribution.Linear;
+                    m_clValvobexImage.ColorDistribution = ColorDistribution.TemperatureLinear;
                     break;
                 default:
                     break;
@@ -703,17 +703,17 @@ namespace Palette_Generator
         private void SetImageScalingModeFromFile(ThermalImageFile thermalImage)
         {
             // Other distributions leave the current scaling selection as it was.
-            if (thermalImage.ColorDistribution == ColorDistribution.Histogram)
+            if (thermalImage.ColorDistribution == ColorDistribution.HistogramEqualization)
             {
                 Settings.ImageScalingMode = Settings.ImageScalingModes.Histogram;
                 tscbImageScalingMode.SelectedItem = "Histogram";
             }
-            else if (thermalImage.ColorDistribution == ColorDistribution.Signal)
+            else if (thermalImage.ColorDistribution == ColorDistribution.SignalLinear)
             {
                 Settings.ImageScalingMode = Settings.ImageScalingModes.Signal;
                 tscbImageScalingMode.SelectedItem = "Signal";
             }
-            else if (thermalImage.ColorDistribution == ColorDistribution.Linear)
+            else if (thermalImage.ColorDistribution == ColorDistribution.TemperatureLinear)
             {
                 Settings.ImageScalingMode = Settings.ImageScalingModes.Linear;
                 tscbImageScalingMode.SelectedItem = "Linear";
@@ -1075,14 +1075,19 @@ namespace Palette_Generator
             // Save As if palette hasn't been saved before.
             if (!m_bFileLoadedSaved)
             {
-                // The first save asks for a file; later saves skip the dialog and write to
-                // m_strPaletteFilePath plus the name text.
+                // The first save asks for a file; later saves skip the dialog and write to the
+                // file last saved or opened.
                 if (!SaveFileDialogHandler(c_strPpgFileFilter, ref m_strPaletteFilePath, ref strFileName))
                     return;
             }
+            else
+            {
+                strFileName = m_strPaletteFileName;
+            }
             // Rebuilt so the file matches the grid, including the shader colours.
             CreatePalette();
-            m_clPalette.SaveToFile(m_strPaletteFilePath + strFileName, txtName.Text);
+            if (!SavePaletteFile(m_strPaletteFilePath + strFileName))
+                return;
             this.Text = "Palette Generator - " + txtName.Text;
             m_bPaletteChanged = false;
             m_bFileLoadedSaved = true;
@@ -1094,11 +1099,31 @@ namespace Palette_Generator
             if (SaveFileDialogHandler(c_strPpgFileFilter, ref m_strPaletteFilePath, ref strFileName))
             {
                 CreatePalette();
-                m_clPalette.SaveToFile(m_strPaletteFilePath + strFileName, txtName.Text);
+                if (!SavePaletteFile(m_strPaletteFilePath + strFileName))
+                    return;
                 this.Text = "Palette Generator - " + txtName.Text;
                 m_bPaletteChanged = false;
                 m_bFileLoadedSaved = true;
             }
+        }
+
+        /// <summary>
+        /// Writes m_clPalette to the file and remembers its name for Save; false after a failed
+        /// write, which is shown.
+        /// </summary>
+        private bool SavePaletteFile(string path)
+        {
+            try
+            {
+                m_clPalette.SaveToFile(path, txtName.Text);
+            }
+            catch (IOException ex)
+            {
+                MessageBox.Show(ex.Message);
+                return false;
+            }
+            m_strPaletteFileName = Path.GetFileName(path);
+            return true;
         }
 
         private void LoadPaletteGeneratorConfiguration(string path)
@@ -1303,6 +1328,7 @@ namespace Palette_Generator
                 // Cleared before loading; a successful load clears it again.
                 m_bPaletteChanged = false;
                 LoadPaletteGeneratorConfiguration(m_strPaletteFilePath + strFileName);
+                m_strPaletteFileName = strFileName;
                 m_bFileLoadedSaved = true;
             }
             // The current palette becomes history entry 0.
@@ -1311,13 +1337,12 @@ namespace Palette_Generator
         }
 
         /// <summary>
-        /// On OK, splits the chosen path into a folder with trailing backslash and a file name.
+        /// On OK, splits the chosen path into a folder with trailing separator and a file name.
         /// Example: "D:\pal\a.ppg" gives "D:\pal\" and "a.ppg". Cancel returns false and leaves
         /// both unchanged.
         /// </summary>
         private bool SaveFileDialogHandler(string fileFliter, ref string folder, ref string fileName)
         {
-            string[] directories;
             SaveFileDialog MyDialog = new SaveFileDialog();
             MyDialog.Filter = fileFliter;
 
@@ -1334,13 +1359,8 @@ namespace Palette_Generator
 
             if ((result == System.Windows.Forms.DialogResult.OK) && MyDialog.CheckPathExists)
             {
-                folder = "";
-                directories = MyDialog.FileName.Split('\\');
-                for (int i = 0; i < directories.Length - 1; i++)
-                {
-                    folder += directories[i] + "\\";
-                }
-                fileName = directories[directories.Length - 1];
+                folder = Path.GetDirectoryName(MyDialog.FileName) + Path.DirectorySeparatorChar;
+                fileName = Path.GetFileName(MyDialog.FileName);
             }
             else
             {
@@ -1363,7 +1383,6 @@ namespace Palette_Generator
         /// </summary>
         private bool OpenFileDialogHandler(string fileFilter, ref string folder, ref string fileName)
         {
-            string[] directories;
             OpenFileDialog MyDialog = new OpenFileDialog();
             MyDialog.Filter = fileFilter;
 
@@ -1379,13 +1398,8 @@ namespace Palette_Generator
 
             if ((result == System.Windows.Forms.DialogResult.OK) && MyDialog.CheckFileExists)
             {
-                folder = "";
-                directories = MyDialog.FileName.Split('\\');
-                for (int i = 0; i < directories.Length - 1; i++)
-                {
-                    folder += directories[i] + "\\";
-                }
-                fileName = directories[directories.Length - 1];
+                folder = Path.GetDirectoryName(MyDialog.FileName) + Path.DirectorySeparatorChar;
+                fileName = Path.GetFileName(MyDialog.FileName);
             }
             else
             {

@@ -82,7 +82,7 @@ namespace Palette_Generator
         /// Relative path, resolved against the process working directory; the constructor loads the
         /// undo and redo icons from here.
         /// </summary>
-        private const string c_sIconsPath = @"Resources\Icons\";
+        private static readonly string c_sIconsPath = Path.Combine("Resources", "Icons") + Path.DirectorySeparatorChar;
 
         #endregion
 
@@ -112,6 +112,10 @@ namespace Palette_Generator
         /// Path where to open and save configurations (.ppg)
         /// </summary>
         private string m_strPaletteFilePath = "";
+        /// <summary>
+        /// File name (.ppg) last saved or opened; Save writes to it.
+        /// </summary>
+        private string m_strPaletteFileName = "";
         /// <summary>
         /// Path where to open CSV images (.csv)
         /// </summary>
@@ -290,16 +294,11 @@ namespace Palette_Generator
                 {
                     // Splits the path so its folder becomes the configuration open/save folder.
                     // Example: "C:\pal\hot.ppg" gives folder "C:\pal\" and file "hot.ppg".
-                    string[] filePath = Program.Args[0].Split('\\');
-                    m_strPaletteFilePath = "";
-                    for (int i = 0; i < filePath.Length - 1; i++)
-                    {
-                        m_strPaletteFilePath += filePath[i] + "\\";
-                    }
+                    m_strPaletteFilePath = Path.GetDirectoryName(Path.GetFullPath(Program.Args[0])) + Path.DirectorySeparatorChar;
 
                     // Read errors are reported inside this call without throwing; only exceptions
                     // reach the catch below.
-                    LoadPaletteGeneratorConfiguration(m_strPaletteFilePath + filePath[filePath.Length - 1]);
+                    LoadPaletteGeneratorConfiguration(m_strPaletteFilePath + Path.GetFileName(Program.Args[0]));
                 }
                 catch (Exception exp)
                 {
@@ -339,7 +338,7 @@ namespace Palette_Generator
         /// </summary>
         private void documentationToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Process.Start(@"Documentation\Palette Generator - User manual.pdf");
+            Process.Start(Path.Combine("Documentation", "Palette Generator - User manual.pdf"));
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using ValvobexLeptonInterface;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using Scaling = ValvobexLeptonInterface.Scaling;
 
 namespace Palette_Generator
 {
@@ -18,7 +19,7 @@ namespace Palette_Generator
         private ColorLinearization m_pclPalette;
         private List<GraphObject> m_colGraphs;
         private Form1 m_clParentForm;
-        private const string c_sIconsPath = "Resources\\Icons\\";
+        private static readonly string c_sIconsPath = Path.Combine("Resources", "Icons") + Path.DirectorySeparatorChar;
 
         private Image m_clNewPoint;
         private Image m_clNewPointActive;
@@ -359,10 +360,10 @@ namespace Palette_Generator
 
         private void UpdateColorBar()
         {
-            m_bInhibitDraw = true;
-
             // Check if the panel is already visible
             if (pbColorBar.Width <= 0 || pbColorBar.Height <= 0) { return; }
+
+            m_bInhibitDraw = true;
 
             // Only reached with a non-zero size, because a Bitmap of zero width or height throws
             // ArgumentException.
@@ -807,7 +808,7 @@ namespace Palette_Generator
             // GraphEditor
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new System.Drawing.Size(1168, 744);
             this.Controls.Add(this.pbColorBarMarker);

@@ -139,7 +139,7 @@ namespace Palette_Generator
             }
 
             // An existing file with the same name is overwritten.
-            File.WriteAllText(path + "\\" + paletteName + ".pal", content.ToString());
+            File.WriteAllText(Path.Combine(path, paletteName + ".pal"), content.ToString());
             return 0;
         }
 

@@ -17,12 +17,16 @@ namespace Palette_Generator
             try
             {
                 // Reads arguments passed through ClickOnce activation. This throws when the app is
-                // started another way, and the empty catch then leaves Args null.
+                // started another way; the command line is then used.
                 Args = AppDomain.CurrentDomain.SetupInformation.ActivationArguments.ActivationData;
             }
             catch
             {
 
+            }
+            if (Args == null)
+            {
+                Args = args;
             }
             #pragma warning restore IDE0060
             Application.EnableVisualStyles();

@@ -117,7 +117,7 @@ namespace Palette_Generator
                         // swapped, so exports with either decimal mark still load.
                         if (!float.TryParse(lineData[w + 1], out value))
                             if (!float.TryParse(lineData[w + 1].Replace('.', ','), out value))
-                                if (float.TryParse(lineData[w + 1].Replace(',', '.'), out value))
+                                if (!float.TryParse(lineData[w + 1].Replace(',', '.'), out value))
                                     throw new Exception("Error translating values from .CSV file. \nCan not convert " + lineData[w + 1] + " to datatype float.\nPlease report problem and .csv file. See manual for information regarding bug reporting.");
 
                         if (firstData)

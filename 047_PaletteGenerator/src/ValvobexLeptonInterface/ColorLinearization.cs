@@ -229,7 +229,7 @@ namespace ValvobexLeptonInterface
                 content.AppendLine(line);
             }
 
-            // Write failures are swallowed here and do not reach the caller.
+            // Write failures reach the caller as an IOException carrying the message.
             try
             {
                 // save file
@@ -238,7 +238,7 @@ namespace ValvobexLeptonInterface
             catch (Exception ex)
             {
                 // build the error message
-                ErrorMessage("Error saving .ppg file.\n" + ex.Message, 65535);
+                throw new IOException(ErrorMessage("Error saving .ppg file.\n" + ex.Message, 65535), ex);
             }
         }
 
@@ -453,9 +453,7 @@ namespace ValvobexLeptonInterface
         /// <returns></returns>
         private string ErrorMessage(string message, int line)
         {
-            // The text is used as a format string, so a message containing braces throws
-            // FormatException.
-            return String.Format("Error on line " + line + ": " + message);
+            return "Error on line " + line + ": " + message;
         }
     }
 

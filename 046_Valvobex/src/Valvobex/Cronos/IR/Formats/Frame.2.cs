@@ -161,7 +161,8 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual double[,] GetPixelArray { get { throw ImagingEngine.NotAvailable("GetPixelArray"); } }
         private Rectangle m_AGCRectangle;
         public virtual Rectangle AGCRectangle { get { return m_AGCRectangle; } set { m_AGCRectangle = value; } }
-        public virtual bool GetCompassInformation(out int @deg, out int @roll, out int @pitch) { throw ImagingEngine.NotAvailable("GetCompassInformation"); }
+        /// <summary>The stand-in image holds no compass block: no compass data.</summary>
+        public virtual bool GetCompassInformation(out int @deg, out int @roll, out int @pitch) { @deg = @roll = @pitch = 0; return false; }
         public virtual void ReplaceFusionImage(byte[] @jpg, int @size, int @width, int @height, float @zoomFactor, int @xpanVal, int @ypanVal, float @rotateDeg, int @firstFusionX, int @lastFusionX, int @firstFusionY, int @lastFusionY) { throw ImagingEngine.NotAvailable("ReplaceFusionImage"); }
         public virtual bool ReplaceValues(ushort[] @values) { throw ImagingEngine.NotAvailable("ReplaceValues"); }
         public virtual bool ReplaceValues(ushort[] @values, int @width, int @height) { throw ImagingEngine.NotAvailable("ReplaceValues"); }
