@@ -48,9 +48,9 @@ namespace Valvobex.Atlas.DocXEngine
                 {
                     var cultureName = System.Globalization.CultureInfo.CurrentCulture.Name.ToUpper();
                     if (cultureName.Contains("US"))
-                        distanceUnit = DistanceUnit.Foot;
+                        distanceUnit = DistanceUnit.Feet;
                     else
-                        distanceUnit = DistanceUnit.Metre;
+                        distanceUnit = DistanceUnit.Meter;
                 }
                 return distanceUnit.Value;
             }

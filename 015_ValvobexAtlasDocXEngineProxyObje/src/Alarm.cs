@@ -1,4 +1,5 @@
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces;
+using Valvobex.Atlas.DocXEngine.HelperClasses;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Utils;
 using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Image.Alarms;
@@ -130,7 +131,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                 // humidity alarm.
                 if (l.Count == 0)
                 {
-                    foreach (Isotherm i in ir.Isotherms)
+                    foreach (Valvobex.Atlas.Image.Isotherms.Isotherm i in ir.Isotherms)
                     {
                         switch (i.IsothermType)
                         {
@@ -223,7 +224,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                 if (String.IsNullOrWhiteSpace(distUnit))
                     switch (DistanceUnitEnum)
                     {
-                        case Valvobex.Atlas.Image.DistanceUnit.Metres: distUnit = "m"; break;
+                        case Valvobex.Atlas.Image.DistanceUnit.Meter: distUnit = "m"; break;
                         case Valvobex.Atlas.Image.DistanceUnit.Feet: distUnit = "ft"; break;
                     }
                 return distUnit;
@@ -241,7 +242,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
             get
             {
                 if (!distUnitEnum.HasValue)
-                    distUnitEnum = o == null ? Atlas.Image.DistanceUnit.Metres : o.DistanceUnitEnum;
+                    distUnitEnum = o == null ? Atlas.Image.DistanceUnit.Meter : o.DistanceUnitEnum;
                 return distUnitEnum.Value;
             }
             set

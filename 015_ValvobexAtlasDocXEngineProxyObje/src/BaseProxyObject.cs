@@ -123,10 +123,10 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
             switch (TemperatureUnitEnum)
             {
                 case Image.TemperatureUnit.Celsius:
-                    retVal = TemperatureConverter.KelvinToCelsius(inValue);
+                    retVal = Utils.TemperatureConverter.KelvinToCelsius(inValue);
                     break;
                 case Image.TemperatureUnit.Fahrenheit:
-                    retVal = TemperatureConverter.KelvinToFahrenheit(inValue);
+                    retVal = Utils.TemperatureConverter.KelvinToFahrenheit(inValue);
                     break;
                 
             }

@@ -92,19 +92,19 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                     {
                         // Average and reference-temperature members add no suffix. For example,
                         // Max on "Sp1" becomes "Sp1.Max".
-                        var showValueMember1 = this.m.ValueMember1 == ValueMember.Average || this.m.ValueMember1 == ValueMember.ReferenceTemp
+                        var showValueMember1 = this.m.ValueMember1 == ValueMember.Average || this.m.ValueMember1 == ValueMember.RefTemp
                                                    ? string.Empty
                                                    : "." + this.m.ValueMember1.ToString();
 
-                        var showValueMember2 = this.m.ValueMember2 == ValueMember.Average || this.m.ValueMember2 == ValueMember.ReferenceTemp
+                        var showValueMember2 = this.m.ValueMember2 == ValueMember.Average || this.m.ValueMember2 == ValueMember.RefTemp
                                                    ? string.Empty
                                                    : "." + this.m.ValueMember2.ToString();
 
                         // A reference-temperature operand is shown as "Ref.temp" in place of the
                         // measurement name.
-                        var meas1 = this.m.ValueMember1 == ValueMember.ReferenceTemp ? "Ref.temp" : this.m.Measurement1;
+                        var meas1 = this.m.ValueMember1 == ValueMember.RefTemp ? "Ref.temp" : this.m.Measurement1;
 
-                        var meas2 = this.m.ValueMember2 == ValueMember.ReferenceTemp ? "Ref.temp" : this.m.Measurement2;
+                        var meas2 = this.m.ValueMember2 == ValueMember.RefTemp ? "Ref.temp" : this.m.Measurement2;
 
                         // Example: name "Dt1", Sp1.Max minus an average of "Ar1" gives "Dt1
                         // (Sp1.Max - Ar1)".

@@ -117,7 +117,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                 // cache and wins from then on.
                 if (this.avgPriv == null)
                 {
-                    this.avgPriv = (this.m == null ? 0 : this.m.Average);
+                    this.avgPriv = (this.m == null ? 0 : this.m.Average.Value);
                 }
 
                 return (double)this.avgPriv;
@@ -140,7 +140,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
             {
                 if (this.maxPriv == null)
                 {
-                    this.maxPriv = (this.m == null ? 0 : this.m.Max);
+                    this.maxPriv = (this.m == null ? 0 : this.m.Max.Value);
                 }
 
                 return (double)this.maxPriv;
@@ -163,7 +163,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
             {
                 if (this.minPriv == null)
                 {
-                    this.minPriv = (this.m == null ? 0 : this.m.Min);
+                    this.minPriv = (this.m == null ? 0 : this.m.Min.Value);
                 }
 
                 return (double)this.minPriv;
@@ -278,7 +278,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                 {
                     // Taken from ObjectLength, not computed from the end points, so setting X2 to
                     // 100 leaves Length at whatever the first read returned.
-                    this.lengthPriv = (this.m == null ? 0 : this.m.ObjectLength);
+                    this.lengthPriv = (this.m == null ? 0 : this.m.ObjectLength.Value);
                 }
 
                 return (double)this.lengthPriv;

@@ -1,5 +1,6 @@
 using System;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces;
+using Valvobex.Atlas.DocXEngine.HelperClasses;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Utils;
 using Newtonsoft.Json;
 using System.Linq;

@@ -105,7 +105,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                 // cache and wins from then on.
                 if (this.avgPriv == null)
                 {
-                    this.avgPriv = (this.m == null ? 0 : this.m.Average);
+                    this.avgPriv = (this.m == null ? 0 : this.m.Average.Value);
                 }
 
                 return (double)this.avgPriv;
@@ -128,7 +128,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
             {
                 if (this.maxPriv == null)
                 {
-                    this.maxPriv = (this.m == null ? 0 : this.m.Max);
+                    this.maxPriv = (this.m == null ? 0 : this.m.Max.Value);
                 }
 
                 return (double)this.maxPriv;
@@ -151,7 +151,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
             {
                 if (this.minPriv == null)
                 {
-                    this.minPriv = (this.m == null ? 0 : this.m.Min);
+                    this.minPriv = (this.m == null ? 0 : this.m.Min.Value);
                 }
 
                 return (double)this.minPriv;
@@ -267,7 +267,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                 {
                     // Taken from ObjectArea, not from Width times Height, so setting Width to 10
                     // and Height to 5 leaves Area as first read rather than 50.
-                    this.areaPriv = (this.m == null ? 0 : this.m.ObjectArea);
+                    this.areaPriv = (this.m == null ? 0 : this.m.ObjectArea.Value);
                 }
 
                 return (double)this.areaPriv;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces;
+using Valvobex.Atlas.DocXEngine.HelperClasses;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Utils;
 using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Image.Sensors;

@@ -76,7 +76,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects
                 // Read once from m.Value and cached; a set value wins from then on.
                 if (tempPriv == null)
                 {
-                    tempPriv = (m == null ? 0 : m.Value);
+                    tempPriv = (m == null ? 0 : m.Value.Value);
                 }
 
                 return (double)tempPriv;

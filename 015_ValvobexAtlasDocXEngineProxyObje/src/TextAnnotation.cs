@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces;
+using Valvobex.Atlas.DocXEngine.HelperClasses;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Utils;
 
 namespace Valvobex.Atlas.DocXEngine.ProxyObjects {

@@ -7,13 +7,15 @@ namespace Valvobex.Atlas.Wpf.UI
     {
         Image,
         Playback,
-        Live
+        Live,
+        None
     }
 
     public enum ViewerMode
     {
         Analyze,
-        Cropping
+        Cropping,
+        Normal = Analyze
     }
 
     public enum ShapeLabelVisibility

@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using Valvobex.Atlas.Wpf.UI.Tools;
 using System.Linq;
 using TinyMessenger;
+using Valvobex.Atlas.Wpf.UI.Messaging;
 using Valvobex.Atlas.Localization;
 
 namespace Valvobex.Atlas.Wpf.UI
@@ -25,7 +26,7 @@ namespace Valvobex.Atlas.Wpf.UI
         /// Kept so this subscription can be removed from the shared messenger when the control
         /// unloads.
         /// </summary>
-        private readonly AtlasMessageSubscriptionToken _subscriptionToken;
+        private AtlasMessageSubscriptionToken _subscriptionToken;
         /// <summary>
         /// Defines the dependency property Item. This is the main property and defines the visual content of the control.
         /// </summary>
@@ -38,7 +39,7 @@ namespace Valvobex.Atlas.Wpf.UI
         /// will be processed by the viewer, but the viewer will continue to display any measurements.
         /// </summary>
         public static DependencyProperty ToolProperty =
-            DependencyProperty.Register("Tool", typeof(Tools.ITool), typeof(Viewer), new PropertyMetadata(new Tools.DisabledTool(), ToolChanged));
+            DependencyProperty.Register("Tool", typeof(Tools.ITool), typeof(Viewer), new PropertyMetadata(null, ToolChanged));
 
         /// <summary>
         /// Defines the dependency property Source Type. For IR images use SourceType.Auto. For visual images use None.
@@ -92,8 +93,15 @@ namespace Valvobex.Atlas.Wpf.UI
         public Viewer()
         {
             InitializeComponent();
+            // Each viewer gets a disabled tool of its own rather than one shared default instance.
+            SetCurrentValue(ToolProperty, new Tools.DisabledTool());
             DataContextChanged += ViewerRoot_DataContextChanged;
+            Loaded += Viewer_Loaded;
             Unloaded += Viewer_Unloaded;
+            // Keys not handled by the shapes or the cropping control reach the viewer with the
+            // control they came from.
+            AddHandler(KeyUpEvent, new KeyEventHandler((s, e) => m_Viewer_KeyUp(FindKeySource(e.OriginalSource as DependencyObject), e)));
+            _focusToken = Messenger.Instance.Subscribe<ViewerFocusRequestMessage>(OnFocusRequested);
             // The messenger is one shared instance, so every viewer gets every
             // AddedMeasurementShapeEvent. AddMeasurementShape keeps only the events whose Guid
             // matches this viewer's.
@@ -103,9 +111,53 @@ namespace Valvobex.Atlas.Wpf.UI
             Guid = Guid.NewGuid();
         }
 
+        private void Viewer_Loaded(object sender, RoutedEventArgs e)
+        {
+            // A viewer loaded again after Unloaded subscribes again.
+            if (_subscriptionToken == null && !_disposed)
+            {
+                _subscriptionToken = Messenger.Instance.Subscribe<AddedMeasurementShapeEvent>(AddMeasurementShape);
+            }
+        }
+
         private void Viewer_Unloaded(object sender, RoutedEventArgs e)
         {
-            Messenger.Instance.Unsubscribe<AddedMeasurementShapeEvent>(_subscriptionToken);
+            if (_subscriptionToken != null)
+            {
+                Messenger.Instance.Unsubscribe<AddedMeasurementShapeEvent>(_subscriptionToken);
+                _subscriptionToken = null;
+            }
+        }
+
+        private AtlasMessageSubscriptionToken _focusToken;
+
+        /// <summary>
+        /// A request names the image view model shown here, or the editor showing it.
+        /// </summary>
+        private void OnFocusRequested(ViewerFocusRequestMessage message)
+        {
+            var editor = message.Sender as EditorViewModel;
+            var shown = ImageViewModel;
+            if (shown != null && (message.Sender == shown || (editor != null && editor.ImageViewModel == shown)))
+            {
+                Focus();
+            }
+        }
+
+        /// <summary>
+        /// The shapes control or cropping control a key came from, else the viewer itself.
+        /// </summary>
+        private object FindKeySource(DependencyObject source)
+        {
+            while (source != null && source != this)
+            {
+                if (source is ShapesControl || source is CroppingControl)
+                {
+                    return source;
+                }
+                source = System.Windows.Media.VisualTreeHelper.GetParent(source);
+            }
+            return this;
         }
 
         /// <summary>
@@ -321,6 +373,7 @@ namespace Valvobex.Atlas.Wpf.UI
         /// <param name="externalZoom">The new external zoom factor.</param>
         public void SetExternalZoomFactor(double externalZoom)
         {
+            ContentRoot.LayoutTransform = new System.Windows.Media.ScaleTransform(externalZoom, externalZoom);
         }
 
         private void CroppingModeViewModelOnCroppingChanged(object sender, CroppingEventArgs croppingEventArgs)
@@ -570,10 +623,12 @@ namespace Valvobex.Atlas.Wpf.UI
         /// </summary>
         public void Dispose()
         {
-            // Calls after the first do nothing. The messenger subscription is released in
-            // Viewer_Unloaded, not here.
+            // Calls after the first do nothing.
             if (_disposed)
                 return;
+
+            Viewer_Unloaded(this, null);
+            Messenger.Instance.Unsubscribe<ViewerFocusRequestMessage>(_focusToken);
 
             var disposable = ImageViewModel as IDisposable;
             disposable?.Dispose();

@@ -26,6 +26,8 @@ namespace Valvobex.Atlas.DocXEngine.Containers
     /// </summary>
     public interface IPackageContainer
     {
+        string Id { get; }
+
         /// <summary>
         /// Adds a file to the container either by file path or from a stream
         /// </summary>

@@ -20,6 +20,14 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
     public static class OpenXmlElementExtensions
     {
         /// <summary>
+        /// The element itself when it is a T, else its nearest T ancestor; null when there is none.
+        /// </summary>
+        public static T FindSelfOrFirstAncestor<T>(this OpenXmlElement element) where T : OpenXmlElement
+        {
+            return element as T ?? element.Ancestors<T>().FirstOrDefault();
+        }
+
+        /// <summary>
         /// Method to return the parent that is in the Body with a document
         /// </summary>
         /// <param name="t"></param>

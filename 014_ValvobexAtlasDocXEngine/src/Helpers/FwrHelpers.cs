@@ -127,6 +127,32 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
             return expression;
         }
 
+        /// <summary>
+        /// Gives a formula its constants and a colour call that does nothing until an image is set.
+        /// </summary>
+        public static void PrepareForFormulas(Jint.Engine engine)
+        {
+            engine.SetValue("pi", Math.PI);
+            engine.SetValue(SetResultColorFuncName, new Action<string>(SetResultColorNoOp));
+        }
+
+        /// <summary>
+        /// Gives a formula the image's objects (ana, ir.image, extsen, txt, alarms) and routes its colour
+        /// calls to setColor.
+        /// </summary>
+        public static void PrepareForImage(Jint.Engine engine, IR ir, Action<string> setColor)
+        {
+            dynamic irObject = new ExpandoObject();
+            irObject.image = ir;
+
+            engine.SetValue(AnaObjectName, (object)GetAnaObject(ir));
+            engine.SetValue(IrObjectName, (object)irObject);
+            engine.SetValue(ExtSensObjName, (object)GetMeterlinksObject(ir));
+            engine.SetValue(TxtAnnotObjName, (object)GetTextAnnotationsObject(ir));
+            engine.SetValue(AlarmsObjName, (object)GetAlarmsObject(ir));
+            engine.SetValue(SetResultColorFuncName, setColor ?? SetResultColorNoOp);
+        }
+
         static void SetResultColorNoOp(string color)
         {
         }

@@ -97,7 +97,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
         /// </summary>
         public static Uri CreatePartUri(string partFileName)
         {
-            return new Uri(InjectionRootPath + partFileName + InjectionFileExtension, UriKind.RelativeOrAbsolute);
+            return new Uri(InjectionRootPath + partFileName + InjectionFileExtension, UriKind.Relative);
         }
         
         /// <summary>

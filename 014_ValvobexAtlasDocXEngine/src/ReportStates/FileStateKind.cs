@@ -24,5 +24,25 @@ namespace Valvobex.Atlas.DocXEngine.ReportStates
         /// File is in memory
         /// </summary>
         Memory = 3,
+
+        /// <summary>
+        /// Data written into the package itself
+        /// </summary>
+        File = 4,
+
+        /// <summary>
+        /// Data kept in a pending merge, not yet in the package
+        /// </summary>
+        Updated = 5,
+
+        /// <summary>
+        /// The file is a container
+        /// </summary>
+        Container = 6,
+
+        /// <summary>
+        /// The file holds a proxy
+        /// </summary>
+        Proxy = 7,
     }
 }

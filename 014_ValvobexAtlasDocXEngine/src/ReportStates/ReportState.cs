@@ -20,6 +20,17 @@ namespace Valvobex.Atlas.DocXEngine.ReportStates
     public class ReportState : Observable
     {
         public const string ReportFileId = "69F607F5119240E6979410A9B9921D57";
+
+        /// <summary>
+        /// The <see cref="ImageState.ImageType"/> names.
+        /// </summary>
+        public static class ContentParsing
+        {
+            public const string IR = "IR";
+            public const string Photo = "PHOTO";
+            public const string Profile = "PROFILE";
+        }
+
         public string Id { get; set; }
 
         private string name;

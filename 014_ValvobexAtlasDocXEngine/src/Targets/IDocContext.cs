@@ -22,6 +22,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets {
 		void Release();
 		void FixRedundantPageBreaks();
 		void RemoveSectionBorders();
+		void Flatten();
 
 		/// <summary>
 		/// Returns a sequence, since several content controls can share one id.

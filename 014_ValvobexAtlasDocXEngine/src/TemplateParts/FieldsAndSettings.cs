@@ -22,7 +22,7 @@ namespace Valvobex.Atlas.DocXEngine.TemplateParts {
                 return null;
             }
 
-            var split = wordId.SplitWordIdIfValid();
+            var split = ObjectRelatedToOther.SplitWordIdIfValid(wordId);
             if (split == null) {
                 return null;
             }
@@ -187,7 +187,7 @@ namespace Valvobex.Atlas.DocXEngine.TemplateParts {
         public static FieldSettings CreateFromWordId(string wordId) {
             // Unlike FieldFactory, the split result is not null-checked, so an id that fails
             // validation throws here.
-            var split = wordId.SplitWordIdIfValid();
+            var split = ObjectRelatedToOther.SplitWordIdIfValid(wordId);
             var fieldType = split.ElementAt(1);
             var fieldTypeSplit = fieldType.Split('|');
             FieldSettings field = null;

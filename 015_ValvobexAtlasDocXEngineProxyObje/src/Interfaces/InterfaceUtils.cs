@@ -8,7 +8,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces
         /// Each number is copied only when both objects implement its interface; otherwise,
         /// including a null source or target, the target stays unchanged.
         /// </summary>
-        public static void CopyTo(object source, object target)
+        public static void CopyTo(this object source, object target)
         {
             var sourceIwin = source as IWithImageNumber;
             var targetIwin = target as IWithImageNumber;

@@ -101,6 +101,29 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
         /// <param name="args">Event arguments.</param>
         private static void PointsChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
+            // One handle per point, Handels[i] on Points[i], so dragging or deleting a handle edits
+            // its point.
+            var polyLine = (ViewerPolyLine)sender;
+            foreach (ViewerHandle old in polyLine.Handels)
+            {
+                old.HandleChanged -= polyLine.handle_HandleChanged;
+                old.Deleted -= polyLine.handle_Deleted;
+            }
+
+            var handles = new ObservableCollection<ViewerHandle>();
+            var points = args.NewValue as List<Point>;
+            if (points != null)
+            {
+                foreach (Point point in points)
+                {
+                    var handle = new ViewerHandle { X = point.X, Y = point.Y };
+                    handle.HandleChanged += polyLine.handle_HandleChanged;
+                    handle.Deleted += polyLine.handle_Deleted;
+                    handles.Add(handle);
+                }
+            }
+
+            polyLine.Handels = handles;
         }
 
         /// <summary>

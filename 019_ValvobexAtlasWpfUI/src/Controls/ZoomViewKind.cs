@@ -10,6 +10,8 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
         Fill,
         Center,
         Empty,
-        Region
+        Region,
+        /// <summary>An explicit scale (ZoomParameters.Scale).</summary>
+        Normal
     }
 }

@@ -27,7 +27,7 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
 
             var height = (double)value;
 
-            if ((height == 0) || (factor == double.NaN))
+            if ((height == 0) || double.IsNaN(factor))
                 throw new ArgumentException("Scale convertion failed");
 
             return m_Constant * (factor / height);

@@ -38,7 +38,7 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
             }
 
             // A control value of zero throws instead of dividing.
-            if ((control == 0) || (toScale == double.NaN))
+            if ((control == 0) || double.IsNaN(toScale))
                 throw new ArgumentException("Scale convertion failed");
 
             return mConstant * (toScale / control);

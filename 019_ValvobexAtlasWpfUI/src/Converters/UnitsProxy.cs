@@ -67,7 +67,7 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
                     return "°F";
                 case TemperatureUnit.Kelvin:
                     return "K";
-                case TemperatureUnit.Spotmeter:
+                case TemperatureUnit.Signal:
                     return "S";
                 // Unknown units show "?" instead of throwing, so the view still renders.
                 default:

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
+using Valvobex.Atlas.Wpf.UI.ViewModels;
 
 namespace Valvobex.Atlas.Wpf.UI.Converters
 {
@@ -22,6 +23,7 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
                 // Normal states get no icon.
                 case ValueStates.Ok:
                 case ValueStates.None:
+                case ValueStates.NotExisting:
                     return null;
                 case ValueStates.Warning:
                     return WarningBrush;

@@ -17,9 +17,8 @@ namespace Valvobex.Atlas.Wpf.UI.Extensions
             for(int i = 0; i < values.Length; i++)
             {
                 var value = values[i];
-                // The negated comparisons make the bounds inclusive and also exclude NaN, since
-                // every comparison with NaN is false.
-                if (!(value < min) && !(value > max))
+                // The bounds are inclusive; NaN fails both comparisons and is dropped.
+                if (value >= min && value <= max)
                 {
                     valueList.Add(value);
                 }

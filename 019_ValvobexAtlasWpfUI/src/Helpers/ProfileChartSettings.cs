@@ -170,7 +170,7 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
         #region Scale Settings
 
 
-        private ProfileScaleOptions scale = ProfileScaleOptions.Thermal;
+        private ProfileScaleOptions scale = ProfileScaleOptions.IRScale;
         /// <summary>
         /// The scale option
         /// </summary>

@@ -5,7 +5,7 @@ using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 
 namespace Valvobex.Atlas.Wpf.UI.Helpers
 {
-    public class Units : Common.Mvvm.Observable
+    public class Units : Valvobex.Atlas.Wpf.Common.Mvvm.Observable, INotifyPropertyChanged
     {
         #region Enums
 
@@ -45,11 +45,11 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
         {
             get
             {
-                // Imperial has no case here and throws ArgumentOutOfRangeException.
                 switch (DistanceUnit)
                 {
                     case Distance.Metric: return _unitMeter.GetLocalizedObject();
-                    case Distance.UsCustomary: return _unitFeet.GetLocalizedObject();
+                    case Distance.UsCustomary:
+                    case Distance.Imperial: return _unitFeet.GetLocalizedObject();
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
@@ -89,7 +89,7 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
             }
             set
             {
-
+                _temperatureUnit = value;
                 // TemperatureString is derived from the unit, so both names are announced on the
                 // shared instance.
                 OnPropertyChanged("TemperatureUnit");
@@ -127,6 +127,7 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
             }
             set
             {
+                _distanceUnit = value;
                 OnPropertyChanged("DistanceUnit");
                 OnPropertyChanged("DistanceString");
             }

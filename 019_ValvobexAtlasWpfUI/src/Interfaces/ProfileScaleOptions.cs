@@ -6,7 +6,7 @@ namespace Valvobex.Atlas.Wpf.UI.Interfaces
     public enum ProfileScaleOptions
     {
         Unset,
-        Thermal,
+        IRScale,
         Auto,
         Fixed
     }

@@ -3,7 +3,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
     /// <summary>
     /// Number of dimensions of a measurement.
     /// </summary>
-    enum Dimensions
+    public enum Dimensions
     {
         OneDimension, TwoDimensions, ThreeDimensions
     }

@@ -54,7 +54,14 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 // The message goes out before the colour mode is applied, so listeners see it
                 // ahead of the change.
                 Messenger.Instance.Publish(new ColorModeMessage(this));
-                ThermalImage.Fusion.ApplyColorMode(value);
+                var fusion = ThermalImage.Fusion;
+                foreach (FusionWithColorMode mode in new FusionWithColorMode[] { fusion.VisualOnly, fusion.Blending, fusion.PictureInPicture, fusion.ThermalFusionAbove, fusion.ThermalFusionBelow, fusion.ThermalFusionInterval })
+                {
+                    if (mode != null)
+                    {
+                        mode.Color = value;
+                    }
+                }
             }
         }
 

@@ -5,7 +5,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
 
     using Atlas.Image;
 
-    using Common.MarkupExtensions.Localization;
+    using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 
     /// <summary>
     /// Shows size, created and modified dates for the file behind an image, reading them from a

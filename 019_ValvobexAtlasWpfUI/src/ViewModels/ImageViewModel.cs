@@ -126,7 +126,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         protected virtual void OnImageChanged(object sender, ImageChangedEventArgs e)
         {
             IsDirty = true;
-            if (SourceType == SourceType.Static)
+            if (SourceType == SourceType.Image)
             {
                 OnPropertyChanged("ImageBitmapSource");
             }
@@ -243,6 +243,14 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         }
 
         public ImageBase Image => image;
+
+        /// <summary>
+        /// The image as the given kind, or null where it is another kind or there is none.
+        /// </summary>
+        public T GetImage<T>() where T : ImageBase
+        {
+            return image as T;
+        }
 
         public virtual SourceType SourceType
         {

@@ -114,7 +114,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             // With no color chosen, the Contrast color is picked, which may be null if it is not
             // supported. An existing color is applied to the new isotherm.
             if (Color == null)
-                Color = SupportedContrastColors.SingleOrDefault(c => c.ContrastColor == Valvobex.Atlas.Image.Isotherms.ContrastColor.Contrast);
+                Color = SupportedContrastColors.SingleOrDefault(c => c.ContrastColor == Valvobex.Atlas.Image.Isotherms.ContrastColor.YCbCr);
             else
                 ApplyColor();
             // The base attach runs last, after the isotherm and its color are fully set up.

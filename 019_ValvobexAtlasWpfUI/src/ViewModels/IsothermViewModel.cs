@@ -86,7 +86,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             if (_isotherm != null)
             {
                 FillMode = _isotherm.Appearance;
-                if (FillMode == Appearance.Semitransparent)
+                if (FillMode == Appearance.Contrast)
                 {
                     Opacity = ColorizationHelpers.ContrastIsothermOpacity;
                 }
@@ -244,14 +244,14 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         }
 
         /// <summary>
-        /// Only the Semitransparent and Contrast fill modes expose a contrast fill; otherwise null,
+        /// Only the Contrast fill mode exposes a contrast fill; otherwise null,
         /// even when SelectedFill holds one.
         /// </summary>
         public IsothermContrastFill SelectedContrastColor
         {
             get
             {
-                if (FillMode != Appearance.Semitransparent && FillMode != Appearance.Contrast)
+                if (FillMode != Appearance.Contrast)
                 {
                     return null;
                 }
@@ -311,7 +311,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         /// Drops the references and releases the owned palette; the view model cannot be used after
         /// this.
         /// </summary>
-        public void Release()
+        public override void Release()
         {
             if (_isotherm != null)
             {

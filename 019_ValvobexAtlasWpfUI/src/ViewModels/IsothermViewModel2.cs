@@ -71,13 +71,13 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             if (_isotherm == null)
                 return null;
 
-            // Both contrast appearances map onto the shared contrast colour list; SingleOrDefault
+            // The contrast appearance maps onto the shared contrast colour list; SingleOrDefault
             // gives null for a colour outside that list.
-            if (_isotherm.Appearance == Appearance.Highlight || _isotherm.Appearance == Appearance.AdjustContrast)
+            if (_isotherm.Appearance == Appearance.Contrast)
             {
                 return SupportedContrastColors.SingleOrDefault(c => c.ContrastColor == _isotherm.ContrastColor);
             }
-            if (_isotherm.Appearance == Appearance.CustomColor)
+            if (_isotherm.Appearance == Appearance.Solid)
             {
                 System.Drawing.Color c = this._isotherm.Color;
                 // Alpha is dropped; ApplyColor writes it back as 255.
@@ -100,10 +100,10 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                         new IsothermContrastColor(ContrastColor.Red),
                         new IsothermContrastColor(ContrastColor.Blue),
                         new IsothermContrastColor(ContrastColor.Green),
-                        new IsothermContrastColor(ContrastColor.White),
                         new IsothermContrastColor(ContrastColor.Yellow),
-                        new IsothermContrastColor(ContrastColor.Black),
-                        new IsothermContrastColor(ContrastColor.Orange) 
+                        new IsothermContrastColor(ContrastColor.Cyan),
+                        new IsothermContrastColor(ContrastColor.Magenta),
+                        new IsothermContrastColor(ContrastColor.Grey) 
                     };
                 }
 
@@ -118,16 +118,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 IsothermContrastColor ic = Color as IsothermContrastColor;
                 if (ic != null)
                 {
-                    // White is stored as the Highlight appearance, every other contrast colour as
-                    // AdjustContrast; GetColor treats both alike when reading back.
-                    if (ic.ContrastColor == ContrastColor.White)
-                    {
-                        _isotherm.Appearance = Appearance.Highlight;
-                    }
-                    else
-                    {
-                        _isotherm.Appearance = Appearance.AdjustContrast;
-                    }
+                    _isotherm.Appearance = Appearance.Contrast;
                     _isotherm.ContrastColor = ic.ContrastColor;
                 }
                 else
@@ -136,7 +127,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                     // Any other IsothermColor type leaves the isotherm unchanged.
                     if (isc != null)
                     {
-                        _isotherm.Appearance = Appearance.CustomColor;
+                        _isotherm.Appearance = Appearance.Solid;
                         _isotherm.Color = System.Drawing.Color.FromArgb(255,
                                                                         (int)isc.Color.R, (int)isc.Color.G, (int)isc.Color.B);
                     }

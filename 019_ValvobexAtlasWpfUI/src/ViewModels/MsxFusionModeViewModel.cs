@@ -56,7 +56,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             {
                 // Changes smaller than 0.1 are ignored as jitter; for example a move from 2.0 to
                 // 2.05 is dropped.
-                if (!Utilities.ApproximatelyEqual(_alpha, value, 0.1))
+                if (!Helpers.Utilities.ApproximatelyEqual(_alpha, value, 0.1))
                 {
                     _alpha = value;
                     // Writes through to the fusion setting immediately and then flags pending

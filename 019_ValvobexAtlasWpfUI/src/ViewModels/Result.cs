@@ -7,7 +7,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
     /// <summary>
     /// One displayed measurement result: value, unit, marker and location.
     /// </summary>
-    internal class Result : Observable
+    public class Result : Observable
     {
         private string _name;
         /// <summary>
@@ -100,8 +100,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                     return;
 
                 _dimension = value;
-                // The notification name "ValueDimension" differs from the property name Dimension.
-                OnPropertyChanged("ValueDimension");
+                OnPropertyChanged("Dimension");
             }
         }
 

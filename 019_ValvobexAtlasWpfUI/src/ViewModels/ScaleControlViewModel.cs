@@ -2,7 +2,6 @@ using Valvobex.Atlas.Wpf.Common.Commands;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
 using Valvobex.Atlas.Wpf.Controls.Scale;
 using Valvobex.Atlas.Wpf.UI.Messaging;
-using Valvobex.Atlas.Wpf.UI.TMOs;
 using Valvobex.Atlas.Wpf.UI.ViewModels;
 using System;
 using System.Collections.Generic;

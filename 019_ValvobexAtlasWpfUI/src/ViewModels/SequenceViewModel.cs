@@ -7,8 +7,8 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
     using Atlas.Image;
     using Atlas.Image.Playback;
     
-    using Common.Commands;
-    using Common.Threading;
+    using Valvobex.Atlas.Wpf.Common.Commands;
+    using Valvobex.Atlas.Wpf.Common.Threading;
 
     /// <summary>
     /// Drives playback of a multi-frame thermal file, mirroring the player's frame index, time,

@@ -6,7 +6,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
     /// <summary>
     /// Units a temperature value can be shown in.
     /// </summary>
-    enum Temperature
+    public enum Temperature
     {
         Kelvin, Celsius, Fahrenheit, Signal, ObjectSignal, Radiance, Unknown
     }

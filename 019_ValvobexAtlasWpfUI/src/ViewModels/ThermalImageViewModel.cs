@@ -1141,7 +1141,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 deltaName = "Dt" + no;
             }
 
-            MeasurementDelta newDeltaShape = thermalImage.Measurements.Add(lastMeasurement.Name, valueMember, "ReferenceTemperature", ValueMember.Forward);
+            MeasurementDelta newDeltaShape = thermalImage.Measurements.Add(lastMeasurement.Name, valueMember, "ReferenceTemperature", ValueMember.RefTemp);
             newDeltaShape.Name = deltaName;
 
             HasPendingChanges = true;

@@ -8,7 +8,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         /// <summary>
         /// temperature unit
         /// </summary>
-		Temp,
+		Temperature,
 
         /// <summary>
         /// distance unit

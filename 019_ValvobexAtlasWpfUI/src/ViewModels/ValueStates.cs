@@ -5,7 +5,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
     /// <summary>
     /// State of a displayed measurement value.
     /// </summary>
-    enum ValueStates
+    public enum ValueStates
     {
         Ok,
         Warning,

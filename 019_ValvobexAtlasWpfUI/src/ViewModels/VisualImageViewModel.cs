@@ -38,7 +38,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         {
             if (VisualImage != null)
             {
-                AtlasInternalHelpers.SaveToFile(VisualImage, overlay: overlay);
+                AtlasInternalHelpers.SaveToFile(VisualImage, overlayBitmap: overlay);
                 // Only Save clears pending changes; SaveAs writes a copy and leaves the flag as it
                 // is.
                 HasPendingChanges = false;

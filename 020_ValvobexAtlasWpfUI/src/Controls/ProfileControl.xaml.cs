@@ -182,8 +182,8 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
                 var option = vm.SelectedScaleOption;
                 // Only these two scale options push the minimum and maximum onto the Y axis. Any
                 // other option leaves the axis range as it is.
-                if ((option.Option == ProfileScaleOptions.UseProfileRange) ||
-                    (option.Option == ProfileScaleOptions.UseDefineValues))
+                if ((option.Option == ProfileScaleOptions.Auto) ||
+                    (option.Option == ProfileScaleOptions.Fixed))
                 {
                     double min = vm.ScaleMinimum;
                     double max = vm.ScaleMaximum;

@@ -2,7 +2,6 @@ using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
 using Valvobex.Atlas.Wpf.UI.Extensions;
 using Valvobex.Atlas.Wpf.UI.Interfaces;
-using Valvobex.Atlas.Wpf.UI.Utilities;
 using Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections;
 
 namespace Valvobex.Atlas.Wpf.UI.ViewModels

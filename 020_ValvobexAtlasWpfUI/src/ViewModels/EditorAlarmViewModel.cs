@@ -4,7 +4,6 @@ using Valvobex.Atlas.Image.Alarms;
 using Valvobex.Atlas.Image.Isotherms;
 using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 using Valvobex.Atlas.Wpf.UI.Interfaces;
-using Valvobex.Atlas.Wpf.UI.Utilities;
 
 namespace Valvobex.Atlas.Wpf.UI.ViewModels
 {
@@ -127,9 +126,9 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             if (isotherm == null)
                 return false;
 
-            // With presets enforced, only above/above or below/below appearances pass. With
+            // With presets enforced, only the contrast appearance passes. With
             // enforcePresets false, both the palette and appearance checks are skipped.
-            if (enforcePresets && isotherm.Appearance != Appearance.AboveAbove && isotherm.Appearance != Appearance.BelowBelow)
+            if (enforcePresets && isotherm.Appearance != Appearance.Contrast)
                 return false;
 
             return true;

@@ -10,7 +10,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
     /// Editor-side list of colorizations for one thermal image: its palettes, the preset isotherms
     /// and alarms, and a custom alarm. It tracks which one the image uses now.
     /// </summary>
-    public class EditorColorizationManager : Common.Mvvm.Observable, IRelease
+    public class EditorColorizationManager : Valvobex.Atlas.Wpf.Common.Mvvm.Observable, IRelease
     {
         private ThermalImageViewModel _thermalImageViewModel;
         private List<EditorColorizationViewModel> _colorizations;

@@ -3,7 +3,6 @@ using System.Windows.Media;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
 using Valvobex.Atlas.Wpf.UI.Extensions;
 using Valvobex.Atlas.Wpf.UI.Interfaces;
-using Valvobex.Atlas.Wpf.UI.Utilities;
 
 namespace Valvobex.Atlas.Wpf.UI.ViewModels
 {

@@ -6,7 +6,6 @@ using Valvobex.Atlas.Image.Palettes;
 using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
 using Valvobex.Atlas.Wpf.UI.Extensions;
-using Valvobex.Atlas.Wpf.UI.Utilities;
 
 namespace Valvobex.Atlas.Wpf.UI.ViewModels
 {

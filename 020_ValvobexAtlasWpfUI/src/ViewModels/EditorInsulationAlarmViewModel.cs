@@ -173,7 +173,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         {
             get
             {
-                return Common.MarkupExtensions.Localization.LocText.GetString("Editing_Colorization_InsulationAlarm");
+                return Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization.LocText.GetString("Editing_Colorization_InsulationAlarm");
             }
         }
 

@@ -1,7 +1,6 @@
 using System.Linq;
 
 using Valvobex.Atlas.Image.Isotherms;
-using Valvobex.Atlas.Wpf.UI.ViewModels.Data;
 
 namespace Valvobex.Atlas.Wpf.UI.ViewModels
 {
@@ -93,9 +92,9 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             // The name comparison is exact and case-sensitive.
             if (enforcePresets && palette.Name != "Gray")
                 return false;
-            // With presets enforced, every isotherm must have Ember or ContrastEmber appearance.
+            // With presets enforced, every isotherm must have a solid or contrast colour.
             if (enforcePresets &&
-                isotherms.Select(i => i.GetIsotherm()).Any(i => i.Appearance != Appearance.Ember && i.Appearance != Appearance.ContrastEmber))
+                isotherms.Select(i => i.GetIsotherm()).Any(i => i.Appearance != Appearance.Solid && i.Appearance != Appearance.Contrast))
                 return false;
             return true;
         }

@@ -31,6 +31,8 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         static EditorViewModel()
         {
             InfoSectionFactory.RegisterViewType(typeof(ColorizationSectionControl));
+            ThemeManager.RegisterThemeExtension<Valvobex.Atlas.Wpf.Themes.DarkPrecision>(new Themes.EditorDarkPrecisionExtension());
+            ThemeManager.RegisterThemeExtension<Valvobex.Atlas.Wpf.Themes.LightPrecision>(new Themes.EditorLightPrecisionExtension());
         }
 
         #region Fields

@@ -311,6 +311,17 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
         }
 
         /// <summary>
+        /// Replaces every content control with its content, innermost first.
+        /// </summary>
+        public void Flatten()
+        {
+            foreach (var sdtElement in doc.MainDocumentPart.Document.Descendants<SdtElement>().Reverse().ToList())
+            {
+                sdtElement.Flatten();
+            }
+        }
+
+        /// <summary>
         /// Removes every bookmark and content control whose name or tag contains one of the default
         /// section names, so that the section markers do not show in the finished document.
         /// </summary>

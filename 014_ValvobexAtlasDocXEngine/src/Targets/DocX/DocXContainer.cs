@@ -4,7 +4,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
 {
     public class DocXContainer : DocContextAltPackageContainer<DocXContext>
     {
-        public DocXContainer(string docxPath) : base(docxPath)
+        public DocXContainer(string docxPath) : base(docxPath, false)
         {
             
         }

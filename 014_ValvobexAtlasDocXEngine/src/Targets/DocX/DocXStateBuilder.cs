@@ -134,7 +134,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
                             if (range != null)
                             {
                                 // check whether the section already contains a page break
-                                bool hasBreak = range.StartBorder.FindElementsAfter(range.EndBorder).Where(x => x is Break).Select(x => (Break)x).Where(x => x != null && x.Type != null && x.Type == BreakValues.Page).Any();
+                                bool hasBreak = range.StartBorder.FindElementsAfter<OpenXmlElement>(range.EndBorder).Where(x => x is Break).Select(x => (Break)x).Where(x => x != null && x.Type != null && x.Type == BreakValues.Page).Any();
 
                                 if (!hasBreak)
                                 {

@@ -10,21 +10,19 @@ namespace Valvobex.Atlas.Wpf.UI.Common.Extensions
         {
             switch (contrastColor)
             {
-                // The variants with a _2 suffix map to separate fixed colours. There is no Colour3
-                // entry under the plain Colour order apart from Colour3 itself.
-                case ContrastColor.Colour1:
+                case ContrastColor.Blue:
                     return Colors.Blue;
-                case ContrastColor.Colour1_2:
+                case ContrastColor.Cyan:
                     return Colors.Cyan;
-                case ContrastColor.Colour2:
+                case ContrastColor.Green:
                     return Colors.Green;
-                case ContrastColor.Colour2_2:
+                case ContrastColor.Grey:
                     return Colors.Gray;
-                case ContrastColor.Colour3_2:
+                case ContrastColor.Magenta:
                     return Colors.Magenta;
-                case ContrastColor.Colour3:
+                case ContrastColor.Red:
                     return Colors.Red;
-                case ContrastColor.Colour4:
+                case ContrastColor.Yellow:
                     return Colors.Yellow;
                 // Palette-based and YCbCr modes have no single colour, so callers must check for
                 // them before converting.

@@ -6,7 +6,6 @@ using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Image.Measurements;
 using Valvobex.Atlas.Localization;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
-using Valvobex.Atlas.Wpf.UI.ViewModels.MarkupExtensions;
 
 #endregion
 
@@ -117,7 +116,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
 
         /// <summary>
         /// Builds a new delta measurement on the image and swaps it in for the current one, keeping
-        /// the old name. A reference-temperature side always uses ValueMember.Auto.
+        /// the old name. A reference-temperature side always uses ValueMember.RefTemp.
         /// </summary>
         void ReplaceDelta(
             DeltaSourceSelection newSource1,
@@ -135,9 +134,9 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
                 var name = Measurement.Name;
                 var delta = image.Measurements.Add(
                     newSource1.IsReferenceTemperature ? ReferenceTemperatureString : newSource1.Name,
-                    newSource1.IsReferenceTemperature ? ValueMember.Auto : valueMember1,
+                    newSource1.IsReferenceTemperature ? ValueMember.RefTemp : valueMember1,
                     newSource2.IsReferenceTemperature ? ReferenceTemperatureString : newSource2.Name,
-                    newSource2.IsReferenceTemperature ? ValueMember.Auto : valueMember2);
+                    newSource2.IsReferenceTemperature ? ValueMember.RefTemp : valueMember2);
                 ReplaceMeasurement(delta);
                 // The name is copied after ReplaceMeasurement, so the new delta shows under the
                 // name the user already knew.
@@ -165,7 +164,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
 
                 // The second side's value member is read before any change, so it survives the
                 // rebuild.
-                var valueMember2 = SourceProperty2 != null ? SourceProperty2.ValueMember : ValueMember.Auto;
+                var valueMember2 = SourceProperty2 != null ? SourceProperty2.ValueMember : ValueMember.RefTemp;
 
                 RegisterSource1(true);
                 // The field is cleared so that Update, called from ReplaceDelta, sees a different
@@ -175,7 +174,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
                 {
                     ReplaceDelta(
                         value,
-                        value.IsReferenceTemperature ? ValueMember.Auto : value.Properties.First().ValueMember,
+                        value.IsReferenceTemperature ? ValueMember.RefTemp : value.Properties.First().ValueMember,
                         Source2,
                         valueMember2);
                 }
@@ -267,7 +266,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
 
                 // The first side's value member is read before any change, so it survives the
                 // rebuild.
-                var valueMember1 = SourceProperty1 != null ? SourceProperty1.ValueMember : ValueMember.Auto;
+                var valueMember1 = SourceProperty1 != null ? SourceProperty1.ValueMember : ValueMember.RefTemp;
 
                 RegisterSource2(true);
                 source2 = null;
@@ -277,7 +276,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
                         Source1,
                         valueMember1,
                         value,
-                        value.IsReferenceTemperature ? ValueMember.Auto : value.Properties.First().ValueMember);
+                        value.IsReferenceTemperature ? ValueMember.RefTemp : value.Properties.First().ValueMember);
                 }
                 OnPropertyChanged(() => Source2);
             }
@@ -470,7 +469,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
 
         /// <summary>
         /// Example: Sp1 with Max minus a reference gives "Sp1.Max - &lt;short ref label&gt;". Value
-        /// and Auto add no suffix. The reference label is chosen by ValueMember.Auto, not by the
+        /// and Auto add no suffix. The reference label is chosen by ValueMember.RefTemp, not by the
         /// name.
         /// </summary>
         public override string PropertyTitle
@@ -481,23 +480,23 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
                 if (delta != null)
                 {
                     var valueMember1 = string.Empty;
-                    if (delta.ValueMember1 != ValueMember.Auto &&
+                    if (delta.ValueMember1 != ValueMember.RefTemp &&
                         delta.ValueMember1 != ValueMember.Value)
                     {
                         valueMember1 = "." + delta.ValueMember1.ToString();
                     }
 
                     var valueMember2 = string.Empty;
-                    if (delta.ValueMember2 != ValueMember.Auto &&
+                    if (delta.ValueMember2 != ValueMember.RefTemp &&
                         delta.ValueMember2 != ValueMember.Value)
                     {
                         valueMember2 = "." + delta.ValueMember2.ToString();
                     }
 
-                    var name1 = delta.ValueMember1 == ValueMember.Auto
+                    var name1 = delta.ValueMember1 == ValueMember.RefTemp
                                     ? AtlasLocalization.Common_ReferenceTemperature_Short
                                     : delta.Measurement1;
-                    var name2 = delta.ValueMember2 == ValueMember.Auto
+                    var name2 = delta.ValueMember2 == ValueMember.RefTemp
                                     ? AtlasLocalization.Common_ReferenceTemperature_Short
                                     : delta.Measurement2;
                     return String.Format("{0}{1} - {2}{3}", name1, valueMember1, name2, valueMember2);

@@ -2,7 +2,6 @@ using System.Reflection;
 using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Image.Measurements;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
-using Valvobex.Atlas.Wpf.UI.ViewModels.MarkupExtensions;
 using Valvobex.Atlas.Localization;
 
 // ReSharper disable once CheckNamespace

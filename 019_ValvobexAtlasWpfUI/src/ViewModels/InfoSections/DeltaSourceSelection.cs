@@ -7,7 +7,6 @@ using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Image.Measurements;
 using Valvobex.Atlas.Localization;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
-using Valvobex.Atlas.Wpf.UI.ViewModels.MarkupExtensions;
 
 #endregion
 

@@ -1,4 +1,3 @@
-using Valvobex.Atlas.Wpf.Common.Markup;
 using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 
 // ReSharper disable once CheckNamespace

@@ -4,9 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 
-namespace Valvobex.Cronos.Windows.Controls
+namespace Valvobex.Atlas.Wpf.UI.Controls
 {
-    public class ViewerSpot : ViewerShape
+    internal class ViewerSpot : ViewerShape
     {
         public ViewerSpot()
         {

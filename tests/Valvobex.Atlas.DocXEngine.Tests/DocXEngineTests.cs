@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Valvobex.Atlas.DocXEngine;
+using Valvobex.Atlas.DocXEngine.Containers;
+using Valvobex.Atlas.DocXEngine.Contexts;
+using Valvobex.Atlas.DocXEngine.Io;
+using Valvobex.Atlas.DocXEngine.ProxyObjects;
+using Valvobex.Atlas.DocXEngine.ReportStates;
+using Valvobex.Atlas.DocXEngine.Targets;
+using Valvobex.Atlas.DocXEngine.TemplateParts;
+using Xunit;
+
+namespace Valvobex.Atlas.DocXEngine.Tests
+{
+    public class DocXEngineTests : IDisposable
+    {
+        private const string NameTag = "VALVOBEX_FIELD|VALUE_f1_PHOTO_p1_FileName_T";
+        private const string ScriptTag = "VALVOBEX_FIELD|VALUE_f2_PHOTO_p1_SCRIPT|JS{Ctx.PixelWidth * 2}_T";
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "docxengine-tests-" + Guid.NewGuid().ToString("N"));
+
+        public DocXEngineTests()
+        {
+            // Logging needs the application name before anything logs.
+            IOHelpers.AppName = "DocXEngineTests";
+            Valvobex.Atlas.Wpf.LanguageManager.AddResourceAssembly(typeof(Valvobex.Atlas.Localization.AtlasLocalization).Assembly);
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private static SdtBlock Block(string tag, string text)
+        {
+            return new SdtBlock(new SdtProperties(new Tag { Val = tag }),
+                new SdtContentBlock(new Paragraph(new Run(new Text(text)))));
+        }
+
+        private static Paragraph Field(string tag)
+        {
+            return new Paragraph(new SdtRun(new SdtProperties(new Tag { Val = tag }),
+                new SdtContentRun(new Run(new Text("x")))));
+        }
+
+        /// <summary>
+        /// A picture content control showing a placeholder image.
+        /// </summary>
+        private static SdtBlock Picture(MainDocumentPart mainPart, string tag)
+        {
+            var imagePart = mainPart.AddImagePart(ImagePartType.Png);
+            imagePart.FeedData(new MemoryStream(new byte[] { 0 }));
+            var size = new { Cx = 952500L, Cy = 952500L };
+            var picture = new DocumentFormat.OpenXml.Drawing.Pictures.Picture(
+                new DocumentFormat.OpenXml.Drawing.Pictures.NonVisualPictureProperties(
+                    new DocumentFormat.OpenXml.Drawing.Pictures.NonVisualDrawingProperties { Id = 1U, Name = "p" },
+                    new DocumentFormat.OpenXml.Drawing.Pictures.NonVisualPictureDrawingProperties()),
+                new DocumentFormat.OpenXml.Drawing.Pictures.BlipFill(new DocumentFormat.OpenXml.Drawing.Blip { Embed = mainPart.GetIdOfPart(imagePart) }),
+                new DocumentFormat.OpenXml.Drawing.Pictures.ShapeProperties(new DocumentFormat.OpenXml.Drawing.Transform2D(
+                    new DocumentFormat.OpenXml.Drawing.Offset { X = 0, Y = 0 }, new DocumentFormat.OpenXml.Drawing.Extents { Cx = size.Cx, Cy = size.Cy })));
+            var inline = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(
+                new DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent { Cx = size.Cx, Cy = size.Cy },
+                new DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties { Id = 1U, Name = "p" },
+                new DocumentFormat.OpenXml.Drawing.Graphic(new DocumentFormat.OpenXml.Drawing.GraphicData(picture) { Uri = "http://schemas.openxmlformats.org/drawingml/2006/picture" }));
+            return new SdtBlock(new SdtProperties(new Tag { Val = tag }),
+                new SdtContentBlock(new Paragraph(new Run(new Drawing(inline)))));
+        }
+
+        private string MakeTemplate()
+        {
+            var path = Path.Combine(folder, "template.docx");
+            using (var doc = WordprocessingDocument.Create(path, WordprocessingDocumentType.Document))
+            {
+                doc.AddMainDocumentPart();
+                doc.MainDocumentPart.Document = new Document(new Body(
+                    Block("VALVOBEX_SECTION_REPEAT_BEGIN", "begin"),
+                    Picture(doc.MainDocumentPart, "VALVOBEX_PHOTO_p1"),
+                    Field(NameTag),
+                    Field(ScriptTag),
+                    Block("VALVOBEX_SECTION_REPEAT_END", "end"),
+                    new SectionProperties()));
+                // Templates carry their settings in document variables.
+                doc.MainDocumentPart.AddNewPart<DocumentSettingsPart>().Settings = new Settings(
+                    new DocumentVariables(new DocumentVariable { Name = "VALVOBEX_ENGINEVERSION", Val = "1.0" }));
+            }
+
+            return path;
+        }
+
+        private ReportState MakeReport(params Photo[] photos)
+        {
+            return MakeReport(photos.Select(p => Tuple.Create(p, (byte[])null)).ToArray());
+        }
+
+        private ReportState MakeReport(params Tuple<Photo, byte[]>[] photos)
+        {
+            var container = new PackageContainerAlt(Path.Combine(folder, "report.rss"));
+            var report = container.GetReportState();
+            report.TemplateFile = container.Add(MakeTemplate());
+            int order = 1;
+            foreach (var photo in photos)
+            {
+                var group = new GroupState { Order = order, GroupId = Guid.NewGuid().ToString("N") };
+                var image = new ImageState { Id = Guid.NewGuid().ToString("N"), ImageType = ReportState.ContentParsing.Photo, Proxy = new ProxyState { Photo = photo.Item1 }, PixelWidth = 10, PixelHeight = 10 };
+                if (photo.Item2 != null)
+                {
+                    var imagePath = Path.Combine(folder, "image" + order + ".png");
+                    File.WriteAllBytes(imagePath, photo.Item2);
+                    image.Extract = container.Add(imagePath);
+                }
+
+                order++;
+                group.Images.Add(image);
+                report.AddImageGroup(group);
+            }
+
+            return report;
+        }
+
+        private static int Generate(ReportState report, string outPath, bool flat, bool demo)
+        {
+            var generator = new ReportGenerator(report);
+            generator.EngineSettings.IsDemo = demo;
+            int progressed = 0;
+            generator.Progressed += (s, e) => progressed++;
+            Assert.True(generator.GenerateReport(outPath, flat));
+            return progressed;
+        }
+
+        private static string BodyText(WordprocessingDocument doc)
+        {
+            return string.Join("|", doc.MainDocumentPart.Document.Body.Elements<Paragraph>().Select(p => p.InnerText).Where(t => t.Length > 0));
+        }
+
+        [Fact]
+        public void ReportFromTemplateRepeatsTheSectionAndFillsFieldsAndScripts()
+        {
+            var report = MakeReport(new Photo { FileName = "roof.jpg", PixelWidth = 320 }, new Photo { FileName = "wall.jpg", PixelWidth = 100 });
+            var outPath = Path.Combine(folder, "out.docx");
+
+            Assert.Equal(400, Generate(report, outPath, false, false));
+
+            using (var doc = WordprocessingDocument.Open(outPath, false))
+            {
+                Assert.Equal("roof.jpg|640|wall.jpg|200", BodyText(doc));
+            }
+
+            // The filled controls carry reference tags; the document variables give back their fields.
+            var analysis = TargetsFactory.Create<IDocAnalysis>(outPath);
+            var fields = analysis.GetAllFields();
+            analysis.Release();
+            Assert.Equal(6, fields.Count);
+            Assert.All(fields, f => Assert.StartsWith("VALVOBEX_GUID_", f.RefId));
+            Assert.Equal(new[] { "FileName", "FileName" }, fields.OfType<TextField>().Where(f => !f.Variable.StartsWith("SCRIPT")).Select(f => f.Variable));
+        }
+
+        [Fact]
+        public void EachRepeatedPictureShowsItsOwnImage()
+        {
+            var report = MakeReport(Tuple.Create(new Photo { FileName = "a.png" }, new byte[] { 1, 1 }), Tuple.Create(new Photo { FileName = "b.png" }, new byte[] { 2, 2, 2 }));
+            var outPath = Path.Combine(folder, "out.docx");
+
+            Generate(report, outPath, false, false);
+
+            using (var doc = WordprocessingDocument.Open(outPath, false))
+            {
+                var mainPart = doc.MainDocumentPart;
+                var shown = mainPart.Document.Body.Descendants<DocumentFormat.OpenXml.Drawing.Blip>()
+                    .Select(b => mainPart.GetPartById(b.Embed.Value).GetStream().Length).ToList();
+                Assert.Equal(new long[] { 2, 3 }, shown);
+            }
+        }
+
+        [Fact]
+        public void ReportStateSurvivesStoringTheRssPackage()
+        {
+            var report = MakeReport(new Photo { FileName = "roof.jpg", PixelWidth = 320 });
+            report.Save();
+            Assert.True(report.Container.Store());
+
+            var reopened = new PackageContainerAlt(Path.Combine(folder, "report.rss")).GetReportState(false);
+
+            Assert.NotNull(reopened);
+            var image = reopened.Sections.Single().Groups.Single().Images.Single();
+            Assert.Equal("roof.jpg", image.Proxy.Photo.FileName);
+            Assert.NotNull(reopened.TemplateAnalysis.Sections.OfType<RepeatableSection>().Single());
+        }
+
+        [Fact]
+        public void FlatDemoReportHasNoContentControlsAndIsMarked()
+        {
+            var report = MakeReport(new Photo { FileName = "roof.jpg", PixelWidth = 320 });
+            var outPath = Path.Combine(folder, "flat.docx");
+
+            Assert.Equal(300, Generate(report, outPath, true, true));
+
+            using (var doc = WordprocessingDocument.Open(outPath, false))
+            {
+                Assert.Empty(doc.MainDocumentPart.Document.Body.Descendants<SdtElement>());
+                Assert.Equal("DEMO|roof.jpg|640", BodyText(doc));
+            }
+        }
+
+        [Theory]
+        // The colour after '=' in the chosen branch is reported; Sp1 is 25 degrees in the dummy image.
+        [InlineData("if(ana.Sp1.Temperature > 26; 1 = 0xFFFF0000; 2 = 0xFF00FF00)", "2", "0xff00ff00")]
+        // Sensor readings are found by their name without blanks and dots: "AC 1" is AC1.
+        [InlineData("ana.Sp2.Temperature + extsen.AC1.Value", "126", null)]
+        [InlineData("2 * pi", "6", null)]
+        public void FormulasRunAgainstTheImageObjects(string formula, string text, string color)
+        {
+            var result = FieldExpressionLevel.ObtainScriptValue("FWRFORMULA", formula, Valvobex.Atlas.DocXEngine.ProxyObjects.Utils.Dummy.CreateThermal(), precision: 0);
+
+            Assert.False(result.HasError, result.Error);
+            Assert.Equal(text, result.Text);
+            Assert.Equal(color, string.IsNullOrEmpty(result.Color) ? null : result.Color);
+        }
+
+        [Theory]
+        [InlineData("Ctx.Missing.Deeper")]
+        [InlineData("Ctx.Missing")]
+        public void FailingScriptsGiveTheErrorMarker(string script)
+        {
+            var result = FieldExpressionLevel.ObtainScriptValue("JS", script, new Photo { FileName = "roof.jpg" });
+
+            Assert.True(result.HasError);
+            Assert.Equal(" [ !!! ] ", result.Text);
+            Assert.EndsWith(script, result.Error);
+        }
+    }
+}
