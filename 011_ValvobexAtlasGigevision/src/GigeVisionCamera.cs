@@ -64,9 +64,10 @@ namespace Valvobex.Atlas.Gigevision
             // Everything below runs synchronously, so the returned task is already complete.
             TaskCompletionSource<GigeVisionError> taskConnect = new TaskCompletionSource<GigeVisionError>();
 
-            // Stops any running grab thread and closes the previous native link before a new
-            // wrapper is made.
+            // Stops any running grab thread and closes and frees the previous native link before a
+            // new wrapper is made.
             Disconnect();
+            nativeSpinnakerWrapper?.Dispose();
 
             nativeSpinnakerWrapper = new NativeSpinnakerWrapper();
             GigeVisionError error = nativeSpinnakerWrapper.Connect(ip);
