@@ -30,6 +30,8 @@ internal static class Program
                     Console.WriteLine("Thermal image: " + image.Title);
                     Console.WriteLine("Size: {0} x {1}", image.Size.Width, image.Size.Height);
                     Console.WriteLine("Palette: " + image.Palette.Name + " (" + image.Palette.PaletteColors.Count + " colours)");
+                    // The raw signal is what the imaging-engine stand-in gives (temperatures need the calibration).
+                    image.TemperatureUnit = TemperatureUnit.Signal;
                     MeasurementSpot spot = image.Measurements.Add(new Point(image.Size.Width / 2, image.Size.Height / 2));
                     Console.WriteLine("Spot at centre: {0} {1}", spot.Value.Value, image.TemperatureUnit);
                 }

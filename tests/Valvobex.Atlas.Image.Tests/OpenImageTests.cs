@@ -85,17 +85,5 @@ namespace Valvobex.Atlas.Image.Tests
             }
             Assert.Throws<InvalidOperationException>(() => new VisualImageFile(_fff));
         }
-
-        /// <summary>
-        /// The imaging-engine stand-in gives an FFF's size and raw signal only; the empty format a
-        /// ThermalImageFile starts from has no frame there, so opening is refused through the
-        /// code's own error path.
-        /// </summary>
-        [Fact]
-        public void Fff_open_is_refused_without_the_imaging_engine()
-        {
-            var e = Assert.Throws<ThermalException>(() => new ThermalImageFile(_fff));
-            Assert.Equal("Cannot create internal object.", e.Message);
-        }
     }
 }

@@ -288,6 +288,11 @@ namespace Valvobex.Atlas.Live.Device
         /// <returns>Returns true if grabbing has started, false otherwise</returns>
         public virtual bool StartGrabbing()
         {
+            if (ConnectionStatus != ConnectionStatus.Connected)
+            {
+                throw new InvalidOperationException("Not connected.");
+            }
+
             if (IsGrabberReady != GrabberState.Ready)
             {
                 return false;
@@ -296,11 +301,6 @@ namespace Valvobex.Atlas.Live.Device
             // Clearing this re-enables auto-start on later reconnects after an earlier
             // StopGrabbing.
             _grabbingStopped = false;
-
-            if (ConnectionStatus != ConnectionStatus.Connected)
-            {
-                throw new InvalidOperationException("Not connected.");
-            }
 
             // IsGrabbing needs at least one received frame, so right after a start this is still
             // false.
@@ -411,10 +411,10 @@ namespace Valvobex.Atlas.Live.Device
                 {
                     try
                     {
+                        UnInitializeGrabbing();
                         if (CameraAdapter.IsGrabbing())
                         {
                             CameraAdapter.StopGrabbing();
-                            UnInitializeGrabbing();
                             LogWriter.Instance.WriteToLog("Camera: grabbing stopped.");
                         }
                     }

@@ -96,8 +96,9 @@ namespace Valvobex.Atlas.Live.Device
             // adapter.
             if (ConnectionStatus != ConnectionStatus.Disconnected && _connectionWorker != null)
             {
+                var worker = _connectionWorker;
                 Disconnect();
-                if (!_connectionWorker.Join(10000))
+                if (!worker.Join(10000))
                 {
                     LogWriter.Instance.WriteToLog(string.Format("ERROR Camera - {0}: Failed to disconnect device", CameraDeviceInfo.Name));
                     DisposeCamera();
@@ -345,7 +346,7 @@ namespace Valvobex.Atlas.Live.Device
                                 identity.SelectedFormat = sf;
                                 break;
                             }
-                            else if ((CameraDeviceInfo.SelectedStreamingFormat == ImageFormat.Fff) && (sf.IsFFF && sf.Name != "DFVI"))
+                            else if ((CameraDeviceInfo.SelectedStreamingFormat == ImageFormat.ValvobexFileFormat) && (sf.IsFFF && sf.Name != "DFVI"))
                             {
                                 identity.SelectedFormat = sf;
                                 break;

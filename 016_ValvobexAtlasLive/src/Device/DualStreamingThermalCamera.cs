@@ -2,12 +2,8 @@ using System;
 using System.Drawing;
 using System.Diagnostics;
 using Valvobex.Atlas.Image;
-using Valvobex.Atlas.Live.Connection;
 using Valvobex.Atlas.Live.Discovery;
-using Valvobex.Atlas.Live.Focus;
 using Valvobex.Atlas.Live.Interfaces;
-using Valvobex.Atlas.Live.Palette;
-using Valvobex.Atlas.Live.Range;
 using Valvobex.Atlas.Live.Recorder;
 using Valvobex.Atlas.Live.Security;
 

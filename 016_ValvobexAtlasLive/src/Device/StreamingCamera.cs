@@ -40,16 +40,16 @@ namespace Valvobex.Atlas.Live.Device
         private void CreateStreams()
         {
             var cameraDeviceInfo = this.CameraDeviceInfo;
-            // The cast yields null for other identity types, but the next line uses identity
-            // before the null check below.
+            // The cast yields null for other identity types.
             var identity = cameraDeviceInfo.Identity as VALVOBEXCameraAdapter.Identity;
-            identity.IsRecorderEnabled = cameraDeviceInfo.IsRecorderEnabled;
 
             if (cameraDeviceInfo.SelectedStreamingFormat == ImageFormat.Unknown || identity == null)
             {
                 throw new InvalidOperationException("Unknown streaming format");
             }
-            else if (cameraDeviceInfo.SelectedStreamingFormat == ImageFormat.ThermalMono16)
+            identity.IsRecorderEnabled = cameraDeviceInfo.IsRecorderEnabled;
+
+            if (cameraDeviceInfo.SelectedStreamingFormat == ImageFormat.ValvobexFileFormat)
             {
                 this.Streams = new List<Video> { new ThermalMono16() };
             }
@@ -98,7 +98,7 @@ namespace Valvobex.Atlas.Live.Device
                     identity.SelectedFormat = streamFormat;
                     break;
                 }
-                else if (cameraDeviceInfo.SelectedStreamingFormat == ImageFormat.ThermalMono16 && streamFormat.IsFFF )
+                else if (cameraDeviceInfo.SelectedStreamingFormat == ImageFormat.ValvobexFileFormat && streamFormat.IsFFF )
                 {
                     identity.SelectedFormat = streamFormat;
                     break;
@@ -163,7 +163,7 @@ namespace Valvobex.Atlas.Live.Device
                         outStream.Data = e.Image;
                     }
                 }
-                else if (this.CameraDeviceInfo.SelectedStreamingFormat == ImageFormat.ThermalMono16)
+                else if (this.CameraDeviceInfo.SelectedStreamingFormat == ImageFormat.ValvobexFileFormat)
                 {
                     var outStream = (ThermalMono16)GetStreamFromType(this.Streams, StreamingType.ThermalMono16);
                     outStream.Data = e.Image;

@@ -128,7 +128,7 @@ namespace Valvobex.Atlas.Live.Device
                 throw new InvalidOperationException("Not connected");
 
             // Unlike the support probes, an error here throws rather than returning a default.
-            var enumCommand = this.RemoteControl.ExecuteCommand(this.CameraBase.CmdLibrary.GetCommand("EnumSensorGainModes"), true);
+            var enumCommand = this.RemoteControl.ExecuteCommand(CameraBase.CmdLibrary.GetCommand("EnumSensorGainModes"), true);
             if (enumCommand.IsError)
                 throw new CommandFailedException(enumCommand);
 
@@ -167,7 +167,7 @@ namespace Valvobex.Atlas.Live.Device
             if (!this.IsConnected)
                 throw new InvalidOperationException("Not connected");
 
-            var cmd = this.CameraBase.CmdLibrary.GetCommand("SetSensorGainMode");
+            var cmd = CameraBase.CmdLibrary.GetCommand("SetSensorGainMode");
             cmd.SetParameterValue("Mode", mode);
 
             // The command is queued rather than run now, so a read right after may still return

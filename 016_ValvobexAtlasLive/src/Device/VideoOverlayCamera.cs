@@ -53,7 +53,7 @@ namespace Valvobex.Atlas.Live.Device
                 // JPG; otherwise Recorder keeps its previous value, which is null on a new
                 // instance.
                 FormatVisualImage = visualImage.CreateDecoder(camera.StreamingFormatName);
-                if (FormatVisualImage == VisualImageFormat.JPGImage)
+                if (FormatVisualImage == VisualImageFormat.Jpg)
                 {
                     Recorder = new VideoRecorder(this);
                 }

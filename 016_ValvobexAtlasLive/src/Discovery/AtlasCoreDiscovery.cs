@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Valvobex.Atlas.Live.Decoders;
-using Valvobex.Atlas.Live.Helpers;
+using ConstCharPtrMarshaler = Valvobex.Atlas.Image.Helpers.ConstCharPtrMarshaler;
 
 namespace Valvobex.Atlas.Live.Discovery
 {

@@ -4,7 +4,6 @@ using Valvobex.Atlas.Live.Security;
 using Valvobex.Atlas.Live.Device;
 using System.Xml;
 using System.IO;
-using Valvobex.Atlas.Live.Error;
 
 namespace Valvobex.Atlas.Live.Discovery
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Valvobex.Atlas.Live.Decoders;
-using Valvobex.Atlas.Live.Helpers;
+using ConstCharPtrMarshaler = Valvobex.Atlas.Image.Helpers.ConstCharPtrMarshaler;
 
 namespace Valvobex.Atlas.Live.Discovery
 {

@@ -17,6 +17,7 @@ namespace Valvobex.Atlas.Live.Discovery
 		Gigabit = 32,
 		Usb3 = 64,
 		Spinnaker = 128,
+		FileSystem = 256,
 		/// <summary>
 		/// 2147483647 is int.MaxValue, which sets every bit from 0 to 30, so it covers any flag
 		/// added later below bit 31.

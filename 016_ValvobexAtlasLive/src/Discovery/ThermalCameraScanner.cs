@@ -1,7 +1,5 @@
 using Valvobex.Atlas.Gigevision;
 using Valvobex.Atlas.Live.Decoders;
-using Valvobex.Atlas.Live.Extensions;
-using Valvobex.Atlas.Live.Logging;
 using Valvobex.Atlas.Live.Security;
 using System;
 using System.Collections.Generic;

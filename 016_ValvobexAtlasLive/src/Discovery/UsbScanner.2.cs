@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Diagnostics;
 using Valvobex.Atlas.Live.Decoders;
-using Valvobex.Atlas.Live.Helpers;
+using ConstCharPtrMarshaler = Valvobex.Atlas.Image.Helpers.ConstCharPtrMarshaler;
 
 namespace Valvobex.Atlas.Live.Discovery
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
-using Valvobex.Atlas.Live.CameraBase;
-using Valvobex.Atlas.Live.Device.CameraBase;
+using static Valvobex.Atlas.Live.Device.CameraBase;
 using Valvobex.Atlas.Live.DeviceProtocols.Common;
 
 namespace Valvobex.Atlas.Live.Remote

@@ -1,7 +1,6 @@
 using System;
 using Valvobex.Atlas.Image;
-using Valvobex.Atlas.Live.CameraBase;
-using Valvobex.Atlas.Live.Device.CameraBase;
+using static Valvobex.Atlas.Live.Device.CameraBase;
 using Valvobex.Atlas.Live.DeviceProtocols.Common;
 
 namespace Valvobex.Atlas.Live.Remote

@@ -335,7 +335,7 @@ namespace Valvobex.Atlas.Live.Remote
             {
                 // Only 0 maps to Celcius; every other code is reported as Kelvin.
                 if (value == 0)
-                    return TemperatureUnit.Celcius;
+                    return TemperatureUnit.Celsius;
 
                 // There is support of more units in the thermal engine, but as this 
                 // method is used only to determine the current unit between C and K,  
@@ -362,7 +362,7 @@ namespace Valvobex.Atlas.Live.Remote
             int value;
             switch (unit)
             {
-                case TemperatureUnit.Celcius:
+                case TemperatureUnit.Celsius:
                     value = 0;
                     break;
 
@@ -373,7 +373,7 @@ namespace Valvobex.Atlas.Live.Remote
                 case TemperatureUnit.Fahrenheit:
                     throw new InvalidOperationException("Unsupported temperature unit.");
 
-                case TemperatureUnit.ArbitraryUnit:
+                case TemperatureUnit.Signal:
                     throw new InvalidOperationException("Unsupported temperature unit.");
 
                 default:

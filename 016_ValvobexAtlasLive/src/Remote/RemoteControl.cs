@@ -496,9 +496,11 @@ namespace Valvobex.Atlas.Live.Remote
             catch (Exception ex)
             {
                 Trace.TraceError(ex.Message);
-                // Exceptions are traced and turned into a DeviceCommand built from null data
-                // rather than rethrown.
-                return new DeviceCommand(null);
+                // Exceptions are traced and turned into a DeviceCommand built from null data,
+                // marked as failed, rather than rethrown.
+                var failed = new DeviceCommand(null);
+                failed.SetError(ex.Message, -1);
+                return failed;
             }
             finally
             {

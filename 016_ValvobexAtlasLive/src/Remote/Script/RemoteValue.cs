@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
-using Valvobex.Atlas.Live.LUT;
 
 namespace Valvobex.Atlas.Live.Remote.Script
 {

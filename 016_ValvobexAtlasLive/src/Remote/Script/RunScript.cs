@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Valvobex.Atlas.Live.LUT;
 
 namespace Valvobex.Atlas.Live.Remote.Script
 {

@@ -8,9 +8,17 @@ namespace Valvobex.Cronos.IR.Formats
     {
         public virtual System.DateTime CreationTime { get { throw ImagingEngine.NotAvailable("CreationTime"); } }
         public virtual System.TimeSpan CreationTimeOffset { get { throw ImagingEngine.NotAvailable("CreationTimeOffset"); } }
-        public virtual global::System.Xml.Linq.XElement MetaData() { throw ImagingEngine.NotAvailable("MetaData"); }
+        /// <summary>What the stand-in image holds: its size. No camera block is read, so no other attribute.</summary>
+        // A single FFF image is a still frame: its frame rate is 0.
+        public virtual global::System.Xml.Linq.XElement MetaData() { return new global::System.Xml.Linq.XElement(XNames.SourceInfoXName, new global::System.Xml.Linq.XAttribute(XNames.WidthAttributeXName, Width), new global::System.Xml.Linq.XAttribute(XNames.HeightAttributeXName, Height), new global::System.Xml.Linq.XAttribute(XNames.FrameRateAttributeXName, 0), _frameMetaData == null ? null : _frameMetaData.Elements()); }
         public virtual void Save(Stream @stream, Bitmap @thumbnail) { throw ImagingEngine.NotAvailable("Save"); }
-        public virtual void SetMetaData(global::System.Xml.Linq.XElement @element) { throw ImagingEngine.NotAvailable("SetMetaData"); }
+        // Metadata written to the frame is held with it, one element a name.
+        public virtual void SetMetaData(global::System.Xml.Linq.XElement @element)
+        {
+            if (_frameMetaData == null) _frameMetaData = new global::System.Xml.Linq.XElement(XNames.SourceInfoXName);
+            global::System.Xml.Linq.Extensions.Remove(_frameMetaData.Elements(@element.Name));
+            _frameMetaData.Add(new global::System.Xml.Linq.XElement(@element));
+        }
         public virtual void SetMetaData(float @panX, float @panY, float @zoomFactor) { throw ImagingEngine.NotAvailable("SetMetaData"); }
         public virtual unsafe int Height { get { return _externalPixels != null ? _externalPixels.Height : (_image != null ? _image->Height : 0); } }
         /// <summary>The raw signal, one 16-bit sample a pixel, as the image holds it.</summary>
@@ -24,39 +32,41 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual global::System.Xml.Linq.XElement AvailableUnits { get { throw ImagingEngine.NotAvailable("AvailableUnits"); } }
         public virtual double CalcTempFromEmiss(double @emiss, double @knownTemp) { throw ImagingEngine.NotAvailable("CalcTempFromEmiss"); }
         public virtual double EmissCalc(double @image, double @known) { throw ImagingEngine.NotAvailable("EmissCalc"); }
-        public virtual double ExtrapOutputFromSignal(int @signal) { throw ImagingEngine.NotAvailable("ExtrapOutputFromSignal"); }
-        public virtual int ExtrapSignalFromOutput(double @output) { throw ImagingEngine.NotAvailable("ExtrapSignalFromOutput"); }
+        public virtual double ExtrapOutputFromSignal(int @signal) { return SignalToOutput(@signal).Value; }
+        public virtual int ExtrapSignalFromOutput(double @output) { return OutputToSignal(new global::Valvobex.Cronos.IR.IRValue(@output)); }
         public virtual void GetLUT(System.IntPtr @lut) { throw ImagingEngine.NotAvailable("GetLUT"); }
-        public virtual StatisticsValues GetStatistics(Point[] @points) { throw ImagingEngine.NotAvailable("GetStatistics"); }
-        public virtual StatisticsValues GetStatistics(Point[] @points, IRadiometricData @objectParameters) { throw ImagingEngine.NotAvailable("GetStatistics"); }
-        public virtual StatisticsValues GetStatistics(Rectangle @rect) { throw ImagingEngine.NotAvailable("GetStatistics"); }
-        public virtual StatisticsValues GetStatistics(Rectangle @rect, IRadiometricData @objectParameters) { throw ImagingEngine.NotAvailable("GetStatistics"); }
-        public virtual StatisticsValues GetStatistics(Rectangle @roi, System.IntPtr @mask, Rectangle @maskRoi, int @maskStride) { throw ImagingEngine.NotAvailable("GetStatistics"); }
-        public virtual StatisticsValues GetStatistics(ScanLine[] @scanLines) { throw ImagingEngine.NotAvailable("GetStatistics"); }
-        public virtual StatisticsValues GetStatistics(ScanLine[] @scanLines, IRadiometricData @objectParameters) { throw ImagingEngine.NotAvailable("GetStatistics"); }
-        public virtual global::Valvobex.Cronos.IR.IRValue GetValue(Point @point) { throw ImagingEngine.NotAvailable("GetValue"); }
-        public virtual double[] GetValues(Point[] @points) { throw ImagingEngine.NotAvailable("GetValues"); }
-        public virtual void GetValues(Point[] @points, global::Valvobex.Cronos.IR.IRValue[] @values) { throw ImagingEngine.NotAvailable("GetValues"); }
-        public virtual void GetValues(Rectangle @rect, global::Valvobex.Cronos.IR.IRValue[] @values) { throw ImagingEngine.NotAvailable("GetValues"); }
-        public virtual void GetValues(ScanLine[] @scanLines, global::Valvobex.Cronos.IR.IRValue[] @values) { throw ImagingEngine.NotAvailable("GetValues"); }
+        public virtual StatisticsValues GetStatistics(Point[] @points) { return SignalStatistics(@points); }
+        public virtual StatisticsValues GetStatistics(Point[] @points, IRadiometricData @objectParameters) { return SignalStatistics(@points); }
+        public virtual StatisticsValues GetStatistics(Rectangle @rect) { return SignalStatistics(Points(@rect)); }
+        public virtual StatisticsValues GetStatistics(Rectangle @rect, IRadiometricData @objectParameters) { return SignalStatistics(Points(@rect)); }
+        public virtual StatisticsValues GetStatistics(Rectangle @roi, System.IntPtr @mask, Rectangle @maskRoi, int @maskStride) { return SignalStatistics(Points(@roi, @mask, @maskRoi, @maskStride)); }
+        public virtual StatisticsValues GetStatistics(ScanLine[] @scanLines) { return SignalStatistics(Points(@scanLines)); }
+        public virtual StatisticsValues GetStatistics(ScanLine[] @scanLines, IRadiometricData @objectParameters) { return SignalStatistics(Points(@scanLines)); }
+        public virtual global::Valvobex.Cronos.IR.IRValue GetValue(Point @point) { return SignalAt(@point); }
+        public virtual double[] GetValues(Point[] @points) { return System.Array.ConvertAll(@points, p => SignalAt(p).Value); }
+        public virtual void GetValues(Point[] @points, global::Valvobex.Cronos.IR.IRValue[] @values) { SignalsAt(@points, @values); }
+        public virtual void GetValues(Rectangle @rect, global::Valvobex.Cronos.IR.IRValue[] @values) { SignalsAt(Points(@rect), @values); }
+        public virtual void GetValues(ScanLine[] @scanLines, global::Valvobex.Cronos.IR.IRValue[] @values) { SignalsAt(Points(@scanLines), @values); }
         /// <summary>Highest raw signal of the image.</summary>
         public virtual int IRadiometric_Max { get { return SignalRange(true); } }
         int IRadiometric.Max { get { return IRadiometric_Max; } }
         /// <summary>Lowest raw signal of the image.</summary>
         public virtual int IRadiometric_Min { get { return SignalRange(false); } }
         int IRadiometric.Min { get { return IRadiometric_Min; } }
-        public virtual int OutputToSignal(global::Valvobex.Cronos.IR.IRValue @value) { throw ImagingEngine.NotAvailable("OutputToSignal"); }
+        public virtual int OutputToSignal(global::Valvobex.Cronos.IR.IRValue @value) { if (OutputUnit != OutputUnit.Signal) throw ImagingEngine.NotAvailable("OutputToSignal"); return (int)@value.Value; }
         private OutputUnit m_OutputUnit;
         public virtual OutputUnit OutputUnit { get { return m_OutputUnit; } set { m_OutputUnit = value; } }
-        public virtual int IRadiometric_Overflow { get { throw ImagingEngine.NotAvailable("Overflow"); } }
+        /// <summary>No sensor limits are read (the calibration holds them): the 16-bit samples' own range, 0 to PixelMask.</summary>
+        public virtual int IRadiometric_Overflow { get { return (int)PixelMask; } }
         int IRadiometric.Overflow { get { return IRadiometric_Overflow; } }
         public virtual int Precision { get { throw ImagingEngine.NotAvailable("Precision"); } }
-        public virtual global::Valvobex.Cronos.IR.IRValue SignalToOutput(int @signal) { throw ImagingEngine.NotAvailable("SignalToOutput"); }
-        public virtual void SignalsToOutput(int @min, int @max, global::Valvobex.Cronos.IR.IRValue[] @values) { throw ImagingEngine.NotAvailable("SignalsToOutput"); }
-        public virtual int IRadiometric_Underflow { get { throw ImagingEngine.NotAvailable("Underflow"); } }
+        /// <summary>In signal units the output is the signal; other units need the calibration.</summary>
+        public virtual global::Valvobex.Cronos.IR.IRValue SignalToOutput(int @signal) { if (OutputUnit != OutputUnit.Signal) throw ImagingEngine.NotAvailable("SignalToOutput"); return new global::Valvobex.Cronos.IR.IRValue(@signal); }
+        public virtual void SignalsToOutput(int @min, int @max, global::Valvobex.Cronos.IR.IRValue[] @values) { for (int s = @min; s <= @max; s++) @values[s - @min] = SignalToOutput(s); }
+        public virtual int IRadiometric_Underflow { get { return 0; } }
         int IRadiometric.Underflow { get { return IRadiometric_Underflow; } }
-        public virtual global::Valvobex.Cronos.IR.IRValue ConvertIRValue(OutputUnit @inUnit, global::Valvobex.Cronos.IR.IRValue @value, OutputUnit @outUnit) { throw ImagingEngine.NotAvailable("ConvertIRValue"); }
-        public virtual double ConvertIRValue(OutputUnit @inUnit, double @value, OutputUnit @outUnit) { throw ImagingEngine.NotAvailable("ConvertIRValue"); }
+        public virtual global::Valvobex.Cronos.IR.IRValue ConvertIRValue(OutputUnit @inUnit, global::Valvobex.Cronos.IR.IRValue @value, OutputUnit @outUnit) { if (@inUnit == OutputUnit.Signal && @outUnit == OutputUnit.Signal) return @value; throw ImagingEngine.NotAvailable("ConvertIRValue"); }
+        public virtual double ConvertIRValue(OutputUnit @inUnit, double @value, OutputUnit @outUnit) { if (@inUnit == OutputUnit.Signal && @outUnit == OutputUnit.Signal) return @value; throw ImagingEngine.NotAvailable("ConvertIRValue"); }
         public virtual StatisticsValues GetStatisticsExt(Point[] @points, IRadiometricData @objectParameters, System.IntPtr @mask) { throw ImagingEngine.NotAvailable("GetStatisticsExt"); }
         public virtual StatisticsValues GetStatisticsExt(Rectangle @rect, IRadiometricData @objectParameters, System.IntPtr @mask) { throw ImagingEngine.NotAvailable("GetStatisticsExt"); }
         public virtual StatisticsValues GetStatisticsExt(ScanLine[] @scanLines, IRadiometricData @objectParameters, System.IntPtr @mask) { throw ImagingEngine.NotAvailable("GetStatisticsExt"); }
@@ -89,12 +99,22 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual float R { get { throw ImagingEngine.NotAvailable("R"); } }
         private global::Valvobex.Cronos.IR.ColorDistribution m_ColorDistribution;
         public virtual global::Valvobex.Cronos.IR.ColorDistribution ColorDistribution { get { return m_ColorDistribution; } set { m_ColorDistribution = value; } }
-        public virtual double Max { get { throw ImagingEngine.NotAvailable("Max"); } }
-        public virtual double Min { get { throw ImagingEngine.NotAvailable("Min"); } }
-        public virtual global::Valvobex.Cronos.IR.ScaleType ScaleType { get { throw ImagingEngine.NotAvailable("ScaleType"); } }
-        public virtual void Set(global::Valvobex.Cronos.IR.ScaleType @type) { throw ImagingEngine.NotAvailable("Set"); }
-        public virtual void Set(double @min, double @max) { throw ImagingEngine.NotAvailable("Set"); }
-        public virtual void GetAutoAdjustMinMax(out double @min, out double @max) { throw ImagingEngine.NotAvailable("GetAutoAdjustMinMax"); }
+        /// <summary>The limits set by Set(min, max); otherwise the auto limits (see GetAutoAdjustMinMax).</summary>
+        public virtual double Max { get { return ScaleLimit(true); } }
+        public virtual double Min { get { return ScaleLimit(false); } }
+        private global::Valvobex.Cronos.IR.ScaleType m_ScaleType = global::Valvobex.Cronos.IR.ScaleType.AutoAdjust;
+        public virtual global::Valvobex.Cronos.IR.ScaleType ScaleType { get { return m_ScaleType; } }
+        public virtual void Set(global::Valvobex.Cronos.IR.ScaleType @type) { m_ScaleType = @type; }
+        private double m_ManualMin, m_ManualMax;
+        public virtual void Set(double @min, double @max) { m_ManualMin = @min; m_ManualMax = @max; m_ScaleType = global::Valvobex.Cronos.IR.ScaleType.Manual; }
+        /// <summary>The raw signal's lowest and highest value, in signal units only (other units need the calibration).</summary>
+        public virtual void GetAutoAdjustMinMax(out double @min, out double @max)
+        {
+            if (OutputUnit != OutputUnit.Signal)
+                throw ImagingEngine.NotAvailable("GetAutoAdjustMinMax");
+            @min = SignalRange(false);
+            @max = SignalRange(true);
+        }
         private bool m_UseBelowAndAboveSpanColors;
         public virtual bool UseBelowAndAboveSpanColors { get { return m_UseBelowAndAboveSpanColors; } set { m_UseBelowAndAboveSpanColors = value; } }
         private bool m_UseUnderflowAndOverflowColors;
@@ -115,7 +135,8 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual void SetScale(double @min, double @max) { throw ImagingEngine.NotAvailable("SetScale"); }
         public virtual double Underflow { get { throw ImagingEngine.NotAvailable("Underflow"); } }
         public virtual double this[int index] { get { throw ImagingEngine.NotAvailable("Item"); } }
-        public virtual int SoundAnnotationDataLength { get { throw ImagingEngine.NotAvailable("SoundAnnotationDataLength"); } }
+        /// <summary>The stand-in image holds no sound annotation.</summary>
+        public virtual int SoundAnnotationDataLength { get { return 0; } }
         public virtual SoundFormat SoundAnnotationFormat { get { throw ImagingEngine.NotAvailable("SoundAnnotationFormat"); } }
         private bool m_Enabled;
         public virtual bool Enabled { get { return m_Enabled; } set { m_Enabled = value; } }
@@ -137,7 +158,8 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual bool IsZoomActive { get { return m_IsZoomActive; } set { m_IsZoomActive = value; } }
         public virtual string Make { get { throw ImagingEngine.NotAvailable("Make"); } }
         public virtual string Model { get { throw ImagingEngine.NotAvailable("Model"); } }
-        public virtual short Orientation { get { throw ImagingEngine.NotAvailable("Orientation"); } }
+        /// <summary>The stand-in image holds no EXIF block: no orientation (0).</summary>
+        public virtual short Orientation { get { return 0; } }
         private Size m_Pan;
         public virtual Size Pan { get { return m_Pan; } set { m_Pan = value; } }
         private float m_Rotation;
@@ -171,7 +193,8 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual void SetTriggerData(int @flags, int @count) { throw ImagingEngine.NotAvailable("SetTriggerData"); }
         public virtual void TriggerSettings(out int @flags, out int @count) { throw ImagingEngine.NotAvailable("TriggerSettings"); }
         public virtual double Fov { get { throw ImagingEngine.NotAvailable("Fov"); } }
-        bool IFov.IsValid { get { throw ImagingEngine.NotAvailable("IsValid"); } }
+        // The FFF structs the stand-in reads carry no lens data: no valid field of view.
+        bool IFov.IsValid { get { return false; } }
         private bool m_IsValid;
         bool IAreaDistance.IsValid { get { return m_IsValid; } set { m_IsValid = value; } }
 

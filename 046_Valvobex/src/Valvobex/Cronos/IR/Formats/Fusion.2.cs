@@ -17,7 +17,8 @@ namespace Valvobex.Cronos.IR.Formats
         private short m_ContourWidth;
         public virtual short ContourWidth { get { return m_ContourWidth; } set { m_ContourWidth = value; } }
         public virtual global::System.Xml.Linq.XElement GetFusion() { throw ImagingEngine.NotAvailable("GetFusion"); }
-        public virtual bool IsValid { get { throw ImagingEngine.NotAvailable("IsValid"); } }
+        /// <summary>The stand-in image holds no visual image to fuse with.</summary>
+        public virtual bool IsValid { get { return false; } }
         private FusionLevelSpanMode m_LevelSpanMode;
         public virtual FusionLevelSpanMode LevelSpanMode { get { return m_LevelSpanMode; } set { m_LevelSpanMode = value; } }
         private FusionMode m_Mode;

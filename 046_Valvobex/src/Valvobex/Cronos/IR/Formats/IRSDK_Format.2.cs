@@ -16,8 +16,6 @@ namespace Valvobex.Cronos.IR.Formats
             Valvobex.IRSdk.IImage* image = Valvobex.IRSdk.IImage.Read(new MemoryStream(buffer, offset, count, false));
             Valvobex.IRSdk.IImage.Free(_image);
             _image = image;
-            if (_fusion == null)
-                _fusion = new Fusion();
             CreateFrame();
             LoadImageData();
         }
@@ -56,6 +54,8 @@ namespace Valvobex.Cronos.IR.Formats
             _imageType = imageType;
             _sync = new ImageSync();
             _commonFrameParameters = new CommonFrameSettings();
+            // A frame over the empty image, so the format holds one before anything is loaded.
+            CreateFrame();
         }
 
         protected void Clear(bool disposing)

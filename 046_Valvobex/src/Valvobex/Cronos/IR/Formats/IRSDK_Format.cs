@@ -868,6 +868,9 @@ namespace Valvobex.Cronos.IR.Formats
 				_deltas = new DeltaTCollection(frame);
 
 			// These highlevel classes are only required to be created when missing, hence they can be cached.
+			if (_measurements == null) _measurements = new Valvobex.Cronos.Measurements.Measurements();
+			if (_segmentationTools == null) _segmentationTools = new Valvobex.Cronos.SegmentationTools.SegmentationTools();
+			if (_fusion == null) _fusion = new Fusion();
 			frame.Palette = _palette;
 			frame.Isotherms = _isotherms;
 			frame.ExternalSensorCollection = _externalSensors;

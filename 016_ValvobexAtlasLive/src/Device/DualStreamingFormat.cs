@@ -1,0 +1,8 @@
+namespace Valvobex.Atlas.Live.Device
+{
+	public enum DualStreamingFormat
+	{
+		Dual,
+		Fusion
+	}
+}

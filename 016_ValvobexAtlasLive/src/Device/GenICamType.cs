@@ -1,0 +1,12 @@
+namespace Valvobex.Atlas.Live.Device
+{
+	public enum GenICamType
+	{
+		Integer,
+		Boolean,
+		Float,
+		Enum,
+		String,
+		Command
+	}
+}
