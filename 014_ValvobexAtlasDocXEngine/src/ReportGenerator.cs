@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Valvobex.Atlas.DocXEngine.Contexts;
 using Valvobex.Atlas.DocXEngine.Events;
+using Valvobex.Atlas.DocXEngine.Extraction;
 using Valvobex.Atlas.DocXEngine.Helpers;
 using Valvobex.Atlas.DocXEngine.Io;
 using Valvobex.Atlas.DocXEngine.Maintenance;
@@ -13,6 +14,7 @@ using Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces;
 using Valvobex.Atlas.DocXEngine.ReportStates;
 using Valvobex.Atlas.DocXEngine.Targets;
 using Valvobex.Atlas.DocXEngine.TemplateParts;
+using Valvobex.Atlas.Image;
 
 namespace Valvobex.Atlas.DocXEngine
 {
@@ -40,6 +42,83 @@ namespace Valvobex.Atlas.DocXEngine
         /// Raised synchronously; the handler may replace <see cref="UserPropertiesRequestedEventArgs.UserProperties"/>.
         /// </summary>
         public event EventHandler<UserPropertiesRequestedEventArgs> UserPropertiesRequested;
+
+        /// <summary>
+        /// The extraction parameters of this report: the engine's units.
+        /// </summary>
+        public StateExtractionParameters GetExtractionParams()
+        {
+            var parameters = StateExtractionParameters.Default.CloneTyped();
+            parameters.TemperatureUnit = EngineSettings.TemperatureUnit;
+            parameters.DistanceUnit = EngineSettings.DistanceUnit;
+            return parameters;
+        }
+
+        /// <summary>
+        /// Copies each group's files into the report's container, extracts them (proxy, picture,
+        /// thumbnail) and, when addToReport, adds the groups to the report in their order.
+        /// DataExtracted is raised once a group, with the files that could not be read.
+        /// </summary>
+        public void AddFileGroups(List<FileGroup> groups, StateExtractionParameters parameters = null, bool extract = true, bool addToReport = true)
+        {
+            parameters = parameters ?? GetExtractionParams();
+            for (int i = 0; i < groups.Count; i++)
+            {
+                var fileGroup = groups[i];
+                var group = new GroupState
+                {
+                    GroupId = string.IsNullOrWhiteSpace(fileGroup.GroupId) ? IdHelpers.GenerateNewGuid() : fileGroup.GroupId,
+                    Order = fileGroup.Order
+                };
+                var extracted = new List<string>();
+                var failed = new List<string>();
+
+                var files = fileGroup.Files.ToList();
+                foreach (var path in fileGroup.FilePaths)
+                {
+                    var added = File.Exists(path) ? Report.Container.Add(path) : null;
+                    if (added == null)
+                    {
+                        failed.Add(path);
+                        continue;
+                    }
+
+                    files.Add(added);
+                }
+
+                foreach (var file in files)
+                {
+                    var imageState = new ImageState { Id = file.Id, Full = file };
+                    try
+                    {
+                        if (extract)
+                        {
+                            Report.Container.EnsureOnDisk(file);
+                            using (var image = ThermalImageFile.IsThermalImage(file.DiskPath) ? (ImageBase)new ThermalImageFile(file.DiskPath) : new VisualImageFile(file.DiskPath))
+                            {
+                                StateExtractor.Extract(image, imageState, parameters);
+                            }
+
+                            extracted.AddRange(imageState.GetExtractedFileNames());
+                        }
+
+                        group.Images.Add(imageState);
+                    }
+                    catch (Exception x)
+                    {
+                        Log.Exception(x);
+                        failed.Add(file.OriginalPath ?? file.Name);
+                    }
+                }
+
+                if (addToReport && group.Images.Count > 0)
+                {
+                    Report.AddImageGroup(group);
+                }
+
+                DataExtracted?.Invoke(this, new ExtractDataEventArgs(i + 1, group.Images.Count, extracted) { FailedFileNames = failed });
+            }
+        }
 
         /// <summary>
         /// Offers the template's user properties and Word fields to the listeners; the properties they give

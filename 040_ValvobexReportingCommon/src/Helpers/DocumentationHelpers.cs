@@ -2,9 +2,6 @@ using System;
 using System.IO;
 
 using Valvobex.Atlas.DocXEngine.Io;
-using Valvobex.Atlas.DocXEngine.Manager;
-using Valvobex.Atlas.DocXEngine.Template;
-using TemplateItem = Valvobex.Atlas.DocXEngine.Template.TemplateItem;
 
 namespace Valvobex.Reporting.Common.Helpers
 {

@@ -1,12 +1,12 @@
 namespace Valvobex.Reporting.Common.Helpers
 {
     /// <summary>
-    /// Wizard screens that can be addressed; None means no screen.
+    /// Wizard screens that can be addressed.
     /// </summary>
     public enum WizardScreens
     {
-        None,
+        DefineWork,
         SelectTemplate,
-        SelectFiles
+        ConfigurePlaceholders
     }
 }

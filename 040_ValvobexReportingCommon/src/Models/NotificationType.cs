@@ -6,6 +6,7 @@ namespace Valvobex.Reporting.Common.Models
     public enum NotificationType
     {
         Information,
-        Warning
+        Warning,
+        Error
     }
 }

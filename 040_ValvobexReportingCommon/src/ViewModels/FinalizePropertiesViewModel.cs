@@ -6,6 +6,7 @@ namespace Valvobex.Reporting.Common.ViewModels
     using Atlas.Wpf.UI.ViewModels;
     using Valvobex.Reporting.Common.Extensions;
     using Valvobex.Reporting.Common.Helpers;
+    using Valvobex.Reporting.Common.Models;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

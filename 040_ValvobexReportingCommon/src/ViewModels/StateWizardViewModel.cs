@@ -1172,7 +1172,7 @@ namespace Valvobex.Reporting.Common.ViewModels
                                    LocText.GetString("Wizard_Status_TemplateReady");
                                if (hasError)
                                {
-                                   NotificationsViewModel.Add(currStatus, NotificationType.Warning, Lifetime: 5);
+                                   NotificationsViewModel.Add(currStatus, NotificationType.Warning, seconds: 5);
                                    // RevertToTemplateSelection also resets IsProcessing, so this
                                    // branch does not reset it itself.
                                    RevertToTemplateSelection();

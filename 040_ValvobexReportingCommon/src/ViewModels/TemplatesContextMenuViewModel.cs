@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Input;
 using Valvobex.Atlas.DocXEngine.Io;
 using Valvobex.Atlas.Wpf.Common.Commands;
-using Valvobex.Atlas.Wpf.Common.DataStructures;
 using Valvobex.Atlas.Wpf.Common.Extensions;
 using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 using Valvobex.Atlas.Wpf.Common.Mvvm;

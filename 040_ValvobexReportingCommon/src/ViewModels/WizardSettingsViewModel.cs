@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
-using Valvobex.Atlas.DocXEngine.Compute;
 using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Localization;
 using Valvobex.Atlas.Wpf.Common.Commands;
@@ -418,7 +417,7 @@ namespace Valvobex.Reporting.Common.ViewModels
             }
             if (!CultureInfo.CurrentUICulture.Name.ToLowerInvariant().Contains("en"))
             {
-                return DistanceUnit.Meters;
+                return DistanceUnit.Meter;
             }
             return DistanceUnit.Feet;
         }
@@ -444,9 +443,9 @@ namespace Valvobex.Reporting.Common.ViewModels
                     case TemperatureUnit.Kelvin:
                         title = LT.T("Units_Kelvins");
                         break;
-                    // Default is not offered as a choice, so it is skipped rather than added with
+                    // Signal is not offered as a choice, so it is skipped rather than added with
                     // an empty title.
-                    case TemperatureUnit.Default:
+                    case TemperatureUnit.Signal:
                         continue;
                 }
                 TemperatureUnits.Add(new UnitSelectionModel { Title = title, Unit = value });
@@ -464,7 +463,7 @@ namespace Valvobex.Reporting.Common.ViewModels
                     case DistanceUnit.Feet:
                         title = LT.T("Units_Feet");
                         break;
-                    case DistanceUnit.Meters:
+                    case DistanceUnit.Meter:
                         title = LT.T("Units_Meters");
                         break;
                 } 

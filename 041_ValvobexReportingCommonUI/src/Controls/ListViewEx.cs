@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using Valvobex.Reporting.Common.Fxplr.Structures;
 using Valvobex.Atlas.Image;
-using Valvobex.Atlas.Image.ThermalParameters;
 using Valvobex.Reporting.Common.Extensions;
 
 namespace Valvobex.Reporting.Common.UI.Controls

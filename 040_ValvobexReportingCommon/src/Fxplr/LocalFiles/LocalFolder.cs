@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using Valvobex.Reporting.Common.Models;
 using Valvobex.Reporting.Common.Fxplr.Structures.Interfaces;
+using Valvobex.Reporting.Common.Fxplr.Structures.Implementations;
 
 namespace Valvobex.Reporting.Common.Fxplr.LocalFiles
 {

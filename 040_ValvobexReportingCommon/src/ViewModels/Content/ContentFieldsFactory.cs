@@ -5,7 +5,6 @@ using Valvobex.Atlas.DocXEngine.Helpers;
 using Valvobex.Reporting.Common.Models;
 using Valvobex.Reporting.Common.ViewModels.Formulas;
 using Valvobex.Atlas.DocXEngine.ProxyObjects;
-using Valvobex.Reporting.Common.Help;
 using Valvobex.Reporting.Common.Helpers;
 
 namespace Valvobex.Reporting.Common.ViewModels.Content
@@ -25,7 +24,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Content
             contentFieldTypePropertyName = StaticReflection.GetMemberName((ContentField x) => x.ContentFieldType);
         }
 
-        public static ContentFieldsGroup CreateAll(string groupTitle, Type proxyType, string[] propertyNames)
+        public static ContentFieldsGroup CreateAll(string groupTitle, Type proxyType, params string[] propertyNames)
         {
             // The short type name, not the full name, is stored as the field type; Create compares
             // against the same short names, so both must change together.

@@ -7,7 +7,6 @@ using System.Reflection;
 using Valvobex.Atlas.DocXEngine.Contexts;
 using Valvobex.Atlas.DocXEngine.ProxyObjects;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces;
-using Valvobex.Reporting.Common.ExpressionStorage;
 using Valvobex.Reporting.Common.Extensions;
 using Newtonsoft.Json;
 

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Reflection;
 using Valvobex.Atlas.DocXEngine.Contexts;
 using Valvobex.Atlas.DocXEngine.ProxyObjects;
-using Valvobex.Reporting.Common.ExpressionStorage;
 using Valvobex.Reporting.Common.Extensions;
 using Newtonsoft.Json;
 

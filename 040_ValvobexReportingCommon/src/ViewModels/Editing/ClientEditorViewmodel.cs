@@ -15,7 +15,6 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 	using Valvobex.Atlas.Wpf.Common.Extensions;
 	using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 	using Valvobex.Atlas.Wpf.Common.Messaging;
-	using Valvobex.Atlas.Wpf.Common.ViewModels;
 	using Valvobex.Atlas.Wpf.Controls;
 	using Valvobex.Atlas.Wpf.Themes;
 	using Valvobex.Atlas.Wpf.UI;
@@ -694,7 +693,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
 					ms.Seek(0, SeekOrigin.Begin);
 
-					fileState = container.Add(fileInfo, ms, guid: id);
+					fileState = container.Add(fileInfo, ms, newFileId: id);
 				}
 
 				// The file must be on disk before extraction, which reads from the file state just
@@ -831,7 +830,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
 					// The existing image id is reused as the file guid, so references to the image
 					// stay valid.
-					fileState = container.Add(fileInfo, ms, guid: groupAndImage.ImageState.Id);
+					fileState = container.Add(fileInfo, ms, newFileId: groupAndImage.ImageState.Id);
 				}
 
 				container.EnsureOnDisk(fileState);
@@ -872,7 +871,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
 			var prms = GetExtractionParameters(groupAndImage);
 
-			var extracted = StateExtractor.Extract(EditedImage, groupAndImage.ImageState, prms);
+			var extracted = StateExtractor.Extract(EditedImage as ImageBase, groupAndImage.ImageState, prms);
 
 			AdjustExtractedImageIDs(extracted);
 

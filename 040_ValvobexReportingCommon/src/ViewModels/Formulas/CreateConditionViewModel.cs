@@ -3,10 +3,8 @@ using Valvobex.Atlas.Wpf.Common.Mvvm;
 using Valvobex.Atlas.Wpf.UI.ViewModels;
 using Valvobex.Reporting.Common.Helpers;
 using Valvobex.Reporting.Common.Interfaces;
-using Valvobex.Reporting.Common.Localization;
 using Valvobex.Reporting.Common.Models;
 using Valvobex.Reporting.Common.ViewModels.Content;
-using Valvobex.Reporting.Common.Views;
 using System;
 
 namespace Valvobex.Reporting.Common.ViewModels.Formulas

@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using Valvobex.Atlas.DocXEngine.ReportStates;
 using Valvobex.Atlas.DocXEngine.TemplateParts;
-using Valvobex.Atlas.DocXEngine.Templates;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
 
 namespace Valvobex.Reporting.Common.ViewModels.Report
@@ -153,7 +152,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Report
                 return;
             }
             var matchingSection = rs.TemplateAnalysis.Sections
-                .Where(x => x.SectionType == DefinedSections.RepeatSection)
+                .Where(x => x.SectionType == DefinedSections.Repeatable)
                 .OfType<RepeatableSection>()
                 .Where(x => string.Equals(sectionName, x.Name))
                 .FirstOrDefault();

@@ -1,0 +1,9 @@
+namespace Valvobex.Reporting.Common.Interfaces
+{
+    /// <summary>
+    /// Marks the application's main windows.
+    /// </summary>
+    public interface IMainWindow
+    {
+    }
+}

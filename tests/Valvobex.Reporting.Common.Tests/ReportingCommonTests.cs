@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Valvobex.Atlas.DocXEngine;
+using Valvobex.Atlas.DocXEngine.Containers;
+using Valvobex.Atlas.DocXEngine.Events;
+using Valvobex.Atlas.DocXEngine.Helpers;
+using Valvobex.Atlas.DocXEngine.Io;
+using Valvobex.Atlas.DocXEngine.ProxyObjects;
+using Valvobex.Atlas.DocXEngine.ReportStates;
+using Valvobex.Atlas.Localization;
+using Valvobex.Atlas.Wpf;
+using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
+using Valvobex.Reporting.Common.Helpers;
+using Valvobex.Reporting.Common.Models;
+using Valvobex.Reporting.Common.ViewModels.Content;
+using Xunit;
+
+public class ReportingCommonTests : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "rc_tests_" + Guid.NewGuid().ToString("N"));
+
+    public ReportingCommonTests()
+    {
+        Directory.CreateDirectory(folder);
+        IOHelpers.AppName = "ReportingCommonTests";
+        LanguageManager.AddResourceAssembly(typeof(AtlasLocalization).Assembly);
+        LanguageManager.Culture = new CultureInfo("en-US");
+    }
+
+    public void Dispose()
+    {
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    private string MakeJpeg(string name, int width, int height)
+    {
+        var path = Path.Combine(folder, name);
+        using (var bitmap = new Bitmap(width, height))
+        {
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                g.Clear(Color.SteelBlue);
+            }
+
+            bitmap.Save(path, ImageFormat.Jpeg);
+        }
+
+        return path;
+    }
+
+    private ReportState MakeReport()
+    {
+        return new PackageContainerAlt(Path.Combine(folder, "report.rss")).GetReportState();
+    }
+
+    [Fact]
+    public void AddedFilesBecomeOrderedReportGroupsWithExtractedPictures()
+    {
+        var report = MakeReport();
+        var files = new List<string> { MakeJpeg("a.jpg", 256, 192), MakeJpeg("b.jpg", 32, 32) };
+        var generator = new ReportGenerator(report);
+        var events = new List<ExtractDataEventArgs>();
+        generator.DataExtracted += (s, e) => events.Add(e);
+
+        generator.AddFileGroups(FileHelpers.CreateImageGroups(report, files, true), null, true, true);
+
+        Assert.Equal(2, events.Count);
+        Assert.All(events, e => Assert.Empty(e.FailedFileNames));
+        var groups = report.Sections.SelectMany(x => x.Groups).ToList();
+        Assert.Equal(new[] { 1, 2 }, groups.Select(x => x.Order));
+        var first = groups[0].Images.Single();
+        Assert.Equal(ReportState.ContentParsing.Photo, first.ImageType);
+        Assert.Equal(256, first.PixelWidth);
+        Assert.NotNull(first.Proxy.Photo);
+        Assert.NotNull(first.Extract);
+        using (var thumb = Image.FromFile(report.Container.CopyToFile(first.ThumbFile.Id, Path.Combine(folder, "thumb.jpg"))))
+        {
+            Assert.Equal(128, thumb.Width);
+        }
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void VisualImagesWithoutAThermalImageGetAGroupEachNumberedAfterTheReport(bool autoAddVisuals)
+    {
+        var report = MakeReport();
+        report.Sections.Add(new ReportSectionState());
+        report.Sections[0].Groups.Add(new GroupState { Order = 4 });
+
+        var groups = FileHelpers.CreateImageGroups(report, new List<string> { MakeJpeg("a.jpg", 8, 8), MakeJpeg("b.jpg", 8, 8) }, autoAddVisuals);
+
+        Assert.Equal(new[] { 5, 6 }, groups.Select(x => x.Order));
+        Assert.All(groups, g => Assert.Single(g.FilePaths));
+        Assert.Equal(2, groups.Select(x => x.GroupId).Distinct().Count());
+    }
+
+    [Fact]
+    public void AFileThatCannotBeReadIsReportedAndAddsNoGroup()
+    {
+        var report = MakeReport();
+        var broken = Path.Combine(folder, "broken.jpg");
+        File.WriteAllText(broken, "not an image");
+        var group = new FileGroup { Order = 1 };
+        group.AddFile(broken, report.Container, false);
+        group.AddFile(Path.Combine(folder, "missing.jpg"), report.Container, false);
+        ExtractDataEventArgs extracted = null;
+        var generator = new ReportGenerator(report);
+        generator.DataExtracted += (s, e) => extracted = e;
+
+        generator.AddFileGroups(new List<FileGroup> { group });
+
+        Assert.Equal(2, extracted.FailedFileNames.Count);
+        Assert.Empty(report.Sections);
+    }
+
+    [Fact]
+    public void WizardSettingsSurviveTheJsonFile()
+    {
+        var path = Path.Combine(folder, "WizardSettings.json");
+        var settings = new WizardSettings { ReportsFolder = folder, TemperatureTextUnit = "Kelvin", CloseWhenGenerated = true };
+        settings.ExplorerSettings.FavoriteFolders.Add(folder);
+        settings.DefaultProperties.Add(new UserProperty { Label = "Customer", Content = "ACME" });
+
+        Assert.True(IOHelpers.StoreData(settings, path));
+        var read = IOHelpers.GetData<WizardSettings>(path);
+
+        Assert.Equal(folder, read.ReportsFolder);
+        Assert.Equal("Kelvin", read.TemperatureTextUnit);
+        Assert.True(read.CloseWhenGenerated);
+        Assert.Equal(new[] { folder }, read.ExplorerSettings.FavoriteFolders);
+        Assert.Equal("ACME", read.DefaultProperties.Single().Content);
+        Assert.True(WizardSettings.ValidatePath(read.ReportsFolder));
+        Assert.False(WizardSettings.ValidatePath(Path.Combine(folder, "nowhere")));
+    }
+
+    [Fact]
+    public void TemplateSettingsDefaultWithoutAFileAndKeepTheirPreviews()
+    {
+        var old = TemplateSettings.TemplateSettingsFilePath;
+        TemplateSettings.TemplateSettingsFilePath = Path.Combine(folder, "TemplateSettings.json");
+        try
+        {
+            var current = TemplateSettings.GetCurrent();
+            Assert.Equal(IOHelpers.GetDefaultTemplatesPath(), current.TemplatesPath);
+
+            current.TemplatesPath = folder;
+            current.TemplatePreviews.Add(new DocumentPreviewModel { DocumentPath = "t.dotx", IsPreviewGenerated = true });
+            current.TemplatePreviews[0].PagePaths.Add(new PagePreviewModel { Path = "p1.png", PageNumber = 1 });
+            Assert.True(TemplateSettings.Store(current));
+
+            var read = TemplateSettings.GetCurrent();
+            Assert.Equal(folder, read.TemplatesPath);
+            Assert.Equal("p1.png", read.TemplatePreviews.Single().PagePaths.Single().Path);
+        }
+        finally
+        {
+            TemplateSettings.TemplateSettingsFilePath = old;
+        }
+    }
+
+    [Fact]
+    public void StoredContentFieldsAreRebuiltAsTheirKind()
+    {
+        var group = ContentFieldsFactory.CreateAll("Info", typeof(Photo), "FileName", "Note");
+        var stored = group.Fields.Select(x => x.Clone()).ToList();
+
+        var rebuilt = stored.Select(ContentFieldsFactory.Create).ToList();
+
+        Assert.All(rebuilt, x => Assert.IsType<ContentPlainField>(x));
+        Assert.Equal(new[] { "FileName", "Note" }, rebuilt.Cast<ContentPlainField>().Select(x => x.ProxyPropertyName));
+        Assert.Null(ContentFieldsFactory.Create(new Dictionary<string, string> { { "ContentFieldType", "Unknown" } }));
+    }
+
+    [Fact]
+    public void RibbonTextPlaceholdersAreLocalized()
+    {
+        Assert.Equal("a " + LocText.GetString("Common_Close") + " b", LocalizationProvider.Localize("a {LT: Common_Close} b"));
+    }
+}
