@@ -12,6 +12,7 @@ using Valvobex.Atlas.Wpf.UI.ViewModels;
 using Valvobex.Reporting.Common.Extensions;
 using Valvobex.Reporting.Common.UI.Controls;
 using Valvobex.Reporting.Common.UI.Views;
+using Valvobex.Reporting.Common.ViewModels.Formulas;
 
 namespace Valvobex.AddIn.UI.Views
 {
