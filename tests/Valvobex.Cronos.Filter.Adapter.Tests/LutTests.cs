@@ -8,6 +8,8 @@ using Valvobex.Cronos.IR.Formats;
 using Valvobex.Cronos.Isotherms;
 using Xunit;
 
+using Valvobex.Cronos.IR.Formats.Tests;
+
 namespace Valvobex.Cronos.Filter.Adapter.Tests
 {
     public class LutTests
