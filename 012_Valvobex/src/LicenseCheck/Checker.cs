@@ -159,7 +159,7 @@ namespace Valvobex.LicenseCheck
                 var sourcePath = GetLicenceCheckPath();
                 if (string.IsNullOrWhiteSpace(sourcePath) || !File.Exists(sourcePath))
                 {
-                    MessageBox.Show("Failed to check the license.");
+                    ShowMessage("Failed to check the license.");
                     return LicenseResult.Invalid;
                 }
 
@@ -168,18 +168,13 @@ namespace Valvobex.LicenseCheck
                 IntPtr windowHandle = IntPtr.Zero;
 
                 bool shuttingDown = false;
-                if (Application.Current != null && Application.Current.Dispatcher != null)
+                try
                 {
-                    // The Exit handler is added through the dispatcher, so it is registered only
-                    // when the UI thread runs this work item. If this method blocks that thread,
-                    // the handler may not be registered before the loop ends.
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                    {
-                        Application.Current.Exit += (a, b) =>
-                        {
-                            shuttingDown = true;
-                        };
-                    }));
+                    OnApplicationExit(() => shuttingDown = true);
+                }
+                catch (Exception e) when (e is TypeLoadException || e is IOException)
+                {
+                    // No WPF here (Mono): there is no application whose exit could end the check.
                 }
 
                 Process myself = Process.GetCurrentProcess();
@@ -249,6 +244,29 @@ namespace Valvobex.LicenseCheck
             // Reached when the exit code matches neither Valid nor Demo, and after any exception;
             // Invalid is the default outcome.
             return LicenseResult.Invalid;
+        }
+
+        /// <summary>
+        /// Runs onExit when the WPF application exits. The WPF types are only touched here and in
+        /// ShowMessage, so GetLicense itself also runs where WPF is missing.
+        /// </summary>
+        private static void OnApplicationExit(Action onExit)
+        {
+            if (Application.Current != null && Application.Current.Dispatcher != null)
+            {
+                // The Exit handler is added through the dispatcher, so it is registered only
+                // when the UI thread runs this work item. If GetLicense blocks that thread,
+                // the handler may not be registered before the loop ends.
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    Application.Current.Exit += (a, b) => onExit();
+                }));
+            }
+        }
+
+        private static void ShowMessage(string text)
+        {
+            MessageBox.Show(text);
         }
 
         /// <summary>

@@ -211,7 +211,7 @@ namespace Valvobex.Reporting.Wizard
 						isLoginProcessed = true;
 						// The login event may arrive on another thread, so Settings and the
 						// screens are updated on the dispatcher. It blocks until they are done.
-						Run.BlockingDispatched(() =>
+						Valvobex.Atlas.Wpf.Common.Threading.Run.BlockingDispatched(() =>
 						{
 							// A result that is neither logged in nor a login error ends the
 							// application, so the user can't reach the wizard without signing in.
@@ -294,7 +294,7 @@ namespace Valvobex.Reporting.Wizard
 			if (!wasLicenseChecked || force)
 			{
 				wasLicenseChecked = true;
-				Run.Background(() =>
+				Valvobex.Atlas.Wpf.Common.Threading.Run.Background(() =>
 					{
 						lock (licenseLocker)
 						{
@@ -312,7 +312,7 @@ namespace Valvobex.Reporting.Wizard
 						// The result is applied to whichever view model the screen state holds
 						// when the dispatcher runs this. That may be a newer instance created by
 						// CreateWizard in the meantime.
-						Run.Dispatched(() =>
+						Valvobex.Atlas.Wpf.Common.Threading.Run.Dispatched(() =>
 							{
 								var wizardVM = screenState.WizardViewModel;
 								wizardVM.IsDemoMode = wizardLicense == Valvobex.LicenseCheck.Checker.LicenseResult.Demo;
@@ -653,7 +653,7 @@ namespace Valvobex.Reporting.Wizard
 
 		private static void OnScreenViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (!string.Equals(e.PropertyName, StaticReflection.GetMemberName<BaseDialogViewModel>(x => x.IsDone)))
+			if (!string.Equals(e.PropertyName, StaticReflection.GetMemberName<Valvobex.Atlas.Wpf.UI.ViewModels.BaseDialogViewModel>(x => x.IsDone)))
 			{
 				return;
 			}

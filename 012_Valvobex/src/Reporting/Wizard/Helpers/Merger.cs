@@ -6,13 +6,11 @@ namespace Valvobex.Reporting.Wizard.Helpers
     using System.IO.Packaging;
     using System.Linq;
     using Valvobex.Atlas.DocXEngine.Containers;
-    using Valvobex.Atlas.DocXEngine.Controllers;
     using Valvobex.Atlas.DocXEngine.Helpers;
     using Valvobex.Atlas.DocXEngine.Io;
     using Valvobex.Atlas.DocXEngine.Maintenance;
     using Valvobex.Atlas.DocXEngine.ReportStates;
     using Valvobex.Atlas.DocXEngine.Targets.DocX;
-    using Valvobex.Atlas.DocXEngine.Targets.Eps;
     using Newtonsoft.Json;
 
     /// <summary>
@@ -89,8 +87,8 @@ namespace Valvobex.Reporting.Wizard.Helpers
 
                             switch (m.MergeType)
                             {
-                                case FileMergeType.Store:
-                                case FileMergeType.FileStore:
+                                case FileMergeType.AddFile:
+                                case FileMergeType.ReplaceFile:
                                     bool isFileStateOk = false;
                                     using (MemoryStream ms2 = new MemoryStream())
                                     {
@@ -117,8 +115,8 @@ namespace Valvobex.Reporting.Wizard.Helpers
                                     // data part were written.
                                     isDone = (storeResult && isFileStateOk);
                                     break;
-                                case FileMergeType.Delete:
-                                    // Merge types other than Store, FileStore and Delete are never
+                                case FileMergeType.DeleteFile:
+                                    // Merge types other than AddFile, ReplaceFile and DeleteFile are never
                                     // done, so they stay pending.
                                     isDone = PackageHelpers.DeleteOne(package, id, logSource, docxPath);
                                     break;

@@ -187,7 +187,7 @@ namespace Valvobex.Reporting.Wizard.Helpers
         /// </summary>
         public static Uri CreatePartUri(string partFileName)
         {
-            return new Uri(PackageRootPath + partFileName, UriKind.RelativeOrAbsolute);
+            return new Uri(PackageRootPath + partFileName, UriKind.Relative);
         }
 
         /// <summary>

@@ -6,13 +6,13 @@ using Valvobex.Atlas.DocXEngine.Maintenance;
 using Valvobex.Atlas.Wpf.Common.Commands;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
 using Valvobex.Atlas.Wpf.Common.Threading;
-using Valvobex.LicenseCheck.Checker;
+using Valvobex.LicenseCheck;
+using static Valvobex.LicenseCheck.Checker;
 using Valvobex.Reporting.Common.Events;
 using Valvobex.Reporting.Common.Helpers;
 using Valvobex.Reporting.Common.ViewModels;
 using Valvobex.Reporting.Wizard.Helpers;
 using System.Linq;
-using Valvobex.Atlas.DocXEngine.Data;
 using System.Collections.Generic;
 
 namespace Valvobex.Reporting.Wizard.ViewModels

@@ -49,7 +49,7 @@ namespace Valvobex.Reporting.Wizard.ViewModels
 
             // Without a license, no wizard or window is created and the caller gets an instance
             // with no view.
-            if (this.license == LicenseResult.None)
+            if (this.license == LicenseResult.Invalid)
             {
                 return this;
             }

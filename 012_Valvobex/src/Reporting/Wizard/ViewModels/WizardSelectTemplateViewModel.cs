@@ -262,7 +262,7 @@ namespace Valvobex.Reporting.Wizard.ViewModels
                             // The change may be on network or intra-process, so compare the content hash
                             //
                             Log.Message($"WizardTemplates: Template '{Path.GetFileName(preview.DocumentPath)}' has write time: {info.LastWriteTimeUtc}, last preview time: {preview.LastPreviewTime}");
-                            if (!IOHelpers.IsFileLocked(preview.DocumentPath, expectException: true))
+                            if (!IOHelpers.IsFileLocked(preview.DocumentPath, onlyReading: true))
                             {
                                 string newHash = IOHelpers.CalculateHash(preview.DocumentPath);
                                 if (!string.Equals(newHash, preview.DocumentHash))
