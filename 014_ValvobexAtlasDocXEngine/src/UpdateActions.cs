@@ -9,5 +9,6 @@ namespace Valvobex.Atlas.DocXEngine
         AddedImage = 1,
         UpdatedImage = 2,
         RemovedImage = 3,
+        UpdateVariables = 4,
     }
 }

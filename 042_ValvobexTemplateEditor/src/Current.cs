@@ -3,6 +3,7 @@ using Valvobex.Atlas.DocXEngine.Maintenance;
 using Valvobex.Atlas.DocXEngine.TemplateParts;
 using Valvobex.Reporting.Common.Extensions;
 using Valvobex.Template.Editor.ControlFlow;
+using Valvobex.Template.Editor.Extensions;
 using Valvobex.Template.Editor.ViewModels;
 using Microsoft.Office.Interop.Word;
 using System;
@@ -40,6 +41,16 @@ namespace Valvobex.Template.Editor
                 wordDoc = null;
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The VSTO host item of the active document; false when there is no active document.
+        /// </summary>
+        public static bool TryGetVstoDocument(out Microsoft.Office.Tools.Word.Document vstoDoc)
+        {
+            Document wordDoc;
+            vstoDoc = TryGetWordDocument(out wordDoc) ? wordDoc.GetVstoDoc() : null;
+            return vstoDoc != null;
         }
 
         public static DocumentViewModel DocumentViewModel

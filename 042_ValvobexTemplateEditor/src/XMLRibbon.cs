@@ -7,7 +7,6 @@ using System.Linq;
 using Valvobex.Atlas.DocXEngine.Io;
 using Valvobex.Atlas.DocXEngine.Maintenance;
 using Valvobex.Atlas.DocXEngine.TemplateParts;
-using Valvobex.Atlas.Wpf.Common.ExceptionHandling;
 using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
 using Valvobex.Reporting.Common.Extensions;
 using Valvobex.Reporting.Common.Helpers;

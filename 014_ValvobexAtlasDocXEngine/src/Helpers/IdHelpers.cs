@@ -143,7 +143,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
         /// </summary>
         /// <param name="wordId">Word ID to use for discovery. This needs to have the correct format that includes the reference field.</param>
         /// <returns>Returns reference object unique identifier if available. Otherwise <see cref="string.Empty"/>.</returns>
-        public static string FindRelatedObjectUniqueId(string wordId)
+        public static string FindRelatedObjectUniqueId(this string wordId)
         {
             string[] parts = wordId.Split(new char[] { '_' });
             // IDs with fewer than five parts carry no reference.
@@ -160,7 +160,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
         /// </summary>
         /// <param name="wordId">Word ID to use for discovery.</param>
         /// <returns>Returns object type if available. Otherwise <see cref="string.Empty"/>.</returns>
-        public static string FindObjectType(string wordId)
+        public static string FindObjectType(this string wordId)
         {
             string[] parts = wordId.Split(new char[] { '_' });
             if (parts.Length < 2)
@@ -179,7 +179,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
         /// </summary>
         /// <param name="wordId">Word ID to use for discovery.</param>
         /// <returns>Returns object type if available. Otherwise <see cref="string.Empty"/>.</returns>
-        public static string FindRelatedObjectType(string wordId)
+        public static string FindRelatedObjectType(this string wordId)
         {
             string[] parts = wordId.Split(new char[] { '_' });
             if (parts.Length < 4)
@@ -195,7 +195,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
         /// </summary>
         /// <param name="wordId">Word ID to use for discovery. This needs to have the correct format that includes the reference field.</param>
         /// <returns>Returns object unique identifier if available. Otherwise <see cref="string.Empty"/>.</returns>
-        public static string FindObjectUniqueId(string wordId)
+        public static string FindObjectUniqueId(this string wordId)
         {
             string[] parts = wordId.Split(new char[] { '_' });
             if (parts.Length < 3)

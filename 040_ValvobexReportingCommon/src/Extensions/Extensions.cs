@@ -10,6 +10,16 @@ namespace Valvobex.Reporting.Common.Extensions
 {
     public static class CommonExtensions
     {
+        public static System.Collections.ObjectModel.ObservableCollection<T> ToObservable<T>(this System.Collections.Generic.IEnumerable<T> items)
+        {
+            return new System.Collections.ObjectModel.ObservableCollection<T>(items);
+        }
+
+        public static System.Windows.Media.Imaging.BitmapImage ToWpfBitmap(this System.Drawing.Bitmap bitmap)
+        {
+            return Valvobex.Atlas.Wpf.Common.Helpers.ImageConverters.ConvertImageToBitmapImage(bitmap);
+        }
+
         public static int GetHResult(this Exception exception)
         {
             return exception.HResult;

@@ -42,6 +42,17 @@ namespace Valvobex.Reporting.Common.Models
             Parameters[PropertyHelper.GetPropertyName(property)] = value;
         }
 
+        public string GetParam(string name)
+        {
+            string value;
+            return Parameters.TryGetValue(name, out value) ? value : null;
+        }
+
+        public void SetParam(string name, string value)
+        {
+            Parameters[name] = value;
+        }
+
         protected void SetObservableParam<T>(Expression<Func<T>> property, string value)
         {
             if (string.Equals(GetParam(property), value))

@@ -144,5 +144,16 @@ namespace Valvobex.Reporting.Common.UI.Controls
         }
 
         public event EventHandler<ColorChangedEventArgs> ColorChanged;
+
+        /// <summary>
+        /// The swatch colours as RRGGBB hex text.
+        /// </summary>
+        public static string[] GetPredefinedColors()
+        {
+            var result = new string[Colors.Length];
+            for (int i = 0; i < Colors.Length; i++)
+                result[i] = Colors[i].R.ToString("X2") + Colors[i].G.ToString("X2") + Colors[i].B.ToString("X2");
+            return result;
+        }
     }
 }

@@ -350,7 +350,7 @@ namespace Valvobex.Template.Editor.ControlFlow
                 return;
             }
 
-            ClipboardInfo = ClipboardFieldsModel.Create(vm, isCut: true);
+            ClipboardInfo = ClipboardFieldsModel.Create(vm, wasCut: true);
             InvalidatePaste();
         }
         /// <summary>
@@ -370,7 +370,7 @@ namespace Valvobex.Template.Editor.ControlFlow
                 return;
             }
 
-            ClipboardInfo = ClipboardFieldsModel.Create(vm);
+            ClipboardInfo = ClipboardFieldsModel.Create(vm, wasCut: false);
             InvalidatePaste();
         }
         internal bool CanCutCopy(Word.Document doc)
@@ -456,7 +456,7 @@ namespace Valvobex.Template.Editor.ControlFlow
                 // summary field and a zero count means none is.
                 if (data.Count == ClipboardInfo.FieldVariables.Count)
                 {
-                    if (docVm.SectionsVm.SelectedSection != null && docVm.SectionsVm.SelectedSection.Type == DefinedSections.Body)
+                    if (docVm.SectionsVm.SelectedSection != null && docVm.SectionsVm.SelectedSection.Type == DefinedSections.Repeatable)
                     {
                         reason = LT.T("Editing_CannotPasteSummaryIntoDataTemplatePart");
                         isNotAllowed = true;
@@ -464,7 +464,7 @@ namespace Valvobex.Template.Editor.ControlFlow
                 }
                 else if (data.Count == 0)
                 {
-                    if (docVm.SectionsVm.SelectedSection != null && docVm.SectionsVm.SelectedSection.Type != DefinedSections.Body)
+                    if (docVm.SectionsVm.SelectedSection != null && docVm.SectionsVm.SelectedSection.Type != DefinedSections.Repeatable)
                     {
                         reason = LT.T("Editing_CannotPasteDataIntoNonData");
                         isNotAllowed = true;

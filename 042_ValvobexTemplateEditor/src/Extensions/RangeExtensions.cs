@@ -8,7 +8,7 @@ namespace Valvobex.Template.Editor.Extensions
 {
     public static class RangeExtensions
     {
-        public static ContentControl CreateSectionBorder(this Range range, string borderName, DefinedSections sectionType = DefinedSections.None, string sectionName = null)
+        public static ContentControl CreateSectionBorder(this Range range, string borderName, DefinedSections sectionType = DefinedSections.Unknown, string sectionName = null)
         {
             return SectionsHelpers.CreateSectionBorder(range, borderName, sectionType, sectionName);
         }

@@ -130,7 +130,7 @@ namespace Valvobex.Template.Editor.Extensions
 
         public static bool IsVALVOBEXTemplate(this Document doc)
         {
-            return doc.IsSectionPresent(DefinedSections.Valvobex);
+            return doc.IsSectionPresent(DefinedSections.Repeatable);
         }
 
         public static bool IsSectionPresent(this Document doc, DefinedSections sectionType, string sectionName = null)

@@ -13,7 +13,6 @@ using Valvobex.Reporting.Common.Extensions;
 
 using Valvobex.Template.Editor.Helpers;
 using Valvobex.Template.Editor.ViewModels;
-using Valvobex.Template.Editor.Model;
 
 namespace Valvobex.Template.Editor.Extensions
 {

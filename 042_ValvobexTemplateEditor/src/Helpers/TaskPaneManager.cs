@@ -1,4 +1,7 @@
 using Valvobex.Atlas.DocXEngine.Maintenance;
+using Valvobex.Atlas.DocXEngine.Io;
+using Valvobex.Reporting.Common.Extensions;
+using Valvobex.Reporting.Common.UI.Controls;
 using Valvobex.Template.Editor.ViewModels;
 using Microsoft.Office.Tools;
 using System;
@@ -29,6 +32,24 @@ namespace Valvobex.Template.Editor.Helpers
             CustomTaskPane result = null;
             taskPaneDict.TryGetValue(vm.DocId, out result);
             return result;
+        }
+
+        /// <summary>
+        /// The document's pane, created on first call: the sections view inside a WinForms wrapper,
+        /// added for the document's window and kept visible.
+        /// </summary>
+        public static CustomTaskPane CreateIfRequired(DocumentViewModel vm)
+        {
+            var taskPane = For(vm);
+            if (taskPane != null)
+                return taskPane;
+
+            var view = vm.SectionsVm.ResolveView() as System.Windows.UIElement;
+            var control = new WrapperUserControl(view);
+            taskPane = Globals.ThisAddIn.CustomTaskPanes.Add(control, IOHelpers.AppName, vm.Document.InnerObject.ActiveWindow);
+            taskPane.VisibleChanged += OnTaskPaneVisibilityChanged;
+            taskPaneDict[vm.DocId] = taskPane;
+            return taskPane;
         }
 
         public static CustomTaskPane Current()

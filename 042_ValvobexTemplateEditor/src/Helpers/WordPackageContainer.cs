@@ -63,12 +63,12 @@ namespace Valvobex.Template.Editor.Helpers
         #endregion
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="WordPackageContainer"/> class,
-        /// using the specified file name, and optionally creates the file, if it does not exist.
+        /// Initializes a new instance of the <see cref="WordPackageContainer"/> class over the document's
+        /// file. Word holds that file open, so the container is locked: changes are kept as merges.
         /// </summary>
         /// <param name="docVm">File with ready package.</param>
         public WordPackageContainer(DocumentViewModel docVm) : 
-            base(docVm.Document.GetFullPath(), createFileIfNotExists: true)
+            base(docVm.Document.GetFullPath(), isLocked: true)
         {
             this.docVm = docVm;
         }

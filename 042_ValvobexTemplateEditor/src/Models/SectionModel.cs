@@ -256,7 +256,7 @@ namespace Valvobex.Template.Editor.Models
                 return null;
             }
 
-            return Tuple.Create(startCC.WordCC, endCC.WordCC);
+            return Tuple.Create(startCC, endCC);
         }
 
 		public RangeTuple GetRangeTuple()
@@ -355,10 +355,10 @@ namespace Valvobex.Template.Editor.Models
 		{
 			get
 			{
-				if (Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.ImageRegion)
+				if (Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.Repeatable)
 					return false;
 
-				return sectionsVm.Sections.Where(x => x.Type == Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.ImageRegion).Count() > 1;
+				return sectionsVm.Sections.Where(x => x.Type == Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.Repeatable).Count() > 1;
 			}
 			// Reorder ability is derived from the section type and count, so assignments are
 			// ignored.
@@ -375,7 +375,7 @@ namespace Valvobex.Template.Editor.Models
 			if (section == null)
 				return false;
 
-			if (section.Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.ImageRegion)
+			if (section.Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.Repeatable)
 				return false;
 
 			return true;
@@ -390,7 +390,7 @@ namespace Valvobex.Template.Editor.Models
 
 			// Both the moved section and this one must be image regions before the view model is
 			// told of the swap.
-			if (oldIr.Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.ImageRegion || this.Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.ImageRegion)
+			if (oldIr.Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.Repeatable || this.Type != Valvobex.Atlas.DocXEngine.TemplateParts.DefinedSections.Repeatable)
 				return;
 
 			sectionsVm.SectionsReordered(oldIr, this);

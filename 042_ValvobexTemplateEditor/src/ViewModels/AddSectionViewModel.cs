@@ -69,25 +69,25 @@ namespace Valvobex.Template.Editor.ViewModels
                 if (options == null)
                 {
                     options = new List<SectionTypeModel>();
-                    if (!sectionsVm.Sections.Any(x => x.Type == DefinedSections.Intro))
+                    if (!sectionsVm.Sections.Any(x => x.Type == DefinedSections.Starting))
                     {
                         options.Add(new SectionTypeModel
                         {
-                            Type = DefinedSections.Intro,
+                            Type = DefinedSections.Starting,
                             Title = LT.T("TemplateParts_Intro_Title")
                         });
                     }
 
                     options.Add(new SectionTypeModel
                     {
-                        Type = DefinedSections.Data,
+                        Type = DefinedSections.Repeatable,
                         Title = LT.T("TemplateParts_Data_Title")
                     });
-                    if (!sectionsVm.Sections.Any(x => x.Type == DefinedSections.Final))
+                    if (!sectionsVm.Sections.Any(x => x.Type == DefinedSections.Ending))
                     {
                         options.Add(new SectionTypeModel
                         {
-                            Type = DefinedSections.Final,
+                            Type = DefinedSections.Ending,
                             Title = LT.T("TemplateParts_Final_Title")
                         });
                     }

@@ -59,7 +59,7 @@ namespace Valvobex.Template.Editor.ViewModels
                 if (this.options == null)
                 {
                     Microsoft.Office.Tools.Word.Document doc;
-                    if (this.Current.TryGetVstoDocument(out doc))
+                    if (Current.TryGetVstoDocument(out doc))
                     {
                         var list = new List<ReferenceSelectionModel>();
 

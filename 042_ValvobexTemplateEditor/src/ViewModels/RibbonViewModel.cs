@@ -3,7 +3,6 @@ using Valvobex.Atlas.Wpf.Common.Commands;
 using Valvobex.Atlas.Wpf.Common.Extensions;
 using Valvobex.Template.Editor.ControlFlow;
 using Valvobex.Reporting.Common.ViewModels.Content;
-using Valvobex.Reporting.Common.ViewModels.Base;
 
 namespace Valvobex.Template.Editor.ViewModels
 {

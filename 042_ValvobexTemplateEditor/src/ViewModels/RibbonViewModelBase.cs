@@ -3,11 +3,10 @@ using Valvobex.Atlas.Wpf.Common.Commands;
 using Valvobex.Atlas.Wpf.Common.Extensions;
 using Valvobex.Atlas.Wpf.Common.Mvvm;
 using Valvobex.Atlas.Wpf.Common.Threading;
-using Valvobex.Reporting.Common.Helpers.PreviewHelpers;
+using static Valvobex.Reporting.Common.Helpers.PreviewHelpers;
 using Valvobex.Template.Editor.ControlFlow;
 using Valvobex.Template.Editor.Extensions;
 using Valvobex.Template.Editor.Helpers;
-using Valvobex.Template.Editor.Properties;
 
 namespace Valvobex.Template.Editor.ViewModels
 {

@@ -83,10 +83,10 @@ namespace Valvobex.Template.Editor.ViewModels
           case TemperatureUnit.Celsius:
             tempTitle = LT.T("Units_Celsius");
             break;
-          case TemperatureUnit.Fahrenheits:
+          case TemperatureUnit.Fahrenheit:
             tempTitle = LT.T("Units_Fahrenheits");
             break;
-          case TemperatureUnit.Kelvins:
+          case TemperatureUnit.Kelvin:
             tempTitle = LT.T("Units_Kelvins");
             break;
           // Only Celsius, Fahrenheit and Kelvin are listed. Any other enum value is skipped.

@@ -11,6 +11,17 @@ namespace Valvobex.Reporting.Common.ViewModels.Content
     public static class ThermalContentFieldProvider
     {
         /// <summary>
+        /// The thermal content fields a formula can refer to.
+        /// </summary>
+        public static class FormulasContentFieldProvider
+        {
+            public static ContentFieldsGroup[] CreateAll()
+            {
+                return ThermalContentFieldProvider.CreateAll();
+            }
+        }
+
+        /// <summary>
         /// Creates the groups in the order of ContentFieldsFactory.GetIdentifiers(typeof(IR)).
         /// </summary>
         public static ContentFieldsGroup[] CreateAll()

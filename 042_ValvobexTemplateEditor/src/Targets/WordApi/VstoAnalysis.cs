@@ -5,7 +5,6 @@ using Valvobex.Atlas.DocXEngine;
 using Valvobex.Atlas.DocXEngine.Extensions;
 using Valvobex.Atlas.DocXEngine.Maintenance;
 using Valvobex.Atlas.DocXEngine.TemplateParts;
-using Valvobex.Atlas.DocXEngine.UI.Tags;
 using Valvobex.Reporting.Common;
 using Valvobex.Template.Editor.Extensions;
 using Valvobex.Atlas.DocXEngine.Targets;
@@ -74,7 +73,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             // whatever sits before the first or after the last of these.
             var inMainContent = fieldsInfo.Fields.Where(x => !(x is SummaryField)).ToList();
 
-            if (section == DefinedSections.Header)
+            if (section == DefinedSections.Starting)
             {
                 // If every field is a SummaryField, firstInMainContent is null and the header
                 // comes back empty rather than holding all fields.
@@ -88,13 +87,13 @@ namespace Valvobex.Template.Editor.Targets.WordApi
                         retVal.Add(fieldsInfo.Fields[i]);
                 }
             }
-            else if (section == DefinedSections.Main)
+            else if (section == DefinedSections.Repeatable)
             {
                 // Returned directly, so the caller gets the filtered list itself, not a copy made
                 // for this section.
                 return inMainContent;
             }
-            else if (section == DefinedSections.Footer)
+            else if (section == DefinedSections.Ending)
             {
                 var lastInMainContent = inMainContent.LastOrDefault();
                 if (lastInMainContent != null)

@@ -15,7 +15,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
     /// Adapts a Word Interop content control to IContentControl; the control's Tag serves as its
     /// Valvobex id.
     /// </summary>
-    public class VstoContentControl : WordDocElement, IContentControl
+    public partial class VstoContentControl : WordDocElement, IContentControl
     {
         #region Fields
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Valvobex.Atlas.DocXEngine;
-using Valvobex.Atlas.DocXEngine.UI.Tags;
 using Valvobex.Atlas.DocXEngine.Helpers;
 using Valvobex.Atlas.DocXEngine.Maintenance;
 using Valvobex.Atlas.DocXEngine.TemplateParts;
@@ -11,7 +10,6 @@ using Valvobex.Reporting.Common;
 using Valvobex.Template.Editor.Extensions;
 using Valvobex.Template.Editor.Helpers;
 using Microsoft.Office.Interop.Word;
-using Microsoft.Office.Interop.Word.Extensions;
 using Microsoft.Office.Tools.Word;
 using Document = Microsoft.Office.Tools.Word.Document;
 using ContentControl = Microsoft.Office.Interop.Word.ContentControl;
@@ -21,7 +19,7 @@ using Valvobex.Atlas.DocXEngine.Targets;
 
 namespace Valvobex.Template.Editor.Targets.WordApi
 {
-    public class VstoDocContext : IDocContext
+    public partial class VstoDocContext : IDocContext
     {
         private Document doc = null;
 

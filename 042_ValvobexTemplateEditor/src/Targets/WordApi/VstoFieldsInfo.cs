@@ -1,14 +1,10 @@
 using System.Collections.Generic;
-using Valvobex.Atlas.DocXEngine.Exceptions;
+using System.Linq;
 using Valvobex.Atlas.DocXEngine.Maintenance;
 using Valvobex.Atlas.DocXEngine.TemplateParts;
-using Valvobex.Atlas.DocXEngine.UI.Tags;
-using Valvobex.Atlas.DocXEngine.Validation;
-using Valvobex.Atlas.DocXEngine.ValidationSupport.TagHelpers;
 using Valvobex.Reporting.Common;
 using Valvobex.Template.Editor.Extensions;
 using Microsoft.Office.Interop.Word;
-using Microsoft.Office.Interop.Word.Extensions;
 using Microsoft.Office.Tools.Word;
 
 using Document = Microsoft.Office.Tools.Word.Document;
@@ -34,5 +30,33 @@ namespace Valvobex.Template.Editor.Targets.WordApi
 
         public List<Field> Fields { get; private set; }
         public List<ContentControl> ContentControls { get; private set; }
+
+        /// <summary>
+        /// Reads every content control of the document; a control whose tag names a field is paired
+        /// with it (GUID tags are looked up in the document variables).
+        /// </summary>
+        public static VstoFieldsInfo Create(Document doc)
+        {
+            var wordDoc = doc.InnerObject;
+            var info = new VstoFieldsInfo
+            {
+                FieldCCDict = new Dictionary<Field, ContentControl>(),
+                CCFieldDict = new Dictionary<ContentControl, Field>(),
+                Fields = new List<Field>(),
+                ContentControls = wordDoc.ContentControls.Cast<ContentControl>().ToList()
+            };
+
+            foreach (var contentControl in info.ContentControls)
+            {
+                var field = FieldFactory.CreateFromWordId(contentControl.GetId(), wordDoc.FindDocumentVariable);
+                if (field == null) continue;
+
+                info.Fields.Add(field);
+                info.FieldCCDict[field] = contentControl;
+                info.CCFieldDict[contentControl] = field;
+            }
+
+            return info;
+        }
     }
 }

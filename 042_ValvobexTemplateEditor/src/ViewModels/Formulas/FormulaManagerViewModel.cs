@@ -188,7 +188,7 @@ namespace Valvobex.Template.Editor.ViewModels.Formulas {
       }
 
       Globals.ThisAddIn.Main.Settings.Formulas = ToStorableFormulas();
-      NotificationsViewModel.Add(string.Format(LT.T("Formulas_ImportSuccess"), fileName), NotificationType.Info);
+      NotificationsViewModel.Add(string.Format(LT.T("Formulas_ImportSuccess"), fileName), NotificationType.Information);
     }
 
     public ICommand ImportFormulasCommand => importFormulasCommand ?? (importFormulasCommand = new DelegateCommand(ImportFormulas));
@@ -204,7 +204,7 @@ namespace Valvobex.Template.Editor.ViewModels.Formulas {
       bool exported = IOHelpers.StoreData(formulas, path);
       var fileName = System.IO.Path.GetFileName(path);
       if (exported)
-        NotificationsViewModel.Add(string.Format(LT.T("Formulas_ExportSuccess"), fileName), NotificationType.Info);
+        NotificationsViewModel.Add(string.Format(LT.T("Formulas_ExportSuccess"), fileName), NotificationType.Information);
       else
         NotificationsViewModel.Add(string.Format(LT.T("Formulas_ExportFailed"), fileName), NotificationType.Error);
     }
