@@ -182,4 +182,27 @@ public class ReportingCommonTests : IDisposable
     {
         Assert.Equal("a " + LocText.GetString("Common_Close") + " b", LocalizationProvider.Localize("a {LT: Common_Close} b"));
     }
+
+    [Fact]
+    public void DefaultTemplatesAndRibbonImagesComeFromTheUIAssemblyResources()
+    {
+        // Loaded by name, so none of the UI assembly's WPF types is touched.
+        ResourcesProvider.Assembly = System.Reflection.Assembly.Load("Valvobex.Reporting.Common.UI");
+        try
+        {
+            // Read as TemplateHelpers.ExtractDocXTemplates reads it: a package of .dotx parts.
+            var zip = (byte[])ResourcesProvider.GetManager().GetObject("ToolsDocXTemplates");
+            using (var package = System.IO.Packaging.Package.Open(new MemoryStream(zip)))
+            {
+                Assert.Empty(package.GetParts());
+            }
+
+            // XMLRibbon's image for "tgbShowTooltips", also the notifications' default image.
+            Assert.IsType<Bitmap>(ResourcesProvider.GetManager().GetObject("ShowTooltips"));
+        }
+        finally
+        {
+            ResourcesProvider.Assembly = null;
+        }
+    }
 }

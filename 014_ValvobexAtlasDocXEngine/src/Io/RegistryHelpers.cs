@@ -18,7 +18,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         {
             // Builds a "HKEY_CURRENT_USER\SOFTWARE\..." key string in the form Registry.GetValue
             // expects.
-            string hklmEntry = Path.Combine("HKEY_CURRENT_USER", "SOFTWARE", IOHelpers.ValvobexSystemsStr, IOHelpers.ValvobexReportStudioStr);
+            string hklmEntry = string.Join("\\", "HKEY_CURRENT_USER", "SOFTWARE", IOHelpers.ValvobexSystemsStr, IOHelpers.ValvobexReportStudioStr);
             return hklmEntry;
         }
 
