@@ -60,7 +60,7 @@ namespace Valvobex.Atlas.Gigevision.Tests
             {
                 // Reconnecting drops the earlier link.
                 Assert.Equal(GigeVisionError.OK, await camera.Connect(await CameraAddress()));
-                Assert.Equal(GigeVisionError.CameraNotFound, await camera.Connect("192.0.2.1"));
+                Assert.Equal(GigeVisionError.CameraNotFound, await camera.Connect("127.0.0.2"));
                 Assert.False(camera.IsConnected);
                 Assert.Null(camera.Remote);
                 Assert.False(camera.Heartbeat());

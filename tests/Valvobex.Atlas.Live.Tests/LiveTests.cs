@@ -104,14 +104,14 @@ namespace Valvobex.Atlas.Live.Tests
         [Fact]
         public void UnknownCameraAddressFails()
         {
-            Assert.Null(CameraDeviceInfo.Create("192.0.2.1", Interface.Emulator));
+            Assert.Null(CameraDeviceInfo.Create("127.0.0.2", Interface.Emulator));
 
             using (var camera = new ThermalCamera())
             {
                 var states = new List<ConnectionStatus>();
                 camera.ConnectionStatusChanged += (s, e) => { lock (states) states.Add(e.Status); };
                 camera.TimelapseReconnect = 100;
-                camera.Connect(CameraDeviceInfo.Create("192.0.2.1", Interface.Spinnaker));
+                camera.Connect(CameraDeviceInfo.Create("127.0.0.2", Interface.Spinnaker));
                 Thread.Sleep(500);
                 Assert.Equal(ConnectionStatus.Connecting, camera.ConnectionStatus);
                 camera.Disconnect();

@@ -12,7 +12,7 @@ namespace Valvobex.Cronos.Net.CameraUpdate.Tests
     // these tests run in one class, one after the other.
     public class FIFEngineTests : IDisposable
     {
-        private const string Camera = "10.0.0.2";
+        private const string Camera = "127.0.0.2";
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "fiftests-" + Guid.NewGuid().ToString("N"));
         private readonly string _camera;
         private readonly FIFEngine _engine;
@@ -148,10 +148,10 @@ namespace Valvobex.Cronos.Net.CameraUpdate.Tests
         public void Execute_WithoutCamera_ReportsNoConnection()
         {
             _engine.Open(Package("update", new[] { "addfile conf/settings.ini" }, "conf/settings.ini"));
-            _engine.ConnectionString = "10.0.0.99";
+            _engine.ConnectionString = "127.0.0.99";
 
             Assert.Equal(ReturnCode.NO_CONNECTION, Run(_engine.Execute));
-            Assert.Contains("No camera connected at '10.0.0.99'.", _log);
+            Assert.Contains("No camera connected at '127.0.0.99'.", _log);
         }
 
         [Fact]
