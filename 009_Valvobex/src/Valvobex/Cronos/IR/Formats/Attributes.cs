@@ -344,6 +344,22 @@ namespace Valvobex.Cronos.Metadata
         Illuminance,
         ///<summary> Power factor, dimensionless (0..1)</summary>
         PowerFactor,
+        /// <summary>Quantities of the gas and pressure sensors that 046's external-sensor formatting names.</summary>
+        SealingAreaPressure,
+        BarometricPressure,
+        HydrogenCyanidFlow,
+        HydrogenCyanidVolumeRatio,
+        HydrogenSulfideFlow,
+        HydrogenSulfideVolumeRatio,
+        SulfurDioxideFlow,
+        SulfurHexafluorideFlow,
+        AmmoniaFlow,
+        Dimensionless,
+        HydrogenCyanidPressure,
+        HydrogenCyanidLineSpectrumPolar,
+        HydrogenSulfideLineSpectrumPolar,
+        SulfurDioxideLineSpectrumPolar,
+        Pulse,
         // Names used by callers in other parts.
         AirSpeed = Airspeed,
         AngularQuantity = Angle,

@@ -2178,11 +2178,21 @@ namespace Valvobex.Cronos.IR.Formats
             item.unitPrefix = "";
 
         
-            // Dimensionless quantities are auto-prefixed, and their unit string gets the chosen
-            // prefix in front of it. The other cases format the raw value with no prefix.
+            // Quantities listed in the first group are auto-prefixed, and their unit string gets
+            // the chosen prefix in front of it. The other cases format the raw value with no
+            // prefix.
             switch (currentSensor.Value.Quantity)
             {
-                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.PowerFactor:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.SealingAreaPressure:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.BarometricPressure:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenCyanidFlow:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenCyanidVolumeRatio:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenSulfideFlow:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenSulfideVolumeRatio:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.SulfurDioxideFlow:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.SulfurHexafluorideFlow:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.AmmoniaFlow:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.Dimensionless:
                     // A missing value leaves the value text unset while the scale stays "1" and
                     // the prefix stays empty.
                     if (currentSensor.Value.Value == null)
@@ -2221,7 +2231,7 @@ namespace Valvobex.Cronos.IR.Formats
                     
                     break;
 
-                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.Pressure:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenCyanidPressure:
 
 
                     // Uses the same Fahrenheit-only pascal-to-bar scaling as PressureConversion,
@@ -2236,6 +2246,26 @@ namespace Valvobex.Cronos.IR.Formats
 
                     break;
 
+                // These qunatities need individual handling.
+
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenCyanidLineSpectrumPolar:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenSulfideLineSpectrumPolar:
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.SulfurDioxideLineSpectrumPolar:
+
+                    double fred = (double)currentSensor.Value.Value;
+                    item.value = fred.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
+                    item.unit = currentSensor.Value.Unit;
+                    break;
+
+                case Valvobex.Cronos.Metadata.ExternalSensorQuantity.Pulse:
+
+                    double temp1 = 1000;
+                    if (this.OutputUnit == OutputUnit.Fahrenheit)
+                        temp1 = 7000;
+                    double fhdfx = (double)currentSensor.Value.Value * temp1;
+                    item.value = fhdfx.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
+                    item.unit = currentSensor.Value.Unit;
+                    break;
                 default:
                     double temp4 = (double)currentSensor.Value.Value;
                     item.value = temp4.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
