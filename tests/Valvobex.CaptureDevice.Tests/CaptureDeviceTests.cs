@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Concurrent;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Valvobex.Cronos.Entities.XmlUtils;
@@ -8,35 +6,11 @@ using Valvobex.Cronos.Net.Devices;
 using Valvobex.Cronos.Net.Devices.Camera.IR;
 using Xunit;
 
-public class CaptureDeviceTests : IDisposable
+public class CaptureDeviceTests : DevicePluginTests
 {
-    private const int FrameSize = 320 * 240 * 2;
-    private readonly string dir = Path.Combine(Path.GetTempPath(), "capture" + Guid.NewGuid().ToString("N"));
-    private readonly DevicePlugin plugin = new DevicePlugin();
-    private readonly IDevice device;
-    private readonly BlockingCollection<GrabContinousCompletedEventArgs> frames = new BlockingCollection<GrabContinousCompletedEventArgs>();
-
-    public CaptureDeviceTests()
-    {
-        device = plugin.Create(plugin.Identifiers[0]);
-        ((IGrabContinous)device).Completed += (s, e) => frames.Add(e);
-    }
-
-    public void Dispose()
-    {
-        ((IDisposable)device).Dispose();
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-    }
-
     private void Connect(string ip = "127.0.0.1")
     {
         device.Connect(new IdentityXml { IP = ip }.XMLData);
-    }
-
-    private GrabContinousCompletedEventArgs Next()
-    {
-        Assert.True(frames.TryTake(out var frame, 5000));
-        return frame;
     }
 
     [Fact]
@@ -89,19 +63,8 @@ public class CaptureDeviceTests : IDisposable
     public void RecordsStreamedFramesToSeq()
     {
         Connect();
-        var recorder = (IRecorder)device;
-        recorder.Setup(new RecorderXml { Directory = dir, SubFolder = false }.XMLData);
-        var grab = (IGrabContinous)device;
-        grab.Start();
-        ulong start = Next().FrameNumber + 1;
-        recorder.Start(start);
-        ulong stop;
-        while ((stop = Next().FrameNumber) < start + 5) { }
-        recorder.Stop(stop);
-        var settings = new RecorderXml { XMLData = device.XMLData.Element(XmlNames.RecorderXName) };
-        grab.Stop();
+        var settings = RecordFrames(out ulong start, out ulong stop, out bool recording, out long length);
 
-        long length = new FileInfo(Directory.GetFiles(dir, "*.seq").Single()).Length;
         Assert.Equal(settings.FrameCount * (long)FrameSize, length);
         Assert.Equal(stop - start + 1 - settings.LostImages, (ulong)settings.FrameCount);
     }
