@@ -54,8 +54,7 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual int IRadiometric_Min { get { return SignalRange(false); } }
         int IRadiometric.Min { get { return IRadiometric_Min; } }
         public virtual int OutputToSignal(global::Valvobex.Cronos.IR.IRValue @value) { if (OutputUnit != OutputUnit.Signal) throw ImagingEngine.NotAvailable("OutputToSignal"); return (int)@value.Value; }
-        private OutputUnit m_OutputUnit;
-        public virtual OutputUnit OutputUnit { get { return m_OutputUnit; } set { m_OutputUnit = value; } }
+        public virtual OutputUnit OutputUnit { get; set; }
         /// <summary>No sensor limits are read (the calibration holds them): the 16-bit samples' own range, 0 to PixelMask.</summary>
         public virtual int IRadiometric_Overflow { get { return (int)PixelMask; } }
         int IRadiometric.Overflow { get { return IRadiometric_Overflow; } }
@@ -74,24 +73,15 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual global::Valvobex.Cronos.IR.IRValueState GetValues(ref double[] @values, Rectangle @rectangle, IRadiometricData @objectParameters, System.IntPtr @mask) { throw ImagingEngine.NotAvailable("GetValues"); }
         public virtual global::Valvobex.Cronos.IR.IRValueState GetValues(ref float[] @values, Point[] @points, IRadiometricData @objectParameters) { throw ImagingEngine.NotAvailable("GetValues"); }
         public virtual global::Valvobex.Cronos.IR.IRValueState GetValues(ref float[] @values, Rectangle @rectangle, IRadiometricData @objectParameters) { throw ImagingEngine.NotAvailable("GetValues"); }
-        private double m_AtmosphericTemperature;
-        public virtual double AtmosphericTemperature { get { return m_AtmosphericTemperature; } set { m_AtmosphericTemperature = value; } }
-        private double m_Distance;
-        public virtual double Distance { get { return m_Distance; } set { m_Distance = value; } }
-        private double m_Emissivity;
-        public virtual double Emissivity { get { return m_Emissivity; } set { m_Emissivity = value; } }
-        private double m_ExternalOpticsTemperature;
-        public virtual double ExternalOpticsTemperature { get { return m_ExternalOpticsTemperature; } set { m_ExternalOpticsTemperature = value; } }
-        private double m_ExternalOpticsTransmission;
-        public virtual double ExternalOpticsTransmission { get { return m_ExternalOpticsTransmission; } set { m_ExternalOpticsTransmission = value; } }
-        private double m_ReferenceTemperature;
-        public virtual double ReferenceTemperature { get { return m_ReferenceTemperature; } set { m_ReferenceTemperature = value; } }
-        private double m_ReflectedTemperature;
-        public virtual double ReflectedTemperature { get { return m_ReflectedTemperature; } set { m_ReflectedTemperature = value; } }
-        private double m_RelativeHumidity;
-        public virtual double RelativeHumidity { get { return m_RelativeHumidity; } set { m_RelativeHumidity = value; } }
-        private double m_Transmission;
-        public virtual double Transmission { get { return m_Transmission; } set { m_Transmission = value; } }
+        public virtual double AtmosphericTemperature { get; set; }
+        public virtual double Distance { get; set; }
+        public virtual double Emissivity { get; set; }
+        public virtual double ExternalOpticsTemperature { get; set; }
+        public virtual double ExternalOpticsTransmission { get; set; }
+        public virtual double ReferenceTemperature { get; set; }
+        public virtual double ReflectedTemperature { get; set; }
+        public virtual double RelativeHumidity { get; set; }
+        public virtual double Transmission { get; set; }
         public virtual float B { get { throw ImagingEngine.NotAvailable("B"); } }
         public virtual float F { get { throw ImagingEngine.NotAvailable("F"); } }
         public virtual float Gain { get { throw ImagingEngine.NotAvailable("Gain"); } }
@@ -115,12 +105,9 @@ namespace Valvobex.Cronos.IR.Formats
             @min = SignalRange(false);
             @max = SignalRange(true);
         }
-        private bool m_UseBelowAndAboveSpanColors;
-        public virtual bool UseBelowAndAboveSpanColors { get { return m_UseBelowAndAboveSpanColors; } set { m_UseBelowAndAboveSpanColors = value; } }
-        private bool m_UseUnderflowAndOverflowColors;
-        public virtual bool UseUnderflowAndOverflowColors { get { return m_UseUnderflowAndOverflowColors; } set { m_UseUnderflowAndOverflowColors = value; } }
-        private ColorDistributionSettings m_ColorDistributionSettings;
-        public virtual ColorDistributionSettings ColorDistributionSettings { get { return m_ColorDistributionSettings; } set { m_ColorDistributionSettings = value; } }
+        public virtual bool UseBelowAndAboveSpanColors { get; set; }
+        public virtual bool UseUnderflowAndOverflowColors { get; set; }
+        public virtual ColorDistributionSettings ColorDistributionSettings { get; set; }
         public virtual double GetValueFromPaletteIndex(int @index) { throw ImagingEngine.NotAvailable("GetValueFromPaletteIndex"); }
         public virtual global::System.Collections.IEnumerator GetEnumerator() { throw ImagingEngine.NotAvailable("GetEnumerator"); }
         public virtual void Calculate() { throw ImagingEngine.NotAvailable("Calculate"); }
@@ -128,68 +115,47 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual double Frequency(int @index) { throw ImagingEngine.NotAvailable("Frequency"); }
         public virtual double Overflow { get { throw ImagingEngine.NotAvailable("Overflow"); } }
         public virtual double SampleCount { get { throw ImagingEngine.NotAvailable("SampleCount"); } }
-        private double m_ScaleMax;
-        public virtual double ScaleMax { get { return m_ScaleMax; } set { m_ScaleMax = value; } }
-        private double m_ScaleMin;
-        public virtual double ScaleMin { get { return m_ScaleMin; } set { m_ScaleMin = value; } }
+        public virtual double ScaleMax { get; set; }
+        public virtual double ScaleMin { get; set; }
         public virtual void SetScale(double @min, double @max) { throw ImagingEngine.NotAvailable("SetScale"); }
         public virtual double Underflow { get { throw ImagingEngine.NotAvailable("Underflow"); } }
         public virtual double this[int index] { get { throw ImagingEngine.NotAvailable("Item"); } }
         /// <summary>The stand-in image holds no sound annotation.</summary>
         public virtual int SoundAnnotationDataLength { get { return 0; } }
         public virtual SoundFormat SoundAnnotationFormat { get { throw ImagingEngine.NotAvailable("SoundAnnotationFormat"); } }
-        private bool m_Enabled;
-        public virtual bool Enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        private IPixels m_Sketch;
-        public virtual IPixels Sketch { get { return m_Sketch; } set { m_Sketch = value; } }
-        private System.DateTime m_Date;
-        public virtual System.DateTime Date { get { return m_Date; } set { m_Date = value; } }
-        private System.DateTime m_DateCreated;
-        public virtual System.DateTime DateCreated { get { return m_DateCreated; } set { m_DateCreated = value; } }
-        private System.DateTime m_DateDigitized;
-        public virtual System.DateTime DateDigitized { get { return m_DateDigitized; } set { m_DateDigitized = value; } }
-        private string m_GroupId;
-        public virtual string GroupId { get { return m_GroupId; } set { m_GroupId = value; } }
-        private string m_ImageId;
-        public virtual string ImageId { get { return m_ImageId; } set { m_ImageId = value; } }
-        private bool m_IsPanoramaParametersValid;
-        public virtual bool IsPanoramaParametersValid { get { return m_IsPanoramaParametersValid; } set { m_IsPanoramaParametersValid = value; } }
-        private bool m_IsZoomActive;
-        public virtual bool IsZoomActive { get { return m_IsZoomActive; } set { m_IsZoomActive = value; } }
+        public virtual bool Enabled { get; set; }
+        public virtual IPixels Sketch { get; set; }
+        public virtual System.DateTime Date { get; set; }
+        public virtual System.DateTime DateCreated { get; set; }
+        public virtual System.DateTime DateDigitized { get; set; }
+        public virtual string GroupId { get; set; }
+        public virtual string ImageId { get; set; }
+        public virtual bool IsPanoramaParametersValid { get; set; }
+        public virtual bool IsZoomActive { get; set; }
         public virtual string Make { get { throw ImagingEngine.NotAvailable("Make"); } }
         public virtual string Model { get { throw ImagingEngine.NotAvailable("Model"); } }
         /// <summary>The stand-in image holds no EXIF block: no orientation (0).</summary>
         public virtual short Orientation { get { return 0; } }
-        private Size m_Pan;
-        public virtual Size Pan { get { return m_Pan; } set { m_Pan = value; } }
-        private float m_Rotation;
-        public virtual float Rotation { get { return m_Rotation; } set { m_Rotation = value; } }
-        private string m_SiteId;
-        public virtual string SiteId { get { return m_SiteId; } set { m_SiteId = value; } }
-        private Point m_StitchPosition;
-        public virtual Point StitchPosition { get { return m_StitchPosition; } set { m_StitchPosition = value; } }
-        private int m_StitchSequenceId;
-        public virtual int StitchSequenceId { get { return m_StitchSequenceId; } set { m_StitchSequenceId = value; } }
-        private string m_Title;
-        public virtual string Title { get { return m_Title; } set { m_Title = value; } }
-        private string m_UserComment;
-        public virtual string UserComment { get { return m_UserComment; } set { m_UserComment = value; } }
-        private float m_ZoomFactor;
-        public virtual float ZoomFactor { get { return m_ZoomFactor; } set { m_ZoomFactor = value; } }
+        public virtual Size Pan { get; set; }
+        public virtual float Rotation { get; set; }
+        public virtual string SiteId { get; set; }
+        public virtual Point StitchPosition { get; set; }
+        public virtual int StitchSequenceId { get; set; }
+        public virtual string Title { get; set; }
+        public virtual string UserComment { get; set; }
+        public virtual float ZoomFactor { get; set; }
         private int m_RotationSteps;
         int IRotate.Rotation { get { return m_RotationSteps; } set { m_RotationSteps = value; } }
         public virtual void Create() { throw ImagingEngine.NotAvailable("Create"); }
         public virtual bool IsSuperResolutionSupported { get { throw ImagingEngine.NotAvailable("IsSuperResolutionSupported"); } }
         public virtual double[,] GetPixelArray { get { throw ImagingEngine.NotAvailable("GetPixelArray"); } }
-        private Rectangle m_AGCRectangle;
-        public virtual Rectangle AGCRectangle { get { return m_AGCRectangle; } set { m_AGCRectangle = value; } }
+        public virtual Rectangle AGCRectangle { get; set; }
         /// <summary>The stand-in image holds no compass block: no compass data.</summary>
         public virtual bool GetCompassInformation(out int @deg, out int @roll, out int @pitch) { @deg = @roll = @pitch = 0; return false; }
         public virtual void ReplaceFusionImage(byte[] @jpg, int @size, int @width, int @height, float @zoomFactor, int @xpanVal, int @ypanVal, float @rotateDeg, int @firstFusionX, int @lastFusionX, int @firstFusionY, int @lastFusionY) { throw ImagingEngine.NotAvailable("ReplaceFusionImage"); }
         public virtual bool ReplaceValues(ushort[] @values) { throw ImagingEngine.NotAvailable("ReplaceValues"); }
         public virtual bool ReplaceValues(ushort[] @values, int @width, int @height) { throw ImagingEngine.NotAvailable("ReplaceValues"); }
-        private double m_Factor;
-        public virtual double Factor { get { return m_Factor; } set { m_Factor = value; } }
+        public virtual double Factor { get; set; }
         public virtual void SetTriggerData(int @flags, int @count) { throw ImagingEngine.NotAvailable("SetTriggerData"); }
         public virtual void TriggerSettings(out int @flags, out int @count) { throw ImagingEngine.NotAvailable("TriggerSettings"); }
         public virtual double Fov { get { throw ImagingEngine.NotAvailable("Fov"); } }

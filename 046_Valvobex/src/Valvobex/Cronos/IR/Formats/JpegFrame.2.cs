@@ -19,43 +19,26 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual int Width { get { return _externalPixels != null ? _externalPixels.Width : _imageSize.Width; } }
         public virtual Bitmap Image() { if (_pixels == System.IntPtr.Zero) return null; using (Bitmap b = PixelsBitmap()) return new Bitmap(b); }
         public virtual void Image(Graphics @graphics) { if (_pixels != System.IntPtr.Zero) using (Bitmap b = PixelsBitmap()) graphics.DrawImage(b, 0, 0, _imageSize.Width, _imageSize.Height); }
-        private bool m_Enabled;
-        public virtual bool Enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        private IPixels m_Sketch;
-        public virtual IPixels Sketch { get { return m_Sketch; } set { m_Sketch = value; } }
-        private System.DateTime m_Date;
-        public virtual System.DateTime Date { get { return m_Date; } set { m_Date = value; } }
-        private System.DateTime m_DateCreated;
-        public virtual System.DateTime DateCreated { get { return m_DateCreated; } set { m_DateCreated = value; } }
-        private System.DateTime m_DateDigitized;
-        public virtual System.DateTime DateDigitized { get { return m_DateDigitized; } set { m_DateDigitized = value; } }
-        private string m_GroupId;
-        public virtual string GroupId { get { return m_GroupId; } set { m_GroupId = value; } }
-        private string m_ImageId;
-        public virtual string ImageId { get { return m_ImageId; } set { m_ImageId = value; } }
-        private bool m_IsPanoramaParametersValid;
-        public virtual bool IsPanoramaParametersValid { get { return m_IsPanoramaParametersValid; } set { m_IsPanoramaParametersValid = value; } }
-        private bool m_IsZoomActive;
-        public virtual bool IsZoomActive { get { return m_IsZoomActive; } set { m_IsZoomActive = value; } }
+        public virtual bool Enabled { get; set; }
+        public virtual IPixels Sketch { get; set; }
+        public virtual System.DateTime Date { get; set; }
+        public virtual System.DateTime DateCreated { get; set; }
+        public virtual System.DateTime DateDigitized { get; set; }
+        public virtual string GroupId { get; set; }
+        public virtual string ImageId { get; set; }
+        public virtual bool IsPanoramaParametersValid { get; set; }
+        public virtual bool IsZoomActive { get; set; }
         public virtual string Make { get { throw ImagingEngine.NotAvailable("Make"); } }
         public virtual string Model { get { throw ImagingEngine.NotAvailable("Model"); } }
         public virtual short Orientation { get { throw ImagingEngine.NotAvailable("Orientation"); } }
-        private Size m_Pan;
-        public virtual Size Pan { get { return m_Pan; } set { m_Pan = value; } }
-        private float m_Rotation;
-        public virtual float Rotation { get { return m_Rotation; } set { m_Rotation = value; } }
-        private string m_SiteId;
-        public virtual string SiteId { get { return m_SiteId; } set { m_SiteId = value; } }
-        private Point m_StitchPosition;
-        public virtual Point StitchPosition { get { return m_StitchPosition; } set { m_StitchPosition = value; } }
-        private int m_StitchSequenceId;
-        public virtual int StitchSequenceId { get { return m_StitchSequenceId; } set { m_StitchSequenceId = value; } }
-        private string m_Title;
-        public virtual string Title { get { return m_Title; } set { m_Title = value; } }
-        private string m_UserComment;
-        public virtual string UserComment { get { return m_UserComment; } set { m_UserComment = value; } }
-        private float m_ZoomFactor;
-        public virtual float ZoomFactor { get { return m_ZoomFactor; } set { m_ZoomFactor = value; } }
+        public virtual Size Pan { get; set; }
+        public virtual float Rotation { get; set; }
+        public virtual string SiteId { get; set; }
+        public virtual Point StitchPosition { get; set; }
+        public virtual int StitchSequenceId { get; set; }
+        public virtual string Title { get; set; }
+        public virtual string UserComment { get; set; }
+        public virtual float ZoomFactor { get; set; }
 
         /// <summary>The frame's own 32-bit ARGB pixels.</summary>
         private System.IntPtr _pixels;

@@ -84,8 +84,7 @@ namespace Valvobex.Cronos.IR.Formats
             }
             return token.ToString();
         }
-        private LoadParameters m_LoadParameters;
-        public virtual LoadParameters LoadParameters { get { return m_LoadParameters; } set { m_LoadParameters = value; } }
+        public virtual LoadParameters LoadParameters { get; set; }
         public virtual void Save(Stream @stream) { throw ImagingEngine.NotAvailable("Save"); }
     }
 }
