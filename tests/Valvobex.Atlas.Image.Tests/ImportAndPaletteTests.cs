@@ -89,14 +89,7 @@ namespace Valvobex.Atlas.Image.Tests
         [Fact]
         public void Palette_file_opens_with_its_colours()
         {
-            var source = new Valvobex.Cronos.Palette(Valvobex.Cronos.Palettes.Iron);
-            source.PaletteColors.Clear();
-            source.PaletteColors.AddRange(new[] { Color.Black, Color.FromArgb(255, 0, 0), Color.White });
-            string path = Path.Combine(_dir, "three.pal");
-            using (var stream = File.Create(path))
-            {
-                PaletteLoaderFFF.WritePaletteDefinition(stream, source);
-            }
+            string path = TestImages.ThreeColourPalette(_dir);
 
             Palette palette = PaletteManager.Open(path);
 

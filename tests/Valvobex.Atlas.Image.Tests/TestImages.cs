@@ -1,9 +1,11 @@
+using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using ImgProc.Helpers;
 using ImgProc.ValvobexFileFormat;
+using Valvobex.Cronos.IR;
 
 namespace Valvobex.Atlas.Image.Tests
 {
@@ -12,6 +14,20 @@ namespace Valvobex.Atlas.Image.Tests
     {
         public static readonly ushort[] Signal = { 1000, 1200, 900, 4000, 1500, 2000, 2500, 3000, 3500, 1100, 1300, 1700 };
         public const int Width = 4, Height = 3;
+
+        /// <summary>Writes a palette file of three colours (black, red, white) into dir and gives its path.</summary>
+        public static string ThreeColourPalette(string dir)
+        {
+            var source = new Valvobex.Cronos.Palette(Valvobex.Cronos.Palettes.Iron);
+            source.PaletteColors.Clear();
+            source.PaletteColors.AddRange(new[] { Color.Black, Color.FromArgb(255, 0, 0), Color.White });
+            string path = Path.Combine(dir, "three.pal");
+            using (var stream = File.Create(path))
+            {
+                PaletteLoaderFFF.WritePaletteDefinition(stream, source);
+            }
+            return path;
+        }
 
         private static byte[] Be(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
 
