@@ -100,7 +100,8 @@ namespace Valvobex.Cronos.Filter
             int low = ToSignal(radiometric, fusion.ThresholdMin);
             int high = ToSignal(radiometric, fusion.ThresholdMax);
             bool all = low >= high;
-            double blending = fusion.UseBlending ? Math.Min(Math.Max(fusion.Blending, 0), 1) : 0;
+            // Blending is the weight of the IR colour, as in 004's AgcFilter.Create.
+            double visualShare = fusion.UseBlending ? 1 - Math.Min(Math.Max(fusion.Blending, 0), 1) : 0;
             int outBpp = Filter.Image.BytesPerPixel(outputImage.PixelFormat);
             for (int y = 0; y < inputImage.Height; y++)
             {
@@ -109,7 +110,7 @@ namespace Valvobex.Cronos.Filter
                 for (int x = 0; x < inputImage.Width; x++, dst += outBpp)
                 {
                     byte* v = VisualPixel(fusion, visual, inputImage, x, y);
-                    double share = all || (src[x] >= low && src[x] <= high) ? blending : 1;
+                    double share = all || (src[x] >= low && src[x] <= high) ? visualShare : 1;
                     for (int c = 0; c < 3; c++)
                         dst[c] = (byte)(dst[c] + (v[c] - dst[c]) * share + 0.5);
                 }
