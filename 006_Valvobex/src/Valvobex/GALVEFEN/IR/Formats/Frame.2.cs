@@ -135,7 +135,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 				return _externalRadiometric.GetStatistics(points);
 			var values = new IRValue[points.Length];
 			GetValues(points, values);
-			return Statistics(points, values);
+			return StatisticsValues.Of(points, values);
 		}
 
 		public virtual StatisticsValues GetStatistics(Rectangle rect)
@@ -184,31 +184,6 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			return points.ToArray();
 		}
 
-		private static StatisticsValues Statistics(Point[] points, IRValue[] values)
-		{
-			var result = new StatisticsValues();
-			if (values.Length == 0)
-				return result;
-			int min = 0, max = 0;
-			double sum = 0, squares = 0;
-			for (int i = 0; i < values.Length; i++)
-			{
-				double v = values[i].Value;
-				sum += v;
-				squares += v * v;
-				if (v < values[min].Value) min = i;
-				if (v > values[max].Value) max = i;
-			}
-			double avg = sum / values.Length;
-			result.Min = new IRValue(values[min]);
-			result.Max = new IRValue(values[max]);
-			result.Avg = new IRValue(avg, IRValueState.Ok);
-			result.Sum = new IRValue(sum, IRValueState.Ok);
-			result.StdDev = new IRValue(Math.Sqrt(Math.Max(0, squares / values.Length - avg * avg)), IRValueState.Ok);
-			result.ColdSpot = points[min];
-			result.HotSpot = points[max];
-			return result;
-		}
 
 		public virtual XElement AvailableUnits => _externalRadiometric != null ? _externalRadiometric.AvailableUnits : _unitsAvailable;
 

@@ -54,29 +54,16 @@ namespace Valvobex.Cronos.IR.Formats
         {
             if (OutputUnit != OutputUnit.Signal || _image == null || _image->Signal == null)
                 throw ImagingEngine.NotAvailable("GetStatistics");
-            StatisticsValues result = new StatisticsValues();
-            int count = 0, min = int.MaxValue, max = int.MinValue;
-            double sum = 0, squares = 0;
+            var inImage = new System.Collections.Generic.List<System.Drawing.Point>();
+            var values = new System.Collections.Generic.List<global::Valvobex.Cronos.IR.IRValue>();
             foreach (System.Drawing.Point p in points)
             {
                 if (p.X < 0 || p.Y < 0 || p.X >= _image->Width || p.Y >= _image->Height)
                     continue;
-                int signal = _image->Signal[p.Y * _image->Width + p.X];
-                if (signal < min) { min = signal; result.ColdSpot = p; }
-                if (signal > max) { max = signal; result.HotSpot = p; }
-                sum += signal;
-                squares += (double)signal * signal;
-                count++;
+                inImage.Add(p);
+                values.Add(new global::Valvobex.Cronos.IR.IRValue(_image->Signal[p.Y * _image->Width + p.X]));
             }
-            if (count == 0)
-                return result;
-            double average = sum / count;
-            result.Min = new global::Valvobex.Cronos.IR.IRValue(min);
-            result.Max = new global::Valvobex.Cronos.IR.IRValue(max);
-            result.Avg = new global::Valvobex.Cronos.IR.IRValue(average);
-            result.Sum = new global::Valvobex.Cronos.IR.IRValue(sum);
-            result.StdDev = new global::Valvobex.Cronos.IR.IRValue(System.Math.Sqrt(System.Math.Max(0, squares / count - average * average)));
-            return result;
+            return StatisticsValues.Of(inImage, values);
         }
 
         /// <summary>The raw signal at a point, in signal units only; Invalid outside the image.</summary>
