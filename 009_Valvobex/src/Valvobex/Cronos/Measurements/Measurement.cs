@@ -252,12 +252,71 @@ namespace Valvobex.Cronos.Measurements
 
         protected Point GetRotatePosition(Point ptOrigin)
         {
-            return RotateFlipMapping.GetRotatePosition(_rotateType, _flipType, _imageRect, ptOrigin);
+            
+            if (_rotateType == null)
+            {
+                return ptOrigin;
+            }
+
+            switch (_rotateType.Value)
+            {
+                case RotateFlipType.Rotate90:
+                    {
+                        int ptX = ptOrigin.X;
+                        int ptY = ptOrigin.Y;
+                        // Maps an original point into the view rotated 90 degrees: new X is the
+                        // mirrored row, new Y is the old column. Example: height 240 (Bottom 240),
+                        // point (10,5) becomes (234,10). Assumes _imageRect starts at 0,0, since
+                        // Bottom and Right are used as sizes.
+                        ptOrigin = new Point(Math.Abs(_imageRect.Bottom - 1 - ptY), ptX);
+                    }
+                    break;
+                case RotateFlipType.Rotate180:
+                    {
+                        // 180 degrees is its own inverse, so the same formula appears in
+                        // GetOriginRotatePosition.
+                        ptOrigin = new Point(Math.Abs(_imageRect.Right - 1 - ptOrigin.X), Math.Abs(_imageRect.Bottom - 1 - ptOrigin.Y));
+                    }
+
+                    break;
+                case RotateFlipType.Rotate270:
+                    {
+                        int ptX = ptOrigin.X;
+                        int ptY = ptOrigin.Y;
+                        // Inverse orientation of the 90 case: with width 320, point (10,5) becomes
+                        // (5,309).
+                        ptOrigin = new Point(ptY, Math.Abs(_imageRect.Right - 1 - ptX));
+                    }
+                    break;
+                default:
+                    throw new InvalidOperationException("Valvobex::ATS::IR::Formats::Line::Line_Points");
+            }
+            return ptOrigin;
         }
 
         protected Point GetMirrorPosition(Point ptOrigin, MirrorMode flipType)
         {
-            return RotateFlipMapping.GetMirrorPosition(_rotateType, _flipType, _imageRect, ptOrigin, flipType);
+            Size sizeOfOriginalImage = _imageRect.Size; 
+            // Mirroring happens after rotation, so for 90 and 270 the mirrored axes use the
+            // swapped width and height.
+            if(_rotateType != null && _rotateType.Value != RotateFlipType.Rotate180)
+            {
+                sizeOfOriginalImage.Width = _imageRect.Height; sizeOfOriginalImage.Height = _imageRect.Width;
+            }
+
+            if ((flipType & MirrorMode.Horizontal) == MirrorMode.Horizontal)
+            {
+                // Horizontal mode flips the Y coordinate (top-bottom); Vertical below flips X.
+                // Both can be combined as flags.
+                ptOrigin = new Point(ptOrigin.X, Math.Abs(sizeOfOriginalImage.Height - 1 - ptOrigin.Y));
+            }
+
+            if ((flipType & MirrorMode.Vertical) == MirrorMode.Vertical)
+            {
+                ptOrigin = new Point(Math.Abs(sizeOfOriginalImage.Width - 1 - ptOrigin.X), ptOrigin.Y);
+            }
+
+            return ptOrigin;
         }
 
         protected List<Point> GetOriginVerticesPositionFromRotated(List<Point> ptOriginPos)
@@ -281,17 +340,127 @@ namespace Valvobex.Cronos.Measurements
 
         protected Point GetOriginRotatePosition(Point ptPos)
         {
-            return RotateFlipMapping.GetOriginRotatePosition(_rotateType, _flipType, _imageRect, ptPos);
+            if (_rotateType == null)
+            {
+                return ptPos;
+            }
+
+            switch (_rotateType.Value)
+            {
+                case RotateFlipType.Rotate90:
+                    {
+                        int ptX = ptPos.X;
+                        int ptY = ptPos.Y;
+                        // Exact inverse of the forward 90 mapping: (234,10) goes back to
+                        // (10,240-1-234)=(10,5).
+                        ptPos = new Point(ptY, Math.Abs(_imageRect.Bottom - 1 - ptX));
+                    }
+                    break;
+                case RotateFlipType.Rotate180:
+                    {
+                        ptPos = new Point(Math.Abs(_imageRect.Right - 1 - ptPos.X), Math.Abs(_imageRect.Bottom - 1 - ptPos.Y));
+                    }
+
+                    break;
+                case RotateFlipType.Rotate270:
+                    {
+                        int ptX = ptPos.X;
+                        int ptY = ptPos.Y;
+                        // Inverse of the forward 270 mapping: (5,309) returns to
+                        // (320-1-309,5)=(10,5).
+                        ptPos = new Point(Math.Abs(_imageRect.Right - 1 - ptY), ptX);
+                    }
+                    break;
+                default:
+                    throw new InvalidOperationException("Valvobex::ATS::IR::Formats::Line::Line_Points");
+            }
+            return ptPos;
         }
 
         protected Point GetOriginMirrorPosition(Point ptPos, MirrorMode flipType)
         {
-            return RotateFlipMapping.GetOriginMirrorPosition(_rotateType, _flipType, _imageRect, ptPos, flipType);
+            // Tests the field rather than the flipType argument, so a call with an explicit mode
+            // still does nothing when no mirroring is configured.
+            if (_flipType == MirrorMode.None)
+            {
+                return ptPos;
+            }
+
+            Size sizeOfOriginalImage = new Size(_imageRect.Width, _imageRect.Height);
+            if (_rotateType != null && _rotateType.Value != RotateFlipType.Rotate180)
+            {
+                sizeOfOriginalImage = new Size(_imageRect.Height, _imageRect.Width);
+            }
+
+            if ((flipType & MirrorMode.Horizontal) == MirrorMode.Horizontal)
+            {
+                ptPos = new Point(ptPos.X, Math.Abs(sizeOfOriginalImage.Height - 1 - ptPos.Y));
+            }
+
+            if ((flipType & MirrorMode.Vertical) == MirrorMode.Vertical)
+            {
+                ptPos = new Point(Math.Abs(sizeOfOriginalImage.Width - 1 - ptPos.X), ptPos.Y);
+            }
+            return ptPos;
         }
 
         protected Rectangle GetRotatePosition(Rectangle rectOrigin)
         {
-            return RotateFlipMapping.GetRotatePosition(_rotateType, _flipType, _imageRect, rectOrigin);
+            if (!_rotateType.HasValue && (_flipType == MirrorMode.None))
+            {
+                return rectOrigin;
+            }
+
+            Size newSize = new Size(rectOrigin.Width, rectOrigin.Height);
+            Point newPos = rectOrigin.Location;
+            Rectangle rectNew = rectOrigin;
+
+            if (_rotateType.HasValue)
+            {
+                switch (_rotateType.Value)
+                {
+                    case RotateFlipType.Rotate90:
+                        {
+                            // The corner chosen is the one that lands at the new top-left after
+                            // rotation; its image becomes the new Location and width and height
+                            // swap.
+                            newPos = GetRotatePosition(new Point(rectOrigin.Left, rectOrigin.Bottom - 1));
+                            newSize.Height = rectOrigin.Width; newSize.Width = rectOrigin.Height;
+                        }
+                        break;
+                    case RotateFlipType.Rotate180:
+                        {
+                            newPos = GetRotatePosition(new Point(rectOrigin.Right - 1, rectOrigin.Bottom - 1));
+                        }
+                        break;
+                    case RotateFlipType.Rotate270:
+                        {
+                            newPos = GetRotatePosition(new Point(rectOrigin.Right - 1, rectOrigin.Top));
+                            newSize.Height = rectOrigin.Width; newSize.Width = rectOrigin.Height;
+                        }
+                        break;
+                    default:
+                        throw new InvalidOperationException("Valvobex::ATS::IR::Formats::Line::Line_Points");
+                }
+                rectNew = new Rectangle(newPos, newSize);
+            }
+
+            if ((_flipType & MirrorMode.Horizontal) == MirrorMode.Horizontal)
+            {
+                // Mirroring moves the bottom edge to the top, so the last inclusive row is mapped
+                // to become the new Top.
+                newPos = GetMirrorPosition(new Point(rectNew.Left, rectNew.Bottom - 1), MirrorMode.Horizontal);
+                rectNew = new Rectangle(newPos, newSize);
+            }
+
+            if ((_flipType & MirrorMode.Vertical) == MirrorMode.Vertical)
+            {
+                // Likewise the last inclusive column becomes the new Left after a vertical mirror.
+                newPos = GetMirrorPosition(new Point(rectNew.Right - 1, rectNew.Top), MirrorMode.Vertical);
+                rectNew = new Rectangle(newPos, newSize);
+            }
+
+            return rectNew;
         }
 
         /// <summary>
@@ -300,7 +469,59 @@ namespace Valvobex.Cronos.Measurements
         /// </summary>
         protected Rectangle GetOriginPosition(Rectangle rectPos)
         {
-            return RotateFlipMapping.GetOriginPosition(_rotateType, _flipType, _imageRect, rectPos);
+            if (!_rotateType.HasValue && (_flipType == MirrorMode.None))
+            {
+                return rectPos;
+            }
+
+            Rectangle rectOrigin = rectPos;
+            Size newSize = new Size(rectOrigin.Width, rectOrigin.Height);
+            Point newPos = new Point();
+
+            if ((_flipType & MirrorMode.Horizontal) == MirrorMode.Horizontal)
+            {
+                newPos = GetOriginMirrorPosition(new Point(rectOrigin.Left, rectOrigin.Bottom - 1), MirrorMode.Horizontal);
+                rectOrigin = new Rectangle(newPos, rectOrigin.Size);
+            }
+
+            if ((_flipType & MirrorMode.Vertical) == MirrorMode.Vertical)
+            {
+                newPos = GetOriginMirrorPosition(new Point(rectOrigin.Right - 1, rectOrigin.Top), MirrorMode.Vertical);
+                rectOrigin = new Rectangle(newPos, rectOrigin.Size);
+            }
+            
+            if (_rotateType.HasValue)
+            {
+                switch (_rotateType.Value)
+                {
+                    case RotateFlipType.Rotate90:
+                        {
+                            newPos = GetOriginRotatePosition(new Point(rectOrigin.Right - 1, rectOrigin.Top));
+                            newSize.Height = rectOrigin.Width; newSize.Width = rectOrigin.Height;
+                        }
+                        break;
+                    case RotateFlipType.Rotate180:
+                        {
+                            newPos = GetOriginRotatePosition(new Point(rectOrigin.Right - 1, rectOrigin.Bottom - 1));
+                        }
+                        break;
+                    case RotateFlipType.Rotate270:
+                        {
+                            newPos = GetOriginRotatePosition(new Point(rectOrigin.Left, rectOrigin.Bottom - 1));
+                            newSize.Height = rectOrigin.Width; newSize.Width = rectOrigin.Height;
+                        }
+                        break;
+                    default:
+                        throw new InvalidOperationException("Valvobex::ATS::IR::Formats::Line::Line_Points");
+                }
+            }
+
+            // When only mirroring is set, newPos holds the last mirror result and the size is
+            // unchanged.
+            rectOrigin.Location = newPos;
+            rectOrigin.Size = newSize;
+
+            return rectOrigin;
         }
 
         protected Point GetZoomPosition(Point ptPos)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using Valvobex.Cronos.IR;
 using Valvobex.Cronos.IR.Formats;
-using Valvobex.Cronos.Measurements;
 using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
 namespace Valvobex.GALVEFEN.IR.Formats.Measurement

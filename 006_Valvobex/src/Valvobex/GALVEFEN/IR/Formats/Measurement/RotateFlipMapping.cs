@@ -3,14 +3,14 @@ using System.Drawing;
 using Valvobex.Cronos.IR;
 using RotateFlipType = Valvobex.Cronos.IR.RotateFlipType;
 
-namespace Valvobex.Cronos.Measurements
+namespace Valvobex.GALVEFEN.IR.Formats.Measurement
 {
     /// <summary>
     /// Maps measurement points and rectangles between an image and its rotated and mirrored view,
-    /// for a measurement's rotation, mirror mode and image rectangle. 009's and 006's Measurement
-    /// classes both hand their positions to it.
+    /// for a measurement's rotation, mirror mode and image rectangle. 006's Measurement hands its
+    /// positions to it.
     /// </summary>
-    public static class RotateFlipMapping
+    internal static class RotateFlipMapping
     {
         public static Point GetRotatePosition(RotateFlipType? rotateType, MirrorMode imageFlip, Rectangle imageRect, Point ptOrigin)
         {
