@@ -8,6 +8,7 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using Valvobex.Atlas.DocXEngine;
 using Valvobex.Atlas.DocXEngine.Containers;
 using Valvobex.Atlas.DocXEngine.Contexts;
+using Valvobex.Atlas.DocXEngine.Helpers;
 using Valvobex.Atlas.DocXEngine.Io;
 using Valvobex.Atlas.DocXEngine.ProxyObjects;
 using Valvobex.Atlas.DocXEngine.ReportStates;
@@ -72,19 +73,20 @@ namespace Valvobex.Atlas.DocXEngine.Tests
                 new SdtContentBlock(new Paragraph(new Run(new Drawing(inline)))));
         }
 
-        private string MakeTemplate()
+        /// <summary>
+        /// A template whose repeated section holds a picture control for each image tag and a field for each field tag.
+        /// </summary>
+        private string MakeTemplate(string[] pictureTags = null, params string[] fieldTags)
         {
             var path = Path.Combine(folder, "template.docx");
             using (var doc = WordprocessingDocument.Create(path, WordprocessingDocumentType.Document))
             {
                 doc.AddMainDocumentPart();
+                var pictures = (pictureTags ?? new[] { "VALVOBEX_PHOTO_p1" }).Select(t => (OpenXmlElement)Picture(doc.MainDocumentPart, t));
+                var fields = (fieldTags.Length == 0 ? new[] { NameTag, ScriptTag } : fieldTags).Select(t => (OpenXmlElement)Field(t));
                 doc.MainDocumentPart.Document = new Document(new Body(
-                    Block("VALVOBEX_SECTION_REPEAT_BEGIN", "begin"),
-                    Picture(doc.MainDocumentPart, "VALVOBEX_PHOTO_p1"),
-                    Field(NameTag),
-                    Field(ScriptTag),
-                    Block("VALVOBEX_SECTION_REPEAT_END", "end"),
-                    new SectionProperties()));
+                    new OpenXmlElement[] { Block("VALVOBEX_SECTION_REPEAT_BEGIN", "begin") }.Concat(pictures).Concat(fields)
+                    .Concat(new OpenXmlElement[] { Block("VALVOBEX_SECTION_REPEAT_END", "end"), new SectionProperties() })));
                 // Templates carry their settings in document variables.
                 doc.MainDocumentPart.AddNewPart<DocumentSettingsPart>().Settings = new Settings(
                     new DocumentVariables(new DocumentVariable { Name = "VALVOBEX_ENGINEVERSION", Val = "1.0" }));
@@ -98,11 +100,18 @@ namespace Valvobex.Atlas.DocXEngine.Tests
             return MakeReport(photos.Select(p => Tuple.Create(p, (byte[])null)).ToArray());
         }
 
-        private ReportState MakeReport(params Tuple<Photo, byte[]>[] photos)
+        private ReportState NewReport(string templatePath)
         {
             var container = new PackageContainerAlt(Path.Combine(folder, "report.rss"));
             var report = container.GetReportState();
-            report.TemplateFile = container.Add(MakeTemplate());
+            report.TemplateFile = container.Add(templatePath);
+            return report;
+        }
+
+        private ReportState MakeReport(params Tuple<Photo, byte[]>[] photos)
+        {
+            var report = NewReport(MakeTemplate());
+            var container = report.Container;
             int order = 1;
             foreach (var photo in photos)
             {
@@ -158,6 +167,42 @@ namespace Valvobex.Atlas.DocXEngine.Tests
             Assert.Equal(6, fields.Count);
             Assert.All(fields, f => Assert.StartsWith("VALVOBEX_GUID_", f.RefId));
             Assert.Equal(new[] { "FileName", "FileName" }, fields.OfType<TextField>().Where(f => !f.Variable.StartsWith("SCRIPT")).Select(f => f.Variable));
+        }
+
+        [Fact]
+        public void ReportFromImageFilesShowsTheIRFileNameAndThePhotoSize()
+        {
+            var report = NewReport(MakeTemplate(new[] { "VALVOBEX_IR_i1", "VALVOBEX_PHOTO_p1" },
+                "VALVOBEX_FIELD|VALUE_f1_IR_i1_FileName_T", "VALVOBEX_FIELD|VALUE_f2_PHOTO_p1_PixelWidth_T", "VALVOBEX_FIELD|VALUE_f3_PHOTO_p1_PixelHeight_T"));
+            var irPath = Path.Combine(folder, "roof.fff");
+            File.WriteAllBytes(irPath, Valvobex.Atlas.Image.Tests.TestImages.Fff());
+            var photoPath = Path.Combine(folder, "wall.png");
+            using (var bitmap = new System.Drawing.Bitmap(5, 7))
+            {
+                bitmap.Save(photoPath, System.Drawing.Imaging.ImageFormat.Png);
+            }
+
+            var groups = new[] { irPath, photoPath }.Select((path, i) => new FileGroup { Order = i + 1, FilePaths = { path } }).ToList();
+            var generator = new ReportGenerator(report);
+            // The imaging-engine stand-in renders by signal only; temperatures need a calibration it does not have.
+            var unit = Valvobex.Atlas.Image.ThermalImage.DefaultTemperatureUnit;
+            Valvobex.Atlas.Image.ThermalImage.DefaultTemperatureUnit = Valvobex.Atlas.Image.TemperatureUnit.Signal;
+            try
+            {
+                generator.AddFileGroups(groups, null, true, true);
+            }
+            finally
+            {
+                Valvobex.Atlas.Image.ThermalImage.DefaultTemperatureUnit = unit;
+            }
+
+            var outPath = Path.Combine(folder, "out.docx");
+            Generate(report, outPath, false, false);
+
+            using (var doc = WordprocessingDocument.Open(outPath, false))
+            {
+                Assert.Equal("roof.fff|5|7", BodyText(doc));
+            }
         }
 
         [Fact]

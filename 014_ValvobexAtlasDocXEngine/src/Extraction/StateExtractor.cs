@@ -36,7 +36,7 @@ namespace Valvobex.Atlas.DocXEngine.Extraction
             if (thermal != null)
             {
                 imageState.ImageType = ReportState.ContentParsing.IR;
-                var ir = new IR(thermal);
+                var ir = new IR(thermal) { FileName = imageState.Full.Name };
                 if (parameters.TemperatureUnit.HasValue)
                 {
                     ir.TemperatureUnitEnum = parameters.TemperatureUnit.Value;
@@ -53,7 +53,7 @@ namespace Valvobex.Atlas.DocXEngine.Extraction
             {
                 imageState.ImageType = ReportState.ContentParsing.Photo;
                 var fileInfo = new FileInfo(imageState.Full.OriginalPath ?? imageState.Full.DiskPath);
-                imageState.Proxy = new ProxyState { Photo = new Photo(fileInfo, bitmap) };
+                imageState.Proxy = new ProxyState { Photo = new Photo(fileInfo, bitmap) { PixelWidth = bitmap.Width, PixelHeight = bitmap.Height } };
             }
 
             imageState.Extract = AddJpeg(container, Scale(bitmap, parameters.MaxExtractSize), imageState.Id + "_extract.jpg");
