@@ -336,10 +336,11 @@ namespace Valvobex.Reporting.Wizard
 			get
 			{
 				// A new command is built on each get, unlike the cached commands below. It can run
-				// only while a wizard exists that is unlicensed or in demo mode.
+				// only while a wizard exists that is unlicensed or in demo mode; a menu item asks
+				// before its parameter (the screen state) is bound, and gets false then.
 				return new DelegateCommand<WizardScreensState>(
 					x => CheckLicense(x, true),
-					x => x.WizardViewModel != null && (!x.WizardViewModel.IsLicensed || x.WizardViewModel.IsDemoMode));
+					x => x != null && x.WizardViewModel != null && (!x.WizardViewModel.IsLicensed || x.WizardViewModel.IsDemoMode));
 			}
 		}
 

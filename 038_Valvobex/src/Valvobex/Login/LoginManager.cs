@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Windows;
 
 namespace Valvobex.Login
 {
@@ -25,12 +26,27 @@ namespace Valvobex.Login
             login = null;
         }
 
+        /// <summary>
+        /// While the login window is the application's only window, closing it would end the
+        /// application under WPF's default shutdown mode; the mode is held at explicit shutdown
+        /// until the window has closed, so the caller can open its own window after it.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static LoginChangedEventArgs ShowLoginWindow()
         {
-            var window = new MainWindow { LoginTheme = LoginTheme };
-            window.ShowDialog();
-            return window.LoginChangedEventArgs;
+            var application = Application.Current;
+            var shutdownMode = application != null ? application.ShutdownMode : ShutdownMode.OnLastWindowClose;
+            if (application != null) application.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            try
+            {
+                var window = new MainWindow { LoginTheme = LoginTheme };
+                window.ShowDialog();
+                return window.LoginChangedEventArgs;
+            }
+            finally
+            {
+                if (application != null) application.ShutdownMode = shutdownMode;
+            }
         }
 
         /// <summary>
