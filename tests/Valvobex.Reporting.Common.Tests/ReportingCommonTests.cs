@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Valvobex.Atlas.DocXEngine;
 using Valvobex.Atlas.DocXEngine.Containers;
 using Valvobex.Atlas.DocXEngine.Events;
@@ -15,8 +16,11 @@ using Valvobex.Atlas.DocXEngine.ReportStates;
 using Valvobex.Atlas.Localization;
 using Valvobex.Atlas.Wpf;
 using Valvobex.Atlas.Wpf.Common.MarkupExtensions.Localization;
+using Valvobex.Atlas.Wpf.UI.ViewModels;
+using Valvobex.Reporting.Common.Extensions;
 using Valvobex.Reporting.Common.Helpers;
 using Valvobex.Reporting.Common.Models;
+using Valvobex.Reporting.Common.ViewModels;
 using Valvobex.Reporting.Common.ViewModels.Content;
 using Xunit;
 
@@ -203,6 +207,62 @@ public class ReportingCommonTests : IDisposable
         finally
         {
             ResourcesProvider.Assembly = null;
+        }
+    }
+
+    [Fact]
+    public void ReportPropertiesDialogAddsMovesAndRemovesRows()
+    {
+        // OK is not run: it names the notifications, whose window type cannot load without WPF.
+        var dialog = new FinalizePropertiesViewModel(new WizardSettings());
+        dialog.Model.Properties.Add(new UserProperty { Label = "VALVOBEX_ReportName", Content = "Report 1" });
+
+        dialog.AddCommand.Execute(null);
+        dialog.Selected = dialog.ReportProperties.Last();
+        dialog.Selected.Label = "Customer";
+        Assert.False(dialog.MoveDownCommand.CanExecute(null));
+        dialog.MoveUpCommand.Execute(null);
+        Assert.Equal(new[] { "Customer", "VALVOBEX_ReportName" }, dialog.ReportProperties.Select(x => x.Label));
+
+        dialog.RemoveCommand.Execute(null);
+        Assert.Equal("VALVOBEX_ReportName", dialog.Selected.Label);
+        Assert.True(dialog.Selected.IsSelected);
+        Assert.Single(dialog.ReportProperties);
+    }
+
+    [Fact]
+    public void CancellingTheReportPropertiesDialogLeavesNoProperties()
+    {
+        var dialog = new FinalizePropertiesViewModel(new WizardSettings());
+        dialog.Model.Properties.Add(new UserProperty { Label = "Customer", Content = "ACME" });
+
+        dialog.CancelCommand.Execute(null);
+
+        Assert.True(dialog.IsDone);
+        Assert.False(dialog.OkSelected);
+        Assert.Empty(dialog.ReportProperties);
+    }
+
+    [Fact]
+    public void EachDialogAndMenuViewModelFindsItsViewInTheUIAssembly()
+    {
+        // WPF types cannot load here, so the UI assembly the wizard registers is read as metadata
+        // only; the lookup itself runs as the program runs it.
+        var uiPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Valvobex.Reporting.Common.UI.dll");
+        var context = new MetadataLoadContext(new PathAssemblyResolver(new[] { typeof(object).Assembly.Location, uiPath }));
+        UIAssemblies.LoadFromTypes(context.LoadFromAssemblyPath(uiPath).GetTypes().First());
+
+        var viewModels = new[]
+        {
+            typeof(FinalizePropertiesViewModel), typeof(WizardSettingsViewModel), typeof(ImportViewModel),
+            typeof(NotificationsViewModel), typeof(SoftwareUpdateViewModel), typeof(AboutViewModel), typeof(InputViewModel),
+            typeof(FilesContextMenuViewModel), typeof(TemplatesContextMenuViewModel),
+            typeof(ReportPreviewContextMenuViewModel), typeof(ReportPreviewImageContextMenuViewModel)
+        };
+        foreach (var viewModel in viewModels)
+        {
+            var view = UIAssemblies.FindViewType(viewModel);
+            Assert.Equal("Valvobex.Reporting.Common.UI.Views." + viewModel.Name.Replace("ViewModel", "View"), view?.FullName);
         }
     }
 }

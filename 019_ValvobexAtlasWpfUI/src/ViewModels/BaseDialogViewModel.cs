@@ -13,10 +13,16 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         private bool okSelected;
         private bool isCancelApplicable = true;
         private ICommand okCommand;
+        private ICommand cancelCommand;
 
         public ICommand OkCommand
         {
             get { return okCommand ?? (okCommand = new DelegateCommand(Ok)); }
+        }
+
+        public ICommand CancelCommand
+        {
+            get { return cancelCommand ?? (cancelCommand = new DelegateCommand(Cancel)); }
         }
 
         public bool OkSelected
