@@ -1,6 +1,7 @@
 // Stand-in for a document open in Word, the host program: a plain in-memory document that keeps its text,
-// variables, content controls and custom properties, so the add-in reads back what it wrote. Layout,
-// fields, tables, pictures and saving need Word and are refused with NotSupportedException.
+// variables, content controls and custom properties, so the add-in reads back what it wrote; it holds no
+// pictures (no inline shapes). Stories, layout, tables, the clipboard and saving need Word and are refused
+// with NotSupportedException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ namespace Microsoft.Office.Interop.Word
         private readonly InMemoryContentControls contentControls;
         private readonly DocumentPropertyList properties = new DocumentPropertyList();
         private readonly List<InMemoryRange> ranges = new List<InMemoryRange>();
+        private InMemoryWindow window;
 
         /// <param name="fullName">The path the document was opened from (or its name when never saved).</param>
         public InMemoryDocument(string fullName, string body = "")
@@ -30,7 +32,7 @@ namespace Microsoft.Office.Interop.Word
 
         public string Name { get { return System.IO.Path.GetFileName(FullName); } }
         public string FullName { get; private set; }
-        public Window ActiveWindow { get { return null; } }
+        public Window ActiveWindow { get { return window ?? (window = new InMemoryWindow(this)); } }
         public ContentControls ContentControls { get { return contentControls; } }
         public dynamic CustomDocumentProperties { get { return properties; } }
         public StoryRanges StoryRanges { get { throw NotHere(); } }
@@ -160,7 +162,7 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Fields Fields { get { return new InMemoryFields(); } }
-        public InlineShapes InlineShapes { get { throw InMemoryDocument.NotHere(); } }
+        public InlineShapes InlineShapes { get { return new InMemoryInlineShapes(); } }
         public Tables Tables { get { throw InMemoryDocument.NotHere(); } }
         public Rows Rows { get { throw InMemoryDocument.NotHere(); } }
         public Cells Cells { get { throw InMemoryDocument.NotHere(); } }
@@ -319,6 +321,16 @@ namespace Microsoft.Office.Interop.Word
     }
 
     internal class InMemoryBookmarks : Bookmarks
+    {
+        public int Count { get { return 0; } }
+
+        public IEnumerator GetEnumerator()
+        {
+            return new object[0].GetEnumerator();
+        }
+    }
+
+    internal class InMemoryInlineShapes : InlineShapes
     {
         public int Count { get { return 0; } }
 

@@ -11,6 +11,15 @@ namespace Microsoft.Office.Tools
     /// <summary>Base of a VSTO add-in; the host asks it for its ribbon.</summary>
     public abstract class AddInBase
     {
+        /// <summary>
+        /// The host asks the add-in for a service while loading it: its ribbon for
+        /// <see cref="Microsoft.Office.Core.IRibbonExtensibility"/>, nothing for any other.
+        /// </summary>
+        public object RequestService(Guid serviceGuid)
+        {
+            return serviceGuid == typeof(Microsoft.Office.Core.IRibbonExtensibility).GUID ? CreateRibbonExtensibilityObject() : null;
+        }
+
         protected virtual object RequestComAddInAutomationService()
         {
             return null;

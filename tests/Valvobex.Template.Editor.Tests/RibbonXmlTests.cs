@@ -41,6 +41,24 @@ namespace Valvobex.Template.Editor.Tests
             Assert.Contains("grpLicense", Ids(doc, "grp"));
         }
 
+        /// <summary>
+        /// Current.RibbonActivate activates the add-in's tab by id once a document is shown; Word refuses an
+        /// id its ribbon XML does not hold.
+        /// </summary>
+        [Fact]
+        public void TheTabTheAddInActivatesIsTheRibbonsTab()
+        {
+            var method = typeof(Current).GetMethod("RibbonActivate", BindingFlags.NonPublic | BindingFlags.Static);
+            var il = method.GetMethodBody().GetILAsByteArray();
+            // ldstr (0x72) with a user-string token (0x70xxxxxx): the one string the method names.
+            var at = Enumerable.Range(0, il.Length - 4).Single(i => il[i] == 0x72 && il[i + 4] == 0x70);
+            var activated = method.Module.ResolveString(BitConverter.ToInt32(il, at + 1));
+
+            var tabs = XDocument.Parse(ReadRibbon()).Descendants().Where(x => x.Name.LocalName == "tab").Select(x => (string)x.Attribute("id"));
+
+            Assert.Equal(new[] { activated }, tabs);
+        }
+
         [Fact]
         public void EveryCallbackIsAPublicMethodOfTheRibbon()
         {
