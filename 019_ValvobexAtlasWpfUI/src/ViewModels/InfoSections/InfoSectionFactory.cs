@@ -57,9 +57,12 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
         static void CreateSupportingTypes()
         {
             var baseType = typeof (InfoSectionViewModel);
-            // Only public subclasses of InfoSectionViewModel in this same assembly are found.
-            // Sections in other assemblies must call RegisterViewModelType themselves.
-            var list = baseType.Assembly.GetExportedTypes().Where(x => x.IsSubclassOf(baseType)).ToList();
+            // Only public subclasses of InfoSectionViewModel in this same assembly are found, and
+            // only those the panel can create with itself as the one argument. Sections in other
+            // assemblies must call RegisterViewModelType themselves; the editor's colorization
+            // section, built into this assembly, is added by its editor.
+            var list = baseType.Assembly.GetExportedTypes().Where(x => x.IsSubclassOf(baseType)
+                && x.GetConstructor(new[] { typeof(ImageInfoPanelViewModel) }) != null).ToList();
             foreach (var item in list)
             {
                 RegisterViewModelType(item);
