@@ -11,12 +11,12 @@ namespace Valvobex.Reporting.Wizard.Tests
     public class ViewLookupTests
     {
         /// <summary>
-        /// The wizard window's screens and the "showbusy" window find their views by UIAssemblies'
+        /// 012's template screen and its "showbusy" window find their views by UIAssemblies'
         /// own rule in the UI assembly that App registers. That assembly is read as metadata only:
         /// its views are WPF types, which do not load here.
         /// </summary>
         [Fact]
-        public void TheWizardScreensAndTheBusyWindowFindTheirViews()
+        public void TheTemplateScreenAndTheBusyWindowFindTheirViews()
         {
             var uiPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Valvobex.Reporting.Common.UI.dll");
             using (var context = new MetadataLoadContext(new PathAssemblyResolver(new[] { typeof(object).Assembly.Location, uiPath })))
@@ -25,7 +25,6 @@ namespace Valvobex.Reporting.Wizard.Tests
 
                 // 012's template screen has no view of its own: it is shown by its base's.
                 Assert.Equal("Valvobex.Reporting.Common.UI.Views.SelectTemplateView", UIAssemblies.FindViewType(typeof(WizardSelectTemplateViewModel))?.FullName);
-                Assert.Equal("Valvobex.Reporting.Common.UI.Views.StateWizardView", UIAssemblies.FindViewType(typeof(StateWizardViewModel))?.FullName);
                 Assert.Equal("Valvobex.Reporting.Common.UI.Views.WorkingView", UIAssemblies.FindViewType(typeof(WorkingViewModel))?.FullName);
             }
         }

@@ -257,12 +257,15 @@ public class ReportingCommonTests : IDisposable
             typeof(FinalizePropertiesViewModel), typeof(WizardSettingsViewModel), typeof(ImportViewModel),
             typeof(NotificationsViewModel), typeof(SoftwareUpdateViewModel), typeof(AboutViewModel), typeof(InputViewModel),
             typeof(FilesContextMenuViewModel), typeof(TemplatesContextMenuViewModel),
-            typeof(ReportPreviewContextMenuViewModel), typeof(ReportPreviewImageContextMenuViewModel)
+            typeof(ReportPreviewContextMenuViewModel), typeof(ReportPreviewImageContextMenuViewModel),
+            typeof(StateWizardViewModel)
         };
         foreach (var viewModel in viewModels)
         {
             var view = UIAssemblies.FindViewType(viewModel);
             Assert.Equal("Valvobex.Reporting.Common.UI.Views." + viewModel.Name.Replace("ViewModel", "View"), view?.FullName);
         }
+        // The editors have no view of their own: their base's view shows them.
+        Assert.Equal("Valvobex.Reporting.Common.UI.Views.ClientEditorView", UIAssemblies.FindViewType(typeof(Valvobex.Reporting.Common.ViewModels.Editing.ExplorerEditorViewModel))?.FullName);
     }
 }
