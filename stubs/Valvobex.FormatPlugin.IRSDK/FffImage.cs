@@ -1,10 +1,13 @@
 // Stands in for the native imaging engine's decoded image (Valvobex.IRSdk.IImage) and its FFF
 // reader. It reads only what 009's ImgProc.ValvobexFileFormat structures describe: the FFF header,
-// the index and the pixel record. Of the pixel sub-types only PNG-coded pixels carry their own
-// geometry (the PNG header gives width and height, 16-bit grey samples are the raw signal); raw
-// BE/LE pixels give no width or height, and the object parameters and calibration (TEMP_CALIB_T is
-// an opaque block) are described nowhere, so nothing is computed from them.
+// the index, the pixel record and the measurement functions. Of the pixel sub-types only PNG-coded
+// pixels carry their own geometry (the PNG header gives width and height, 16-bit grey samples are
+// the raw signal); raw BE/LE pixels give no width or height, and the object parameters and
+// calibration (TEMP_CALIB_T is an opaque block) are described nowhere, so nothing is computed from
+// them. The image keeps the file it was read from, so that writing (FffImageWriter.cs) gives back
+// what it does not decode.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Runtime.InteropServices;
@@ -13,40 +16,40 @@ using ImgProc.ValvobexFileFormat;
 
 namespace Valvobex.IRSdk
 {
-    public unsafe struct IImage
+    public unsafe partial struct IImage
     {
         public int Width;
         public int Height;
         /// <summary>Raw signal, Width*Height samples, row by row.</summary>
         public ushort* Signal;
+        /// <summary>The FFF file the image was read from, SourceLength bytes.</summary>
+        public byte* Source;
+        public int SourceLength;
+        /// <summary>The measurement functions (the data of the FFF_TAGID_Measure record), MeasureLength bytes.</summary>
+        public byte* Measure;
+        public int MeasureLength;
 
         /// <summary>009's FFF_TAG.FFF_TAGID_Pixels (internal to 009).</summary>
         private const ushort PixelsTag = 1;
+        /// <summary>009's FFF_TAG.FFF_TAGID_Measure.</summary>
+        private const ushort MeasureTag = 33;
 
-        /// <summary>Reads an FFF file; throws InvalidDataException when it is none.</summary>
+        /// <summary>Reads an FFF file (the rest of the stream); throws InvalidDataException when it is none.</summary>
         public static IImage* Read(Stream stream)
         {
-            long start = stream.Position;
-            BinaryReader br = new BinaryReader(stream);
-            ValvobexFileHeader header = StructReader<ValvobexFileHeader>.FromBinaryReaderBlock(br);
-            if (!header.CheckIdentifier())
-                throw new InvalidDataException("Not an FFF file.");
-            bool swap = header.EndianFormat == Endian.BigEndian;
-            if (swap)
-                header.Swap();
+            byte[] fff = new BinaryReader(stream).ReadBytes((int)(stream.Length - stream.Position));
+            ValvobexFileHeader header;
+            List<ValvobexFileIndex> index = Index(fff, out header);
             IImage* image = (IImage*)Marshal.AllocHGlobal(sizeof(IImage));
             *image = new IImage();
-            stream.Position = start + header.IndexOffset;
-            for (uint i = 0; i < header.NumUsedIndex; i++)
+            Keep(fff, &image->Source, &image->SourceLength);
+            foreach (ValvobexFileIndex entry in index)
             {
-                ValvobexFileIndex index = StructReader<ValvobexFileIndex>.FromBinaryReaderBlock(br);
-                if (swap)
-                    index.Swap();
-                if (index.Tag != PixelsTag || index.SubTag != (ushort)PIXELS_SUBTAG_T.FFF_Pixels_PNG)
-                    continue;
-                stream.Position = start + index.DataOffset;
-                ReadPng(br.ReadBytes((int)index.DataSize), image);
-                break;
+                if (IsPng(entry) && image->Width == 0)
+                    ReadPng(Data(fff, entry), image);
+                // The measurement structs carry no byte-order swap: little-endian files only.
+                else if (entry.Tag == MeasureTag && header.EndianFormat == Endian.LittleEndian)
+                    Keep(Data(fff, entry), &image->Measure, &image->MeasureLength);
             }
             return image;
         }
@@ -57,7 +60,64 @@ namespace Valvobex.IRSdk
                 return;
             if (image->Signal != null)
                 Marshal.FreeHGlobal((IntPtr)image->Signal);
+            Keep(null, &image->Source, &image->SourceLength);
+            Keep(null, &image->Measure, &image->MeasureLength);
             Marshal.FreeHGlobal((IntPtr)image);
+        }
+
+        /// <summary>The header (in the machine's byte order) and the index entries of an FFF file.</summary>
+        private static List<ValvobexFileIndex> Index(byte[] fff, out ValvobexFileHeader header)
+        {
+            BinaryReader br = new BinaryReader(new MemoryStream(fff, false));
+            header = StructReader<ValvobexFileHeader>.FromBinaryReaderBlock(br);
+            if (!header.CheckIdentifier())
+                throw new InvalidDataException("Not an FFF file.");
+            bool swap = header.EndianFormat == Endian.BigEndian;
+            if (swap)
+                header.Swap();
+            br.BaseStream.Position = header.IndexOffset;
+            List<ValvobexFileIndex> index = new List<ValvobexFileIndex>();
+            for (uint i = 0; i < header.NumUsedIndex; i++)
+            {
+                ValvobexFileIndex entry = StructReader<ValvobexFileIndex>.FromBinaryReaderBlock(br);
+                if (swap)
+                    entry.Swap();
+                index.Add(entry);
+            }
+            return index;
+        }
+
+        private static bool IsPng(ValvobexFileIndex entry)
+        {
+            return entry.Tag == PixelsTag && entry.SubTag == (ushort)PIXELS_SUBTAG_T.FFF_Pixels_PNG;
+        }
+
+        private static byte[] Data(byte[] fff, ValvobexFileIndex entry)
+        {
+            byte[] data = new byte[entry.DataSize];
+            Array.Copy(fff, entry.DataOffset, data, 0, data.Length);
+            return data;
+        }
+
+        /// <summary>Replaces the unmanaged copy at *bytes (of *length bytes) with a copy of data (none for null).</summary>
+        private static void Keep(byte[] data, byte** bytes, int* length)
+        {
+            if (*bytes != null)
+                Marshal.FreeHGlobal((IntPtr)(*bytes));
+            *bytes = null;
+            *length = data == null ? 0 : data.Length;
+            if (data == null)
+                return;
+            *bytes = (byte*)Marshal.AllocHGlobal(Math.Max(1, data.Length));
+            Marshal.Copy(data, 0, (IntPtr)(*bytes), data.Length);
+        }
+
+        private static byte[] Bytes(byte* bytes, int length)
+        {
+            byte[] data = new byte[length];
+            if (length > 0)
+                Marshal.Copy((IntPtr)bytes, data, 0, length);
+            return data;
         }
 
         /// <summary>

@@ -54,6 +54,16 @@ namespace Valvobex.Atlas.Image.Tests
             return new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }.Concat(Chunk("IHDR", ihdr)).Concat(Chunk("IDAT", z.ToArray())).Concat(Chunk("IEND", new byte[0])).ToArray();
         }
 
+        /// <summary>A 4x3 JPEG (System.Drawing) with Fff() in one APP1 segment after its start marker.</summary>
+        public static byte[] RadiometricJpeg()
+        {
+            var jpeg = new MemoryStream();
+            using (var bitmap = new Bitmap(Width, Height)) bitmap.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+            byte[] payload = Encoding.ASCII.GetBytes(JpgFffHeader.Identifier).Concat(new byte[] { 1, 0, 0, 0 }).Concat(Fff()).ToArray();
+            byte[] segment = { 0xFF, 0xE1, (byte)((payload.Length + 2) >> 8), (byte)(payload.Length + 2) };
+            return jpeg.ToArray().Take(2).Concat(segment).Concat(payload).Concat(jpeg.ToArray().Skip(2)).ToArray();
+        }
+
         public static byte[] Fff()
         {
             byte[] png = Png(Width, Height, Signal);

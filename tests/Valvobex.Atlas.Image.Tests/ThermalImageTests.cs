@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using Valvobex.Atlas.Image.Measurements;
 using Valvobex.Atlas.Image.Palettes;
 using Valvobex.Cronos.IR;
 using Xunit;
@@ -213,20 +214,62 @@ namespace Valvobex.Atlas.Image.Tests
             Assert.Equal(0, _image.Alarms.Count);
         }
 
-        /// <summary>
-        /// Writing an FFF is the engine's (the stand-in refuses it); the format's save with a
-        /// thumbnail swallows the failure, so nothing is written and nothing can be reopened.
-        /// </summary>
         [Fact]
-        public void Save_writes_nothing_without_the_imaging_engine()
+        public void Radiometric_jpeg_opens_its_fff_payload()
         {
-            using (var stream = new MemoryStream())
-            {
-                _image.Save(stream);
+            string path = Path.Combine(_dir, "thermal.jpg");
+            File.WriteAllBytes(path, TestImages.RadiometricJpeg());
 
-                Assert.Equal(0, stream.Length);
-                Assert.False(ThermalImageFile.IsThermalImage(stream));
+            Assert.True(ThermalImageFile.IsThermalImage(path));
+            using (var jpeg = new ThermalImageFile(path))
+            {
+                jpeg.TemperatureUnit = TemperatureUnit.Signal;
+                Assert.Equal(new Size(4, 3), jpeg.Size);
+                Assert.Equal(2000, jpeg.GetValueAt(new Point(1, 1)).Value);
+                Assert.Equal(4000, jpeg.Measurements.Add(new Point(3, 0)).Value.Value);
             }
+        }
+
+        [Fact]
+        public void Crop_saves_the_rectangle_as_a_radiometric_jpeg()
+        {
+            string path = Path.Combine(_dir, "C_thermal.jpg");
+
+            _image.Crop(new Rectangle(1, 1, 2, 2), path);
+
+            using (var cropped = new ThermalImageFile(path))
+            {
+                cropped.TemperatureUnit = TemperatureUnit.Signal;
+                Assert.Equal(new Size(2, 2), cropped.Size);
+                Assert.Equal(new[] { 2000.0, 2500, 1100, 1300 }, new[] { new Point(0, 0), new Point(1, 0), new Point(0, 1), new Point(1, 1) }.Select(p => cropped.GetValueAt(p).Value));
+            }
+        }
+
+        [Fact]
+        public void Fff_saved_with_a_spot_opens_again_with_its_size_signal_and_spot()
+        {
+            string path = Path.Combine(_dir, "saved.fff");
+            _image.Measurements.Add(new Point(3, 0));
+
+            _image.Save(path);
+
+            using (var saved = new ThermalImageFile(path))
+            {
+                saved.TemperatureUnit = TemperatureUnit.Signal;
+                Assert.Equal(new Size(4, 3), saved.Size);
+                Assert.Equal(TestImages.Signal.Select(s => (double)s), Enumerable.Range(0, 12).Select(i => saved.GetValueAt(new Point(i % 4, i / 4)).Value));
+                MeasurementSpot spot = Assert.Single(saved.Measurements.MeasurementSpots);
+                Assert.Equal(new Point(3, 0), spot.Point);
+                Assert.Equal(4000, spot.Value.Value);
+            }
+        }
+
+        [Fact]
+        public void Box_at_the_top_left_corner_gives_its_statistics()
+        {
+            var box = _image.Measurements.Add(new Rectangle(0, 0, 2, 2));
+
+            Assert.Equal(new[] { 1000.0, 2000, 1425 }, new[] { box.Min.Value, box.Max.Value, box.Average.Value });
         }
     }
 }

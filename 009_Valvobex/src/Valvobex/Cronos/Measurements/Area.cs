@@ -301,9 +301,9 @@ namespace Valvobex.Cronos.Measurements
                 {
                     zoomPosition.Height = pipeLine.Height - 1;
                 }
-                // A rectangle touching the top or left edge (X or Y equal to 0) is skipped, and
-                // the previous statistics remain while the dirty flag is still cleared.
-                if (zoomPosition.X > 0 && zoomPosition.Y > 0)
+                // A rectangle starting left of or above the image (negative X or Y) is skipped,
+                // and the previous statistics remain while the dirty flag is still cleared.
+                if (zoomPosition.X >= 0 && zoomPosition.Y >= 0)
                 {
                     _statistics = RadiometricData == null
                                 ? _radiometric.GetStatistics(zoomPosition)

@@ -11,7 +11,8 @@ namespace Valvobex.Cronos.IR.Formats
         /// <summary>What the stand-in image holds: its size. No camera block is read, so no other attribute.</summary>
         // A single FFF image is a still frame: its frame rate is 0.
         public virtual global::System.Xml.Linq.XElement MetaData() { return new global::System.Xml.Linq.XElement(XNames.SourceInfoXName, new global::System.Xml.Linq.XAttribute(XNames.WidthAttributeXName, Width), new global::System.Xml.Linq.XAttribute(XNames.HeightAttributeXName, Height), new global::System.Xml.Linq.XAttribute(XNames.FrameRateAttributeXName, 0), _frameMetaData == null ? null : _frameMetaData.Elements()); }
-        public virtual void Save(Stream @stream, Bitmap @thumbnail) { throw ImagingEngine.NotAvailable("Save"); }
+        /// <summary>A snapshot: the thumbnail as a JPEG carrying the frame's FFF, its spots included.</summary>
+        public virtual unsafe void Save(Stream @stream, Bitmap @thumbnail) { ToImage.Measurements(_image, this); Valvobex.IRSdk.IImage.WriteJpeg(_image, @thumbnail, @stream); }
         // Metadata written to the frame is held with it, one element a name.
         public virtual void SetMetaData(global::System.Xml.Linq.XElement @element)
         {
@@ -25,7 +26,8 @@ namespace Valvobex.Cronos.IR.Formats
         public virtual unsafe System.IntPtr PixelData { get { return _externalPixels != null ? _externalPixels.PixelData : (_image != null ? (System.IntPtr)_image->Signal : System.IntPtr.Zero); } }
         public virtual PixelFormat PixelFormat { get { return _externalPixels != null ? _externalPixels.PixelFormat : PixelFormat.Format16u; } }
         public virtual uint PixelMask { get { return _externalPixels != null ? _externalPixels.PixelMask : 0xFFFFu; } }
-        public virtual void SetSize(int @width, int @height) { throw ImagingEngine.NotAvailable("SetSize"); }
+        /// <summary>Resizes the raw signal (or the attached pixels); what the new size holds is written by the caller.</summary>
+        public virtual unsafe void SetSize(int @width, int @height) { if (_externalPixels != null) _externalPixels.SetSize(@width, @height); else Valvobex.IRSdk.IImage.Resize(_image, @width, @height); _histogramDirty = true; }
         public virtual int Stride { get { return _externalPixels != null ? _externalPixels.Stride : Width * 2; } }
         public virtual unsafe int Width { get { return _externalPixels != null ? _externalPixels.Width : (_image != null ? _image->Width : 0); } }
         public virtual void Attach(IRadiometric @rad) { throw ImagingEngine.NotAvailable("Attach"); }

@@ -38,9 +38,16 @@ namespace Valvobex.Cronos.IR.Formats
             _needToLoadData = true;
             _loadFromImage = true;
         }
-        public virtual void Save(Stream @stream) { throw ImagingEngine.NotAvailable("Save"); }
+        /// <summary>Writes the image as FFF with the frame's edits (GetFormattedImageData).</summary>
+        public virtual void Save(Stream @stream)
+        {
+            byte[] data = GetFormattedImageData();
+            @stream.Write(data, 0, data.Length);
+            @stream.Flush();
+        }
         public virtual string SingleFrameExtensions { get { throw ImagingEngine.NotAvailable("SingleFrameExtensions"); } }
-        public virtual byte[] GetData() { throw ImagingEngine.NotAvailable("GetData"); }
+        /// <summary>The image as an FFF file (the stand-in writes header, index and records).</summary>
+        public virtual unsafe byte[] GetData() { return Valvobex.IRSdk.IImage.Write(_image); }
         public virtual bool UpdateBackBuffer(byte[] @image) { throw ImagingEngine.NotAvailable("UpdateBackBuffer"); }
         public virtual void FastLoadFrame(byte[] @image) { throw ImagingEngine.NotAvailable("FastLoadFrame"); }
         public virtual bool GetData(Stream @image) { throw ImagingEngine.NotAvailable("GetData"); }
@@ -70,5 +77,8 @@ namespace Valvobex.Cronos.IR.Formats
         }
 
         private ExternalSensors _externalSensors;
+
+        /// <summary>The decoded image; it stays owned by this format.</summary>
+        internal unsafe Valvobex.IRSdk.IImage* Image { get { return _image; } }
     }
 }

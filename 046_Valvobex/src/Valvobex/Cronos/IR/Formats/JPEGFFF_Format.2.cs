@@ -23,26 +23,33 @@ namespace Valvobex.Cronos.IR.Formats
             _ID = id;
             _sync = new ImageSync();
             _commonFrameParameters = new CommonFrameSettings();
+            _fff = new IRSDK_Format(id, MTX_IRIMG.MTX_IRIMG_VALVOBEX);
         }
 
-        protected void Clear(bool disposing)
+        protected unsafe void Clear(bool disposing)
         {
             _frame = null;
+            _image = null;
+            _fff.Dispose();
         }
 
+        /// <summary>Reads the FFF payload as an FFF file is read, and holds the decoded image.</summary>
+        private readonly IRSDK_Format _fff;
+
         /// <summary>
-        /// Joins the FFF payload of the JPEG's APPn segments (009's JpgUtility) and decodes it
-        /// into the frame. False when the JPEG carries no FFF payload.
+        /// Joins the FFF payload of the JPEG's APPn segments (009's JpgUtility) and opens it with
+        /// the FFF format, whose frame (with its measurements, segmentation tools, fusion and delta
+        /// collection) becomes this format's frame. False when the JPEG carries no FFF payload.
         /// </summary>
         private unsafe bool ExtractAndLoadIRDataFromJpeg(byte[] data, int length)
         {
             Stream fff = ImgProc.Helpers.JpgUtility.ExtractFff(new MemoryStream(data, 0, length, false));
             if (fff == null)
                 return false;
-            Valvobex.IRSdk.IImage* image = Valvobex.IRSdk.IImage.Read(fff);
-            Valvobex.IRSdk.IImage.Free(_image);
-            _image = image;
-            _frame = new Frame(_image, _commonFrameParameters, _sync, 0, 0L);
+            _fff.LoadParameters = LoadParameters;
+            _fff.Open(fff);
+            _frame = (Frame)_fff.Frame;
+            _image = _fff.Image;
             return true;
         }
 
