@@ -29,8 +29,7 @@ namespace Valvobex.IRSdk
         /// </summary>
         public static byte[] Write(IImage* image)
         {
-            if (image == null || image->Source == null)
-                throw new InvalidOperationException("No FFF loaded");
+            Loaded(image);
             byte[] source = Bytes(image->Source, image->SourceLength);
             ValvobexFileHeader header;
             List<ValvobexFileIndex> index = Index(source, out header);
@@ -93,6 +92,7 @@ namespace Valvobex.IRSdk
         /// <summary>Gives the image a signal of the new size; the part both sizes share keeps its samples, the rest is 0.</summary>
         public static void Resize(IImage* image, int width, int height)
         {
+            Loaded(image);
             ushort* signal = (ushort*)Marshal.AllocHGlobal(Math.Max(1, width * height * 2));
             for (int y = 0; y < height; y++)
                 for (int x = 0; x < width; x++)
@@ -128,6 +128,7 @@ namespace Valvobex.IRSdk
         /// </summary>
         public static void SetSpots(IImage* image, IEnumerable<KeyValuePair<int, Point>> spots)
         {
+            Loaded(image);
             MemoryStream measure = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(measure);
             foreach (byte[] function in Functions(Bytes(image->Measure, image->MeasureLength)))
@@ -140,6 +141,13 @@ namespace Valvobex.IRSdk
                 StructWriter<MF_SPOT_FUNC_DEF_DATA_T>.WriteTo(writer, new MF_SPOT_FUNC_DEF_DATA_T { x = (short)spot.Value.X, y = (short)spot.Value.Y });
             }
             Keep(measure.ToArray(), &image->Measure, &image->MeasureLength);
+        }
+
+        /// <summary>A format that has read no FFF holds no image.</summary>
+        private static void Loaded(IImage* image)
+        {
+            if (image == null)
+                throw new InvalidOperationException("No FFF loaded");
         }
 
         /// <summary>
