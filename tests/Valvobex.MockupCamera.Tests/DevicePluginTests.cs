@@ -37,8 +37,8 @@ public abstract class DevicePluginTests : IDisposable
     }
 
     /// <summary>
-    /// On a connected device: streams, records from the frame after the next one until five more
-    /// have come, and gives the recorder's settings, the .seq file's length and whether the recorder
+    /// On a connected device: streams, records from the first frame streamed after the recorder has
+    /// started until five more have come, and gives the recorder's settings, the .seq file's length and whether the recorder
     /// said it was recording once started.
     /// </summary>
     protected RecorderXml RecordFrames(out ulong start, out ulong stop, out bool recordingOnceStarted, out long length)
@@ -47,9 +47,15 @@ public abstract class DevicePluginTests : IDisposable
         recorder.Setup(new RecorderXml { Directory = dir, SubFolder = false }.XMLData);
         var grab = (IGrabContinous)device;
         grab.Start();
-        start = Next().FrameNumber + 1;
-        recorder.Start(start);
+        // The recorder records the frames that come once it has started; it is started between two
+        // streams, so the first frame of the second is the first one recorded.
+        ulong last = Next().FrameNumber;
+        grab.Stop();
+        while (frames.TryTake(out var frame)) last = frame.FrameNumber;
+        recorder.Start(last + 1);
         recordingOnceStarted = recorder.IsRecording;
+        grab.Start();
+        start = Next().FrameNumber;
         while ((stop = Next().FrameNumber) < start + 5) { }
         recorder.Stop(stop);
         var settings = new RecorderXml { XMLData = device.XMLData.Element(XmlNames.RecorderXName) };
