@@ -1,13 +1,17 @@
 // Stands in for the camera behind the camera SDK wrapper VALVOBEXCameraAdapter: the SDK's camera
-// emulator, one per process, reached under the source "Emulator" with the device id "EMULATOR_1".
-// No network traffic. It keeps the settings remote commands write (Set... commands, and the few
-// commands named below that write a setting read under another name) and answers them back to
-// the matching Get.../Is... command; a value never written, a value that does not parse as its
-// parameter type, or a command it does not know fails with an error code. Nuc, AutoAdjustScale,
-// SaveSnapshot and the recording commands are actions it counts. While grabbing it sends about
-// 30 frames a second, each an FFF container (009's ImgProc.ValvobexFileFormat: header "FFF\0" "II",
-// one FFF_TAGID_Pixels index entry of sub tag FFF_Pixels_PNG) holding a 16-bit grey PNG of the
-// selected resolution showing a diagonal ramp that moves one step a frame.
+// emulator, one per process, reached under the source "Emulator" with the device id "EMULATOR_1",
+// and found on the network at NetworkAddress. No network traffic. It keeps the settings remote
+// commands write (Set... commands, and the few commands named below that write a setting read
+// under another name) and answers them back to the matching Get.../Is... command; a value that
+// does not parse as its parameter type, a command it does not know, or a read of which no value
+// was ever written fails with an error code (a read of several values leaves out those never
+// written). Nuc, AutoAdjustScale, SaveSnapshot and the recording commands are actions it counts;
+// its recorder writes the frames it streams while recording to the path StartRecording gives, and
+// RecorderSettings answers its status (0 stopped, 1 paused, 2 recording) and frame count. While
+// grabbing it sends about 30 frames a second, each an FFF container (009's
+// ImgProc.ValvobexFileFormat: header "FFF\0" "II", one FFF_TAGID_Pixels index entry of sub tag
+// FFF_Pixels_PNG) holding a 16-bit grey PNG of the selected resolution showing a diagonal ramp
+// that moves one step a frame.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -55,10 +59,33 @@ namespace VALVOBEXCameraAdapter
         public static readonly Size[] Resolutions = { new Size(160, 120), new Size(320, 240) };
 
         private static readonly object Sync = new object();
-        private static readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
+        private const string Recorder = "|RecorderSettings.";
+        private const int RecorderStopped = 0, RecorderPaused = 1, RecorderRecording = 2;
+
+        /// <summary>Starts with the recorder's state: stopped, no frame recorded or lost.</summary>
+        private static readonly Dictionary<string, string> Settings = new Dictionary<string, string>
+        {
+            { Recorder + "Status", "0" }, { Recorder + "FrameCount", "0" }, { Recorder + "LostImages", "0" }
+        };
         private static readonly Dictionary<string, int> ActionCounts = new Dictionary<string, int>();
         private static int _frameRateIndex = 2;
         private static int _resolutionIndex;
+        private static FileStream _recording;
+        private static int _recorderStatus;
+        private static int _recordedFrames;
+
+        /// <summary>
+        /// Where the camera is found on the network: VALVOBEX_EMULATOR_IP, else the loopback address
+        /// (the native discovery stand-in, stubs/c_thermal_sdk, reports the same address).
+        /// </summary>
+        public static string NetworkAddress
+        {
+            get
+            {
+                string ip = Environment.GetEnvironmentVariable("VALVOBEX_EMULATOR_IP");
+                return string.IsNullOrEmpty(ip) ? "127.0.0.1" : ip;
+            }
+        }
 
         public static string IpAddress { get; private set; } = string.Empty;
         public static string SubnetMask { get; private set; } = string.Empty;
@@ -183,7 +210,9 @@ namespace VALVOBEXCameraAdapter
             while (_grabbing)
             {
                 Size size = Resolutions[_resolutionIndex];
-                FrameReady?.Invoke(MakeFrame(size.Width, size.Height, _frameNo), ++_frameNo);
+                byte[] frame = MakeFrame(size.Width, size.Height, _frameNo);
+                Record(frame);
+                FrameReady?.Invoke(frame, ++_frameNo);
                 Thread.Sleep((int)(1000 / FrameRates[_frameRateIndex]));
             }
         }
@@ -222,7 +251,7 @@ namespace VALVOBEXCameraAdapter
                 if (Actions.Contains(name) && outputs.Count == 0)
                 {
                     ActionCounts[name] = ActionCount(name) + 1;
-                    return ErrorNone;
+                    return name.EndsWith("Recording") ? Record(name, inputs) : ErrorNone;
                 }
 
                 string feature = name.StartsWith("Set") || name.StartsWith("Get") ? name.Substring(3) : name.StartsWith("Is") ? name.Substring(2) : null;
@@ -247,18 +276,74 @@ namespace VALVOBEXCameraAdapter
                 if (outputs.Count > 0)
                 {
                     string reads = name.StartsWith("Get") || name.StartsWith("Is") ? feature : name;
+                    // A value never written is left out of the reply; with none at all it fails.
+                    int answered = 0;
                     foreach (XElement output in outputs)
                     {
-                        if (!Settings.TryGetValue(selector + "|" + reads + "." + (string)output.Attribute("Name"), out string value))
+                        if (Settings.TryGetValue(selector + "|" + reads + "." + (string)output.Attribute("Name"), out string value))
                         {
-                            return ErrorNoValue;
+                            output.SetAttributeValue("Value", value);
+                            answered++;
                         }
-                        output.SetAttributeValue("Value", value);
                     }
-                    return ErrorNone;
+                    return answered > 0 ? ErrorNone : ErrorNoValue;
                 }
             }
             return ErrorUnknownCommand;
+        }
+
+        /// <summary>
+        /// StartRecording creates the file at its FullPath (error 3 where it cannot be created);
+        /// from then on each frame the camera streams is appended to it as it is sent, one FFF
+        /// container after another. Pause and continue hold and resume the writing; stop closes
+        /// the file. Called under Sync.
+        /// </summary>
+        private static int Record(string command, List<XElement> inputs)
+        {
+            switch (command)
+            {
+                case "StartRecording":
+                    _recording?.Dispose();
+                    _recording = null;
+                    try
+                    {
+                        _recording = File.Create((string)inputs.First(p => (string)p.Attribute("Name") == "FullPath").Attribute("Value"));
+                    }
+                    catch (SystemException)
+                    {
+                        return ErrorInvalidValue;
+                    }
+                    return SetRecorder(RecorderRecording, 0);
+                case "PauseRecording":
+                    return SetRecorder(_recording != null ? RecorderPaused : _recorderStatus, _recordedFrames);
+                case "ContinueRecording":
+                    return SetRecorder(_recording != null ? RecorderRecording : _recorderStatus, _recordedFrames);
+                default:
+                    _recording?.Dispose();
+                    _recording = null;
+                    return SetRecorder(RecorderStopped, _recordedFrames);
+            }
+        }
+
+        private static void Record(byte[] frame)
+        {
+            lock (Sync)
+            {
+                if (_recording != null && _recorderStatus == RecorderRecording)
+                {
+                    _recording.Write(frame, 0, frame.Length);
+                    SetRecorder(RecorderRecording, _recordedFrames + 1);
+                }
+            }
+        }
+
+        private static int SetRecorder(int status, int frames)
+        {
+            _recorderStatus = status;
+            _recordedFrames = frames;
+            Settings[Recorder + "Status"] = status.ToString(CultureInfo.InvariantCulture);
+            Settings[Recorder + "FrameCount"] = frames.ToString(CultureInfo.InvariantCulture);
+            return ErrorNone;
         }
 
         private static List<XElement> Parameters(XElement command, string block)

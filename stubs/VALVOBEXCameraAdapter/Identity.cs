@@ -158,7 +158,8 @@ namespace VALVOBEXCameraAdapter
         }
 
         /// <summary>
-        /// The emulated camera's identity for its own source on a scan that includes the emulator;
+        /// The emulated camera's identity for its own source on a scan that includes the emulator,
+        /// or for its network address on a scan that includes the network (then with IP settings);
         /// null for anything else.
         /// </summary>
         public static Identity Find(string source, ScanDevicesFlag flags)
@@ -166,6 +167,12 @@ namespace VALVOBEXCameraAdapter
             if (source == EmulatedCamera.Source && (flags & ScanDevicesFlag.eScanDevicesEmulator) != 0)
             {
                 return EmulatedCamera.CreateIdentity();
+            }
+            if (source == EmulatedCamera.NetworkAddress && (flags & ScanDevicesFlag.eScanDevicesGigE) != 0)
+            {
+                Identity identity = EmulatedCamera.CreateIdentity();
+                identity.IpSettings = new IpSettings { IsValid = true, IpAddress = source, SubnetMask = EmulatedCamera.SubnetMask, DefaultGateway = EmulatedCamera.DefaultGateway };
+                return identity;
             }
             return null;
         }

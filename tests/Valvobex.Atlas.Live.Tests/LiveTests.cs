@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
+using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Live.Device;
 using Valvobex.Atlas.Live.Discovery;
+using Valvobex.Atlas.Live.Recorder;
 using Xunit;
 
 namespace Valvobex.Atlas.Live.Tests
@@ -27,9 +30,10 @@ namespace Valvobex.Atlas.Live.Tests
             {
                 var found = new List<CameraDeviceInfo>();
                 discovery.DeviceFound += (s, e) => { lock (found) found.Add(e.CameraDevice); };
-                discovery.Start(Interface.Emulator);
+                discovery.Start(Interface.All);
                 Assert.True(WaitFor(() => { lock (found) return found.Count > 0; }));
                 discovery.Stop();
+                Assert.True(WaitFor(() => !discovery.IsScanning));
                 return found[0];
             }
         }
@@ -43,19 +47,41 @@ namespace Valvobex.Atlas.Live.Tests
             Assert.Equal(ImageFormat.ValvobexFileFormat, Assert.Single(camera.StreamingFormats));
         }
 
-        [Fact]
-        public void ScannerListsTheGigeVisionCamera()
+        private static DeviceIdentifier ScanFirst(Interface interfaces)
         {
             using (var scanner = new ThermalCameraScanner())
             {
                 var found = new List<DeviceIdentifier>();
                 scanner.DeviceFound += (s, e) => { lock (found) found.Add(e.Device); };
-                scanner.Start(Interface.Spinnaker);
+                scanner.Start(interfaces);
                 Assert.True(WaitFor(() => { lock (found) return found.Count > 0; }));
                 scanner.Stop();
-                Assert.Equal(Interface.Spinnaker, found[0].Interface);
-                Assert.Equal(Environment.GetEnvironmentVariable("GIGEVISION_CAMERA_IP") ?? "127.0.0.1", found[0].Source);
+                return found[0];
             }
+        }
+
+        [Fact]
+        public void ScannerFindsTheEmulatedCameraOnTheNetworkAndItConnects()
+        {
+            DeviceIdentifier device = ScanFirst(Interface.Default);
+            Assert.Equal(Interface.Network, device.Interface);
+            Assert.Equal("Camera Emulator", device.Name);
+
+            using (var camera = new ThermalCamera(false))
+            {
+                CameraDeviceInfo info = ThermalCameraScanner.Resolve(device);
+                Assert.Equal("EMULATOR_1", info.DeviceIdentifier);
+                camera.Connect(info);
+                Assert.True(WaitFor(() => camera.IsConnected));
+            }
+        }
+
+        [Fact]
+        public void ScannerListsTheGigeVisionCamera()
+        {
+            DeviceIdentifier device = ScanFirst(Interface.Spinnaker);
+            Assert.Equal(Interface.Spinnaker, device.Interface);
+            Assert.Equal(Environment.GetEnvironmentVariable("GIGEVISION_CAMERA_IP") ?? "127.0.0.1", device.Source);
         }
 
         [Fact]
@@ -98,6 +124,70 @@ namespace Valvobex.Atlas.Live.Tests
                 Assert.True(WaitFor(() => { try { return settings.GetObjectEmissivity() == 0.87; } catch (Remote.CommandFailedException) { return false; } }));
                 camera.FrameRateIndex = 1;
                 Assert.Equal(1, camera.FrameRateIndex);
+            }
+        }
+
+        /// <summary>A camera whose ProcessData, run on the connection thread after each dispatch, takes a while.</summary>
+        private class BusyCamera : ThermalCamera
+        {
+            public BusyCamera() : base(false) { }
+
+            protected override void ProcessData()
+            {
+                Thread.Sleep(300);
+            }
+        }
+
+        private static bool ReadsBack(Func<double> get, double value)
+        {
+            try { return get() == value; } catch (Remote.CommandFailedException) { return false; }
+        }
+
+        [Fact]
+        public void SettingsQueuedWhileTheConnectionThreadIsBusyAreAllSent()
+        {
+            using (var camera = new BusyCamera())
+            {
+                camera.Connect(CameraDeviceInfo.Create("Emulator", Interface.Emulator));
+                Assert.True(WaitFor(() => camera.IsConnected));
+                var settings = camera.RemoteControl.CameraSettings;
+                settings.SetObjectDistance(2.5);
+                Assert.True(WaitFor(() => ReadsBack(settings.GetObjectDistance, 2.5)));
+                settings.SetReflectedTemperature(21.5);
+                settings.SetAtmosphericTemperature(18.5);
+                Assert.True(WaitFor(() => ReadsBack(settings.GetReflectedTemperature, 21.5) && ReadsBack(settings.GetAtmosphericTemperature, 18.5)));
+            }
+        }
+
+        [Fact]
+        public void RecordingWritesAFileThatOpensAgain()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "live-" + Guid.NewGuid().ToString("N") + ".csq");
+            try
+            {
+                using (var camera = new ThermalCamera())
+                {
+                    camera.Connect(ThermalCameraScanner.Resolve(new DeviceIdentifier { Interface = Interface.Emulator, Source = "Emulator" }));
+                    Assert.True(WaitFor(() => camera.FrameCount >= 1));
+                    var recorder = camera.Recorder;
+                    var states = new List<RecorderState>();
+                    recorder.RecorderStatusChanged += (s, e) => { lock (states) states.Add(e.State); };
+                    recorder.Start(path);
+                    Assert.True(WaitFor(() => recorder.FrameCount >= 3));
+                    recorder.Stop();
+                    Assert.True(WaitFor(() => recorder.Status == RecorderState.Stopped));
+                    lock (states) Assert.Equal(new List<RecorderState> { RecorderState.Recording, RecorderState.Stopped }, states);
+
+                    using (var file = new ThermalImageFile(path))
+                    {
+                        Assert.Equal(camera.ThermalImage.Width, file.Width);
+                        Assert.Equal(camera.ThermalImage.Height, file.Height);
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
 

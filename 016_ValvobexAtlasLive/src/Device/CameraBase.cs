@@ -268,9 +268,9 @@ namespace Valvobex.Atlas.Live.Device
                         // and processes data.
                         if (signaled != 258) 
                         {
+                            _wakeUpConnectionThread.Reset();
                             RemoteControl.DispatchCommands();
                             ProcessData();
-                            _wakeUpConnectionThread.Reset();
                         }
                     }
                     else
