@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Threading;
 using Valvobex.Atlas.Image;
@@ -163,6 +164,9 @@ namespace Valvobex.Atlas.Live.Tests
         public void RecordingWritesAFileThatOpensAgain()
         {
             string path = Path.Combine(Path.GetTempPath(), "live-" + Guid.NewGuid().ToString("N") + ".csq");
+            // The imaging-engine stand-in computes in signal units only (temperatures need the calibration).
+            TemperatureUnit unit = ThermalImage.DefaultTemperatureUnit;
+            ThermalImage.DefaultTemperatureUnit = TemperatureUnit.Signal;
             try
             {
                 using (var camera = new ThermalCamera())
@@ -174,6 +178,9 @@ namespace Valvobex.Atlas.Live.Tests
                     recorder.RecorderStatusChanged += (s, e) => { lock (states) states.Add(e.State); };
                     recorder.Start(path);
                     Assert.True(WaitFor(() => recorder.FrameCount >= 3));
+                    camera.StopGrabbing();
+                    camera.ThermalImage.TemperatureUnit = TemperatureUnit.Signal;
+                    camera.ThermalImage.Measurements.Add(new Point(3, 0));
                     recorder.Stop();
                     Assert.True(WaitFor(() => recorder.Status == RecorderState.Stopped));
                     lock (states) Assert.Equal(new List<RecorderState> { RecorderState.Recording, RecorderState.Stopped }, states);
@@ -182,11 +189,13 @@ namespace Valvobex.Atlas.Live.Tests
                     {
                         Assert.Equal(camera.ThermalImage.Width, file.Width);
                         Assert.Equal(camera.ThermalImage.Height, file.Height);
+                        Assert.Equal(new Point(3, 0), Assert.Single(file.Measurements.MeasurementSpots).Point);
                     }
                 }
             }
             finally
             {
+                ThermalImage.DefaultTemperatureUnit = unit;
                 File.Delete(path);
             }
         }
