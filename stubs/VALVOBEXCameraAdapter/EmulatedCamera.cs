@@ -17,7 +17,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -378,34 +377,7 @@ namespace VALVOBEXCameraAdapter
         /// <summary>An FFF container with one PNG-coded 16-bit pixel record of a moving ramp.</summary>
         public static byte[] MakeFrame(int width, int height, uint frameNo)
         {
-            var rows = new MemoryStream();
-            for (int y = 0; y < height; y++)
-            {
-                rows.WriteByte(0);
-                for (int x = 0; x < width; x++)
-                {
-                    int v = (int)((x + y + frameNo) % 256) * 64;
-                    rows.WriteByte((byte)(v >> 8));
-                    rows.WriteByte((byte)v);
-                }
-            }
-            var idat = new MemoryStream();
-            idat.WriteByte(0x78);
-            idat.WriteByte(0x01);
-            using (var deflate = new DeflateStream(idat, CompressionMode.Compress, true))
-            {
-                rows.WriteTo(deflate);
-            }
-
-            var png = new MemoryStream();
-            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-            var header = new byte[13];
-            BigEndian(header, 0, width);
-            BigEndian(header, 4, height);
-            header[8] = 16;
-            Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", idat.ToArray());
-            Chunk(png, "IEND", new byte[0]);
+            byte[] png = SignalPng.Encode(width, height, (x, y) => (ushort)((x + y + frameNo) % 256 * 64));
 
             const int HeaderSize = 20, IndexSize = 32;
             var fff = new byte[HeaderSize + IndexSize + png.Length];
@@ -418,42 +390,8 @@ namespace VALVOBEXCameraAdapter
             LittleEndian(fff, HeaderSize + 4, 100);
             LittleEndian(fff, HeaderSize + 8, HeaderSize + IndexSize);
             LittleEndian(fff, HeaderSize + 12, (int)png.Length);
-            png.ToArray().CopyTo(fff, HeaderSize + IndexSize);
+            png.CopyTo(fff, HeaderSize + IndexSize);
             return fff;
-        }
-
-        private static void Chunk(Stream png, string type, byte[] data)
-        {
-            var length = new byte[4];
-            BigEndian(length, 0, data.Length);
-            png.Write(length, 0, 4);
-            byte[] body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            png.Write(body, 0, body.Length);
-            var crc = new byte[4];
-            BigEndian(crc, 0, (int)Crc32(body));
-            png.Write(crc, 0, 4);
-        }
-
-        private static uint Crc32(byte[] data)
-        {
-            uint c = 0xFFFFFFFF;
-            foreach (byte b in data)
-            {
-                c ^= b;
-                for (int k = 0; k < 8; k++)
-                {
-                    c = (c >> 1) ^ (0xEDB88320u & (0u - (c & 1)));
-                }
-            }
-            return ~c;
-        }
-
-        private static void BigEndian(byte[] b, int at, int v)
-        {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
         }
 
         private static void LittleEndian(byte[] b, int at, int v)

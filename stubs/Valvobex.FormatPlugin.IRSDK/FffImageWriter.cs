@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.IO.Compression;
 using System.Runtime.InteropServices;
 using System.Text;
 using ImgProc.Helpers;
@@ -171,59 +170,12 @@ namespace Valvobex.IRSdk
             return functions;
         }
 
-        /// <summary>A PNG of the signal: 16-bit grey, rows unfiltered, one IDAT chunk.</summary>
+        /// <summary>A PNG of the signal (SignalPng.cs).</summary>
         private static byte[] WritePng(IImage* image)
         {
-            int stride = image->Width * 2;
-            byte[] rows = new byte[(stride + 1) * image->Height];
-            for (int y = 0; y < image->Height; y++)
-                for (int x = 0; x < image->Width; x++)
-                {
-                    ushort sample = image->Signal[y * image->Width + x];
-                    rows[y * (stride + 1) + 1 + x * 2] = (byte)(sample >> 8);
-                    rows[y * (stride + 1) + 2 + x * 2] = (byte)sample;
-                }
-            MemoryStream zlib = new MemoryStream();
-            zlib.Write(new byte[] { 0x78, 0x01 }, 0, 2);
-            using (DeflateStream deflater = new DeflateStream(zlib, CompressionMode.Compress, true))
-                deflater.Write(rows, 0, rows.Length);
-            uint a = 1, b = 0;
-            foreach (byte r in rows)
-            {
-                a = (a + r) % 65521;
-                b = (b + a) % 65521;
-            }
-            zlib.Write(BigEndian((b << 16) | a), 0, 4);
-            MemoryStream png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            byte[] ihdr = new byte[13];
-            BigEndian((uint)image->Width).CopyTo(ihdr, 0);
-            BigEndian((uint)image->Height).CopyTo(ihdr, 4);
-            ihdr[8] = 16;
-            Chunk(png, "IHDR", ihdr);
-            Chunk(png, "IDAT", zlib.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        /// <summary>Length, type, data and the CRC-32 of type and data.</summary>
-        private static void Chunk(Stream png, string type, byte[] data)
-        {
-            byte[] body = new byte[4 + data.Length];
-            Encoding.ASCII.GetBytes(type).CopyTo(body, 0);
-            data.CopyTo(body, 4);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte d in body)
-                for (int k = 0, c = d; k < 8; k++, c >>= 1)
-                    crc = (crc >> 1) ^ (((crc ^ (uint)c) & 1) != 0 ? 0xEDB88320u : 0u);
-            png.Write(BigEndian((uint)data.Length), 0, 4);
-            png.Write(body, 0, body.Length);
-            png.Write(BigEndian(~crc), 0, 4);
-        }
-
-        private static byte[] BigEndian(uint value)
-        {
-            return new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
+            ushort* signal = image->Signal;
+            int width = image->Width;
+            return SignalPng.Encode(width, image->Height, (x, y) => signal[y * width + x]);
         }
     }
 }
