@@ -289,10 +289,11 @@ namespace Valvobex.Cronos.Net.CameraUpdate
             startinfo.RedirectStandardOutput = true;
             startinfo.RedirectStandardError = true;
             Process cmdProcess = Process.Start(startinfo);
+            cmdProcess.BeginErrorReadLine();
  
  
             // Standard output is read to the end before WaitForExit, so a full pipe cannot block
-            // the child process. Standard error is redirected but never read.
+            // the child process. Standard error is drained asynchronously and discarded.
             string output = cmdProcess.StandardOutput.ReadToEnd();
             cmdProcess.WaitForExit();
             if (cmdProcess.ExitCode == 0)
@@ -319,6 +320,7 @@ namespace Valvobex.Cronos.Net.CameraUpdate
         private bool Execut()
         {
             _executeionOk = null;
+            _executeionCompleteAutoEvent.Reset();
             MessageEvents.Start();
             _fifEngine.Execute();
             // Polls every 100 ms and pumps UI messages between waits, so the calling UI thread
