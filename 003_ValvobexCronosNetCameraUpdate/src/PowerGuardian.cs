@@ -87,8 +87,7 @@ namespace Valvobex.Cronos.Net.CameraUpdate
         {
             ExecutionStateNativeMethods.SetThreadExecutionState(
                 ExecutionStateNativeMethods.ExecutionState.SystemRequired 
-                | ExecutionStateNativeMethods.ExecutionState.DisplayRequired
-                | ExecutionStateNativeMethods.ExecutionState.Continuous);
+                | ExecutionStateNativeMethods.ExecutionState.DisplayRequired);
         }
 
         #region Implementation of IDisposable
