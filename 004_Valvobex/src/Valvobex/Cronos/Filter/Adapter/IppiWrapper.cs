@@ -186,8 +186,8 @@ namespace Valvobex.Cronos.Filter.Adapter
     }
 
     /// <summary>
-    /// Negative values take a separate native path; the cast to ushort then wraps, so -5 is passed
-    /// as 65531, and the native call is left to treat it as a subtraction amount.
+    /// Negative values take a separate native path that receives the magnitude, so -5 is passed
+    /// as 5 and the native call treats it as a subtraction amount.
     /// </summary>
     public unsafe static void AddC(IPixels src, IPixels dst, int value)
     {
@@ -203,7 +203,7 @@ namespace Valvobex.Cronos.Filter.Adapter
       pixelData1 = dst.PixelData;
       IntPtr intPtr1 = src.PixelData;
       // The trailing 1 is passed unchanged to the native routine on both branches.
-      Module1.adp((ushort*)intPtr1.ToPointer(), src.Stride, (ushort)value, (ushort*)pixelData1.ToPointer(), dst.Stride, src.Width, src.Height, 1);
+      Module1.adp((ushort*)intPtr1.ToPointer(), src.Stride, (ushort)(-value), (ushort*)pixelData1.ToPointer(), dst.Stride, src.Width, src.Height, 1);
     }
 
     public unsafe static void AddC(IPixels srcDst, float value)
@@ -214,7 +214,7 @@ namespace Valvobex.Cronos.Filter.Adapter
 
     /// <summary>
     /// In-place counterpart of the overload above, with the same split on sign and the same
-    /// wrapping cast for negative values.
+    /// magnitude passed for negative values.
     /// </summary>
     public unsafe static void AddC(IPixels srcDst, int value)
     {
@@ -226,7 +226,7 @@ namespace Valvobex.Cronos.Filter.Adapter
         return;
       }
       pixelData = srcDst.PixelData;
-      Module1.adr((ushort)value, (ushort*)pixelData.ToPointer(), srcDst.Stride, srcDst.Width, srcDst.Height, 1);
+      Module1.adr((ushort)(-value), (ushort*)pixelData.ToPointer(), srcDst.Stride, srcDst.Width, srcDst.Height, 1);
     }
 
     public unsafe static void AddC(IntPtr srcDst, float value, int length)
