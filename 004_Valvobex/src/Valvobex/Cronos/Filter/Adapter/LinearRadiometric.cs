@@ -170,7 +170,7 @@ namespace Valvobex.Cronos.Filter.Adapter
             _signalMax = Math.Max(nMinValue, Math.Min(nMaxValue, _signalMax + nOffset));
             int newLutSize = _signalMax - _signalMin + 1;
             _lutSize = newLutSize;
-            if ((lutSize < newLutSize) && (lutSize > (newLutSize * 2)))
+            if ((lutSize < newLutSize) || (lutSize > (newLutSize * 2)))
             {
                 float* lut = _lut;
                 if (lut != null)
@@ -340,11 +340,11 @@ namespace Valvobex.Cronos.Filter.Adapter
             {
                 return SignalToOutput(signal).Value;
             }
-            // Outside the table the value is scaled from signal zero by the slope, not from
-            // _signalMin; zero or negative signals give 0.
-            if (signal > 0)
+            // Outside the table the value is extended linearly from _signalMin using the slope;
+            // zero or negative signals give 0.
+            if (signal > 0 && _extrapolate != 0.0)
             {
-                return _extrapolate * signal;
+                return _radMin + (signal - _signalMin) / _extrapolate;
             }
             return 0.0;
         }
