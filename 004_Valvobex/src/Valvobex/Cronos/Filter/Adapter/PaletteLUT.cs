@@ -261,21 +261,20 @@ namespace Valvobex.Cronos.Filter.Adapter
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsSigInLUT(int nSig)
         {
-            // Both bounds are exclusive: signals equal to min or max count as below or above
-            // instead.
-            return nSig > (int)m_uLUTlimMin && nSig < (int)m_uLUTlimMax;
+            // Both bounds are inclusive: signals equal to min or max are inside the table.
+            return nSig >= (int)m_uLUTlimMin && nSig <= (int)m_uLUTlimMax;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsSigAboveLUT(int nSig)
         {
-            return nSig >= (int)m_uLUTlimMax;
+            return nSig > (int)m_uLUTlimMax;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsSigBelowLUT(int nSig)
         {
-            return nSig <= (int)m_uLUTlimMin;
+            return nSig < (int)m_uLUTlimMin;
         }
 
         public static uint GetFirstIndex()
