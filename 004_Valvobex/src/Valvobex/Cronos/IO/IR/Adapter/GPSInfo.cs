@@ -7,7 +7,7 @@ namespace Valvobex.Cronos.IO.IR.Adapter
     public partial class GPSInfo
     {
         /// <summary>
-        /// EXIF GPS tag IDs; the numbering jumps from 0x0008 to 0x0011.
+        /// EXIF GPS tag IDs; the numbering is not contiguous.
         /// </summary>
         private static int	GpsVer  = 0x0000;
         private static int	GpsLatitudeRef = 0x0001;
@@ -18,7 +18,7 @@ namespace Valvobex.Cronos.IO.IR.Adapter
         private static int	GpsAltitude = 0x0006;
         private static int	GpsGpsTime = 0x0007;
         private static int	GpsGpsSatellites = 0x0008;
-        private static int	GpsGpsDop = 0x0011;
+        private static int	GpsGpsDop = 0x000B;
         private static int	GpsMapDatum = 0x0012;
 
         /// <summary>
