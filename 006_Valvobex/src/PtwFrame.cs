@@ -122,7 +122,7 @@ public partial class PtwFrame : IFrame, IRadiometric2, IRadiometricData, IAnnota
         Exception ex = null;
         // The stream position is remembered so that, whether saving succeeds or fails, the caller
         // gets the stream back at the position where the write started. An exception from the
-        // frame data is logged and not rethrown, so the caller never sees a failure here.
+        // frame data is logged and rethrown, so the caller sees the failure.
         long position = saveStream.Position;
         try
         {
@@ -134,6 +134,7 @@ public partial class PtwFrame : IFrame, IRadiometric2, IRadiometricData, IAnnota
             {
                 ex = exception;
                 Valvobex.Cronos.Diagnostics.Log.Logger.TraceError("Exception while saving", ex);
+                throw;
             }
         }
         finally
