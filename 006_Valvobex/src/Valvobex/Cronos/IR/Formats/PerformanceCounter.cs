@@ -13,11 +13,19 @@ namespace Valvobex.Cronos.IR.Formats
 		{
 			// Raw time stamp counter readings, so differences are counted in CPU clocks.
 			this.m_start = Module1.ReadTimeStampCounter();
+			this.m_swStart = Stopwatch.GetTimestamp();
 		}
 
 		public void End()
 		{
 			this.m_end = Module1.ReadTimeStampCounter();
+			long ticks = Stopwatch.GetTimestamp() - this.m_swStart;
+			if (ticks > 0)
+			{
+				// Derive clocks per microsecond from the measured interval.
+				double micros = ticks * 1000000d / Stopwatch.Frequency;
+				this.m_freqMhz = (int)((this.m_end - this.m_start) / micros);
+			}
 		}
 
 		public ulong Clocks()
@@ -51,5 +59,6 @@ namespace Valvobex.Cronos.IR.Formats
 		private int m_freqMhz;
 		private ulong m_start;
 		private ulong m_end;
+		private long m_swStart;
 	}
 }
