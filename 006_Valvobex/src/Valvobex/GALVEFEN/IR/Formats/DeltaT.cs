@@ -372,15 +372,24 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			{
 				return _measurement1;
 			}
-			// The field is assigned before the recursion check, so a throwing check leaves the
-			// cyclic measurement stored.
+			// The field is assigned before the recursion check, and a throwing check restores the
+			// previous measurement.
 			set
 			{
+				IMeasurement previous = _measurement1;
 				_measurement1 = value;
 
 				if (value != null)
 				{
-					CheckIfRecursive(value);
+					try
+					{
+						CheckIfRecursive(value);
+					}
+					catch (InvalidOperationException)
+					{
+						_measurement1 = previous;
+						throw;
+					}
 
 					// Assigning a measurement switches the side to Measurement. Assigning null
 					// leaves the type unchanged.
@@ -398,11 +407,20 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			}
 			set
 			{
+				IMeasurement previous = _measurement2;
 				_measurement2 = value;
 
 				if (value != null)
 				{
-					CheckIfRecursive(value);
+					try
+					{
+						CheckIfRecursive(value);
+					}
+					catch (InvalidOperationException)
+					{
+						_measurement2 = previous;
+						throw;
+					}
 
 					DeltaType2 = DeltaType.Measurement;
 					_isInvalid = true;
