@@ -103,7 +103,13 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			// keeps whatever state it reached.
 			try
 			{
-					this.ExtractAndLoadIRDataFromJpeg(data, length);
+					byte[] source = data;
+					if (offset != 0)
+					{
+						source = new byte[length];
+						Array.Copy(data, offset, source, 0, length);
+					}
+					this.ExtractAndLoadIRDataFromJpeg(source, length);
 			}
 			catch (Exception)
 			{
