@@ -238,6 +238,7 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
 						while ((index < value.Count));
 					}
 				}
+				this._isdirty = true;
 			}
 		}
 
@@ -354,15 +355,14 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
 				for (int i = 0; (i < this._lineConstructions.Count); i++)
 				{
 					int index = i + 1;
-					// Uses the display-coordinate Points, which builds a new list on each access.
-					// Update instead uses stored coordinates.
-					this._lineConstructions[i].Update(this.Points[i], this.Points[index]);
+					// Uses the stored image coordinates, as Update does.
+					this._lineConstructions[i].Update(this._points[i], this._points[index]);
 					for (int j = 0; (j < this._lineConstructions[i].Points.Length); j++)
 					{
 						this._valuesList.Add(this._radiometric.GetValue(this._lineConstructions[i].Points[j]));
 					}
 				}
-				this._isdirty = false;
+				this.Update();
 			}
 			catch (Exception)
 			{
