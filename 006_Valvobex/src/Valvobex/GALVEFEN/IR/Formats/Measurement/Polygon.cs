@@ -317,13 +317,14 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
         {
             get
             {
-                return GetRotateVerticesPosition(_points);
+                return new List<Point>(GetRotateVerticesPosition(_points));
             }
             // The existing vertices are cleared first, so a null list or a list of fewer than
             // three points leaves the polygon empty instead of keeping its old shape.
             set
             {
                 _points.Clear();
+                _isdirty = true;
                 if (value != null && value.Count >= 3)
                 {
                     var originPoints = GetOriginVerticesPositionFromRotated(value);
