@@ -121,7 +121,7 @@ namespace Valvobex.Cronos.Measurements
 
             int x0;
             int flagSum = 0;
-            int yMin = 0;
+            int yMin = -1;
             int flag = 0;
             int index = 0;
             // Edges are built from the previous vertex to the current one, starting from the last
@@ -158,9 +158,8 @@ namespace Valvobex.Cronos.Measurements
                         if (k != 0)
                         {
                             _edges[n].flag = 1;
-                            // yMin starts at 0 and is only reset through this branch when
-                            // negative, so the first sloped edge is taken as the reference only if
-                            // yMin has been made negative.
+                            // yMin starts at -1 and is only set through this branch while
+                            // negative, so the first sloped edge is taken as the reference.
                             if (yMin < 0)
                             {
                                 yMin = n;
@@ -187,9 +186,9 @@ namespace Valvobex.Cronos.Measurements
 
                 // The wrap-around pair, from the last sloped edge back to the first, gets the same
                 // shared-vertex treatment.
-                if (yMin >= 0 && flag == k)
+                if (yMin >= 0 && flag == flagSum)
                 {
-                    if (k > 0)
+                    if (flagSum > 0)
                     {
                         _edges[index].flag = 0;
                     }
@@ -350,7 +349,7 @@ namespace Valvobex.Cronos.Measurements
                         sizeChange++;
 
                         // More than two changed vertices is treated as a move of the whole polygon
-                        // by the offset of the first changed vertex.
+                        // when every vertex shares the offset of the first changed vertex.
                         if (sizeChange > 2)
                         {
                             break;
@@ -363,9 +362,16 @@ namespace Valvobex.Cronos.Measurements
                     dindX = points[i].X - _points[i].X;
                     dindY = points[i].Y - _points[i].Y;
                     returnValue = true;
+                    for (j = 0; j < points.Count; j++)
+                    {
+                        if (points[j].X - _points[j].X != dindX || points[j].Y - _points[j].Y != dindY)
+                        {
+                            returnValue = false;
+                        }
+                    }
                 }
 
-                if (sizeChange > 2)
+                if (sizeChange > 2 && returnValue)
                 {
                     // Move indexes
                     for (j = 0; j < _scanLines.Length; j++)
