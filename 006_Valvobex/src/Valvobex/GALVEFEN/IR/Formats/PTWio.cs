@@ -28,6 +28,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
             _userConverter = null;
             m_byLastSelectedPresetUserCal = 255;
             m_bApplyCorrection = true;
+            m_bApplyBP = true;
             m_Rotation = 0.0;
             m_header = new byte[3476];
             m_nSelectedChan = 1;
@@ -180,8 +181,8 @@ namespace Valvobex.GALVEFEN.IR.Formats
 
         virtual public System.Boolean ApplyUserBP
         {
-            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]get { return m_bApplyCorrection; }
-            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]set { m_bApplyCorrection = value; }
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]get { return m_bApplyBP; }
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]set { m_bApplyBP = value; }
         }
 
         unsafe public void SetRotate(System.Double deg)
