@@ -65,8 +65,12 @@ internal class UnmanagedBuffer : NativeBase, IDisposable
 
     private unsafe void Release()
     {
-        // Frees on every Dispose with no null reset, so each instance should be disposed once.
-        NativeMethods.FreeArray((void*)buffer);
+        // Resetting to null makes repeat disposal do nothing.
+        if (buffer != null)
+        {
+            NativeMethods.FreeArray((void*)buffer);
+            buffer = null;
+        }
     }
 
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
