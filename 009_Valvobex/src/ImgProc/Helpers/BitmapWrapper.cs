@@ -60,9 +60,9 @@ namespace ImgProc.Helpers
         {
             get
             {
-                // Assumes rows are packed with no padding. Width 100 gives 400 bytes at 32bpp and
+                // Rows are padded to a multiple of 4 bytes. Width 100 gives 400 bytes at 32bpp and
                 // 300 bytes at 24bpp.
-                return this.Width * (this.systemPixelFormat == System.Drawing.Imaging.PixelFormat.Format24bppRgb ? 3 : 4);
+                return ((this.Width * (this.systemPixelFormat == System.Drawing.Imaging.PixelFormat.Format24bppRgb ? 3 : 4)) + 3) & ~3;
             }
         }
 
@@ -78,7 +78,7 @@ namespace ImgProc.Helpers
         public void LockPixelData()
         {
             // Must be paired with UnlockPixelData. The lock covers the whole Width x Height area.
-            this.BitmapData = this.Bitmap.LockBits(new Rectangle(0, 0, this.Width, this.Height), ImageLockMode.ReadOnly, this.Bitmap.PixelFormat);
+            this.BitmapData = this.Bitmap.LockBits(new Rectangle(0, 0, this.Width, this.Height), ImageLockMode.ReadWrite, this.Bitmap.PixelFormat);
         }
 
         public void UnlockPixelData()
