@@ -70,6 +70,7 @@ namespace ImgProc.Helpers
         public static T FromBinaryReaderBlock(BinaryReader binaryReader, int maxSize)
         {
             byte[] tmp = binaryReader.ReadBytes(Math.Min(TSSize.Size, maxSize));
+            Array.Resize(ref tmp, TSSize.Size);
             GCHandle gc = GCHandle.Alloc(tmp, GCHandleType.Pinned);
             T s1 = (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), typeof(T));
             gc.Free();
