@@ -64,12 +64,14 @@ namespace Valvobex.Cronos.IR.Formats
                 return Format.CompareTo(other.Format);
             }
 
-            // Reading starts at each stream's current position, not at zero, and both positions
+            // Reading starts at zero in both streams, and both positions
             // are put back afterwards even when reading throws.
             long position = _stream.Position;
             long otherPosition = other._stream.Position;
             try
             {
+                _stream.Position = 0;
+                other._stream.Position = 0;
                 int current = 0;
                 int otherCurrent = 0;
                 // Equal lengths mean both streams normally reach -1 together; the first differing
