@@ -91,6 +91,7 @@ namespace Valvobex.Cronos.Measurements
 					List<System.Drawing.Point> originVerticesPositionFromRotated = GetOriginVerticesPositionFromRotated(value);
 					_points.AddRange(originVerticesPositionFromRotated);
 				}
+				_isdirty = true;
 			}
 		}
 
