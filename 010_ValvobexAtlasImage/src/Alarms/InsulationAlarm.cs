@@ -83,7 +83,8 @@ namespace Valvobex.Atlas.Image.Alarms
         internal Isotherms.ContrastColor ContrastColor { get; set; }
 
         /// <summary>
-        /// Keeps the existing wrapper when its class still matches the stored isotherm type.
+        /// Keeps the existing wrapper when its class still matches the stored isotherm type and it
+        /// still wraps the stored isotherm.
         /// Otherwise a new wrapper is built, takes the old settings and contrast color, and takes
         /// over the change subscription.
         /// </summary>
@@ -106,17 +107,17 @@ namespace Valvobex.Atlas.Image.Alarms
                     switch (InsulationAlarmImpl.Isotherm.Type)
                     {
                         case IsothermType.Above:
-                            if (_isotherm is Isotherms.AlarmIsothermAbove)
+                            if (_isotherm is Isotherms.AlarmIsothermAbove && _isotherm._isotherm == InsulationAlarmImpl.Isotherm)
                                 return _isotherm;
                             newIsotherm = new Isotherms.AlarmIsothermAbove(InsulationAlarmImpl.Isotherm);
                             break;
                         case IsothermType.Below:
-                            if (_isotherm is Isotherms.AlarmIsothermBelow)
+                            if (_isotherm is Isotherms.AlarmIsothermBelow && _isotherm._isotherm == InsulationAlarmImpl.Isotherm)
                                 return _isotherm;
                             newIsotherm = new Isotherms.AlarmIsothermBelow(InsulationAlarmImpl.Isotherm);
                             break;
                         case IsothermType.Interval:
-                            if (_isotherm is Isotherms.AlarmIsothermInterval)
+                            if (_isotherm is Isotherms.AlarmIsothermInterval && _isotherm._isotherm == InsulationAlarmImpl.Isotherm)
                                 return _isotherm;
                             newIsotherm = new Isotherms.AlarmIsothermInterval(
                                 InsulationAlarmImpl.Isotherm);
