@@ -121,10 +121,14 @@ namespace Valvobex.Atlas.Image.FCFPlugin
 
         /// <summary>
         /// Draws the 32bpp working copy into a new bitmap that uses the pixel format the image was
-        /// opened with.
+        /// opened with. Indexed formats cannot be drawn into, so those are converted by cloning.
         /// </summary>
         private Bitmap ConvertBackToOriginalPixelFormat(Bitmap img)
         {
+            if ((_originalPixelFormat & PixelFormat.Indexed) != 0)
+            {
+                return img.Clone(new Rectangle(0, 0, img.Width, img.Height), _originalPixelFormat);
+            }
             Bitmap origImage = new Bitmap(img.Width, img.Height, _originalPixelFormat);
             using (Graphics gr = Graphics.FromImage(origImage))
             {
