@@ -200,9 +200,10 @@ namespace Valvobex.Atlas.Image.FCFPlugin
         {
             try
             {
-                _lockedImage = new BitmapData();
+                BitmapData data = new BitmapData();
                 _image.LockBits(new Rectangle(0, 0, _image.Width, _image.Height),
-                    ImageLockMode.ReadWrite, _image.PixelFormat, _lockedImage);
+                    ImageLockMode.ReadWrite, _image.PixelFormat, data);
+                _lockedImage = data;
             }
             catch
             { }
