@@ -182,10 +182,10 @@ namespace Valvobex.Atlas.Image.Fusion
                         Valvobex.Cronos.IR.Formats.IPixels pixelsOut;
 
                         // The caller's extra filters are converted from Atlas filters to Cronos
-                        // core filters before being added to the fusion pipeline on every render.
+                        // core filters, added to the fusion pipeline for this render and removed after it.
+                        List<IFilter> newpipeline = new List<IFilter>();
                         if (_imagePipeline != null && _imagePipeline.Count > 0)
                         {
-                            List<IFilter> newpipeline = new List<IFilter>();
                             foreach (Valvobex.Atlas.Image.Interfaces.IFilter filter in _imagePipeline.GetPipeLine())
                             {
                                 newpipeline.Add(FilterAdapter.GetCoreFilter(filter));
@@ -193,7 +193,15 @@ namespace Valvobex.Atlas.Image.Fusion
                             pipeline.AddtoPipline(newpipeline);
                         }
 
-                        pixelsOut = Pipeline.Run(ref frame);
+                        try
+                        {
+                            pixelsOut = Pipeline.Run(ref frame);
+                        }
+                        finally
+                        {
+                            foreach (IFilter coreFilter in newpipeline)
+                                pipeline.Remove(coreFilter);
+                        }
                         
                         pixelsOut.LockPixelData();
                         {
@@ -256,9 +264,9 @@ namespace Valvobex.Atlas.Image.Fusion
                 if (frame2 != null)
                 {
                     Valvobex.Cronos.IR.Formats.IPixels pixelsOut;
+                    List<IFilter> newpipeline = new List<IFilter>();
                     if (_imagePipeline != null && _imagePipeline.Count > 0)
                     {
-                        List<IFilter> newpipeline = new List<IFilter>();
                         foreach (Valvobex.Atlas.Image.Interfaces.IFilter filter in _imagePipeline.GetPipeLine())
                         {
                             newpipeline.Add(FilterAdapter.GetCoreFilter(filter));
@@ -266,7 +274,15 @@ namespace Valvobex.Atlas.Image.Fusion
                         pipeline.AddtoPipline(newpipeline);
                     }
 
-                    pixelsOut = pipeline.Run(ref frame);
+                    try
+                    {
+                        pixelsOut = pipeline.Run(ref frame);
+                    }
+                    finally
+                    {
+                        foreach (IFilter coreFilter in newpipeline)
+                            pipeline.Remove(coreFilter);
+                    }
                     IPixels2 pixels2 = pixelsOut as IPixels2;
                     if (pixels2 != null)
                     {   // Quick path.
@@ -276,13 +292,15 @@ namespace Valvobex.Atlas.Image.Fusion
                     }
                     
                     pixelsOut.LockPixelData();
-                    // This Bitmap constructor wraps the scan0 memory rather than copying it, so
-                    // the pixel data must stay valid for as long as the bitmap is used. Formats
-                    // other than BGRA give a null result.
+                    // The pixels are copied out of the locked memory before it is unlocked.
+                    // Formats other than BGRA give a null result.
                     if (pixelsOut.PixelFormat == PixelFormat.BGRA)
                     {
-                        image = new Bitmap(pixelsOut.Width, pixelsOut.Height, pixelsOut.Stride,
-                                                   System.Drawing.Imaging.PixelFormat.Format32bppArgb, pixelsOut.PixelData);
+                        using (var wrapped = new Bitmap(pixelsOut.Width, pixelsOut.Height, pixelsOut.Stride,
+                                                   System.Drawing.Imaging.PixelFormat.Format32bppArgb, pixelsOut.PixelData))
+                        {
+                            image = new Bitmap(wrapped);
+                        }
                     }
                     pixelsOut.UnlockPixelData();
                 }
