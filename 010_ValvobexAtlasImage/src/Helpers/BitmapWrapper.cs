@@ -101,9 +101,9 @@ namespace Valvobex.Atlas.Image.Helpers
         /// </summary>
         public void LockPixelData()
         {
-            // Locks the whole bitmap read-only in its own pixel format. Every call needs a
+            // Locks the whole bitmap for reading and writing in its own pixel format. Every call needs a
             // matching UnlockPixelData before the next lock.
-            BitmapData = Bitmap.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.ReadOnly, Bitmap.PixelFormat);
+            BitmapData = Bitmap.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.ReadWrite, Bitmap.PixelFormat);
         }
 
         /// <summary>
