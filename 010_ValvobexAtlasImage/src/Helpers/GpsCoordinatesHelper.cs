@@ -83,6 +83,16 @@ namespace Valvobex.Atlas.Image.Helpers
             var mmmm = 60 * (coordinate - d); // Minutes as double
             var m = Math.Floor(mmmm); 
             var ssss = 60 * (mmmm - Math.Floor(mmmm)); // Seconds
+            if (string.Format(CultureInfo.InvariantCulture, "{0:0.00}", ssss) == "60.00")
+            {
+                ssss = 0;
+                m += 1;
+                if (m >= 60)
+                {
+                    m = 0;
+                    d += 1;
+                }
+            }
 
             string sd = Math.Round(d).ToString();
             string sm = Math.Round(m).ToString();
