@@ -20,6 +20,8 @@ namespace Valvobex.Atlas.Image.Helpers
         /// </summary>
         public byte[] Data { get; private set; }
 
+        private bool disposed;
+
         /// <summary>
         /// Gets the pointer.
         /// </summary>
@@ -66,8 +68,9 @@ namespace Valvobex.Atlas.Image.Helpers
         {
             // Only an explicit Dispose frees the handle. With no finalizer, a buffer that is never
             // disposed stays pinned.
-            if (disposing)
+            if (disposing && !disposed)
             {
+                disposed = true;
                 Handle.Free();
                 Data = null;
             }
