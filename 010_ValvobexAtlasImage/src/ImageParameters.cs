@@ -122,7 +122,7 @@ namespace Valvobex.Atlas.Image
             set
             {
                 // Here the limits are converted to the output unit and the value is stored
-                // unconverted; this setter raises no change event.
+                // unconverted.
                 var min = _irsdk.KelvinToCurrentOutput(Limits.ReferenceTemperature.Minimum);
                 var max = _irsdk.KelvinToCurrentOutput(Limits.ReferenceTemperature.Maximum);
 
@@ -131,6 +131,8 @@ namespace Valvobex.Atlas.Image
                     throw new ArgumentOutOfRangeException("value");
                 }
                 _irsdk.RadioMetricData.ReferenceTemperature = value;
+
+                OnImageParametersChanged(new ImageParametersChangedEventArgs());
             }
         }
 
@@ -226,13 +228,14 @@ namespace Valvobex.Atlas.Image
             }
             set
             {
-                // The limit is checked on the value as given, before any feet conversion.
+                // The limit is checked on the value after any feet conversion.
+                value = _irsdk.DistanceUnit == DistanceUnit.Feet ? 
+                    IrsdkWrapper.FeetToMetric(value) : value;
                 if (!IsInRange(value, Limits.Distance, 2))
                 {
                     throw new ArgumentOutOfRangeException("value");
                 }
-                _irsdk.RadioMetricData.Distance = _irsdk.DistanceUnit == DistanceUnit.Feet ? 
-                    IrsdkWrapper.FeetToMetric(value) : value;
+                _irsdk.RadioMetricData.Distance = value;
 
                 OnImageParametersChanged(new ImageParametersChangedEventArgs());
             }
