@@ -21,9 +21,9 @@ namespace Valvobex.Atlas.Image.Import
                     throw new InvalidOperationException("Directory is null");
 
                 var filename = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
-                // Plain concatenation without a separator only lands inside the folder when
-                // FullName already ends with a separator, as a drive root like "E:\" does.
-                var fullPath = directory.FullName + filename;
+                // Path.Combine adds a separator only when FullName lacks one, so the file
+                // lands inside the folder both for a drive root like "E:\" and for other folders.
+                var fullPath = Path.Combine(directory.FullName, filename);
                 using (File.CreateText(fullPath))
                 {
                 }
