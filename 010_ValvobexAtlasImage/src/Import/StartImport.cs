@@ -39,8 +39,7 @@ namespace Valvobex.Atlas.Image.Import
         }
 
         /// <summary>
-        /// Only the generic catch and FileAlreadyImportedException roll back. FileNotFoundException
-        /// and DirectoryNotFoundException are rethrown without undoing files already transferred.
+        /// Every caught exception rolls back files already transferred before it is rethrown.
         /// </summary>
         internal bool Import(Func<bool> isCancellationPending, bool moveFiles, bool overwrite)
         {
@@ -52,10 +51,12 @@ namespace Valvobex.Atlas.Image.Import
             }
             catch (FileNotFoundException e)
             {
+                HandleFileRollback(rollbackInfo);
                 throw new FileNotFoundException(e.InnerException != null ? e.InnerException.Message : e.Message, e);
             }
             catch (DirectoryNotFoundException e)
             {
+                HandleFileRollback(rollbackInfo);
                 throw new DirectoryNotFoundException(e.InnerException != null ? e.InnerException.Message : e.Message, e);
             }
             catch (FileAlreadyImportedException)
