@@ -251,9 +251,8 @@ namespace Valvobex.Atlas.Image
 
         internal void Save(string filename, Bitmap overlay)
         {
-            // OpenOrCreate does not truncate, so a shorter output can leave old bytes at the end
-            // of an existing file.
-            FileStream stream = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            // Create truncates an existing file, so no old bytes remain after the new output.
+            FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
             if (_stream != null)
             {
                 _stream.Close();
@@ -266,7 +265,7 @@ namespace Valvobex.Atlas.Image
 
         internal void SaveSnapshot(string filename, Bitmap overlay)
         {
-            FileStream stream = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
             Frame.Save(stream, overlay);
             stream.Close();
         }
@@ -359,7 +358,7 @@ namespace Valvobex.Atlas.Image
             // position and is left positioned at its end.
             if (StreamHasMinimumCapacity(input) == false)
             {
-                long initialStreamPosition = input.Position; // To restore original position when done.
+                long initialStreamPosition = input.CanSeek ? input.Position : 0; // To restore original position when done.
                 try
                 {
                     // Copy to new temporary stream.
@@ -377,7 +376,10 @@ namespace Valvobex.Atlas.Image
                 finally
                 {
                     //Reset stream.
-                    input.Position = initialStreamPosition;
+                    if (input.CanSeek)
+                    {
+                        input.Position = initialStreamPosition;
+                    }
                 }
             }
             return input;
