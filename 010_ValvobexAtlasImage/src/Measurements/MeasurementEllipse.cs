@@ -252,6 +252,7 @@ namespace Valvobex.Atlas.Image.Measurements
         {
             get
             {
+                UpdateIfNeeded();
                 double area = _ellipse.AreaM2;
                 if (_irsdk.DistanceUnit == DistanceUnit.Feet)
                 {
@@ -264,12 +265,16 @@ namespace Valvobex.Atlas.Image.Measurements
         internal bool SetObjectAreaValid { set => _ellipse.Valid = value; }
 
         /// <summary>
-        /// Unlike the other geometry setters, this one does not call Invalidate.
+        /// Like the other geometry setters, this one calls Invalidate.
         /// </summary>
         public Rectangle Rectangle
         {
             get => _ellipse.EllipseRect;
-            set => _ellipse.EllipseRect = value;
+            set
+            {
+                _ellipse.EllipseRect = value;
+                Invalidate();
+            }
         }
     }
 }
