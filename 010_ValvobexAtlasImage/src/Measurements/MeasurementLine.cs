@@ -43,6 +43,7 @@ namespace Valvobex.Atlas.Image.Measurements
             // Start and End invalidate only when the value actually changes.
             Start = sourceMeasurementLine.Start;
             End = sourceMeasurementLine.End;
+            Points = new List<Point>(sourceMeasurementLine.Points);
         }
 
         /// <summary>
@@ -89,7 +90,11 @@ namespace Valvobex.Atlas.Image.Measurements
 
         public Point HotSpot
         {
-            get { return _line.Hotspot; }
+            get
+            {
+                UpdateIfNeeded();
+                return _line.Hotspot;
+            }
         }
         
         public bool IsHotSpotMarkerVisible
@@ -114,7 +119,11 @@ namespace Valvobex.Atlas.Image.Measurements
 
         public Point ColdSpot
         {
-            get { return _line.Coldspot; }
+            get
+            {
+                UpdateIfNeeded();
+                return _line.Coldspot;
+            }
         }
 
         public bool IsColdSpotMarkerVisible
@@ -191,6 +200,7 @@ namespace Valvobex.Atlas.Image.Measurements
         public void AppendLine(Point start, Point end)
         {
             _line.AppendLine(start, end);
+            Invalidate();
         }
 
         public Point Start
