@@ -80,10 +80,17 @@ namespace Valvobex.Atlas.Image.Measurements
         internal Histogram Histogram { get; private set; }
 
         /// <summary>
-        /// Unlike Min, Max and Average, the hot and cold spots are read without UpdateIfNeeded, so
-        /// they can be stale after an invalidation.
+        /// Like Min, Max and Average, the hot and cold spots are read after UpdateIfNeeded, so
+        /// they reflect the current area after an invalidation.
         /// </summary>
-        public Point HotSpot => _area.Hotspot;
+        public Point HotSpot
+        {
+            get
+            {
+                UpdateIfNeeded();
+                return _area.Hotspot;
+            }
+        }
 
         public bool IsHotSpotMarkerVisible
         {
@@ -105,7 +112,14 @@ namespace Valvobex.Atlas.Image.Measurements
             }
         }
 
-        public Point ColdSpot => _area.Coldspot;
+        public Point ColdSpot
+        {
+            get
+            {
+                UpdateIfNeeded();
+                return _area.Coldspot;
+            }
+        }
 
         public bool IsColdSpotEnabled
         {
