@@ -390,7 +390,7 @@ namespace Valvobex.Atlas.Image.Measurements
             XElement metadata = _irsdk.Frame.MetaData();
             float zoomFactor = 1.0f;
             int panX = 0, panY = 0;
-            int orgWith = 0;
+            int orgWith = _irsdk.Frame.Width;
             float factorPanZoom;
             int moveX;
             int moveY;
