@@ -143,7 +143,10 @@ namespace Valvobex.Atlas.Image.Palettes
                 throw new FileNotFoundException(AllResources.FileDoesNotExist, fileName);
             // FileShare.ReadWrite lets the file be opened even while another process has it open
             // for writing.
-            return Open(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                return Open(stream);
+            }
         }
         /// <summary>
         /// The order of this list matters: the named properties such as Arctic or Iron read fixed
