@@ -59,8 +59,8 @@ namespace Valvobex.Atlas.Image.Sensors
                 {
                     var sensorData = new SensorData(qlist);
                     // A sensor is kept if it has a name or its label resource does not start with
-                    // "Invalid". A null LabelResource on an unnamed sensor throws here.
-                    if (!string.IsNullOrWhiteSpace(sensorData.Name) || !sensorData.LabelResource.StartsWith("Invalid"))
+                    // "Invalid". A null LabelResource is treated as not starting with "Invalid".
+                    if (!string.IsNullOrWhiteSpace(sensorData.Name) || !(sensorData.LabelResource ?? string.Empty).StartsWith("Invalid"))
                     {
                         _sensordataList.Add(sensorData);
                     }
@@ -104,8 +104,8 @@ namespace Valvobex.Atlas.Image.Sensors
         /// </summary>
         public IEnumerator<SensorData> GetEnumerator()
         {
-            // Does not reload first, so enumerating before any Count or indexer call gives the
-            // list as it was last loaded, which is empty if nothing has been loaded yet.
+            // Reloads first, so the enumeration follows the currently loaded frame.
+            LoadFromImage();
             return _sensordataList.GetEnumerator();
         }
 
