@@ -39,12 +39,18 @@ namespace Valvobex.Atlas.Image.Serialize
                 colorMode = (VisualColorMode)(int)bwAttr;
             }
 
-            // The fusion-level colour attribute is used for every mode; the per-mode colour
-            // attributes written by Serialize are not read.
+            // The fusion-level colour attribute is used unless the mode element carries its own
+            // colour attribute, which then takes precedence.
             var modeXml = fusionXml.DescendantsAndSelf(XmlNames.ImageProcessor.FusionModeXName).FirstOrDefault();
             if (null == modeXml)
             {
                 return;
+            }
+
+            var modeBwAttr = modeXml.Attribute(XmlNames.ImageProcessor.VisualImageBlackAndWhiteAttributeXName);
+            if (modeBwAttr != null)
+            {
+                colorMode = (VisualColorMode)(int)modeBwAttr;
             }
 
             var fusion = image.Fusion;
@@ -162,8 +168,8 @@ namespace Valvobex.Atlas.Image.Serialize
 
             var fusionXml = XmlHelper.GetElement(parent, XmlNames.ImageProcessor.FusionXName);
 
-            // The fusion-level colour always comes from VisualOnly, whichever mode is active, and
-            // this is what the reader applies to every mode.
+            // The fusion-level colour always comes from VisualOnly, whichever mode is active; the
+            // reader prefers a mode's own colour attribute when one is present.
             fusionXml.SetAttributeValue(XmlNames.ImageProcessor.VisualImageBlackAndWhiteAttributeXName, (int)fusion.VisualOnly.Color);
 
             var modeXml = new XElement(XmlNames.ImageProcessor.FusionModeXName);
