@@ -132,10 +132,9 @@ namespace Valvobex.Atlas.Image.Serialize
 					List<Point> points = new List<Point>();
 					foreach (XElement pointElement in pointsElements.Descendants(XmlNames.ImageProcessor.PointXName))
 					{
-						// Unlike the other shapes, polygon points are not multiplied by the scale
-						// factor.
-						int pointX = (int)pointElement.Attribute(XmlNames.ImageProcessor.XAttributeXName);
-						int pointY = (int)pointElement.Attribute(XmlNames.ImageProcessor.YAttributeXName);
+						// Like the other shapes, polygon points are multiplied by the scale factor.
+						int pointX = (int)((double)(int)pointElement.Attribute(XmlNames.ImageProcessor.XAttributeXName) * scaleFactor);
+						int pointY = (int)((double)(int)pointElement.Attribute(XmlNames.ImageProcessor.YAttributeXName) * scaleFactor);
 						points.Add(new Point(pointX, pointY));
 					}
 					MeasurementPolygon measurementPolygon = image.Measurements.AddPolygon(points);
