@@ -15,11 +15,14 @@ namespace Valvobex.Atlas.Image.Serialize
 			double maximum = (double)element.Attribute(XmlNames.ImageProcessor.MaxAttributeXName);
 			// Minimum and maximum are set as one range.
 			image.Scale.Range = new Range<double>(minimum, maximum);
-			// Auto adjust is only switched on here and never off, so a false attribute leaves the
-			// image's current setting in place.
+			// Auto adjust is switched on or off to match the stored attribute.
 			if ((bool)element.Attribute(XmlNames.ImageProcessor.IsAutoAdjustEnabledXName))
 			{
 				image.Scale.IsAutoAdjustEnabled = true;
+			}
+			else
+			{
+				image.Scale.IsAutoAdjustEnabled = false;
 			}
 			if ((bool)element.Attribute(XmlNames.ImageProcessor.IsGFScaleEnabledXName))
 			{
