@@ -45,7 +45,7 @@ namespace Valvobex.Atlas.Image
     /// <summary>
     ///   Class representing an IR image.
     /// </summary>
-    public class ThermalImage : ImageBase
+    public class ThermalImage : ImageBase, IDisposable
     {
         #region member variables
 
@@ -125,8 +125,10 @@ namespace Valvobex.Atlas.Image
                     if (string.IsNullOrEmpty(Path.GetExtension(filename)))
                         filename = filename + ".jpg";
 
-                    FileStream stream = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-                    f2.SaveSnapshot(stream, overlay);
+                    using (FileStream stream = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    {
+                        f2.SaveSnapshot(stream, overlay);
+                    }
                     
                     return;
                 }
@@ -148,7 +150,7 @@ namespace Valvobex.Atlas.Image
                     // settings are applied to an image with the same orientation.
                     if (Pipeline != null)
                     {
-                        if (Pipeline.RotateFlip != null || Pipeline.Flip != MirrorMode.MirrorNone)
+                        if (Pipeline.RotateFlip != null)
                         {
                             // Only the rotation side effect is wanted. The rendered bitmap
                             // returned by Rotate is disposed straight away.
@@ -606,7 +608,7 @@ namespace Valvobex.Atlas.Image
                 ConvertCurrentTempUnitToKelvin(temperature) < 0.0)
                 throw new ArgumentOutOfRangeException();
             return
-                ConvertKelvinToCurrentTempUnit(IrsdkWrapper.RadioMetric.CalcTempFromEmiss(emissivity, temperature));
+                ConvertKelvinToCurrentTempUnit(IrsdkWrapper.RadioMetric.CalcTempFromEmiss(emissivity, ConvertCurrentTempUnitToKelvin(temperature)));
         }
 
         /// <summary>
