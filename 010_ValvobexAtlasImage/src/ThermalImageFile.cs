@@ -489,13 +489,21 @@ namespace Valvobex.Atlas.Image
             {
                 // With no overlay, the current Image is saved as the JPEG image.
                 JpegImage = overlay;
+                HasOverlay = true;
             }
             else
             {
                 JpegImage = Image;
             }
 
-            Save();
+            try
+            {
+                Save();
+            }
+            finally
+            {
+                HasOverlay = false;
+            }
         }
 
         /// <summary>
