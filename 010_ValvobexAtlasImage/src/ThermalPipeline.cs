@@ -54,8 +54,9 @@ namespace Valvobex.Atlas.Image
             }
             else
             {
-                // The first filter is added without raising a change event, unlike the later ones.
+                // The first filter is added without a format check.
                 _filters.Add(filter);
+                ImageBase?.OnChanged(new ImageChangedEventArgs());
             }
         }
 
@@ -190,8 +191,9 @@ namespace Valvobex.Atlas.Image
         /// </summary>
         public void Clear()
         {
-            // No change event is raised.
+            // A change event is raised.
             _filters.Clear();
+            ImageBase?.OnChanged(new ImageChangedEventArgs());
         }
     }
 }
