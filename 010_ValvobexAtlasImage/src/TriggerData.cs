@@ -88,11 +88,12 @@ namespace Valvobex.Atlas.Image
             }
             set
             {
-                // Unlike the getters, this setter does not refresh first, so _count is whatever
-                // the last getter read. On a frame without ITriggerSettings the set does nothing.
+                // Like the getters, this setter reads the frame's current settings first.
+                // On a frame without ITriggerSettings the set does nothing.
                 Valvobex.Cronos.IR.Formats.ITriggerSettings frame = _image.Frame as Valvobex.Cronos.IR.Formats.ITriggerSettings;
                 if (frame != null)
                 {
+                    frame.TriggerSettings(out _flags, out _count);
                     // Turning the trigger on with no counter uses 1, the first frame. Turning it
                     // off resets the counter to 0. Setting true while the counter is already above
                     // 0 keeps that counter.
