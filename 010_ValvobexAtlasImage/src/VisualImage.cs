@@ -85,15 +85,14 @@ namespace Valvobex.Atlas.Image
             switch (format)
             {
                 case "MJPG":
-                    // JPEG_PLAIN below creates the YUY2 decoder but reports Jpg. The returned enum
-                    // does not always match the created decoder.
+                    // JPEG_PLAIN below creates the same JPEG decoder and also reports Jpg.
                     Create("628CCF1E-9C46-44e8-8ED1-10AA1ABB5A44;Visual;JPEG_PLAIN", true);
                     return VisualImageFormat.Jpg;
                 case "YUY2":
                     Create("42295130-86FB-4960-8B76-CD6952B2420F;Visual;YUY2", true);
                     return VisualImageFormat.Yuy2;
                 case "JPEG_PLAIN":
-                    Create("42295130-86FB-4960-8B76-CD6952B2420F;Visual;YUY2", true);
+                    Create("628CCF1E-9C46-44e8-8ED1-10AA1ABB5A44;Visual;JPEG_PLAIN", true);
                     return VisualImageFormat.Jpg;
                 case "PPM_ARGB32":
                     Create("C82BADA1-ADDC-45bf-951E-EA5FE64FB294;Visual;PPM_ARGB32", true);
@@ -218,12 +217,13 @@ namespace Valvobex.Atlas.Image
 
                             try
                             {
-                                // The bitmap wraps the pipeline's pixel memory and does not copy
-                                // it. The memory is unlocked in finally before the caller uses the
-                                // bitmap.
-                                Bitmap bmp = new Bitmap(outPixels.Width, outPixels.Height, outPixels.Stride,
+                                // The returned bitmap is a copy of the pipeline's pixel memory,
+                                // which is unlocked in finally before the caller uses the bitmap.
+                                Bitmap view = new Bitmap(outPixels.Width, outPixels.Height, outPixels.Stride,
 									(outPixels.PixelFormat == PixelFormat.ARGB32) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format24bppRgb, 
 									outPixels.PixelData);
+                                Bitmap bmp = new Bitmap(view);
+                                view.Dispose();
 
                                 // Rotation is applied after rendering. Types not listed leave the
                                 // bitmap as rendered.
@@ -281,6 +281,7 @@ namespace Valvobex.Atlas.Image
 
                     var outPixels = Pipeline.Run(ref frame, inPixels);
                     outPixels.LockPixelData();
+                    var bytesPerPixel = (outPixels.PixelFormat == PixelFormat.ARGB32) ? 4 : 3;
 
                     var idxOrig = 0;
                     for (var i = 0; i < outPixels.Height; i++)
@@ -288,20 +289,21 @@ namespace Valvobex.Atlas.Image
                         var jp = 0;
                         for (var j = 0; j < outPixels.Width; j++)
                         {
-                            // Reads 4 bytes per pixel in B, G, R, A order. The alpha byte is read
-                            // and not used. This needs 32-bit output.
+                            // Reads 4 bytes per pixel in B, G, R, A order for 32-bit output, or 3
+                            // bytes in B, G, R order for 24-bit output. The alpha byte is not used.
                             var outB = Marshal.ReadByte(outPixels.PixelData + idxOrig + jp);
                             var outG = Marshal.ReadByte(outPixels.PixelData + idxOrig + jp + 1);
                             var outR = Marshal.ReadByte(outPixels.PixelData + idxOrig + jp + 2);
-                            Marshal.ReadByte(outPixels.PixelData + idxOrig + jp + 3);
+                            if (bytesPerPixel == 4)
+                                Marshal.ReadByte(outPixels.PixelData + idxOrig + jp + 3);
 
                             imageArray[i, j, 0] = outR;
                             imageArray[i, j, 1] = outG;
                             imageArray[i, j, 2] = outB;
 
-                            jp = jp + 4;
+                            jp = jp + bytesPerPixel;
                         }
-                        // Rows advance by stride, which can be larger than width × 4 because of
+                        // Rows advance by stride, which can be larger than width × bytes per pixel because of
                         // padding.
                         idxOrig = outPixels.Stride*(i + 1);
                     }
