@@ -228,7 +228,7 @@ namespace Valvobex.Atlas.Image
                     }
                 }
 
-                _imageBitmap.Save(targetStream, imageFormat);
+                JpegImage.Save(targetStream, imageFormat);
             }
             catch (Exception ex)
             {
@@ -265,7 +265,7 @@ namespace Valvobex.Atlas.Image
             {
                 // With no explicit format, GDI+ uses the bitmap's raw format when an encoder
                 // exists for it and PNG otherwise, whatever the file extension.
-                _imageBitmap.Save(FileName);
+                JpegImage.Save(FileName);
             }
             catch (Exception ex)
             {
@@ -287,7 +287,7 @@ namespace Valvobex.Atlas.Image
 
             try
             {
-                _imageBitmap.Save(filename);
+                JpegImage.Save(filename);
             }
             catch (Exception ex)
             {
@@ -513,6 +513,7 @@ namespace Valvobex.Atlas.Image
             try
             {
                 rotation = null;
+                _thumbnail = null;
 
                 // After a rotation the original and the current bitmap are separate objects, so
                 // each is disposed once.
