@@ -113,10 +113,13 @@ namespace Valvobex.Atlas.Gigevision.Remote
                     // last failure can surface in the return value.
                     if (error == GigeVisionError.OK && isEnabled)
                     {
-                        // Only the high-limit error is kept, because the next line overwrites this
-                        // one.
+                        // The high limit is only read when the low limit was read successfully.
                         error = Remote.GetFloat("QueryCaseLowLimit", out float min);
-                        error = Remote.GetFloat("QueryCaseHighLimit", out float max);
+                        float max = 0;
+                        if (error == GigeVisionError.OK)
+                        {
+                            error = Remote.GetFloat("QueryCaseHighLimit", out max);
+                        }
                         if (error == GigeVisionError.OK)
                         {
                             ranges.Add(new TemperatureRange
@@ -155,21 +158,23 @@ namespace Valvobex.Atlas.Gigevision.Remote
         /// <summary>
         /// Change camera's temperature range 
         /// </summary>
-        public Task<GigeVisionError> SelectTemperatureRange(int index)
+        public async Task<GigeVisionError> SelectTemperatureRange(int index)
         {
-            // The work runs synchronously on the calling thread, and the task is already completed
-            // when it is returned.
+            // The case is set on the calling thread; the wait that follows does not block it.
             var tcs = new TaskCompletionSource<GigeVisionError>();
             var result = Remote.SetInteger("CurrentCase", index);
 
             // After changing range it can take a while before RBFO table will be returned for the new 
             // temperature regime.
-            Thread.Sleep(5000);
+            if (result == GigeVisionError.OK)
+            {
+                await Task.Delay(5000);
+            }
             // The RBFO table is refreshed even if setting CurrentCase failed.
             Remote.Camera.GetSpinnakerWrapper().UpdateRbfo();
             tcs.SetResult(result);
 
-            return tcs.Task;
+            return await tcs.Task;
         }
     }
 }
