@@ -227,8 +227,8 @@ namespace Valvobex.Reporting.Wizard
 							var firstName = e.FirstName ?? "";
 							var lastName = e.LastName ?? "";
 							wizardVM.Settings.UserName = (firstName + " " + lastName).Trim();
-							wizardVM.Settings.IsLoggedIn = true;
-							wizardVM.Settings.IsLogInError = false;
+							wizardVM.Settings.IsLoggedIn = e.IsLoggedIn;
+							wizardVM.Settings.IsLogInError = e.LogInError;
 							afterLogon();
 						});
 					};
