@@ -65,11 +65,16 @@ namespace Valvobex.AddIn.UI.Views
 		/// <param name="e"> The <see cref="DependencyPropertyChangedEventArgs" /> instance containing the event data. </param>
 		private void CreateIfStatementView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
-			// Only this view model type was hooked by the constructor, so other kinds of old
-			// context are left alone.
-			if (e.OldValue is CreateIfStatementInternalViewModel oldValue)
+			// Only dialog view models are hooked, so other kinds of old context are left alone.
+			if (e.OldValue is BaseDialogViewModel oldValue)
 			{
 				oldValue.PropertyChanged -= this.vm_PropertyChanged; // Make sure we are not hooked up twice
+			}
+
+			if (e.NewValue is BaseDialogViewModel newValue)
+			{
+				newValue.PropertyChanged += this.vm_PropertyChanged;
+				this.okSelected = newValue.OkSelected;
 			}
 		}
 
