@@ -98,8 +98,8 @@ namespace Valvobex.Atlas.DocXEngine.Containers
       if (retVal)
         StoreAllMerges(targetPackagePath);
 
-      // True is returned whatever the base store reports.
-      return true;
+      // The base store's result is returned.
+      return retVal;
     }
 
     private List<FileMerge> fileMerges;
@@ -378,9 +378,9 @@ namespace Valvobex.Atlas.DocXEngine.Containers
     public void StoreXml(FileState fileState, XElement xml)
     {
       var xmlString = xml.ToString();
-      // ASCII encoding turns any non-ASCII character into '?', and GetXml decodes with the same
+      // UTF-8 encoding keeps every character, and GetXml decodes with the same
       // encoding.
-      var bytes = Encoding.ASCII.GetBytes(xmlString);
+      var bytes = Encoding.UTF8.GetBytes(xmlString);
       using (var memoryStream = new MemoryStream(bytes))
         CreateMerge(fileState, FileMergeType.XmlPatch, memoryStream);
     }
@@ -397,7 +397,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
       var bytes = xmlMergeToApply.GetDataBytes();
       // Stored bytes may carry trailing NUL characters, which are removed along with surrounding
       // whitespace before parsing.
-      var xmlString = Encoding.ASCII.GetString(bytes).Replace("\0", "").Trim();
+      var xmlString = Encoding.UTF8.GetString(bytes).Replace("\0", "").Trim();
       var xml = XElement.Parse(xmlString);
       return xml;
     }
