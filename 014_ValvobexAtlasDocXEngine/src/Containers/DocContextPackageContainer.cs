@@ -99,8 +99,13 @@ namespace Valvobex.Atlas.DocXEngine.Containers
             }
 
             // The newest merge for an id, by DateTime, takes precedence over the extracted file.
-            // For a DeleteFile merge no bytes are written, but its FileState is still returned.
+            // For a DeleteFile merge no bytes are written and the file is reported as missing.
             var merge = FileMerges.Where(x => string.Equals(x.FileState.Id, id)).OrderByDescending(x => x.DateTime).FirstOrDefault();
+
+            if (merge != null && merge.MergeType == FileMergeType.DeleteFile)
+            {
+                return null;
+            }
 
             if (merge != null)
             {                
@@ -203,8 +208,8 @@ namespace Valvobex.Atlas.DocXEngine.Containers
                 case FileMergeType.AddFile:
                 case FileMergeType.ReplaceFile:
                     {
-                        // Only one merge per file id is kept in memory: the earlier one is
-                        // dropped. A file first added and then replaced stays an AddFile, and a
+                        // Only one merge per file id is kept: the earlier one is dropped from
+                        // memory and the document. A file first added and then replaced stays an AddFile, and a
                         // replace with no earlier merge becomes an add.
                         var prevMerge = FileMerges.Where(x => x.FileState.Id == fileState.Id).FirstOrDefault();
 
@@ -215,7 +220,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
                                 mergeType = FileMergeType.AddFile;
                             }
 
-                            FileMerges.Remove(prevMerge);
+                            DeleteMerge(prevMerge.Id);
                         }
                         else if (prevMerge == null && mergeType == FileMergeType.ReplaceFile)
                         {
