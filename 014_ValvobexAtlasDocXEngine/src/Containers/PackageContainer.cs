@@ -86,7 +86,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
 
             if (!File.Exists(tempFilePath) || forceWrite)
             {
-                var copiedPath = CopyToFile(fileState.Id, tempFilePath);
+                var copiedPath = CopyToFile(fileState.Id);
                 fileState.DiskPath = copiedPath;
             }
             else
@@ -446,14 +446,14 @@ namespace Valvobex.Atlas.DocXEngine.Containers
 
             var filesMap = new Dictionary<string, FilesPair>();
 
-            // Every temp file name must be at least 32 characters, or Substring throws. The first
-            // 32 characters are the shared id that pairs "<id>" with "<id>_FS".
+            // The name without a trailing "_FS" is the shared id that pairs "<id>" with "<id>_FS".
             var tempPaths = Directory.GetFiles(tempFolder);
 
             foreach (var tempPath in tempPaths)
             {
                 var tempFileNameExtension = Path.GetFileNameWithoutExtension(tempPath);
-                var tempFileName = tempFileNameExtension.Substring(0, 32);
+                var isStateFile = tempFileNameExtension.EndsWith("_FS", StringComparison.Ordinal);
+                var tempFileName = isStateFile ? tempFileNameExtension.Substring(0, tempFileNameExtension.Length - 3) : tempFileNameExtension;
 
                 FilesPair filesPair = null;
 
@@ -467,9 +467,9 @@ namespace Valvobex.Atlas.DocXEngine.Containers
                     filesMap[tempFileName] = filesPair;
                 }
 
-                // Only names longer than the 32-character id that contain "FS" count as state;
+                // Only names ending in "_FS" count as state;
                 // everything else is taken as contents.
-                if (tempFileNameExtension.Length > 32 && tempFileNameExtension.Contains("FS"))
+                if (isStateFile)
                 {
                     filesPair.StatePath = tempPath;
                 }
@@ -522,6 +522,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
         public virtual void Cleanup()
         {
             IOHelpers.ClearFolder(tempFolder, false);
+            isReady = false;
         }
 
         // local helper class
