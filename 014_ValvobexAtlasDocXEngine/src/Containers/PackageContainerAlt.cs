@@ -107,7 +107,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
                 if (!success)
                 {
                     // We couldn't extract it from the package, so let's copy it to the temp folder from our own state.
-                    var targetPath = CopyToFile(fileState.Id, shITHasToBeAnImage);
+                    var targetPath = CopyToFile(fileState.Id);
                     fileState.DiskPath = targetPath;
                     return;
                 }
@@ -183,6 +183,10 @@ namespace Valvobex.Atlas.DocXEngine.Containers
             }
             string msg = $"{ (typeof(PackageContainer).Name) }: ExtractAll: ";
             if (!PackageHelpers.CheckIfExistsAndNotLocked(msg, actualPackagePath, false))
+            {
+                return false;
+            }
+            if (!CheckReady())
             {
                 return false;
             }
@@ -320,7 +324,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
             {
                 // Try extracting it.
                 bool isGoodAttempt = ExtractOne(fileId);
-                if (!isGoodAttempt)
+                if (!isGoodAttempt || !File.Exists(stateSourcePath))
                 {
                     return null; // It just doesn't exist.
                 }
