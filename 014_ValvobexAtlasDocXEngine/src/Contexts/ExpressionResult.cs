@@ -101,9 +101,9 @@ namespace Valvobex.Atlas.DocXEngine.Contexts
                     {
                         // Used when the index text is blank. IndexedOrder of -1 means no position
                         // was given, so the whole branch is skipped and the method returns null. A
-                        // non-negative order is used as a direct list index and is not checked
-                        // against Entries.Count.
-                        if (level1.IndexedOrder > -1 && level1.Entries[level1.IndexedOrder] != null)
+                        // non-negative order is used as a direct list index only when it is below
+                        // Entries.Count; otherwise the branch is skipped too.
+                        if (level1.IndexedOrder > -1 && level1.IndexedOrder < level1.Entries.Count && level1.Entries[level1.IndexedOrder] != null)
                         {
                             var entry = level1.Entries[level1.IndexedOrder] as TextAnnotation;
                             if (entry != null)
