@@ -589,8 +589,8 @@ namespace Valvobex.Atlas.DocXEngine.Contexts
 				Type type = null;
 				if (parent != null)
 				{
-					// If the parent property was not found, PropertyInfo is null and this throws.
-					type = parent.PropertyInfo.GetGenericItemType ();
+					// If the parent property was not found, PropertyInfo is null and there is no item type.
+					type = parent.PropertyInfo != null ? parent.PropertyInfo.GetGenericItemType () : null;
 				}
 				else
 				{
