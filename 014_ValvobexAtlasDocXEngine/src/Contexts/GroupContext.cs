@@ -102,6 +102,10 @@ namespace Valvobex.Atlas.DocXEngine.Contexts
         public GroupContext Fill(GroupState group)
         {
             ImageGroup = group;
+            if (group == null)
+            {
+                return this;
+            }
 
             ImageState ir;
             // The IR image is used when there is no template group or when the template has an IR
