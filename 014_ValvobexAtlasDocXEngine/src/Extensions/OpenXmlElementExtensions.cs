@@ -123,7 +123,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
             {
                 currentSibling = null;
 
-                if (alternateSiblings && elementAfter != null)
+                if ((alternateSiblings || elementBefore == null) && elementAfter != null)
                     currentSibling = elementAfter;
                 else
                 {
@@ -163,7 +163,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
 
                 // Only the side that was just scanned advances, so the two cursors move
                 // independently.
-                if (alternateSiblings && elementAfter != null)
+                if ((alternateSiblings || elementBefore == null) && elementAfter != null)
                     elementAfter = elementAfter.NextSibling();
                 else
                 {
