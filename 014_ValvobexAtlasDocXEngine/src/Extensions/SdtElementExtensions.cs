@@ -49,7 +49,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
         }
 
         current = current.Parent;
-      } while (!(current is Document));
+      } while (current != null && !(current is Document));
 
       return null;
     }
@@ -197,7 +197,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       }
       else if (contentControl is SdtRow)
       {
-        resultNode = new TableRow(getParagraphFn());
+        resultNode = new TableRow(new TableCell(getParagraphFn()));
       }
       else if (contentControl is SdtRun)
       {
@@ -397,7 +397,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       try
       {
         // The whole file is copied into the image part while the stream is open.
-        using (var stream = File.Open(imagePath, FileMode.Open))
+        using (var stream = File.Open(imagePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
         {
           imagePart.FeedData(stream);
         }
