@@ -258,7 +258,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
     /// <summary>
     /// Walks page breaks from the last one backwards, chaining each to the nearest earlier page
     /// break while only whitespace text lies between them. Those earlier breaks become line breaks,
-    /// but only when the chain is at least two breaks longer than the converted set.
+    /// but only when at least one earlier break was chained.
     /// </summary>
     public static void FixRedundantPageBreaks(this WordprocessingDocument doc)
     {
@@ -272,7 +272,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       List<Break> breakList2 = new List<Break>();
       Break element;
       // The loop ends when no earlier page break exists or when real text separates the pair; in
-      // both cases the last collected break keeps its page type.
+      // both cases the first collected break keeps its page type.
       for (; lastOrDefault != null; lastOrDefault = element)
       {
         breakList2.Add(lastOrDefault);
@@ -292,9 +292,9 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
         breakList1.Add(element);
       }
       // Each loop pass adds one break to breakList2 but at most one to breakList1, so with breaks
-      // A,B,C all adjacent the lists hold 2 and 3 and nothing changes; nothing is converted unless
-      // breakList1 is shorter by two or more.
-      if (breakList1.Count >= breakList2.Count - 1)
+      // A,B,C all adjacent breakList1 holds A and B, which are converted; nothing is converted
+      // when breakList1 is empty.
+      if (breakList1.Count == 0)
         return;
       foreach (Break @break in breakList1)
         @break.Type = new EnumValue<BreakValues>(BreakValues.TextWrapping);
