@@ -118,6 +118,10 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
                     var fieldName = expression.Substring(0, nextQuoteIndex);
                     // Skips the field name plus the three characters after it, assumed to be
                     // "\"]." as in ["Max"]. That leaves the rest of the path.
+                    if (expression.Length < fieldName.Length + 3)
+                    {
+                        return translation.Value + "." + fieldName;
+                    }
                     expression = expression.Substring(fieldName.Length + 3);
 
                     return translation.Value + "." + fieldName + "." + expression;
@@ -328,8 +332,13 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
                 }
 
 
-                // If the if has no two semicolons or no closing bracket, the indexes stay at -1
-                // and Substring throws.
+                // If the if has no two semicolons or no closing bracket, there is no condition to
+                // convert.
+                if (state != FwrConditionStates.Done)
+                {
+                    return null;
+                }
+
                 string trueAction = formulaString.Substring(firstSemicolonIndex + 1, secondSemicolonIndex - firstSemicolonIndex - 1);
                 string falseAction = formulaString.Substring(secondSemicolonIndex + 1, rightBracketIndex - secondSemicolonIndex - 1);
 
