@@ -420,7 +420,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
 
             bool stateLocked = IOHelpers.IsFileLocked(statePath);
             if (!stateLocked) {   
-                using (FileStream fs = new FileStream(statePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                using (FileStream fs = new FileStream(statePath, FileMode.Create, FileAccess.ReadWrite))
                 {
                     WriteFileStateToStream(file, fs);
                 }
@@ -430,7 +430,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
 
             bool dataLocked = IOHelpers.IsFileLocked(stateDataPath);
             if (!dataLocked) {
-                using (FileStream fs = new FileStream(stateDataPath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                using (FileStream fs = new FileStream(stateDataPath, FileMode.Create, FileAccess.ReadWrite))
                 {
                     sourceStream.CopyTo(fs);
                 }
@@ -444,8 +444,8 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
                 Log.Message("Error: Failed store file data; original file path: " + file.OriginalPath);
             }
 
-            // Returns true even when a locked file was skipped; the skip shows only in the log.
-            return true;
+            // Returns false when a locked file was skipped; the skip is also logged.
+            return !stateLocked && !dataLocked;
         }
 
         /// <summary>
