@@ -76,6 +76,8 @@ namespace Valvobex.Atlas.DocXEngine
                 // The context is released only on success; an exception from Cleanup(docCtx) skips
                 // Release.
                 var rv = Cleanup(docCtx);
+                if (rv)
+                    docCtx.Commit();
                 docCtx.Release();
                 return rv;
             }
