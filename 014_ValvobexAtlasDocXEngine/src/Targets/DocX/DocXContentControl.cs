@@ -170,7 +170,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
                     // Each InsertAfterSelf places its node directly after the field, so this
                     // second call lands before the space run. The final order is field, icon,
                     // space, which differs from the detached branch above (space, icon).
-                    _sdtElement.InsertAfterSelf(linkImage);
+                    _sdtElement.InsertAfterSelf(new Run(linkImage));
                 }
             }
             catch (Exception e)
