@@ -274,6 +274,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
             if (tempFolder == null)
                 tempFolder = Io.IOHelpers.TempFolder + "\\";
 
+            using (package)
             foreach (PackagePart packagePart in package.GetParts())
             {
                 var partPath=packagePart.Uri.ToString().ToUpperInvariant();
@@ -287,7 +288,11 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
                             stream.CopyTo(fileStream);
                     }
 
-                    StgOpenStorage(source, null, STGM.READWRITE | STGM.SHARE_EXCLUSIVE, IntPtr.Zero, 0, out IStorage oleStorage);
+                    if (StgOpenStorage(source, null, STGM.READWRITE | STGM.SHARE_EXCLUSIVE, IntPtr.Zero, 0, out IStorage oleStorage) < 0 || oleStorage == null)
+                    {
+                        File.Delete(source);
+                        continue;
+                    }
                     var files = ProcessPackage(oleStorage, tempFolder);
                     createdFiles.AddRange(files);
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(oleStorage);
@@ -314,6 +319,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
                 outputRoot = Io.IOHelpers.TempFolder + "\\";
 
 
+            using (package)
             foreach (PackagePart packagePart in package.GetParts())
             {
                 if (packagePart.Uri.ToString().StartsWith("/word/embeddings/"))
@@ -326,7 +332,11 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
                             stream.CopyTo(fileStream);
                     }
 
-                    StgOpenStorage(source, null, STGM.READWRITE | STGM.SHARE_EXCLUSIVE, IntPtr.Zero, 0, out IStorage oleStorage);
+                    if (StgOpenStorage(source, null, STGM.READWRITE | STGM.SHARE_EXCLUSIVE, IntPtr.Zero, 0, out IStorage oleStorage) < 0 || oleStorage == null)
+                    {
+                        File.Delete(source);
+                        continue;
+                    }
                     var files = ProcessPackage(oleStorage, outputRoot);
                     createdFiles.AddRange(files);
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(oleStorage);
