@@ -243,7 +243,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
             // create the actual directory
             try
             {
-                if (!Directory.Exists(directoryPath))
+                if (!string.IsNullOrEmpty(directoryPath) && !Directory.Exists(directoryPath))
                 {
                     Directory.CreateDirectory(directoryPath);
                 }
