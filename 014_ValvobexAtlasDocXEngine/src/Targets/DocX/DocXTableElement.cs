@@ -36,8 +36,8 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
 
             if (createRow == null) return null;
              
-            // This cast throws when the chosen row is an SdtRow.
-            var clone = (TableRow) createRow.CloneNode(true);
+            // The chosen row may be an SdtRow or a TableRow; the clone keeps its type.
+            var clone = (OpenXmlElement) createRow.CloneNode(true);
 
             createRow.InsertAfterSelf(clone);
 
