@@ -115,6 +115,17 @@ namespace Valvobex.Atlas.DocXEngine.Targets
             // and so does a string parameter matched against an object argument.
             for (int i = 0; i < list1.Count; i++)
             {
+                if (list2[i] == null)
+                {
+                    // A null argument matches any parameter that can hold null.
+                    if (list1[i].IsValueType && Nullable.GetUnderlyingType(list1[i]) == null)
+                    {
+                        return false;
+                    }
+
+                    continue;
+                }
+
                 if (list1[i] != list2[i])
                 {
                     if (!list1[i].IsAssignableFrom(list2[i]) && !list2[i].IsAssignableFrom(list1[i]))
@@ -149,7 +160,7 @@ namespace Valvobex.Atlas.DocXEngine.Targets
         public static T CreateFormat<T>(string format, params object[] arguments)
         {
             // Argument types come from the runtime objects, not from declared types.
-            List<Type> argTypeList = arguments.Select(x => x.GetType()).ToList();
+            List<Type> argTypeList = arguments.Select(x => x?.GetType()).ToList();
 
             Type baseType = typeof(T);
 
