@@ -410,10 +410,10 @@ namespace Valvobex.Atlas.DocXEngine
 
         public static Tuple<DefinedSections, string> FindSectionTypeAndName(string sectionIdentifier, bool isBorderName = false)
         {
-            // This split runs on the raw identifier. An escaped name contains no '_', but a name
-            // that had underscores before escaping would be split apart. Index 3 works for
+            // This split runs on the raw identifier and is limited in count, so underscores kept
+            // by escaping stay inside the last part, the name. Index 3 works for
             // "VALVOBEX_SECTION_REPEAT_name", and index 4 for names with _BEGIN or _END.
-            string[] parts = sectionIdentifier.Split('_');
+            string[] parts = sectionIdentifier.Split(new[] { '_' }, isBorderName ? 5 : 4);
             string sectionName = parts.ElementAtOrDefault(isBorderName ? 4 : 3);
 
             DefinedSections sectionType = DefinedSections.Unknown;
