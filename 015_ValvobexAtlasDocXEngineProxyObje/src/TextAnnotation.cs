@@ -61,9 +61,8 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects {
                 double.TryParse(Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out ret);
                 return ret;
             }
-            // Writes with the current culture, while the getter always parses with the invariant
-            // culture.
-            set {Value = value.ToString(); }
+            // Writes with the invariant culture, the same culture the getter parses with.
+            set {Value = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         }
 
         [Newtonsoft.Json.JsonIgnore]
