@@ -185,8 +185,8 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects.Utils
         }
 
         /// <summary>
-        /// The byte cast keeps only the low 8 bits. So U+0100, whose low byte is 0, is dropped too,
-        /// while U+0141 (low byte 0x41) is kept.
+        /// The whole 16-bit char is compared, so only chars below U+0020 are dropped. U+0100 and
+        /// U+0141 are both kept.
         /// </summary>
         private static string RemoveNonPrintableCharacters(string s)
         {
@@ -194,8 +194,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects.Utils
             for (int i = 0; i < s.Length; i++)
             {
                 char aChar = s[i];
-                byte aByte = (byte)aChar;
-                if (aByte >= 32)
+                if (aChar >= 32)
                     sb.Append(aChar);
             }
 
