@@ -28,7 +28,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects.Utils
             string[] jpegExtensions = { ".jpg", ".jpeg" };
             // Only .jpg and .jpeg, in any letter case, are opened for EXIF; other files keep the
             // name-based title.
-            if (!jpegExtensions.Contains(extension))
+            if (!useExif || !jpegExtensions.Contains(extension))
                 return result;
 
             // Matched case-insensitively anywhere in the name, so "IMG_Thumb.jpg" also skips EXIF.
