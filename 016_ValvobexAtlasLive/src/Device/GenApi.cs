@@ -553,12 +553,15 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            // Refresh reads Host parameters from Host and everything else, including image stream
-            // parameters, as Device.
+            // Refresh reads Host parameters from Host, image stream parameters from ImageStream and
+            // everything else as Device.
             switch (this.GenICamCategory)
             {
                 default:
                     _value = (int)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Integer);
+                    break;
+                case "ImageStream":
+                    _value = (int)this.Camera.DeviceControl.GetImageStreamParameter(this.Name, GenICamType.Integer);
                     break;
                 case "Host":
                     _value = (int)this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, GenICamType.Integer);
@@ -604,8 +607,13 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            // Always reads from the Device category whatever GenICamCategory holds.
-            _value = (double)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Float);
+            // Reads from the category held in GenICamCategory; anything else reads as Device.
+            if (this.GenICamCategory == "Host")
+                _value = (double)this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, GenICamType.Float);
+            else if (this.GenICamCategory == "ImageStream")
+                _value = (double)this.Camera.DeviceControl.GetImageStreamParameter(this.Name, GenICamType.Float);
+            else
+                _value = (double)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Float);
         }
     }
 
