@@ -29,6 +29,7 @@ namespace Valvobex.Atlas.Live.Device
 
         public override void Connect(CameraDeviceInfo camera, Security.SecurityParameters securityParameters = null)
         {
+            this.CameraDeviceInfo = camera;
             CreateStreams();
             base.Connect(camera, securityParameters);
         }
