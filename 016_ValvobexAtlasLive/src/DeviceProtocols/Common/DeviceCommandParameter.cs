@@ -505,10 +505,9 @@ namespace Valvobex.Atlas.Live.DeviceProtocols.Common {
 
                 return "";
             }
-            // This works only while Value holds a string, that is, loaded from XML or set for a
-            // STRING parameter. Any other boxed type makes the cast throw InvalidCastException,
-            // which is not wrapped.
-            return (string)Value;
+            // Any boxed type is turned into its text with the invariant culture, as XmlData does
+            // for double and decimal values.
+            return Convert.ToString(Value, CultureInfo.InvariantCulture);
         }
 
         // Gets a KTResult parameter value as an int type
@@ -585,9 +584,9 @@ namespace Valvobex.Atlas.Live.DeviceProtocols.Common {
                 throw new DeviceCommandException("GetReturnParameterValue GetValue parameter type != DECIMAL");
             }
 
-            // Unlike the bounds in SetValue, a string Value is parsed here with the current
+            // Like the bounds in SetValue, a string Value is parsed here with the invariant
             // culture.
-            dValue = Convert.ToDecimal(Value);
+            dValue = Convert.ToDecimal(Value, CultureInfo.InvariantCulture);
 
             return true;
         }
