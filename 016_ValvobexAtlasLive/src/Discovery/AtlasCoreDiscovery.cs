@@ -57,7 +57,8 @@ namespace Valvobex.Atlas.Live.Discovery
             // The wrapped delegates are kept in fields so the garbage collector cannot collect
             // them while native code still holds their function pointers. An existing wrapper is
             // reused, so callbacks passed to a later Scan are ignored while that wrapper lives.
-            // Stop clears only the found wrapper, so only onCameraFound takes effect on a rescan.
+            // Stop clears the found and lost wrappers, so onCameraFound and onCameraLost take
+            // effect on a rescan.
             if (onCameraFoundDelegate == null)
             {
                 onCameraFoundDelegate = WrapOnCameraFoundDelegate(onCameraFound);
@@ -194,9 +195,10 @@ namespace Valvobex.Atlas.Live.Discovery
         public void Stop()
         {
             CTS_Discovery_stop(nativeDiscoveryPtr);
-            // Clearing this wrapper makes the next Scan build a new one from its onCameraFound
-            // argument.
+            // Clearing these wrappers makes the next Scan build new ones from its onCameraFound
+            // and onCameraLost arguments.
             onCameraFoundDelegate = null;
+            onCameraLostDelegate = null;
         }
 
         /// <summary>
