@@ -217,7 +217,10 @@ namespace Valvobex.Atlas.Live.Discovery
 
                 // Clearing here means devices found in an earlier session are not reported as lost
                 // when they go away later.
-                _devices.Clear();
+                lock (_devices)
+                {
+                    _devices.Clear();
+                }
 
                 // Only signals the scan thread; scanning itself starts later on that thread.
                 _startScanner.Set();
