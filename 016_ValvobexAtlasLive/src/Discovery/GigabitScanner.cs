@@ -62,6 +62,7 @@ namespace Valvobex.Atlas.Live.Discovery
                     // block for up to one full scan before Join returns.
                     _exitScannerThread.Set();
                     _scannerThread.Join();
+                    _exitScannerThread.Reset();
                     _scannerThread = null;
                 }
             }
