@@ -124,6 +124,7 @@ namespace Valvobex.Atlas.Live.Discovery
             // rather than through the open connection.
             if (_ipConfigError == IpConfigError.ConnectionFailed)
             {
+                if (_device == null) return _ipConfigError;
                 return ConvertFromCameraErrorToIpConfigError(_config.SetIpDisconnected(_device.IpSettings.Hostname, ip, subnetMask, gateway, false));
             }
             else
@@ -170,6 +171,7 @@ namespace Valvobex.Atlas.Live.Discovery
 
             if (_ipConfigError == IpConfigError.ConnectionFailed)
             {
+                if (_device == null) return _ipConfigError;
                 var ipConfigError = ConvertFromCameraErrorToIpConfigError(_config.SetIpDisconnected(_device.IpSettings.Hostname, _device.IpSettings.IpAddress, _device.IpSettings.SubnetMask, _device.IpSettings.DefaultGateway, true));
                 // The disconnected DHCP path closes the connection afterwards, leaving Error as
                 // NotConnected.
