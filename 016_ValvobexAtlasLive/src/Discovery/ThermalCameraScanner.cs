@@ -298,16 +298,18 @@ namespace Valvobex.Atlas.Live.Discovery
         }
 
         /// <summary>
-        /// Declared async void, so the thread returns at the first await and exceptions from Scan
-        /// are not observed by the caller; Join in Stop may therefore return before polling ends.
+        /// Runs on its own thread and waits for each scan to finish, so Join in Stop returns only
+        /// after polling ends; a scan that fails is tried again on the next poll.
         /// </summary>
-        private async void ScanThreadGigeVision()
+        private void ScanThreadGigeVision()
         {
             // This local list shadows the field and tracks only GigE Vision cameras between scans.
             var listOfCameras = new List<GigeVisionDevice>();
             do
             {
-                var foundCameras = await gigeVisionScanner.Scan();
+                try
+                {
+                var foundCameras = gigeVisionScanner.Scan().GetAwaiter().GetResult();
 
                 // Find lost cameras
                 var camerasToRemove = new List<GigeVisionDevice>();
@@ -362,6 +364,11 @@ namespace Valvobex.Atlas.Live.Discovery
                     OnDeviceFound(id);
                 }
 
+                }
+                catch (Exception)
+                {
+                    // The scan is tried again after the next wait.
+                }
             } while (!_exitGigEScannerThread.WaitOne(10000));
         }
 
@@ -396,8 +403,11 @@ namespace Valvobex.Atlas.Live.Discovery
             // lock resource
             lock (listOfCameras)
             {
-                // Added without a duplicate check, so the same device found twice appears twice.
-                listOfCameras.Add(device);
+                // A device already listed with the same id and interface is not added again.
+                if (!listOfCameras.Any(x => x.DeviceId == device.DeviceId && x.Interface == device.Interface))
+                {
+                    listOfCameras.Add(device);
+                }
             }
 
             // check if subscribers exist
