@@ -74,6 +74,7 @@ namespace Valvobex.Atlas.Live.Discovery
             {
                 listOfCameras.Clear();
                 _scannerThread = new Thread(ScanThread);
+                IsScanning = true;
                 _scannerThread.Start();
             }
         }
@@ -152,63 +153,70 @@ namespace Valvobex.Atlas.Live.Discovery
                 IsScanning = true;
                 do
                 {
-                    var scanResult = VALVOBEX_UVC_UvcScanner_scan(nativeScannerPtr);
-                    var devices = new List<UsbIdentity>();
-                    for (int i = 0; i < scanResult; ++i)
+                    try
                     {
-                        var deviceId = ConstCharPtrMarshaler.ToString(VALVOBEX_UVC_UvcScanner_getDeviceId(nativeScannerPtr, i));
-                        devices.Add(new UsbIdentity { DeviceIdentifier = deviceId });
-                    }
+                        var scanResult = VALVOBEX_UVC_UvcScanner_scan(nativeScannerPtr);
+                        var devices = new List<UsbIdentity>();
+                        for (int i = 0; i < scanResult; ++i)
+                        {
+                            var deviceId = ConstCharPtrMarshaler.ToString(VALVOBEX_UVC_UvcScanner_getDeviceId(nativeScannerPtr, i));
+                            devices.Add(new UsbIdentity { DeviceIdentifier = deviceId });
+                        }
 
-                    var lost = new List<UsbIdentity>();
-                    var discovered = new List<UsbIdentity>();
-                    lock (listOfCameras)
-                    {
-                        // Iterates over a copy because cameras are removed from listOfCameras
-                        // inside the loop.
-                        var uvcCameras = listOfCameras.ToArray();
-                        foreach (var camera in uvcCameras)
+                        var lost = new List<UsbIdentity>();
+                        var discovered = new List<UsbIdentity>();
+                        lock (listOfCameras)
                         {
-                            if (devices.Where(x => x.DeviceIdentifier == camera.DeviceIdentifier).FirstOrDefault() == null)
+                            // Iterates over a copy because cameras are removed from listOfCameras
+                            // inside the loop.
+                            var uvcCameras = listOfCameras.ToArray();
+                            foreach (var camera in uvcCameras)
                             {
-                                listOfCameras.Remove(camera);
-                                lost.Add(camera);
-                            }
-                        }
-                        for (var i = 0; i < devices.Count; ++i)
-                        {
-                            var camera = devices[i];
-                            // Cameras are matched by DeviceIdentifier only; a known camera is not
-                            // resolved again.
-                            if (listOfCameras.Where(x => x.DeviceIdentifier == camera.DeviceIdentifier).FirstOrDefault() == null)
-                            {
-                                // The index i matches the native index only because devices holds
-                                // exactly the scan results in order.
-                                var resolved = VALVOBEX_UVC_UvcScanner_resolve(nativeScannerPtr, i);
-                                if (resolved)
+                                if (devices.Where(x => x.DeviceIdentifier == camera.DeviceIdentifier).FirstOrDefault() == null)
                                 {
-                                    camera.Name = ConstCharPtrMarshaler.ToString(VALVOBEX_UVC_UvcScanner_getName(nativeScannerPtr));
-                                    discovered.Add(camera);
-                                    // A camera that fails to resolve is not added, so the next
-                                    // pass tries to resolve it again.
-                                    listOfCameras.Add(camera);
-                                }
-                                else
-                                {
-                                    Trace.WriteLine("Failed to resolve USB camera: " + camera.DeviceIdentifier);
+                                    listOfCameras.Remove(camera);
+                                    lost.Add(camera);
                                 }
                             }
+                            for (var i = 0; i < devices.Count; ++i)
+                            {
+                                var camera = devices[i];
+                                // Cameras are matched by DeviceIdentifier only; a known camera is not
+                                // resolved again.
+                                if (listOfCameras.Where(x => x.DeviceIdentifier == camera.DeviceIdentifier).FirstOrDefault() == null)
+                                {
+                                    // The index i matches the native index only because devices holds
+                                    // exactly the scan results in order.
+                                    var resolved = VALVOBEX_UVC_UvcScanner_resolve(nativeScannerPtr, i);
+                                    if (resolved)
+                                    {
+                                        camera.Name = ConstCharPtrMarshaler.ToString(VALVOBEX_UVC_UvcScanner_getName(nativeScannerPtr));
+                                        discovered.Add(camera);
+                                        // A camera that fails to resolve is not added, so the next
+                                        // pass tries to resolve it again.
+                                        listOfCameras.Add(camera);
+                                    }
+                                    else
+                                    {
+                                        Trace.WriteLine("Failed to resolve USB camera: " + camera.DeviceIdentifier);
+                                    }
+                                }
+                            }
+                        }
+                        // Lost events are raised before detected events, so a camera whose identifier
+                        // changed is reported as removed before the new one.
+                        foreach (var camera in lost)
+                        {
+                            UsbCameraLost?.Invoke(this, new UsbCameraLostEventArgs(camera));
+                        }
+                        foreach (var camera in discovered)
+                        {
+                            UsbCameraDetected?.Invoke(this, new UsbCameraDiscoveredEventArgs(camera));
                         }
                     }
-                    // Lost events are raised before detected events, so a camera whose identifier
-                    // changed is reported as removed before the new one.
-                    foreach (var camera in lost)
+                    catch (Exception ex)
                     {
-                        UsbCameraLost?.Invoke(this, new UsbCameraLostEventArgs(camera));
-                    }
-                    foreach (var camera in discovered)
-                    {
-                        UsbCameraDetected?.Invoke(this, new UsbCameraDiscoveredEventArgs(camera));
+                        Trace.WriteLine("USB camera scan pass failed: " + ex);
                     }
                 } while (!_exitScannerThread.WaitOne(uvcScanTimeout));
             }
