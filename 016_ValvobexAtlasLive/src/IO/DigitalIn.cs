@@ -77,6 +77,7 @@ namespace Valvobex.Atlas.Live.IO
         internal DigitalIo(RemoteControl remoteControl)
         {
             // Output ports are numbered from 1; only ports 1 and 2 are created.
+            DigitalIn = new List<DigitalIn>();
             DigitalOut = new List<DigitalOut>();
             DigitalOut.Add(new DigitalOut(remoteControl, 1));
             DigitalOut.Add(new DigitalOut(remoteControl, 2));
