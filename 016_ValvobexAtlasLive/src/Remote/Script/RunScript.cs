@@ -101,14 +101,13 @@ namespace Valvobex.Atlas.Live.Remote.Script
                         break;
                     case ("sleep"):
                         Sleep(parameters);
-                        break;
+                        continue;
                     default:
                         break;
                 }     
 
-                // Every handled line that yields no value reaches onError, including each sleep
-                // line and each successful SET, because Sleep gives no value and Set always
-                // returns null.
+                // Every handled line that yields no value reaches onError; sleep lines yield no
+                // value and skip this step.
                 if(rv != null)
                 {
                     if(onExecuted != null) onExecuted(rv);
@@ -205,8 +204,6 @@ namespace Valvobex.Atlas.Live.Remote.Script
         {
             try
             {
-                RemoteValue remoteValue = null;
-
                 if (parameters.Length < 3 || !parameters[2].Contains("path"))
                     return null;                             
 
@@ -235,21 +232,21 @@ namespace Valvobex.Atlas.Live.Remote.Script
                 if (Boolean.TryParse(sValue, out boolVal))
                 {                    
                     RemoteControl.SetValue(sPath, boolVal);
-                    return remoteValue;
+                    return new RemoteBool(boolVal);
                 }
 
                 int intVal;
                 if (Int32.TryParse(sValue, out intVal))
                 {
                     RemoteControl.SetValue(sPath, intVal);
-                    return remoteValue;
+                    return new RemoteInt(intVal);
                 }
 
                 double doubleVal;
                 if (Double.TryParse(sValue, out doubleVal))
                 {
                     RemoteControl.SetValue(sPath, doubleVal);
-                    return remoteValue;
+                    return new RemoteDouble(doubleVal);
                 }
 
                 if (parameters.Length < 4)
@@ -262,7 +259,7 @@ namespace Valvobex.Atlas.Live.Remote.Script
                     enableCheck = false;                
                                
                 RemoteControl.SetValue(sPath, sValue, enableCheck);                
-                return remoteValue;
+                return new RemoteString(sValue);
             }
             catch (Exception)
             {
