@@ -51,6 +51,10 @@ namespace Valvobex.Atlas.Live.WinForms
         private void OnDeviceLost()
         {
             // A loss rebuilds the whole list from scanner.Cameras instead of removing one row.
+            if (this.scanner == null)
+            {
+                return;
+            }
             this.listViewDevices.Items.Clear();
             PopulateListView();
         }
@@ -136,6 +140,10 @@ namespace Valvobex.Atlas.Live.WinForms
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Stop();
+            }
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
