@@ -34,7 +34,7 @@ namespace Valvobex.Atlas.Wpf.Common.Helpers
             {
                 disconnectedPanelParent.Children.Remove(frameworkElement);
             }
-            var disconnectedContentControl = disconnectedParent as ContentControl;
+            var disconnectedContentControl = (disconnectedParent as ContentControl) ?? (frameworkElement.Parent as ContentControl);
             if (disconnectedContentControl != null)
             {
                 disconnectedContentControl.Content = null;
@@ -132,7 +132,9 @@ namespace Valvobex.Atlas.Wpf.Common.Helpers
             {
                 throw new ArgumentNullException("bitmapSource");
             }
-            using (var stream = new MemoryStream())
+            // The stream must stay open for the lifetime of the returned bitmap, because GDI+
+            // reads from it on demand.
+            var stream = new MemoryStream();
             {
                 // Each call builds a fresh encoder, so the saved image holds exactly one frame.
                 encoder.Frames.Add(BitmapFrame.Create(bitmapSource));
