@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Windows;
+using System.Windows.Interop;
 using System.Windows.Threading;
 
 namespace Valvobex.Atlas.Wpf.Common.Threading
@@ -161,7 +162,7 @@ namespace Valvobex.Atlas.Wpf.Common.Threading
           {
             SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(Dispatcher.CurrentDispatcher));
             var window = new Window { Visibility = Visibility.Hidden };
-            window.Show();
+            new WindowInteropHelper(window).EnsureHandle();
             _altDispatcher = Dispatcher.CurrentDispatcher;
             setupEvent.Set();
             // Pumps until the dispatcher shuts down; as a background thread it does not keep the
