@@ -315,13 +315,17 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
                         newPosition = new Point(newXDiff, newYDiff);
                     }
 
+                    double fit = Math.Min(1.0, Math.Min(ImageSize.Width/newSize.Width,
+                                                        ImageSize.Height/newSize.Height));
+                    newSize = new Size(newSize.Width*fit, newSize.Height*fit);
+
                     // A resize that would fall below the minimum is dropped as a whole, so the
                     // rectangle keeps its last valid size.
                     if (newSize.Width >= MinWidth && newSize.Height >= MinHeight)
                     {
                         // If the rectangle would pass the right edge, it is pinned flush to that
-                        // edge. Otherwise its left edge is clamped at 0. The size is not reduced,
-                        // so a rectangle larger than the image can still get a negative RoiX.
+                        // edge. Otherwise its left edge is clamped at 0. The size has already been
+                        // fitted to the image, so RoiX does not become negative.
                         if (newSize.Width + newPosition.X <= ImageSize.Width)
                         {
                             RoiX = Math.Max(newPosition.X, 0);
