@@ -66,7 +66,7 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
             var drawingSurface = (DrawingCanvas)sender;
             var tool = drawingSurface.Tool;
 
-            // Copies the canvas Guid onto the new tool; this callback is the only caller of
+            // Copies the canvas Guid onto the new tool; GuidChangedCallback also calls
             // SetGuid.
             drawingSurface.SetGuid();
 
@@ -96,7 +96,7 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
         private static void GuidChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             var drawingSurface = (DrawingCanvas)sender;
-            drawingSurface.Guid = (Guid)args.NewValue;
+            drawingSurface.SetGuid();
         }
 
         /// <summary>
@@ -104,7 +104,10 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
         /// </summary>
         public void CancelCurrentTool()
         {
-            Tool.Cancel(this);
+            if (Tool != null)
+            {
+                Tool.Cancel(this);
+            }
         }
 
         protected virtual void HandleKeyUp(object sender, KeyEventArgs e)
