@@ -41,6 +41,7 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
         public ShapesControl()
         {
             _selectionRectangle = new SelectionRectangle();
+            SetValue(SelectedItemsProperty, new ObservableCollection<object>());
 
             MouseLeftButtonDown += ShapesControl_MouseLeftButtonDown;
             MouseMove += ShapesControl_MouseMove;
