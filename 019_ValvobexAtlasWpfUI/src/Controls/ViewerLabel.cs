@@ -166,7 +166,7 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
         /// </summary>
         private void SetPosition( double imageLeft, double imageTop )
         {
-            if ( Scale != 0.0 )
+            if ( Scale != 0.0 && !double.IsNaN( imageLeft ) && !double.IsNaN( imageTop ) )
             {
                 Thickness th = new Thickness( this.Offset.Left + imageLeft / Scale, this.Offset.Top + imageTop / Scale, 0, 0 );
                 SetValue( MarginProperty, th );
