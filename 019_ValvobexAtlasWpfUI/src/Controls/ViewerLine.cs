@@ -104,8 +104,8 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
             var np2 = X2 + delta;
 
             // The comparison with the other endpoint picks the one that is furthest out; when both
-            // are equally out, neither branch matches and the move goes through.
-            if ( np1 < 0 && np1 < np2 )
+            // are equally out, X1 is the one pinned.
+            if ( np1 < 0 && np1 <= np2 )
             {
                 X1 = 0;
                 return false;
@@ -115,7 +115,7 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
                 X2 = 0;
                 return false;
             }
-            else if ( np1 > LocationLimits.Width && np1 > np2 )
+            else if ( np1 > LocationLimits.Width && np1 >= np2 )
             {
                 X1 = LocationLimits.Width;
                 return false;
@@ -136,7 +136,7 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
             var np1 = Y1 + delta;
             var np2 = Y2 + delta;
 
-            if ( np1 < 0 && np1 < np2 )
+            if ( np1 < 0 && np1 <= np2 )
             {
                 Y1 = 0;
                 return false;
@@ -146,7 +146,7 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
                 Y2 = 0;
                 return false;
             }
-            else if ( np1 > LocationLimits.Height && np1 > np2 )
+            else if ( np1 > LocationLimits.Height && np1 >= np2 )
             {
                 Y1 = LocationLimits.Height;
                 return false;
