@@ -19,8 +19,8 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
                               object parameter, CultureInfo culture)
         {
             var result = "";
-            // Returns empty text while all the bindings are still unset.
-            if (values == null || values.Length == 0 || values.All(x => x == DependencyProperty.UnsetValue))
+            // Returns empty text while any of the bindings is still unset or null.
+            if (values == null || values.Length == 0 || values.Any(x => x == null || x == DependencyProperty.UnsetValue))
                 return result;
             // The parameter must be a UnitsProxy that supplies both units.
             var p = parameter as UnitsProxy;
