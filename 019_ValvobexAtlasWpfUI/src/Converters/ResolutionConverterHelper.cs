@@ -21,7 +21,7 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
             {
                 return false;
             }
-            if (parameter != DependencyProperty.UnsetValue) // Can use "{x:Static DependencyProperty.UnsetValue}" in xaml
+            if (parameter != null && parameter != DependencyProperty.UnsetValue) // Can use "{x:Static DependencyProperty.UnsetValue}" in xaml
             {
                 // if parameter is a string in format minSize,BitmapScalingMode split
                 if (parameter is string)
