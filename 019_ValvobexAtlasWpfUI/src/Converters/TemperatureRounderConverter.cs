@@ -31,9 +31,9 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
         {
             if (value is string)
             {
-                // Parsing uses the invariant culture while Convert formats with the current
-                // culture, so a comma decimal separator does not round-trip.
-                return Double.Parse((string) value, NumberStyles.Number, CultureInfo.InvariantCulture);
+                // Parsing uses the current culture, matching the culture Convert formats with, so
+                // the decimal separator round-trips.
+                return Double.Parse((string) value, NumberStyles.Number, CultureInfo.CurrentCulture);
             }
 
             return value;
