@@ -104,9 +104,9 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
 
             // Only the first character of the culture's decimal separator is kept.
             var decimalSeparator = culture.NumberFormat.NumberDecimalSeparator.First();
-            // Every character that is not a digit or the separator is dropped, including '-', so
-            // negative input comes back positive.
-            var numberString = new string(s.Where(x => Char.IsDigit(x) || x == decimalSeparator).ToArray());
+            // Every character that is not a digit, the separator or '-' is dropped, so negative
+            // input stays negative.
+            var numberString = new string(s.Where(x => Char.IsDigit(x) || x == decimalSeparator || x == '-').ToArray());
 
             double result = 0;
             // Parse failure is ignored and returns 0.
