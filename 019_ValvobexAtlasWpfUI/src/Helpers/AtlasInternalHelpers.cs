@@ -163,9 +163,8 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
             }
 
 
-            // OpenWrite does not truncate, so if the new content is shorter than the old file, old
-            // bytes remain at the end.
-            using (var fileStream = File.OpenWrite(filePath))
+            // Create truncates an existing file, so no old bytes remain after the new content.
+            using (var fileStream = File.Create(filePath))
             {
                 Save(image, fileStream, overlayBitmap);
             }
