@@ -21,9 +21,9 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
         {
             if (quantity < 0)
             {
-                // By default there is one point per whole unit of straight-line length. For
-                // example, (0,0) to (3,4) gives 5 points.
-                quantity = (int)Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
+                // By default there is one point per whole unit of straight-line length, and at
+                // least one point. For example, (0,0) to (3,4) gives 5 points.
+                quantity = Math.Max(1, (int)Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y)));
             }
 
             var points = new Point[quantity];
