@@ -78,8 +78,8 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                     return;
                 }
 
-                // The full list is captured on the first filter change, before the visible
-                // collection is cleared, so it survives later filtering.
+                // The full list is kept from construction; if it is missing, it is captured
+                // before the visible collection is cleared, so it survives later filtering.
                 if (allSections == null)
                 {
                     allSections = Sections.ToList();
@@ -98,8 +98,11 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             }
         }
 
+        private int replaceVersion;
+
         private void ReplaceSections(List<InfoSectionViewModel> newList)
         {
+            var version = ++replaceVersion;
             //remove advanced Sections
             Sections.Clear();
 
@@ -108,7 +111,13 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                            {
                                foreach (var section in newList)
                                {
-                                   Action addAction = () => Sections.Add(section);
+                                   Action addAction = () =>
+                                                      {
+                                                          if (version == replaceVersion)
+                                                          {
+                                                              Sections.Add(section);
+                                                          }
+                                                      };
                                    // Each add is marshalled to the UI thread; the 1 ms sleep
                                    // yields between adds so the UI can render each one.
                                    Run.Dispatched(addAction);
@@ -116,7 +125,13 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                                }
                                // Queued after every add, so SectionsAdded fires only once the
                                // whole list is in place.
-                               Run.Dispatched(RaiseSectionsAdded);
+                               Run.Dispatched(() =>
+                                              {
+                                                  if (version == replaceVersion)
+                                                  {
+                                                      RaiseSectionsAdded();
+                                                  }
+                                              });
                            });
         }
         
@@ -155,8 +170,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             {
                 foreach (var section in allSections)
                 {
-                    // Only allSections is released; if no filter was ever set, the sections shown
-                    // are cleared but not released.
+                    // allSections holds every section made at construction, so all are released.
                     section.Release();
                 }
                 allSections.Clear();
@@ -230,6 +244,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             // registered.
             var newList = sortedSections.OrderBy(x => x.SectionSettings.SectionOrder).ToList();
 
+            allSections = newList.ToList();
             ReplaceSections(newList);
         }
     }
