@@ -270,12 +270,12 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
 
             base.Release();
 
-            foreach (var infoItem in Items)
+            foreach (var infoItem in items ?? Enumerable.Empty<MeasurementInfoItemViewModel>())
             {
                 infoItem.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(measurementInfoItem_PropertyChanged);
                 infoItem.Release();
             }
-            Items.Clear();
+            if (items != null) items.Clear();
             foreach (var measurement in DeltaSources)
             {
                 measurement.Release();
