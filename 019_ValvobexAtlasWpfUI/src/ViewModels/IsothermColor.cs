@@ -55,7 +55,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         /// </summary>
         public override int GetHashCode()
         {
-            return (this.Color.R ^ Color.G ^ Color.B);
+            return GetType().GetHashCode();
         }
 
         public override bool Equals(object obj)
