@@ -114,6 +114,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                     IsothermLow = _isotherm.GetAboveValue();
                     IsothermHigh = _isotherm.GetBelowValue();
                     IsInverted = false;
+                    Mode = IsothermMode.Interval;
                 }
 
                 // GetFillColor sets Opacity again, so the opacity chosen from FillMode above is
