@@ -70,15 +70,21 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         }
 
         /// <summary>
-        /// Throws if MeasurementA or MeasurementB is still null at this point.
+        /// A marker whose measurement is not yet assigned is left as it is.
         /// </summary>
         private void UpdateMarkerViewModels()
         {
-            MeasurementA.Name = _imageMeasurement.Measurement1;
-            ResultA.Name = _imageMeasurement.ValueMember1.ToString();
+            if (MeasurementA != null)
+            {
+                MeasurementA.Name = _imageMeasurement.Measurement1;
+                ResultA.Name = _imageMeasurement.ValueMember1.ToString();
+            }
 
-            MeasurementB.Name = _imageMeasurement.Measurement2;
-            ResultB.Name = _imageMeasurement.ValueMember2.ToString();
+            if (MeasurementB != null)
+            {
+                MeasurementB.Name = _imageMeasurement.Measurement2;
+                ResultB.Name = _imageMeasurement.ValueMember2.ToString();
+            }
         }
 
         private void UpdateGeometryViewModels()
