@@ -114,6 +114,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 Results[0].LocationY = Y;
                 OnPropertyChanged("X");
                 OnPropertyChanged("Y");
+                OnPropertyChanged("Location");
             }
 
             #endregion //Results
