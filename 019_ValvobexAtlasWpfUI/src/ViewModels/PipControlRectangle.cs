@@ -20,7 +20,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
 
             Init();
 
-            // Any fusion parameter change pushes this rectangle back to the model; Unregister
+            // Any fusion parameter change pulls the model into this rectangle; Unregister
             // removes the handler.
             _thermalImage.Fusion.ImageFusionParameterChanged += Fusion_ImageFusionParameterChanged;
 
@@ -36,11 +36,11 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         }
 
         /// <summary>
-        /// Pushes this rectangle to the model, not the model to the view.
+        /// Pulls the model into the view, not this rectangle into the model.
         /// </summary>
         private void Fusion_ImageFusionParameterChanged(object sender, Valvobex.Atlas.Image.Fusion.ImageFusionParametersChangedEventArgs e)
         {
-            UpdateModels();
+            UpdateViewModels();
         }
 
         private void Init()
