@@ -472,7 +472,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             if (e.PropertyName == "ResultingIsotherm" && alarm != null && alarm.ResultingIsotherm != null)
             {
                 //  Check to see if we already have a scale range for this isotherm, if so, update it.
-                var existing = ScaleRanges.OfType<ScaleRangeBase>().FirstOrDefault(r => r.GetOriginIsotherm() == alarm.ResultingIsotherm);
+                var existing = ScaleRanges.OfType<ScaleRangeBase>().FirstOrDefault(r => r.OriginType == ScaleRangeOriginType.Alarm && r.GetOriginIsotherm() == alarm.ResultingIsotherm);
 
                 if (existing == null)
                 {
@@ -494,7 +494,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             if (e.PropertyName == "ResultingIsotherm" && alarm != null && alarm.ResultingIsotherm != null)
             {
                 //  On prior to changing, remove the corrsponding ScaleRange.
-                var existing = ScaleRanges.OfType<ScaleRangeBase>().SingleOrDefault(r => r.GetOriginIsotherm().Equals(alarm.ResultingIsotherm));
+                var existing = ScaleRanges.OfType<ScaleRangeBase>().FirstOrDefault(r => r.OriginType == ScaleRangeOriginType.Alarm && r.GetOriginIsotherm() == alarm.ResultingIsotherm);
 
                 if (existing != null)
                 {
