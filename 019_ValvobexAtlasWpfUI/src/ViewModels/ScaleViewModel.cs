@@ -247,15 +247,15 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         {
             get
             {
-                // The getter reads the live Scale, while the epsilon check in the setter compares
-                // against the cached _scaleMax.
+                // The getter reads the live Scale, and the epsilon check in the setter compares
+                // against it as well.
                 if (_scale != null)
                     return _scale.Range.Maximum;
                 return _scaleMax;
             }
             set
             {
-                if (Math.Abs(_scaleMax - value) < ScaleEpsilon)
+                if (Math.Abs(ScaleMax - value) < ScaleEpsilon)
                     return;
 
                 _scaleMax = value;
@@ -284,7 +284,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             }
             set
             {
-                if (Math.Abs(_scaleMin - value) < ScaleEpsilon)
+                if (Math.Abs(ScaleMin - value) < ScaleEpsilon)
                     return;
 
                 _scaleMin = value;
