@@ -68,7 +68,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 // Only a stream that was actually created is disposed; accessing Value here would
                 // load it just to dispose it.
                 if (lazyStream.IsValueCreated)
-                    lazyStream.Value.Dispose();
+                    lazyStream.Value?.Dispose();
                 lazyStream = null;
             }
 
