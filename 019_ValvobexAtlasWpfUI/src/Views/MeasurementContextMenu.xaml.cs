@@ -52,6 +52,11 @@ namespace Valvobex.Atlas.Wpf.UI.Views
 
         public void OnMeasurementChanged(MeasurementViewModel oldValue, MeasurementViewModel newValue)
         {
+            if (oldValue != null && this.ResultsView != null)
+            {
+                this.ResultsView.Filter = null;
+            }
+
             if (newValue != null)
             {
                 // GetDefaultView returns the view WPF shares for this collection, so the filter
