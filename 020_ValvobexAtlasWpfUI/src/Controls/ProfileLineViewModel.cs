@@ -98,10 +98,11 @@ namespace Valvobex.Atlas.Wpf.UI.Controls
             get { return this.data; }
             set
             {
-                // Only the reference is compared, and this setter raises no change notification.
+                // Only the reference is compared, and a new reference raises a change notification.
                 // GetData always returns a new series, so each Update replaces it.
                 if (ReferenceEquals(this.data, value)) { return; }
                 this.data = value;
+                this.OnPropertyChanged(() => this.Data);
             }
         }
 
