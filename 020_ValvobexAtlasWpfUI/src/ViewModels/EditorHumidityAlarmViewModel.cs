@@ -201,8 +201,15 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             if (Palette != null)
                 thermalImage.Palette = Palette;
 
-            // A new alarm is created on every apply. Values entered before it existed come from
-            // the local fields below.
+            // A new alarm is created on every apply. Values come from the local fields below,
+            // which take the current values of the previous alarm if there is one.
+            if (HumidityAlarm != null)
+            {
+                _relativeHumidity = RelativeHumidity;
+                _relativeHumidityLimit = RelativeHumidityLimit;
+                _atmosphericTemperature = AtmosphericTemperature;
+            }
+
             SetAlarmInternal(new HumidityAlarmViewModel());
 
             if (_imageParameters != null)
