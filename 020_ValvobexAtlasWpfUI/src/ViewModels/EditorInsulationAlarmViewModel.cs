@@ -185,8 +185,15 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 return;
 
             // A new alarm is created on every call. Only pending fields that were actually set are
-            // copied, and the rest keep the new alarm's own defaults. The pending fields change
-            // only while no alarm is connected.
+            // copied, and the rest keep the new alarm's own defaults. A connected alarm's values
+            // are first taken into the pending fields.
+            if (InsulationAlarm != null)
+            {
+                _indoorTemperature = InsulationAlarm.IndoorTemperature;
+                _outdoorTemperature = InsulationAlarm.OutdoorTemperature;
+                _insulationFactor = InsulationAlarm.InsulationFactor;
+            }
+
             thermalImage.ResetColorization(false);
 
             if (Palette != null)
