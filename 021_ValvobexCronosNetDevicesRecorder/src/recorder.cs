@@ -302,7 +302,7 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
                             // Frames between accepted ones go to the skipped-frame store and never
                             // reach m_ImageQueue. The returned counter still advances, so callers
                             // see every frame numbered.
-                            KeepImage(imageData, this.m_frameCounter, timestamp);
+                            KeepImage(imageData, offsetImage, this.m_frameCounter, timestamp);
                             return (this.m_frameCounter);
                         }
                     }
@@ -649,23 +649,26 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         /// <param name = "frameCounter">Current frame counter</param>
         protected void KeepImage(byte[] imageData, ulong frameCounter, long timestamp)
         {
+            KeepImage(imageData, 0x0, frameCounter, timestamp);
+        }
+
+        private void KeepImage(byte[] imageData, int offsetImage, ulong frameCounter, long timestamp)
+        {
             ImageToRecord image = null;
             int nextOffset = this.m_ImageQueueOfSkippedFrames.GetOffsetToNextImage();
             image = null;
             if (nextOffset < 0)
             {
-                // The store is full: the oldest kept frame's slot is reused and renumbered. Its
-                // timestamp is not updated, so it keeps the evicted frame's timestamp.
+                // The store is full: the oldest kept frame's slot is reused for the new frame.
                 image = this.m_QueueOfSkippedFrames.Dequeue();
-                image.m_frameNumber = frameCounter;
+                image = new ImageToRecord(frameCounter, image.m_offset, timestamp);
             }
             else
             {
                 image = new ImageToRecord(frameCounter, nextOffset, timestamp);
             }
-            // Always copies from index 0 of imageData, unlike AddImage, which honours the caller's
-            // offset.
-            System.Buffer.BlockCopy(imageData, 0x0, this.m_ImageQueueOfSkippedFrames.GetImageMemory(), image.m_offset, this.m_ImageSize);
+            // Copies from the given offset in imageData, as AddImage does.
+            System.Buffer.BlockCopy(imageData, offsetImage, this.m_ImageQueueOfSkippedFrames.GetImageMemory(), image.m_offset, this.m_ImageSize);
             this.m_QueueOfSkippedFrames.Enqueue(image);
             this.m_dwLastKeepedFrame = frameCounter;
         }
