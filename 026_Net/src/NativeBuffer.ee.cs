@@ -11,10 +11,11 @@ internal class NativeBuffer : ManagedBase, IDisposable
 
 	private unsafe void FreeBuffer()
 	{
-		// Guards against freeing a pointer never allocated; the pointer is not reset afterwards.
+		// Guards against freeing a pointer never allocated; the pointer is reset afterwards.
 		if (this.buffer != null)
 		{
 			Module1.g(this.buffer);
+			this.buffer = null;
 		}
 	}
 
