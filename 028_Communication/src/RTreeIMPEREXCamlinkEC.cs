@@ -383,11 +383,14 @@ public partial class RTreeIMPEREXCamlinkEC : IResourceTree
             // Waits up to 5 seconds, then aborts the thread. The answer buffer is freed only after
             // the thread has ended.
             this.m_CloseRecvThread = true;
+            bool ended = true;
             try
             {
                 if (!this.m_RecvThread.Join(5000))
                 {
+                    ended = false;
                     this.m_RecvThread.Abort();
+                    ended = this.m_RecvThread.Join(5000);
                 }
             }
             catch (Exception)
@@ -395,7 +398,7 @@ public partial class RTreeIMPEREXCamlinkEC : IResourceTree
             }
             this.m_RecvThread = null;
             _ReadAnswerEvent = null;
-            if (this.m_chAnswer != null)
+            if (this.m_chAnswer != null && ended)
             {
                 Marshal.FreeCoTaskMem((IntPtr)m_chAnswer);
             }
