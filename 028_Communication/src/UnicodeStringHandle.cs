@@ -22,7 +22,7 @@ internal class UnicodeStringHandle : RuntimeDefaults, IDisposable
     }
 
     /// <summary>
-    /// Frees only a non-zero handle, and the handle is not reset, so it stays non-zero after
+    /// Frees only a non-zero handle, and resets the handle to zero after
     /// freeing.
     /// </summary>
     private void ReleaseString()
@@ -30,6 +30,7 @@ internal class UnicodeStringHandle : RuntimeDefaults, IDisposable
         if (m_handle != IntPtr.Zero)
         {
             Marshal.FreeHGlobal(m_handle);
+            m_handle = IntPtr.Zero;
         }
     }
 
