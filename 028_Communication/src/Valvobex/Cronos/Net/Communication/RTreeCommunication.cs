@@ -57,7 +57,7 @@ partial class ScriptParser
                 if (nSemiColonIndex > 3)
                 {
                     strValue = astrScriptLineParts[1].Substring(0, nSemiColonIndex);
-                    strValue = strValue.Trim('"');
+                    strValue = strValue.Trim().Trim('"');
 
                     // Splits the value from its counter. "cam.temp,100" gives the path cam.temp
                     // and the counter 100.
