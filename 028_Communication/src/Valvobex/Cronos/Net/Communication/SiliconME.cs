@@ -304,6 +304,7 @@ namespace Valvobex.Cronos.Net.Communication
 
 			nFrameIndex = 0 ;
 			Int32 nOffset = 0;
+			Int32 nPacketStart = 0, nCount = 0;
 			Byte* pFgDmaMem = null;
 
 			// lock current buffer for reading
@@ -330,7 +331,8 @@ namespace Valvobex.Cronos.Net.Communication
 	 
 				// get grabbed frame id
 				nOffset = m_parpRawBuffer[nFrameIndex].nFrameIndex;
-				Int32 nCount = m_parpRawBuffer[nFrameIndex].nPacketAvailable;
+				nCount = m_parpRawBuffer[nFrameIndex].nPacketAvailable;
+				nPacketStart = m_parpRawBuffer[nFrameIndex].nPacketOffset;
 				if ( nCount <= 0 ) {
 					m_parpRawBuffer[nFrameIndex].status = GrabBufferStatus.Free ;
 					m_parpRawBuffer[nFrameIndex].nFrameIndex = 0 ;
@@ -356,7 +358,7 @@ namespace Valvobex.Cronos.Net.Communication
 			// bits gives 2.
 			Int32 nBpp = (Int32)((m_nBitDepth - 1) / 8) + 1;
 			// A call never copies more packets than one grabbed DMA frame holds.
-			Int32 nNbrImageToGet = Math.Min( (Int32)dwNbrImageToGet, (Int32)m_nPacketCount ) ;
+			Int32 nNbrImageToGet = Math.Min( (Int32)dwNbrImageToGet, Math.Min( nCount, (Int32)m_nPacketCount ) ) ;
 			Int32 n = m_sizeImage.Width * m_sizeImage.Height * nBpp;
 			Int32 nFrameSize = m_sizeImage.Width * nBpp ;
 
@@ -366,7 +368,7 @@ namespace Valvobex.Cronos.Net.Communication
 			for ( int nFrame = 0 ; nFrame < nNbrImageToGet ; ++nFrame ) {
 
 				// copy frame lines
-				Byte *pSrc = pFgDmaMem + nFrame * nFrameSize * (m_sizeImage.Height + (Int32)m_nLineInfoLineCount);
+				Byte *pSrc = pFgDmaMem + (nPacketStart + nFrame) * nFrameSize * (m_sizeImage.Height + (Int32)m_nLineInfoLineCount);
 				// The caller buffer holds packets back to back with no info lines, n bytes each
 				// (640 * 480 * 2 = 614400 in the same example), so it must be at least
 				// nNbrImageToGet * n bytes.
