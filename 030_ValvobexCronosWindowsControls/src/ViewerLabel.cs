@@ -121,7 +121,7 @@ namespace Valvobex.Cronos.Windows.Controls
         {
             // A zero Scale is skipped so the division never yields infinity; the label keeps its
             // last margin until Scale becomes non-zero.
-            if (this.Scale != 0)
+            if (this.Scale != 0 && !double.IsNaN(imageLeft) && !double.IsNaN(imageTop))
             {
                 // Margin is image coordinate divided by Scale plus Offset; with Scale 2, ImageLeft
                 // 100 and Offset.Left 5 the label sits at 55.
