@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text.Json;
 
@@ -72,10 +73,10 @@ namespace Valvobex.Cronos.Windows.Shell.Modules.DataAndSecurity
     public static class SystemConfigurationHelper
     {
         /// <summary>
-        /// Resolved against the current working directory, not the executable folder, so the result
-        /// changes if the process starts elsewhere.
+        /// Resolved against the application base folder, so the result does not depend on
+        /// the working directory the process starts in.
         /// </summary>
-        public static string SettingFileName => Path.Combine(Directory.GetCurrentDirectory(), "Settings", "settings.json");
+        public static string SettingFileName => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings", "settings.json");
 
         /// <summary>
         /// File.ReadAllText throws if the file or the Settings folder is missing; nothing here
