@@ -757,6 +757,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
 
                 recorder.Setup(settings);
             } catch (Exception) {
+                throw;
             }
         }
 
