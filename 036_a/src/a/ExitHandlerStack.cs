@@ -193,9 +193,11 @@ public unsafe partial class FrameFormat : IDisposable, IFormat
             byte[] bytes = new byte[num];
             stream.Seek(offset, SeekOrigin.Begin);
             // If Read returns zero bytes, Load is skipped and the current image stays as it was.
-            if (stream.Read(bytes, 0, num) != 0)
+            int read = 0, n;
+            while (read < num && (n = stream.Read(bytes, read, num - read)) != 0) read += n;
+            if (read != 0)
             {
-                this.Load(bytes, 0, num);
+                this.Load(bytes, 0, read);
             }
         }
         catch (Exception)
