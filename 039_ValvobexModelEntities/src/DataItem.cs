@@ -137,7 +137,10 @@ namespace Valvobex.Model.Entities
                     {
                         try
                         {
-                            return new System.Drawing.Bitmap(stream);
+                            using (var original = new System.Drawing.Bitmap(stream))
+                            {
+                                return new System.Drawing.Bitmap(original);
+                            }
                         }
                         catch (ArgumentException ae)
                         {
@@ -200,6 +203,7 @@ namespace Valvobex.Model.Entities
 				catch (Exception ex)
 				{
 					Log.Logger.TraceError(@"Initialize failed for file: " + FullName, ex);
+					throw;
 				}
 				finally
 				{
