@@ -6,14 +6,15 @@ using Valvobex.Cronos.Model;
 namespace Valvobex.Model.Entities
 {
     /// <summary>
-    /// Hands out one wrapper per model identifier. Access is serialized by locking the dictionary
-    /// instance itself.
+    /// Hands out one wrapper per model identifier. Access is serialized by locking a private
+    /// lock object.
     /// </summary>
     public class FileModelCache : IDisposable
     {
         #region Private Variables
         private readonly IModelFactory _modelFactory;
         private IDictionary<ModelIdentifier, IToolsFileModel> _fileModelCache;
+        private readonly object _syncRoot = new object();
         private bool _isDisposed;
         #endregion
         #region
@@ -49,7 +50,7 @@ namespace Valvobex.Model.Entities
                 return null;
             }
 
-            lock (_fileModelCache)
+            lock (_syncRoot)
             {
                 if (!_fileModelCache.ContainsKey(modelIdentifier))
                 {
@@ -66,17 +67,17 @@ namespace Valvobex.Model.Entities
         /// </summary>
         public void ReInit()
         {
-            // free each cached item
-            foreach (var item in _fileModelCache.Values)
+            lock (_syncRoot)
             {
-                item.Free();
-            }
-            lock (_fileModelCache)
-            {
+                // free each cached item
+                foreach (var item in _fileModelCache.Values)
+                {
+                    item.Free();
+                }
                 // clear the cache
                 _fileModelCache.Clear();
                 _fileModelCache = null;
-                // The new dictionary is also the lock object for later calls.
+                // The new dictionary replaces the old one under the same lock.
                 _fileModelCache = new Dictionary<ModelIdentifier, IToolsFileModel>();
             }
 
@@ -118,13 +119,13 @@ namespace Valvobex.Model.Entities
             {
                 return;
             }
-            // free each cached item
-            foreach (var item in _fileModelCache.Values)
+            lock (_syncRoot)
             {
-                item.Free();
-            }
-            lock (_fileModelCache)
-            {
+                // free each cached item
+                foreach (var item in _fileModelCache.Values)
+                {
+                    item.Free();
+                }
                 // clear the cache
                 _fileModelCache.Clear();
                 _fileModelCache = null;
