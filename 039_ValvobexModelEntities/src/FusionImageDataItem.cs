@@ -178,16 +178,18 @@ namespace Valvobex.Model.Entities
                 // logging anything.
                 if (this.DcThumbnail != null)
                 {
-                    // The stream stays open only while this block runs, yet GDI+ expects a
-                    // Bitmap's stream to live as long as the bitmap. Changing how the image is
-                    // built can therefore affect later use of the image.
+                    // The stream stays open only while this block runs, and GDI+ expects a
+                    // Bitmap's stream to live as long as the bitmap, so a copy is returned.
                     using (var byteStream = new MemoryStream(this.DcThumbnail) { Position = 0 })
                     {
                         try
                         {
                             // Unreadable bytes raise ArgumentException. That case is logged and
                             // the getter returns null instead of throwing.
-                            return new Bitmap(byteStream);
+                            using (var streamBitmap = new Bitmap(byteStream))
+                            {
+                                return new Bitmap(streamBitmap);
+                            }
                         }
                         catch (ArgumentException exc)
                         {
