@@ -588,8 +588,10 @@ namespace Valvobex.Model.Entities
             using (var memoryStream = new MemoryStream())
             {
                 pngEncoder.Save(memoryStream);
-                var image = new Bitmap(memoryStream);
-                return image;
+                using (var image = new Bitmap(memoryStream))
+                {
+                    return new Bitmap(image);
+                }
             }
         }
 
