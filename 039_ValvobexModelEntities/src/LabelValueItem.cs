@@ -144,7 +144,7 @@ namespace Valvobex.Model.Entities
 
         public ISubFormEntity SubFormEntity
         {
-            get { return SubFormEntity; }
+            get { return SubFormItem; }
         }
 
         public ILabelValueTemplateEntity TemplateEntity
