@@ -53,6 +53,7 @@ namespace Valvobex.Model.Entities
             using (FileStream fileStream = new FileStream(fullName, FileMode.Open))
             {
                 byte[] bytes = OpenFromPackage(fileStream);
+                if (bytes == null) return;
 
                 CreateThumbnail(ByteToBitmapImage(bytes));
             }
