@@ -121,8 +121,8 @@ namespace Valvobex.Model.Entities
         public Stream Sound
         {
             // File items get a fresh read-only FileStream on each call, shared for reading, which
-            // the caller must dispose. Wrapper items get the stream cached by
-            // GetSoundStreamFromFFF. Any other container type gives null.
+            // the caller must dispose. Wrapper items get a new read-only copy of the audio cached
+            // by GetSoundStreamFromFFF. Any other container type gives null.
             get 
             {
                 // You can get this easily with the audio data file (it's a file and we read it)
@@ -134,7 +134,8 @@ namespace Valvobex.Model.Entities
                 // You have to pull this one from the FFF 
                 if (SoundContainerType == Valvobex.Model.Entities.ContainerType.Wrapper)
                 {
-                    return GetSoundStreamFromFFF();
+                    var cached = GetSoundStreamFromFFF() as MemoryStream;
+                    return cached == null ? null : new MemoryStream(cached.ToArray(), false);
                 }
                 return null;
             }
@@ -161,10 +162,24 @@ namespace Valvobex.Model.Entities
                         // already there is reused rather than written again.
                         if(!File.Exists(tmpFilePath))
                         {
-                            using (var stream = new FileStream(tmpFilePath, FileMode.OpenOrCreate, FileAccess.Write))
+                            var sound = Sound;
+                            if (sound == null)
                             {
-                                Sound.CopyTo(stream);
-                            }     
+                                return null;
+                            }
+                            try
+                            {
+                                using (sound)
+                                using (var stream = new FileStream(tmpFilePath, FileMode.OpenOrCreate, FileAccess.Write))
+                                {
+                                    sound.CopyTo(stream);
+                                }
+                            }
+                            catch
+                            {
+                                File.Delete(tmpFilePath);
+                                throw;
+                            }
                         }
                         _soundUri = new Uri(tmpFilePath);
                     }
@@ -218,6 +233,7 @@ namespace Valvobex.Model.Entities
         /// </summary>
         public void Initialize(string fileName, SoundFormat format, int size)
         {
+            FullName = fileName;
             Initialize();
             Size = size;
             Format = ((int) format);
@@ -250,7 +266,7 @@ namespace Valvobex.Model.Entities
         /// <summary>
         /// Opens a domain model for FullName, connects with IdentityXml and reads the voice
         /// annotation. The model is always disconnected and disposed, even if reading throws. The
-        /// stream is cached and later returned as-is. If the model is not an
+        /// audio is copied into a memory stream that is cached and later returned. If the model is not an
         /// IImageProcessorControl, null is returned, nothing is cached, and the next call tries
         /// again.
         /// </summary>
@@ -270,7 +286,16 @@ namespace Valvobex.Model.Entities
                     {
                         return null;
                     }
-                    _voiceAnnotationStream = imageProcessorModel.VoiceAnnotation();
+                    var voice = imageProcessorModel.VoiceAnnotation();
+                    if (voice != null)
+                    {
+                        var buffer = new MemoryStream();
+                        using (voice)
+                        {
+                            voice.CopyTo(buffer);
+                        }
+                        _voiceAnnotationStream = buffer;
+                    }
                 }
                 finally
                 {
