@@ -490,8 +490,6 @@ namespace Valvobex.Model.Entities
             // Delete all SubFormTemplates
             SubFormTemplateItems.Clear();
 
-            // Delete Template if any
-            (TemplateItem as ICascadeDeletable)?.CascadeDelete(delete);
             // Clearing the parent also sets TemplateItemUniqueID to null, because _settingFK is
             // false here.
             TemplateItem = null;
