@@ -26,23 +26,24 @@ namespace Valvobex.Reporting.Common.Helpers.COM
     interface IPersistStreamInit
     { 
         int GetClassID(out Guid pClassID);
-        void GetSizeMax([Out] ulong[] pcbSize); 
-        void InitNew(); 
         int IsDirty(); 
         void Load([In] IStream pstm);
         void Save([In] IStream pstm, [In] int fClearDirty);
+        void GetSizeMax([Out] ulong[] pcbSize); 
+        void InitNew(); 
     }
      
 
     /// <summary>
-    /// COM IPersistStream; it inherits GetClassID from IPersist, so only its own methods follow in
-    /// vtable order.
+    /// COM IPersistStream; interop does not place inherited IPersist methods in the vtable, so
+    /// GetClassID is declared again here and all methods follow in vtable order.
     /// </summary>
     [ComImport]
     [Guid("00000109-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IPersistStream : IPersist
     {
+        new void GetClassID(out Guid pClassID);
         /// <summary>
         /// PreserveSig returns the raw HRESULT, as IsDirty reports its answer through success codes
         /// instead of throwing.
