@@ -97,17 +97,24 @@ namespace Valvobex.Reporting.Common.Helpers
 				}
 			}
 
-			var ret = UpdatePriv();
-			var cleanupFree = false;
+			bool ret;
 			try
 			{
-				Monitor.Enter(locker, ref cleanupFree);
-				isUpdating = false;
+				ret = UpdatePriv();
 			}
 			finally
 			{
-				if (cleanupFree)
-					Monitor.Exit(locker);
+				var cleanupFree = false;
+				try
+				{
+					Monitor.Enter(locker, ref cleanupFree);
+					isUpdating = false;
+				}
+				finally
+				{
+					if (cleanupFree)
+						Monitor.Exit(locker);
+				}
 			}
 
 			return ret;
@@ -174,7 +181,7 @@ namespace Valvobex.Reporting.Common.Helpers
 								{
 									// Same content, so keep the preview and only record when it
 									// was checked.
-									preview.LastPreviewTime = DateTime.Now;
+									preview.LastPreviewTime = DateTime.UtcNow;
 								}
 							}
 
