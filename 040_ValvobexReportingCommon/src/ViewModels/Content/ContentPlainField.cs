@@ -70,7 +70,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Content
                 // later reads return it without a lookup.
                 string result = GetParam(() => Title);
 
-                if (string.IsNullOrWhiteSpace(result))
+                if (string.IsNullOrWhiteSpace(result) && LabelAttribute != null)
                 {
                     result = LabelAttribute.SingularLabel;
                     SetObservableParam(() => Title, result);
