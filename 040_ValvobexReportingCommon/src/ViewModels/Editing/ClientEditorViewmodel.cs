@@ -651,6 +651,11 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 		public virtual ImageState AddImageToReport(ReportState report, GroupState group = null, string filePath = null)
 		{
 			var container = report.Container;
+			if (group == null)
+			{
+				return null;
+			}
+
 			// A missing or nonexistent path falls back to a browse dialog; a null result from it
 			// means the user cancelled.
 			if (string.IsNullOrWhiteSpace(filePath) || !File.Exists(filePath))
@@ -718,8 +723,8 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
 				extracted = StateExtractor.Extract(image, groupAndImage.ImageState, prms);
 
-				// group is dereferenced here, so callers must pass a group even though the
-				// parameter is optional.
+				// group was checked at the start, so without a group nothing is added to the
+				// container.
 				group.Images.Add(imageState);
 			}
 
