@@ -314,6 +314,8 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
         private ReportImageViewModel lastImageViewModel;
 
+        private ReportImageViewModel nextStartImageVM;
+
         private System.Lazy<string> reportViewModelPropertyName;
         private System.Lazy<string> selectedImageViewModelPropertyName;
 
@@ -569,16 +571,18 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
             if (index == -1)
                 return; // should not happen
 
+            var startImageVM = nextStartImageVM ?? wizardVM.SelectedImageVM;
+
             // Next stays within the group while it can, then moves to the first image of the next
             // group or section, and wraps from the last section to the first.
             if (index < groupVM.ImageVMs.Count - 1)
             {
                 var nextImageVM = groupVM.ImageVMs.ElementAt(index + 1);
                 var loaded = LoadFromImageViewModel(nextImageVM);
-                // This recursion skips entries that fail to load. If no entry in the report loads,
-                // it would not stop.
+                // This recursion skips entries that fail to load. It stops on coming back to the
+                // image it started from.
                 if (!loaded)
-                    Next();   // try again with next image
+                    RetryNext(startImageVM, nextImageVM);   // try again with next image
             }
             else if (index == groupVM.ImageVMs.Count - 1)
             {
@@ -612,7 +616,25 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
                 var loaded = LoadFromImageViewModel(nextImageVM);
                 if (!loaded)
-                    Next();  // try again with next image
+                    RetryNext(startImageVM, nextImageVM);  // try again with next image
+            }
+        }
+
+        private void RetryNext(ReportImageViewModel startImageVM, ReportImageViewModel triedImageVM)
+        {
+            if (triedImageVM == startImageVM)
+                return;
+
+            var outermost = nextStartImageVM == null;
+            nextStartImageVM = startImageVM;
+            try
+            {
+                Next();
+            }
+            finally
+            {
+                if (outermost)
+                    nextStartImageVM = null;
             }
         }
 
