@@ -355,7 +355,7 @@ namespace Valvobex.Reporting.Common.ViewModels {
                     foreach (var file in sourceInfo.GetFiles()) {
                         subStatus &= CopyPath(file.FullName, targetPath);
                     }
-                    success = true;
+                    success = subStatus;
                 } catch (Exception exception) {
                     Log.Exception(exception);
                 }
@@ -463,6 +463,7 @@ namespace Valvobex.Reporting.Common.ViewModels {
             foreach (var path in paths) {
                 files.Add(path);
             }
+            vm.CutPaths = null;
             Clipboard.SetFileDropList(files);
         }
 
@@ -518,7 +519,7 @@ namespace Valvobex.Reporting.Common.ViewModels {
             foreach (var path in paths) {
                 files.Add(path);
             }
-            // CutPaths marks these paths for deletion on the next Paste. Copy does not set it, so
+            // CutPaths marks these paths for deletion on the next Paste. Copy clears it, so
             // a copied item stays in place.
             vm.CutPaths = paths.ToList();
             Clipboard.SetFileDropList(files);
