@@ -427,7 +427,7 @@ namespace Valvobex.Reporting.Common.ViewModels
             var selectedIndex = Model.Properties.IndexOf(Model.Selected);
 
             // We're already at bottom of list
-            if (selectedIndex == Model.Properties.Count - 1) return;
+            if (selectedIndex < 0 || selectedIndex == Model.Properties.Count - 1) return;
 
             Model.Properties.Move(selectedIndex, selectedIndex + 1);
         }
@@ -648,14 +648,14 @@ namespace Valvobex.Reporting.Common.ViewModels
                         Monitor.Enter(instanceLocker, ref lockedInLoop);
 
                         // Iterates a snapshot because expired items are removed from the list
-                        // during the pass. The UI removal blocks while instanceLocker is held.
+                        // during the pass. The UI removal is queued without waiting on the dispatcher.
                         foreach (var notif in notificationsPrivList.ToList())
                         {
                             endTime = notif.IssuedTime.Add(notif.Lifetime);
                             if (endTime < DateTime.Now)
                             {
                                 notificationsPrivList.Remove(notif);
-                                Atlas.Wpf.Common.Threading.Run.BlockingDispatched(() =>
+                                Atlas.Wpf.Common.Threading.Run.Dispatched(() =>
                                 {
                                     Notifications.Remove(notif);
                                 });
