@@ -34,6 +34,7 @@ namespace Valvobex.Reporting.Common.ViewModels
         private bool isProgressBeingUpdated;
         private double progress;
         private readonly System.Timers.Timer cameraFolderTimer = new System.Timers.Timer(800);
+        private int cameraCheckRunning;
 
         public ImportViewModel(StateWizardViewModel wizardViewModel)
         {
@@ -100,13 +101,13 @@ namespace Valvobex.Reporting.Common.ViewModels
                                     string parentDirPath = Path.GetDirectoryName(vm.IOObject.FullPath);
                                     string folderName = string.IsNullOrEmpty(parentDirPath) ? "" : Path.GetFileName(parentDirPath);
 
-                                    // Items are grouped by the last segment of their parent
-                                    // directory only, so two cameras with a folder of the same
-                                    // name share one WorkFolderViewModel. SingleOrDefault relies
-                                    // on there never being two folders with the same Name. Because
-                                    // this runs on the dispatcher, the lookup and the Add never
-                                    // interleave.
-                                    WorkFolderViewModel folder = WorkFolders.SingleOrDefault(d => d.Name == folderName);
+                                    // Items are grouped by the full path of their parent
+                                    // directory, so two cameras with a folder of the same name
+                                    // get separate WorkFolderViewModels. SingleOrDefault relies
+                                    // on there never being two folders with the same FullPath.
+                                    // Because this runs on the dispatcher, the lookup and the Add
+                                    // never interleave.
+                                    WorkFolderViewModel folder = WorkFolders.SingleOrDefault(d => d.FullPath == parentDirPath);
                                     if (folder != null)
                                     {
                                         folder.AddItem(vm);
@@ -471,8 +472,13 @@ namespace Valvobex.Reporting.Common.ViewModels
                     {
                         Valvobex.Atlas.DocXEngine.Maintenance.Log.Exception(exception);
                         NotificationsViewModel.Add(LocText.GetString("Import_FailedToCreateOutputDirectory"), NotificationType.Warning);
-                        // This return leaves the background work without resetting IsProcessing or
-                        // IsProgressBeingUpdated, so the commands stay disabled.
+                        // The busy state is reset before leaving the background work so the
+                        // commands are enabled again.
+                        Run.Dispatched(() =>
+                        {
+                            IsProgressBeingUpdated = false;
+                            IsProcessing = false;
+                        });
                         return;
                     }
                     // build fileinfos object for import
@@ -595,15 +601,23 @@ namespace Valvobex.Reporting.Common.ViewModels
 
         private void OnCameraFolderTimerEvent(object sender, ElapsedEventArgs e)
         {
-            // Every missing camera lib triggers a full rescan, including a second one for the same
-            // removal on later ticks. The loop also reads CameraLibs while UpdateCameraState
-            // reassigns it. This handler runs on a timer thread, not the UI thread.
-            foreach (string cameraLibFolder in CameraLibs)
+            // A missing camera lib triggers one full rescan, and no rescan starts while another
+            // check or scan is still running. This handler runs on a timer thread, not the UI thread.
+            if (Interlocked.CompareExchange(ref cameraCheckRunning, 1, 0) != 0)
             {
-                if (!Directory.Exists(cameraLibFolder))
+                return;
+            }
+            try
+            {
+                List<string> cameraLibs = CameraLibs;
+                if (!IsProcessing && cameraLibs != null && cameraLibs.Any(cameraLibFolder => !Directory.Exists(cameraLibFolder)))
                 {
                     UpdateCameraState();
                 }
+            }
+            finally
+            {
+                Interlocked.Exchange(ref cameraCheckRunning, 0);
             }
         }
     }
