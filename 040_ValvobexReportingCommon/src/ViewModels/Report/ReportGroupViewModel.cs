@@ -36,12 +36,9 @@ namespace Valvobex.Reporting.Common.ViewModels.Report
                 if (groupState != null)
                 {
                     groupState.Images.CollectionChanged -= OnGroupStateImagesChanged;
-                    // The released VMs stay in ImageVMs, and NewImageVM may then fill them with
-                    // the new state's images.
-                    foreach (var imageVM in ImageVMs)
-                    {
-                        imageVM.Release();
-                    }
+                    // Template placeholders stay in ImageVMs, linked to this group, and NewImageVM
+                    // may then fill them with the new state's images; other VMs are removed.
+                    ReleaseImageVMs();
                 }
                 groupState = value;
                 if (value != null)
@@ -76,6 +73,21 @@ namespace Valvobex.Reporting.Common.ViewModels.Report
 
         private void OnGroupStateImagesChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            // A reset carries no item lists, so all VMs are released and rebuilt from the state.
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (var imageVM in ImageVMs.Where(x => x.ImageState != null).ToList())
+                {
+                    SectionVM.ReportVM.RaiseImageChanged(imageVM, ImageChanges.Removed);
+                }
+                ReleaseImageVMs();
+                foreach (var imageState in GroupState.Images)
+                {
+                    NewImageVM(imageState);
+                }
+                return;
+            }
+
             // If items are being removed, remove corresponding VMs.
             if (e.OldItems != null)
             {
@@ -103,11 +115,9 @@ namespace Valvobex.Reporting.Common.ViewModels.Report
             {
                 foreach (ImageState added in e.NewItems)
                 {
-                    // The model index is used as a position in ImageVMs, so a new image at model
-                    // index 2 takes whatever VM sits at ImageVMs[2], placeholder or not.
-                    int index = GroupState.Images.IndexOf(added);
-
-                    NewImageVM(added, index);
+                    // A new image fills the first free template placeholder of its type, or is
+                    // appended.
+                    NewImageVM(added);
                 }
             }
         }
@@ -248,6 +258,22 @@ namespace Valvobex.Reporting.Common.ViewModels.Report
             }
             imageVM.ImageState = imageState;
             SectionVM.ReportVM.RaiseImageChanged(imageVM, ImageChanges.Added);
+        }
+
+        private void ReleaseImageVMs()
+        {
+            foreach (var imageVM in ImageVMs.ToList())
+            {
+                imageVM.Release();
+                if (imageVM.IsInTemplate)
+                {
+                    imageVM.GroupVM = this;
+                }
+                else
+                {
+                    ImageVMs.Remove(imageVM);
+                }
+            }
         }
 
         public bool IsSelected
