@@ -117,9 +117,13 @@ namespace Valvobex.Reporting.Common.ViewModels.Report
             else
             {
                 SectionVMs.Insert(index, sectionVM);
+                for (int i = 0; i < SectionVMs.Count; i++)
+                {
+                    SectionVMs[i].UpdateOrder(i);
+                }
             }
-            // Other sections are not renumbered after an insert, so only the new section's label
-            // is certain to be current.
+            // After an insert the other sections are renumbered as well, so every section's label
+            // is current.
             sectionVM.UpdateOrder();
             // groupVM automatically inserted with sectionState in sectionState setter
         }
