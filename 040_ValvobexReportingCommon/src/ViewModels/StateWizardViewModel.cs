@@ -1056,6 +1056,9 @@ namespace Valvobex.Reporting.Common.ViewModels
                                        Report.Sections.Clear();
                                        Report = null;
                                        AreFilesSelected = false;
+                                       SelectedImageVM = null;
+                                       SelectedGroupVM = null;
+                                       SelectedReportSectionVM = null;
                                    });
             Action deleteFilesAction = () =>
                                        {
@@ -1200,7 +1203,7 @@ namespace Valvobex.Reporting.Common.ViewModels
         private bool UpdateTemplateStatus(ReportState report)
         {
             var hasError = false;
-            var templateAnalysis = report.TemplateAnalysis;
+            var templateAnalysis = report != null ? report.TemplateAnalysis : null;
             if (templateAnalysis == null)
             {
                 hasError = true;
@@ -1288,6 +1291,7 @@ namespace Valvobex.Reporting.Common.ViewModels
             }
             generator.EngineSettings.IsDemo = IsDemoMode;
             // Get properties from user
+            IsGenerateReportCancelled = false;
             generator.UserPropertiesRequested += OnUserPropertiesRequested;
             // A caller-supplied file name becomes the report name offered in the properties
             // dialog. OnUserPropertiesRequested consumes it once and resets it.
@@ -1680,7 +1684,7 @@ namespace Valvobex.Reporting.Common.ViewModels
             {
                 var result = SaveSessionPriv(saveFilePath);
                 Notify(result ? string.Format(LT.T("Wizard_SavedReportSessionToX"), fileName2) : string.Format(LT.T("Wizard_FailedToSaveReportSessionToX"), fileName2), 3000);
-                IsProcessing = false;
+                Run.Dispatched(() => IsProcessing = false);
             });
         }
 
