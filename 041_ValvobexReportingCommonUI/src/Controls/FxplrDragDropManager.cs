@@ -137,10 +137,10 @@ namespace Valvobex.Reporting.Common.UI.Controls
                     ClearSelectedItems();
                 }
 
-                var currentData = itemsControl.ItemsSource as IList<ICloneable>;
+                var currentData = itemsControl.ItemsSource as IList;
                 // Relies on ItemsSource being an IList of ICloneable whose order matches Items,
                 // because the index was found by scanning Items.
-                var currentItemsControl = currentData[index];
+                var currentItemsControl = (ICloneable)currentData[index];
 
                 // skip drop if nothing to drag | or over itself
                 if (droppedData.ContainsValue(currentItemsControl))
@@ -405,6 +405,13 @@ namespace Valvobex.Reporting.Common.UI.Controls
                 obj.SetValue(AttachProperty, value);
             }
 
+            private void Detach()
+            {
+                itemsControl.PreviewMouseLeftButtonDown -= OnItemsControlPreviewMouseDown;
+                itemsControl.PreviewMouseMove -= OnItemsControlPreviewMouseMove;
+                itemsControl.Drop -= OnItemsControlDrop;
+            }
+
             private static void AttachChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
             {
                 var control = obj as ItemsControl;
@@ -418,9 +425,21 @@ namespace Valvobex.Reporting.Common.UI.Controls
                     dragManagers = new Dictionary<ItemsControl, FxplrDragDropManager>();
                 }
 
+                FxplrDragDropManager existing;
+                if (dragManagers.TryGetValue(control, out existing))
+                {
+                    existing.Detach();
+                    dragManagers.Remove(control);
+                }
+
+                if (!(bool)e.NewValue)
+                {
+                    return;
+                }
+
                 var manager = new FxplrDragDropManager(control);
 
-                // just to keep them to avoid compiler warnings
+                // kept so the manager can be detached later
                 dragManagers[control] = manager;
             }
 
