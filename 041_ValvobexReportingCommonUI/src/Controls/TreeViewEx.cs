@@ -51,7 +51,22 @@ namespace Valvobex.Reporting.Common.UI.Controls
                 this.view = view;
                 // Pushes the tree's own selection back into the attached property, keeping a
                 // binding in step with user clicks.
-                view.SelectedItemChanged += (obj, e) => TreeViewEx.SetSelectedItem(view, e.NewValue);
+                view.SelectedItemChanged += OnTreeSelectedItemChanged;
+                view.Unloaded += (s, e) =>
+                {
+                    view.SelectedItemChanged -= OnTreeSelectedItemChanged;
+                    behaviors.Remove(view);
+                };
+                view.Loaded += (s, e) =>
+                {
+                    if (behaviors.ContainsKey(view)) { return; }
+                    behaviors.Add(view, this);
+                    view.SelectedItemChanged += OnTreeSelectedItemChanged;
+                };
+            }
+            private void OnTreeSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+            {
+                TreeViewEx.SetSelectedItem(view, e.NewValue);
             }
             internal void ChangeSelectedItem(object p)
             {
