@@ -139,9 +139,9 @@ namespace Valvobex.Template.Editor.Helpers
                         Valvobex.Atlas.DocXEngine.Maintenance.Log.Exception(ex);
                     }
                 };
-                // The re-show runs on a separate thread so that it happens after this event
+                // The re-show is posted to the pane's UI thread so that it happens after this event
                 // handler has returned.
-                new Thread(reshow).Start();
+                taskPane.Control.BeginInvoke(reshow);
             }
         }
 
