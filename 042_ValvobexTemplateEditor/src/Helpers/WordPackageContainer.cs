@@ -207,6 +207,11 @@ namespace Valvobex.Template.Editor.Helpers
                 sourceStream.CopyTo(ms);
                 var bytes = ms.ToArray();
                 var memoryItemKey = file.Id.ToLowerInvariant();
+                InMemoryBlob existingBlob;
+                if (sourceStream == Stream.Null && inMemoryBlobs.TryGetValue(memoryItemKey, out existingBlob))
+                {
+                    bytes = existingBlob.ContentBytes;
+                }
                 // The caller's FileState is changed to Memory and stored by reference, so later
                 // changes to that object also change the stored entry.
                 file.Kind = FileStateKind.Memory;
