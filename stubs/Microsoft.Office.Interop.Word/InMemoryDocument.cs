@@ -1,7 +1,7 @@
 // Stand-in for a document open in Word, the host program: a plain in-memory document that keeps its text,
 // variables, content controls and custom properties, so the add-in reads back what it wrote; it holds no
-// pictures (no inline shapes). Stories, layout, tables, the clipboard and saving need Word and are refused
-// with NotSupportedException.
+// pictures (no inline shapes) and no hyperlinks (a link added keeps only its text). Stories, layout, tables,
+// the clipboard and saving need Word and are refused with NotSupportedException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +39,7 @@ namespace Microsoft.Office.Interop.Word
         public Variables Variables { get { return variables; } }
         public Bookmarks Bookmarks { get { return new InMemoryBookmarks(); } }
         public Fields Fields { get { return new InMemoryFields(); } }
+        public Hyperlinks Hyperlinks { get { return new InMemoryHyperlinks(); } }
         public Range Content { get { return NewRange(0, text.Length); } }
         public WdProtectionType ProtectionType { get { return WdProtectionType.wdNoProtection; } }
 
@@ -323,6 +324,21 @@ namespace Microsoft.Office.Interop.Word
     internal class InMemoryBookmarks : Bookmarks
     {
         public int Count { get { return 0; } }
+
+        public IEnumerator GetEnumerator()
+        {
+            return new object[0].GetEnumerator();
+        }
+    }
+
+    internal class InMemoryHyperlinks : Hyperlinks
+    {
+        public int Count { get { return 0; } }
+
+        public Hyperlink Add(object Anchor, ref object Address, ref object SubAddress, ref object ScreenTip, ref object TextToDisplay, ref object Target)
+        {
+            return null;
+        }
 
         public IEnumerator GetEnumerator()
         {

@@ -84,6 +84,7 @@ namespace Microsoft.Office.Interop.Word
         Variables Variables { get; }
         Bookmarks Bookmarks { get; }
         Fields Fields { get; }
+        Hyperlinks Hyperlinks { get; }
         Range Content { get; }
         WdProtectionType ProtectionType { get; }
         Range Range([Optional] ref object Start, [Optional] ref object End);
@@ -313,6 +314,19 @@ namespace Microsoft.Office.Interop.Word
     public interface Bookmarks : IEnumerable
     {
         int Count { get; }
+    }
+
+    [ComImport, Guid("0002099D-0000-0000-C000-000000000046")]
+    public interface Hyperlink
+    {
+    }
+
+    [ComImport, Guid("0002099C-0000-0000-C000-000000000046")]
+    public interface Hyperlinks : IEnumerable
+    {
+        int Count { get; }
+        Hyperlink Add(object Anchor, [Optional] ref object Address, [Optional] ref object SubAddress, [Optional] ref object ScreenTip,
+            [Optional] ref object TextToDisplay, [Optional] ref object Target);
     }
 
     [ComImport, Guid("00020965-0000-0000-C000-000000000046")]

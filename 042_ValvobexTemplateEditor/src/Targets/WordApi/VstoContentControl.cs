@@ -97,6 +97,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
         {
             var range = WordCC.Range;
             range.Text = text;
+            range.Document.Hyperlinks.Add(range, link, System.Type.Missing, System.Type.Missing, text);
         }
 
         /// <summary>
