@@ -213,7 +213,7 @@ namespace Valvobex.GALVEFEN.IR.Formats.Measurement
 			get
 			{
 				// Returns a new converted list, so edits to it do not change the line.
-				return this.GetRotateVerticesPosition(this._points);
+				return new List<Point>(this.GetRotateVerticesPosition(this._points));
 			}
 			set
 			{
