@@ -79,7 +79,7 @@ namespace Valvobex.Cronos.Measurements
 		{
 			get
 			{
-				return GetRotateVerticesPosition(_points);
+				return new List<System.Drawing.Point>(GetRotateVerticesPosition(_points));
 			}
 			// Null or fewer than three points leaves the polygon empty. Otherwise the points are
 			// taken as rotated and converted back to stored coordinates.
