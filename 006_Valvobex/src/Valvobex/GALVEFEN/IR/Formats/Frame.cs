@@ -154,8 +154,8 @@ namespace Valvobex.GALVEFEN.IR.Formats
 		{
 		    long streamPosition = stream.Position;
 
-			// Any exception from either save path is swallowed here, so a failed save leaves the
-			// stream at its old position with no error reported to the caller.
+			// An exception from either save path reaches the caller; the stream is still put back
+			// at its old position.
 			try
 			{
 				// The stream must be a FileStream, because its file name picks the format. The
@@ -170,9 +170,6 @@ namespace Valvobex.GALVEFEN.IR.Formats
 					m_io.SaveCurrentFrame(stream);
 				}
 			}
-			catch (Exception)
-			{
-			}
 			finally
 			{
 				stream.Flush();
@@ -185,7 +182,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 
 		/// <summary>
 		/// This always writes the radiometric snapshot, whatever the file name. It keeps the same
-		/// swallow-and-rewind rule as Save.
+		/// pass-errors-on-and-rewind rule as Save.
 		/// </summary>
 		public virtual void SaveSnapshot(Stream stream, Bitmap thumbnail)
 		{
@@ -194,9 +191,6 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			try
 			{
 				IFrame_RadiometricSave(stream, thumbnail);
-			}
-			catch (Exception)
-			{
 			}
 			finally
 			{
