@@ -125,7 +125,7 @@ namespace Valvobex.Atlas.Image
                     if (string.IsNullOrEmpty(Path.GetExtension(filename)))
                         filename = filename + ".jpg";
 
-                    using (FileStream stream = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    using (FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                     {
                         f2.SaveSnapshot(stream, overlay);
                     }
