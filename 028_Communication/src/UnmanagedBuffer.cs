@@ -11,14 +11,15 @@ internal class UnmanagedBuffer : RuntimeDefaults, IDisposable
     }
 
     /// <summary>
-    /// Runs only when the pointer is non-null; the pointer is left as is, so a second call hands
-    /// the same pointer to Delete again.
+    /// Runs only when the pointer is non-null; the pointer is reset afterwards, so a second call
+    /// does nothing.
     /// </summary>
     unsafe private void ReleaseBuffer()
     {
         if (m_nativefname != null)
         {
             NativeMethods.Delete((void*)m_nativefname);
+            m_nativefname = null;
         }
     }
 
