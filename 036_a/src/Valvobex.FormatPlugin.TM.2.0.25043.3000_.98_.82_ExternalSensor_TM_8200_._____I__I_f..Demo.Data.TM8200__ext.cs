@@ -770,11 +770,13 @@ public partial class SingleFrameFormat : IDisposable, IFormat
 			count = (int)length;
 			buffer = new byte[count];
 			stream.Seek(position, SeekOrigin.Begin);
-			// A single Read may return fewer bytes than count. Load still receives count, and the
-			// unread tail stays zeroed. A read of 0 bytes skips Load.
-			if (stream.Read(buffer, 0, count) != 0)
+			// Reads until count bytes or the stream's end; Load receives the bytes read. A read of
+			// 0 bytes skips Load.
+			int read = 0, n;
+			while (read < count && (n = stream.Read(buffer, read, count - read)) != 0) read += n;
+			if (read != 0)
 			{
-				Load(buffer, 0, count);
+				Load(buffer, 0, read);
 			}
 		}
 		catch (Exception)
@@ -1506,9 +1508,11 @@ public partial class SequenceFormat : IDisposable, IFormat
 			count = (int)length;
 			buffer = new byte[count];
 			stream.Seek(position, SeekOrigin.Begin);
-			if (stream.Read(buffer, 0, count) != 0)
+			int read = 0, n;
+			while (read < count && (n = stream.Read(buffer, read, count - read)) != 0) read += n;
+			if (read != 0)
 			{
-				Load(buffer, 0, count);
+				Load(buffer, 0, read);
 			}
 		}
 		catch (Exception)
