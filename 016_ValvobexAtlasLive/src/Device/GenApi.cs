@@ -695,7 +695,12 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            _value = (string)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.String);
+            if (this.GenICamCategory == "Host")
+                _value = (string)this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, GenICamType.String);
+            else if (this.GenICamCategory == "ImageStream")
+                _value = (string)this.Camera.DeviceControl.GetImageStreamParameter(this.Name, GenICamType.String);
+            else
+                _value = (string)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.String);
         }
     }
 
@@ -736,7 +741,12 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            _value = (string)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Enum);
+            if (this.GenICamCategory == "Host")
+                _value = (string)this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, GenICamType.Enum);
+            else if (this.GenICamCategory == "ImageStream")
+                _value = (string)this.Camera.DeviceControl.GetImageStreamParameter(this.Name, GenICamType.Enum);
+            else
+                _value = (string)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Enum);
         }
     }
 
