@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Diagnostics;
 using Valvobex.Atlas.Live.Decoders;
 using ConstCharPtrMarshaler = Valvobex.Atlas.Image.Helpers.ConstCharPtrMarshaler;
 
@@ -48,6 +49,7 @@ namespace Valvobex.Atlas.Live.Discovery
                 // after a restart.
                 listOfCameras.Clear();
                 _scannerThread = new Thread(ScanThread);
+                IsScanning = true;
                 _scannerThread.Start();
             }
         }
@@ -126,63 +128,69 @@ namespace Valvobex.Atlas.Live.Discovery
                 IsScanning = true;
                 do
                 {
-                    // Each pass rescans and compares against the previous list by device
-                    // identifier, so a camera whose identifier changes is reported as lost and
-                    // then as new.
-                    var numberOfCameras = GIGE_PleoraScanner_scan(nativeScannerPtr);
-                    var camList = new List<GigabitIdentity>();
-                    for (int i = 0; i < numberOfCameras; i++)
+                    try
                     {
-                        string deviceId = ConstCharPtrMarshaler.ToString(GIGE_pleoraScanner_getDeviceId(nativeScannerPtr, i));
-                        camList.Add(new GigabitIdentity { DeviceIdentifier = deviceId });
-                    }
-
-                    var camerasToRemove = new List<GigabitIdentity>();
-                    var camerasToAdd = new List<GigabitIdentity>();
-
-                    lock (listOfCameras)
-                    {
-                        foreach (var camera in listOfCameras.ToArray())
+                        // Each pass rescans and compares against the previous list by device
+                        // identifier, so a camera whose identifier changes is reported as lost and
+                        // then as new.
+                        var numberOfCameras = GIGE_PleoraScanner_scan(nativeScannerPtr);
+                        var camList = new List<GigabitIdentity>();
+                        for (int i = 0; i < numberOfCameras; i++)
                         {
-                            var id = camera.DeviceIdentifier;
-                            // Cameras missing from this scan are removed inside the lock; their
-                            // events are raised after the lock is released so handlers cannot
-                            // deadlock against Cameras.
-                            var running = camList.Where(x => x.DeviceIdentifier == id).FirstOrDefault();
-                            if (running == null)
+                            string deviceId = ConstCharPtrMarshaler.ToString(GIGE_pleoraScanner_getDeviceId(nativeScannerPtr, i));
+                            camList.Add(new GigabitIdentity { DeviceIdentifier = deviceId });
+                        }
+
+                        var camerasToRemove = new List<GigabitIdentity>();
+                        var camerasToAdd = new List<GigabitIdentity>();
+
+                        lock (listOfCameras)
+                        {
+                            foreach (var camera in listOfCameras.ToArray())
                             {
-                                listOfCameras.Remove(camera);
-                                camerasToRemove.Add(camera);
+                                var id = camera.DeviceIdentifier;
+                                // Cameras missing from this scan are removed inside the lock; their
+                                // events are raised after the lock is released so handlers cannot
+                                // deadlock against Cameras.
+                                var running = camList.Where(x => x.DeviceIdentifier == id).FirstOrDefault();
+                                if (running == null)
+                                {
+                                    listOfCameras.Remove(camera);
+                                    camerasToRemove.Add(camera);
+                                }
+                            }
+
+                            foreach (var camera in camList)
+                            {
+                                var id = camera.DeviceIdentifier;
+                                var running = listOfCameras.Where(x => x.DeviceIdentifier == id).FirstOrDefault();
+                                if (running == null)
+                                {
+                                    // Name and IP are fetched only for newly seen cameras, so an
+                                    // existing entry keeps the values read when it first appeared.
+                                    camera.Name = ConstCharPtrMarshaler.ToString(GIGE_pleoraScanner_getName(nativeScannerPtr, camera.DeviceIdentifier));
+                                    camera.Ip = ConstCharPtrMarshaler.ToString(GIGE_pleoraScanner_getIp(nativeScannerPtr, camera.DeviceIdentifier));
+                                    camerasToAdd.Add(camera);
+                                    listOfCameras.Add(camera);
+                                }
                             }
                         }
 
-                        foreach (var camera in camList)
+                        // Lost events are raised before detected events within one pass.
+                        foreach (var camera in camerasToRemove)
                         {
-                            var id = camera.DeviceIdentifier;
-                            var running = listOfCameras.Where(x => x.DeviceIdentifier == id).FirstOrDefault();
-                            if (running == null)
-                            {
-                                // Name and IP are fetched only for newly seen cameras, so an
-                                // existing entry keeps the values read when it first appeared.
-                                camera.Name = ConstCharPtrMarshaler.ToString(GIGE_pleoraScanner_getName(nativeScannerPtr, camera.DeviceIdentifier));
-                                camera.Ip = ConstCharPtrMarshaler.ToString(GIGE_pleoraScanner_getIp(nativeScannerPtr, camera.DeviceIdentifier));
-                                camerasToAdd.Add(camera);
-                                listOfCameras.Add(camera);
-                            }
+                            GigabitCameraLost?.Invoke(this, new GigabitCameraLostEventArgs(camera));
+                        }
+
+                        foreach (var camera in camerasToAdd)
+                        {
+                            GigabitCameraDetected?.Invoke(this, new GigabitCameraDiscoveredEventArgs(camera));
                         }
                     }
-
-                    // Lost events are raised before detected events within one pass.
-                    foreach (var camera in camerasToRemove)
+                    catch (Exception ex)
                     {
-                        GigabitCameraLost?.Invoke(this, new GigabitCameraLostEventArgs(camera));
+                        Trace.WriteLine("Gigabit camera scan pass failed: " + ex);
                     }
-
-                    foreach (var camera in camerasToAdd)
-                    {
-                        GigabitCameraDetected?.Invoke(this, new GigabitCameraDiscoveredEventArgs(camera));
-                    }
-
                 } while (!_exitScannerThread.WaitOne(5000));
             }
             catch (Exception)
