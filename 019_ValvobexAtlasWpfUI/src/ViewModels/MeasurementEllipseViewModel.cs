@@ -213,6 +213,8 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 OnPropertyChanged("Y");
                 OnPropertyChanged("Width");
                 OnPropertyChanged("Height");
+                OnPropertyChanged("Location");
+                OnPropertyChanged("CenterPoint");
 
                 HotSpot.Notify();
                 ColdSpot.Notify();
