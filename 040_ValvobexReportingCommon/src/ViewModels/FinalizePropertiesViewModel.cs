@@ -688,9 +688,9 @@ namespace Valvobex.Reporting.Common.ViewModels
                     Monitor.Enter(instanceLocker, ref locked2);
 
                     isThreadRunning = false;
-                    // Ok is dispatched while instanceLocker is held, so any thread waiting on the
-                    // lock is blocked until it returns.
-                    Atlas.Wpf.Common.Threading.Run.BlockingDispatched(() => Ok()); // will also place us in wait state forever
+                    // Ok is queued without waiting on the dispatcher, so a UI thread waiting on the
+                    // lock is not deadlocked.
+                    Atlas.Wpf.Common.Threading.Run.Dispatched(() => Ok()); // will also place us in wait state forever
                     window = null;
                 }
                 finally
