@@ -87,7 +87,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Content
                 // default is stored and observed from then on.
                 string result = GetParam(() => Title);
 
-                if (string.IsNullOrWhiteSpace(result))
+                if (string.IsNullOrWhiteSpace(result) && ProxyListEntryPropertyLabelAttribute != null)
                 {
                     result = ProxyListEntryPropertyLabelAttribute.DefaultLabel;
                     SetObservableParam(() => Title, result);
