@@ -1082,7 +1082,7 @@ namespace Valvobex.Reporting.Common.ViewModels
                                    {
                                        deleteFilesAction();
                                    });
-                    IsProcessing = false;
+                    Run.Dispatched(() => IsProcessing = false);
                     Previous();
                 }
                 else
