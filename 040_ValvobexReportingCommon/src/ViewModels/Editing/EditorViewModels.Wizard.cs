@@ -314,7 +314,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
         private ReportImageViewModel lastImageViewModel;
 
-        private ReportImageViewModel nextStartImageVM;
+        private ReportImageViewModel retryStartImageVM;
 
         private System.Lazy<string> reportViewModelPropertyName;
         private System.Lazy<string> selectedImageViewModelPropertyName;
@@ -571,7 +571,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
             if (index == -1)
                 return; // should not happen
 
-            var startImageVM = nextStartImageVM ?? wizardVM.SelectedImageVM;
+            var startImageVM = retryStartImageVM ?? wizardVM.SelectedImageVM;
 
             // Next stays within the group while it can, then moves to the first image of the next
             // group or section, and wraps from the last section to the first.
@@ -582,7 +582,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
                 // This recursion skips entries that fail to load. It stops on coming back to the
                 // image it started from.
                 if (!loaded)
-                    RetryNext(startImageVM, nextImageVM);   // try again with next image
+                    Retry(Next, startImageVM, nextImageVM);   // try again with next image
             }
             else if (index == groupVM.ImageVMs.Count - 1)
             {
@@ -616,25 +616,25 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
                 var loaded = LoadFromImageViewModel(nextImageVM);
                 if (!loaded)
-                    RetryNext(startImageVM, nextImageVM);  // try again with next image
+                    Retry(Next, startImageVM, nextImageVM);  // try again with next image
             }
         }
 
-        private void RetryNext(ReportImageViewModel startImageVM, ReportImageViewModel triedImageVM)
+        private void Retry(Action step, ReportImageViewModel startImageVM, ReportImageViewModel triedImageVM)
         {
             if (triedImageVM == startImageVM)
                 return;
 
-            var outermost = nextStartImageVM == null;
-            nextStartImageVM = startImageVM;
+            var outermost = retryStartImageVM == null;
+            retryStartImageVM = startImageVM;
             try
             {
-                Next();
+                step();
             }
             finally
             {
                 if (outermost)
-                    nextStartImageVM = null;
+                    retryStartImageVM = null;
             }
         }
 
@@ -651,12 +651,14 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
             if (index == -1)
                 return; // should not happen
 
+            var startImageVM = retryStartImageVM ?? wizardVM.SelectedImageVM;
+
             if (index > 0)
             {
                 var prevImageVM = groupVM.ImageVMs.ElementAt(index - 1);
                 var loaded = LoadFromImageViewModel(prevImageVM);
                 if (!loaded)
-                    Previous();   // try again with previous image
+                    Retry(Previous, startImageVM, prevImageVM);   // try again with previous image
             }
             else if (index == 0)
             {
@@ -695,7 +697,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
                 // Entries that fail to load are skipped by recursion, in the same way as in Next.
                 var loaded = LoadFromImageViewModel(prevImageVM);
                 if (!loaded)
-                    Previous();  // try again with previous image
+                    Retry(Previous, startImageVM, prevImageVM);  // try again with previous image
             }
         }
 
