@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -25,9 +26,9 @@ namespace Valvobex.Reporting.Common.UI.Controls
                             new UIPropertyMetadata(false, AttachChanged));
             
             /// <summary>
-            /// Keeps the managers created for the attached ItemsControls
+            /// Keeps the managers created for the attached ItemsControls without keeping the controls alive
             /// </summary>
-            private static Dictionary<ItemsControl, FxplrDragDropManager> dragManagers;
+            private static ConditionalWeakTable<ItemsControl, FxplrDragDropManager> dragManagers;
 
             private ItemsControl itemsControl; // host object
             private PropertyInfo selectedItemProperty;
@@ -422,7 +423,7 @@ namespace Valvobex.Reporting.Common.UI.Controls
 
                 if (dragManagers == null)
                 {
-                    dragManagers = new Dictionary<ItemsControl, FxplrDragDropManager>();
+                    dragManagers = new ConditionalWeakTable<ItemsControl, FxplrDragDropManager>();
                 }
 
                 FxplrDragDropManager existing;
@@ -440,7 +441,7 @@ namespace Valvobex.Reporting.Common.UI.Controls
                 var manager = new FxplrDragDropManager(control);
 
                 // kept so the manager can be detached later
-                dragManagers[control] = manager;
+                dragManagers.Add(control, manager);
             }
 
             /* Handler property */
