@@ -99,16 +99,25 @@ namespace Valvobex.Cronos.IR.Formats
 		public virtual IMeasurement Measurement1
 		{
 			get { return _measurement1; }
-			// The field is stored before the cycle check, so if the check throws, the measurement
-			// stays assigned. Assigning null clears the field without changing DeltaType1.
+			// The field is stored before the cycle check, and a throwing check restores the previous
+			// measurement. Assigning null clears the field without changing DeltaType1.
 			set
 			{
+				IMeasurement previous = this._measurement1;
 				this._measurement1 = value;
 				if (value != null)
 				{
 					// Rejects a DeltaT that refers back to this one, which would make Value
 					// recurse without end.
-					CheckIfRecursive(value);
+					try
+					{
+						CheckIfRecursive(value);
+					}
+					catch (InvalidOperationException)
+					{
+						this._measurement1 = previous;
+						throw;
+					}
 					DeltaType1 = DeltaType.MEASUREMENT;
 					_isInvalid = true;
 				}
@@ -121,10 +130,19 @@ namespace Valvobex.Cronos.IR.Formats
 			// leaves DeltaType2 unchanged.
 			set
 			{
+				IMeasurement previous = this._measurement2;
 				this._measurement2 = value;
 				if (value != null)
 				{
-					CheckIfRecursive(value);
+					try
+					{
+						CheckIfRecursive(value);
+					}
+					catch (InvalidOperationException)
+					{
+						this._measurement2 = previous;
+						throw;
+					}
 					DeltaType2 = DeltaType.MEASUREMENT;
 					_isInvalid = true;
 				}
