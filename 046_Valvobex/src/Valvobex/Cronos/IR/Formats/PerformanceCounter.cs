@@ -1,23 +1,32 @@
 namespace Valvobex.Cronos.IR.Formats
 {
     /// <summary>
-    /// Measures elapsed CPU timestamp-counter ticks between Start and End. m_freqMhz is never
-    /// assigned here, so Msec divides by zero until it is set.
+    /// Measures elapsed CPU timestamp-counter ticks between Start and End. End derives m_freqMhz
+    /// from the same interval measured with Stopwatch.
     /// </summary>
     public class PerformanceCounter
     {
         private int m_freqMhz;
         private ulong m_start;
         private ulong m_end;
+        private long m_swStart;
 
         public void Start()
         {
             m_start = NativeFunctions.ReadTimeStampCounter();
+            m_swStart = System.Diagnostics.Stopwatch.GetTimestamp();
         }
 
         public void End()
         {
             m_end = NativeFunctions.ReadTimeStampCounter();
+            long ticks = System.Diagnostics.Stopwatch.GetTimestamp() - m_swStart;
+            if (ticks > 0)
+            {
+                // Derive clocks per microsecond from the measured interval.
+                double micros = ticks * 1000000d / System.Diagnostics.Stopwatch.Frequency;
+                m_freqMhz = (int)((m_end - m_start) / micros);
+            }
         }
 
         /// <summary>
