@@ -961,8 +961,8 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
 
             try
             {
-                // Any failure, including in parsing the settings, is swallowed; a recorder created
-                // before the failure is kept.
+                // Any failure, including in parsing the settings, is passed on to the caller; a
+                // recorder created before the failure is kept.
                 recorderXml = new RecorderXml();
                 recorderXml.XMLData = settings;
 
@@ -992,6 +992,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
