@@ -104,6 +104,21 @@ namespace Valvobex.Cronos.IR.Formats.Tests
         }
 
         [Fact]
+        public void Polygon_diamond_scan_lines_cover_its_widest_row_and_follow_a_resize()
+        {
+            var resolver = new ScanLineResolver();
+
+            ScanLine[] lines = resolver.ResolveScanLines(new List<Point> { new Point(5, 0), new Point(10, 5), new Point(5, 10), new Point(0, 5) });
+            Assert.Equal(61, lines.Sum(l => l.Items));
+            Assert.Equal(11, Assert.Single(lines, l => l.Start.Y == 5).Items);
+
+            // Every vertex moves, but not by one offset, so the lines are resolved again.
+            lines = resolver.ResolveScanLines(new List<Point> { new Point(10, 0), new Point(20, 10), new Point(10, 20), new Point(0, 10) });
+            Assert.Equal(21, lines.Length);
+            Assert.Equal(221, lines.Sum(l => l.Items));
+        }
+
+        [Fact]
         public void Ellipse_scan_lines_stay_inside_the_bounding_rectangle()
         {
             var resolver = new ScanLineResolver();
