@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using Valvobex.Cronos.IR;
@@ -63,6 +64,20 @@ public class PtwPluginTests
         IArea area = frame.Areas[0];
         Assert.Equal(1, area.Min.Value);    // values are x + 10*y
         Assert.Equal(12, area.Max.Value);
+    }
+
+    [Fact]
+    public void PolygonOverFrame_KeepsItsVertices_WhenItsReadPointsAreMovedAndAssignedBack()
+    {
+        Frame frame = NewFrame();
+        frame.AddPolygon();
+        IPolygon polygon = frame.Polygons[0];
+        polygon.Points = new List<Point> { new Point(0, 0), new Point(4, 0), new Point(4, 4) };
+        List<Point> points = polygon.Points;
+        for (int i = 0; i < points.Count; i++)
+            points[i] = new Point(points[i].X + 1, points[i].Y);
+        polygon.Points = points;
+        Assert.Equal(new[] { new Point(1, 0), new Point(5, 0), new Point(5, 4) }, polygon.Points);
     }
 }
 
