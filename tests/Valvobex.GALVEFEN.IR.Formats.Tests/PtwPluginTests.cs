@@ -79,6 +79,19 @@ public class PtwPluginTests
         polygon.Points = points;
         Assert.Equal(new[] { new Point(1, 0), new Point(5, 0), new Point(5, 4) }, polygon.Points);
     }
+
+    [Fact]
+    public void LineOverFrame_KeepsItsVertices_WhenItsReadPointsAreMovedAndAssignedBack()
+    {
+        Frame frame = NewFrame();
+        frame.AddLine("Li1", new Point(0, 0), new Point(4, 0), frame);
+        ILine line = frame.Lines[0];
+        List<Point> points = line.Points;
+        for (int i = 0; i < points.Count; i++)
+            points[i] = new Point(points[i].X, points[i].Y + 1);
+        line.Points = points;
+        Assert.Equal(new[] { new Point(0, 1), new Point(4, 1) }, line.Points);
+    }
 }
 
 /// <summary>A radiometric source made by the test: the value at (x, y) is x + 10*y.</summary>
