@@ -92,6 +92,16 @@ public class PtwPluginTests
         line.Points = points;
         Assert.Equal(new[] { new Point(0, 1), new Point(4, 1) }, line.Points);
     }
+
+    [Fact]
+    public void DeltaT_RefusesACycle_AndKeepsItsMeasurement()
+    {
+        var first = new DeltaT(new FakeRadiometric());
+        var second = new DeltaT(new FakeRadiometric());
+        second.Measurement1 = first;
+        Assert.Throws<InvalidOperationException>(() => first.Measurement1 = second);
+        Assert.Null(first.Measurement1);
+    }
 }
 
 /// <summary>A radiometric source made by the test: the value at (x, y) is x + 10*y.</summary>
