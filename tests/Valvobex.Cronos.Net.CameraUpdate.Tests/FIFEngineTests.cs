@@ -208,6 +208,17 @@ namespace Valvobex.Cronos.Net.CameraUpdate.Tests
         }
 
         [Fact]
+        public void Backup_RunsAgainAfterAnAbort()
+        {
+            string fif = Package("backup", new[] { "savefile conf/settings.ini" });
+            using (var backup = new Backup(_engine, fif, Path.Combine(_dir, "restore.fif")))
+            {
+                backup.Abort();
+                Assert.True(backup.Run());
+            }
+        }
+
+        [Fact]
         public void Backup_FailsWhenCameraMissesAFile()
         {
             string fif = Package("backup", new[] { "savefile conf/none.ini" });
