@@ -265,6 +265,20 @@ namespace Valvobex.Atlas.Image.Tests
         }
 
         [Fact]
+        public void Saving_over_a_longer_file_leaves_none_of_its_old_bytes()
+        {
+            string fresh = Path.Combine(_dir, "fresh.fff");
+            string existing = Path.Combine(_dir, "existing.fff");
+            _image.Save(fresh);
+            long length = new FileInfo(fresh).Length;
+            File.WriteAllBytes(existing, Enumerable.Repeat((byte)0xFF, (int)length + 1000).ToArray());
+
+            _image.Save(existing);
+
+            Assert.Equal(length, new FileInfo(existing).Length);
+        }
+
+        [Fact]
         public void Box_at_the_top_left_corner_gives_its_statistics()
         {
             var box = _image.Measurements.Add(new Rectangle(0, 0, 2, 2));
