@@ -278,6 +278,17 @@ namespace Valvobex.Atlas.Image.Tests
             Assert.Equal(length, new FileInfo(existing).Length);
         }
 
+        /// <summary>The distance limit is in metres: 20000 ft is about 6096 m, within it.</summary>
+        [Fact]
+        public void Distance_in_feet_is_checked_against_the_limit_in_metres()
+        {
+            _image.DistanceUnit = DistanceUnit.Feet;
+
+            _image.ThermalParameters.Distance = 20000;
+
+            Assert.Equal(20000, _image.ThermalParameters.Distance, 0);
+        }
+
         [Fact]
         public void Box_at_the_top_left_corner_gives_its_statistics()
         {
