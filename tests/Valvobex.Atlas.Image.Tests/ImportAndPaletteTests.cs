@@ -69,6 +69,21 @@ namespace Valvobex.Atlas.Image.Tests
             Assert.False(File.Exists(Path.Combine(drive, "100_0001", "IR_0002.fff")));
         }
 
+        [Fact]
+        public void Camera_drive_import_rolls_back_the_copied_files_when_a_file_is_missing()
+        {
+            string drive = MakeCameraDrive();
+            var import = new CameraImport();
+            List<FileInfo> images = import.GetImages(drive, files => { }, () => false);
+            images.Add(new FileInfo(Path.Combine(drive, "IR_0003.jpg")));
+            string library = Path.Combine(_dir, "Library");
+            Directory.CreateDirectory(library);
+
+            Assert.Throws<FileNotFoundException>(() => import.StartImport(images, library, false, () => false));
+
+            Assert.Empty(Directory.GetFiles(library));
+        }
+
         [Theory]
         [InlineData("Arctic")]
         [InlineData("Cool")]
