@@ -115,6 +115,22 @@ namespace Valvobex.Atlas.Gigevision.Tests
         }
 
         [Fact]
+        public async Task SelectingATemperatureRangeDoesNotBlockTheCaller()
+        {
+            using (var camera = new GigeVisionThermalCamera())
+            {
+                await camera.Connect(await CameraAddress());
+                ThermalCameraControl control = camera.ThermalRemoteControl.CameraControl;
+
+                Task<GigeVisionError> selecting = control.SelectTemperatureRange(1);
+                Assert.False(selecting.IsCompleted);
+                Assert.Equal(GigeVisionError.OK, await selecting);
+                Assert.Equal(GigeVisionError.OK, control.GetSelectedTemperatureIndex(out int index));
+                Assert.Equal(1, index);
+            }
+        }
+
+        [Fact]
         public async Task StreamDeliversChangingFramesUntilStopped()
         {
             using (var camera = new RawCamera())
