@@ -85,6 +85,18 @@ public class FFFRecorderTests : IDisposable
     }
 
     [Fact]
+    public void TimeLapseStopFrameIsTakenFromTheImageOffset()
+    {
+        var recorder = Create(s => { s.IsTimeSpanEnabled = true; s.TimeSpan = 100; });
+        recorder.Start(0);
+        for (int i = 1; i <= 5; i++) recorder.AddImage(new byte[4].Concat(Frame(i)).ToArray(), 4, 1000 + (i - 1) * 10);
+        recorder.Stop(5);
+
+        byte[] data = ReadSeq();
+        Assert.Equal(new[] { Frame(1), Frame(5) }, Enumerable.Range(0, data.Length / Size).Select(i => data.Skip(i * Size).Take(Size).ToArray()));
+    }
+
+    [Fact]
     public void FramesMissingFromTheCounterAreCountedLost()
     {
         var recorder = Create();
