@@ -278,5 +278,16 @@ namespace Valvobex.Atlas.DocXEngine.Tests
             Assert.Equal(" [ !!! ] ", result.Text);
             Assert.EndsWith(script, result.Error);
         }
+
+        [Fact]
+        public void XmlPatchKeepsNonAsciiText()
+        {
+            var path = MakeTemplate();
+            var xml = new System.Xml.Linq.XElement("patch", "Größe 25 °C");
+
+            new Valvobex.Atlas.DocXEngine.Targets.DocX.DocXContainer(path).StoreXml(new FileState { Id = "f1" }, xml);
+
+            Assert.Equal(xml.Value, new Valvobex.Atlas.DocXEngine.Targets.DocX.DocXContainer(path).GetXml("f1").Value);
+        }
     }
 }
