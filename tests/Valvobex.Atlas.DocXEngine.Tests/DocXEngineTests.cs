@@ -289,5 +289,21 @@ namespace Valvobex.Atlas.DocXEngine.Tests
 
             Assert.Equal(xml.Value, new Valvobex.Atlas.DocXEngine.Targets.DocX.DocXContainer(path).GetXml("f1").Value);
         }
+
+        [Fact]
+        public void StoredPackageKeepsFilesWhoseIdIsNotAGuid()
+        {
+            var source = Path.Combine(folder, "notes.txt");
+            File.WriteAllText(source, "abc");
+            var packagePath = Path.Combine(folder, "short.rss");
+            var container = new PackageContainer();
+            Assert.NotNull(container.Add(source, "notes"));
+
+            Assert.True(container.Store(packagePath));
+
+            var data = new MemoryStream();
+            Assert.NotNull(new PackageContainer(packagePath).Read("notes", data));
+            Assert.Equal(3, data.Length);
+        }
     }
 }
