@@ -305,5 +305,23 @@ namespace Valvobex.Atlas.DocXEngine.Tests
             Assert.NotNull(new PackageContainer(packagePath).Read("notes", data));
             Assert.Equal(3, data.Length);
         }
+
+        [Fact]
+        public void BackToBackPageBreaksLeaveOnlyTheLastOne()
+        {
+            using (var stream = new MemoryStream())
+            using (var doc = WordprocessingDocument.Create(stream, WordprocessingDocumentType.Document))
+            {
+                doc.AddMainDocumentPart().Document = new Document(new Body(
+                    new Paragraph(new Run(new Text("a"))),
+                    new Paragraph(new Run(new Break { Type = BreakValues.Page })),
+                    new Paragraph(new Run(new Break { Type = BreakValues.Page })),
+                    new Paragraph(new Run(new Text("b")))));
+
+                Valvobex.Atlas.DocXEngine.Extensions.WordProcessingDocumentExtensions.FixRedundantPageBreaks(doc);
+
+                Assert.Equal(new[] { BreakValues.TextWrapping, BreakValues.Page }, doc.MainDocumentPart.Document.Descendants<Break>().Select(b => b.Type.Value).ToArray());
+            }
+        }
     }
 }
