@@ -161,6 +161,21 @@ namespace Valvobex.Atlas.Live.Tests
         }
 
         [Fact]
+        public void ScriptSleepAndSetLinesAreNotReportedAsErrors()
+        {
+            using (var camera = new ThermalCamera(false))
+            {
+                camera.Connect(CameraDeviceInfo.Create("Emulator", Interface.Emulator));
+                Assert.True(WaitFor(() => camera.IsConnected));
+                var errors = new List<string>();
+                var script = new StringReader("sleep 10\nremote SET path=\"Test.Value\" 3\n");
+                List<Remote.Script.RemoteValue> result = camera.RemoteControl.Script.Run(script, null, errors.Add).Result;
+                Assert.Empty(errors);
+                Assert.Equal(3, Assert.Single(result).Value);
+            }
+        }
+
+        [Fact]
         public void RecordingWritesAFileThatOpensAgain()
         {
             string path = Path.Combine(Path.GetTempPath(), "live-" + Guid.NewGuid().ToString("N") + ".csq");
