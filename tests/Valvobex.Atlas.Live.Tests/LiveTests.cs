@@ -78,6 +78,17 @@ namespace Valvobex.Atlas.Live.Tests
         }
 
         [Fact]
+        public void ScannerListsTheEmulatorOnceAfterARestart()
+        {
+            using (var scanner = new ThermalCameraScanner())
+            {
+                scanner.Start(Interface.Emulator);
+                scanner.Start(Interface.Emulator);
+                Assert.Equal("EMULATOR_1", Assert.Single(scanner.Cameras).DeviceId);
+            }
+        }
+
+        [Fact]
         public void ScannerListsTheGigeVisionCamera()
         {
             DeviceIdentifier device = ScanFirst(Interface.Spinnaker);
