@@ -23,15 +23,20 @@ namespace Valvobex.Cronos.Windows.Shell.Tests
         private readonly CultureInfo _previousCulture = Thread.CurrentThread.CurrentUICulture;
         private readonly string _directory = Path.Combine(Path.GetTempPath(), "shelltests-" + Guid.NewGuid().ToString("N"));
         private readonly ILogger _logger = new LoggerConfiguration().CreateLogger();
+        private readonly string _shippedSettings = SystemConfigurationHelper.SettingFileName + ".shipped";
 
+        // The settings file is found beside the program, whatever the working directory is.
         public ShellTests()
         {
             Directory.CreateDirectory(_directory);
             Directory.SetCurrentDirectory(_directory);
+            File.Move(SystemConfigurationHelper.SettingFileName, _shippedSettings);
         }
 
         public void Dispose()
         {
+            File.Delete(SystemConfigurationHelper.SettingFileName);
+            File.Move(_shippedSettings, SystemConfigurationHelper.SettingFileName);
             Directory.SetCurrentDirectory(_previousDirectory);
             Thread.CurrentThread.CurrentUICulture = _previousCulture;
             CultureInfo.DefaultThreadCurrentUICulture = null;
@@ -40,8 +45,7 @@ namespace Valvobex.Cronos.Windows.Shell.Tests
 
         private static void WriteSettings(bool analyticsEnabled)
         {
-            Directory.CreateDirectory("Settings");
-            File.WriteAllText(Path.Combine("Settings", "settings.json"),
+            File.WriteAllText(SystemConfigurationHelper.SettingFileName,
                 "{ \"Analytics\": { \"Enabled\": " + (analyticsEnabled ? "true" : "false") + " }, " +
                 "\"CameraRegistration\": { \"UserProductsUrl\": \"https://register.test/products\" } }");
         }
