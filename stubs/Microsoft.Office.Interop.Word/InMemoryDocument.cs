@@ -333,16 +333,9 @@ namespace Microsoft.Office.Interop.Word
 
     internal class InMemoryHyperlinks : Hyperlinks
     {
-        public int Count { get { return 0; } }
-
         public Hyperlink Add(object Anchor, ref object Address, ref object SubAddress, ref object ScreenTip, ref object TextToDisplay, ref object Target)
         {
             return null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return new object[0].GetEnumerator();
         }
     }
 

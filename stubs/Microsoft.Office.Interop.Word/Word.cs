@@ -322,9 +322,8 @@ namespace Microsoft.Office.Interop.Word
     }
 
     [ComImport, Guid("0002099C-0000-0000-C000-000000000046")]
-    public interface Hyperlinks : IEnumerable
+    public interface Hyperlinks
     {
-        int Count { get; }
         Hyperlink Add(object Anchor, [Optional] ref object Address, [Optional] ref object SubAddress, [Optional] ref object ScreenTip,
             [Optional] ref object TextToDisplay, [Optional] ref object Target);
     }
