@@ -503,6 +503,18 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public abstract void Refresh();
 
+        /// <summary>
+        /// Reads the value from the category held in GenICamCategory: Host, ImageStream, or else Device.
+        /// </summary>
+        protected object ReadValue(GenICamType type)
+        {
+            if (this.GenICamCategory == "Host")
+                return this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, type);
+            if (this.GenICamCategory == "ImageStream")
+                return this.Camera.DeviceControl.GetImageStreamParameter(this.Name, type);
+            return this.Camera.DeviceControl.GetDeviceParameter(this.Name, type);
+        }
+
         internal GenICamParameter(ThermalGigabitCamera camera)
         {
             this.Camera = camera;
@@ -607,13 +619,7 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            // Reads from the category held in GenICamCategory; anything else reads as Device.
-            if (this.GenICamCategory == "Host")
-                _value = (double)this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, GenICamType.Float);
-            else if (this.GenICamCategory == "ImageStream")
-                _value = (double)this.Camera.DeviceControl.GetImageStreamParameter(this.Name, GenICamType.Float);
-            else
-                _value = (double)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Float);
+            _value = (double)ReadValue(GenICamType.Float);
         }
     }
 
@@ -695,12 +701,7 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            if (this.GenICamCategory == "Host")
-                _value = (string)this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, GenICamType.String);
-            else if (this.GenICamCategory == "ImageStream")
-                _value = (string)this.Camera.DeviceControl.GetImageStreamParameter(this.Name, GenICamType.String);
-            else
-                _value = (string)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.String);
+            _value = (string)ReadValue(GenICamType.String);
         }
     }
 
@@ -741,12 +742,7 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            if (this.GenICamCategory == "Host")
-                _value = (string)this.Camera.DeviceControl.GetHostCommunicationParameter(this.Name, GenICamType.Enum);
-            else if (this.GenICamCategory == "ImageStream")
-                _value = (string)this.Camera.DeviceControl.GetImageStreamParameter(this.Name, GenICamType.Enum);
-            else
-                _value = (string)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Enum);
+            _value = (string)ReadValue(GenICamType.Enum);
         }
     }
 
