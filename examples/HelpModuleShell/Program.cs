@@ -1,7 +1,7 @@
 // Example: does the shell's part for the help module. It creates the Unity container and the region
 // manager with the shell's help menu region, runs the module's RegisterTypes and OnInitialized, and
-// lists the menu items and views the module put into the regions. Start it in its output folder,
-// which holds Settings/settings.json. It needs WPF, which Mono lacks.
+// lists the menu items and views the module put into the regions. The module reads
+// Settings/settings.json from the program's folder. It needs WPF, which Mono lacks.
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
