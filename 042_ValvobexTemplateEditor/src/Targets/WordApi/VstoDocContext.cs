@@ -75,8 +75,8 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             var listOfWordSectionsToDelete = new List<ContentControl>();
             foreach (ContentControl cc in doc.ContentControls.Cast<ContentControl>())
             {
-                // Throws if a content control has a null Tag.
-                if (defaultSections.Any(x => cc.Tag.Contains(x)))
+                // Content controls with a null Tag are skipped.
+                if (cc.Tag != null && defaultSections.Any(x => cc.Tag.Contains(x)))
                     listOfWordSectionsToDelete.Add(cc);
             }
             // Delete(false) removes the control and keeps its contents, so only the border is
