@@ -188,7 +188,8 @@ namespace Valvobex.Template.Editor.Targets.WordApi
         }
 
         /// <summary>
-        /// Prefers a reflected Delete method and passes keepContents as its single argument;
+        /// Prefers a reflected Delete method and passes the inverse of keepContents as its single
+        /// delete-contents argument;
         /// failing that, calls a parameterless Delete late-bound and logs any exception.
         /// </summary>
         public static void Delete(object o, bool keepContents = true)
@@ -197,7 +198,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             var mi = oType.GetMethod("Delete");
             if (mi != null)
             {
-                mi.Invoke(o, new object[] {keepContents});
+                mi.Invoke(o, new object[] {!keepContents});
                 return;
             }
 
@@ -234,8 +235,11 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             // Selecting before copying makes the copy act on this range.
             range.Select();
             range.Copy();
-            range = range.MoveCursorAfter(1);
-            range.Paste();
+            for (var i = 0; i < numberOfTimes; i++)
+            {
+                range = range.MoveCursorAfter(1);
+                range.Paste();
+            }
         }
 
         #endregion
