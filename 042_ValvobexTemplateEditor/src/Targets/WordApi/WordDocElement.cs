@@ -253,6 +253,10 @@ namespace Valvobex.Template.Editor.Targets.WordApi
 				for (var i = 0; i < cells.Count; i++)
 				{
 					var txt = cells[i].Range.Text;
+					if (txt != null && txt.EndsWith("\r\a"))
+					{
+						txt = txt.Substring(0, txt.Length - 2);
+					}
 					var cCell = cRow.Cells[i + 1];
 					// Setting the text removes any content controls the inserted row may hold, so
 					// they are recreated below.
