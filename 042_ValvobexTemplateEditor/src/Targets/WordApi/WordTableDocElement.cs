@@ -62,14 +62,15 @@ namespace Valvobex.Template.Editor.Targets.WordApi
 		public IDocElement InsertRow(Int32 rowNumber)
 		{
 			// rowNumber is taken as 1-based here, unlike GetRow and DeleteRow. Beyond the end it
-			// falls back to Rows[Count - 1].
-			var row = Specific.Rows.Count <= rowNumber - 1 ? Specific.Rows[Specific.Rows.Count - 1] : Specific.Rows[rowNumber - 1];
+			// falls back to the last row.
+			var index = Specific.Rows.Count <= rowNumber - 1 ? Specific.Rows.Count : rowNumber;
+			var row = Specific.Rows[index];
 			var wordDocElement = new WordRowDocElement(row);
 			// The row is copied through its first content control, so First throws when the row
 			// has none.
 			var element = (IDocElement)wordDocElement.GetDescendantContentControls().First();
 			element.CloneParentRow(1);
-			return new WordRowDocElement(Specific.Rows[rowNumber]);
+			return new WordRowDocElement(Specific.Rows[index + 1]);
 		}
 	}
 }
