@@ -143,7 +143,7 @@ namespace Valvobex.Template.Editor.ViewModels
                                         // document order is used instead.
                                         var digits =
                                             new string(
-                                                imageSourceToAssign.CcTitle.Where(x => char.IsDigit(x)).ToArray());
+                                                (imageSourceToAssign.CcTitle ?? string.Empty).Where(x => char.IsDigit(x)).ToArray());
 
                                         int index = docOrder;
 
