@@ -68,9 +68,9 @@ namespace Valvobex.Template.Editor.ViewModels
                 {
                     try
                     {
-                        // This cast assumes a string value; a property of another type throws, and
-                        // the row is then detached from the document.
-                        return (string)WordProperty.Value;
+                        // The value is converted to text, so properties of any type can be shown;
+                        // if reading it throws, the row is then detached from the document.
+                        return Convert.ToString(WordProperty.Value);
                     }
                     catch (Exception e)
                     {
