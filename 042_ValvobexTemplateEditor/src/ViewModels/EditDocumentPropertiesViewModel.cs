@@ -53,18 +53,13 @@ namespace Valvobex.Template.Editor.ViewModels
                         .ToList()
                 );
 
-                // The result is a fresh collection of copies, so edits made through a filtered row
-                // reach the document only when that row has a WordProperty; a new property's name
-                // or value typed into a copy never updates the entry in Properties.
+                // The result holds the same instances as Properties, so edits made through a filtered
+                // row, including a new property's name or value, update the entry in Properties.
                 var temp = new ObservableCollection<DocumentPropertyModel>();
                 
                 filteredList.ForEach(t =>
 				{
-					temp.Add(new DocumentPropertyModel {
-						WordProperty=  t.WordProperty,
-						Content=  t.Content,
-						Name=  t.Name
-					});
+					temp.Add(t);
                 });
                
 				
@@ -139,9 +134,15 @@ namespace Valvobex.Template.Editor.ViewModels
 
         private void AddProperty()
         {
+            var index = Properties.Count + 1;
+            while (Properties.Any(p => string.Equals(p.Name, "VALVOBEX_PROP_" + index, StringComparison.OrdinalIgnoreCase)))
+            {
+                index++;
+            }
+
             var document = new DocumentPropertyModel
             {
-                Name = "VALVOBEX_PROP_" + (Properties.Count + 1),
+                Name = "VALVOBEX_PROP_" + index,
                 Content = LT.T("Addin_ReportProperties_EditValueHint"),
             };
             
@@ -152,9 +153,7 @@ namespace Valvobex.Template.Editor.ViewModels
 
         private void RemoveProperty()
         {
-            // The property to remove is matched by name and value rather than by reference,
-            // because Selected is normally a copy from FilteredProperties and never the instance
-            // held in Properties.
+            // The property to remove is matched by name and value rather than by reference.
             if (Selected != null &&
                 Properties.Any(v => v.Content.Equals(Selected.Content) &&
                                     v.Name.Equals(Selected.Name)))
