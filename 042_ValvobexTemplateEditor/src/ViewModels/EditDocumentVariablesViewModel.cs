@@ -155,11 +155,11 @@ namespace Valvobex.Template.Editor.ViewModels
         private void RemoveVariable()
         {
             DocumentVariable variable;
-            // Matches on name and value together. Single throws if two entries share both, so
-            // duplicates must not reach this point.
+            // Matches on name and value together. If two entries share both, the first match is
+            // removed.
             if (Selected != null && Variables.Any(v => v.Value.Equals(Selected.Value) && v.Name.Equals(Selected.Name)))
             {
-                variable = Variables.Single(v => v.Value.Equals(Selected.Value) && v.Name.Equals(Selected.Name));
+                variable = Variables.First(v => v.Value.Equals(Selected.Value) && v.Name.Equals(Selected.Name));
                 if (Variables.Remove(variable))
                 {
                     OnPropertyChanged(() => FilteredVariables);
