@@ -214,7 +214,7 @@ namespace Valvobex.Template.Editor.ViewModels
                     var propWord = cachedProperties.Where(x => x.Name == propModel.Label).FirstOrDefault();
                     // Only rows whose label matches an existing property and whose content differs
                     // are rewritten. Unchanged properties are left alone.
-                    if (propWord != null && !string.Equals(propWord.Value, propModel.Content))
+                    if (propWord != null && !string.Equals(propWord.Value.ToString(), propModel.Content))
                     {
                         changedPropertyUpdates.Add(Tuple.Create(propModel, propWord));
                     }
