@@ -103,8 +103,8 @@ namespace Valvobex.Template.Editor.ViewModels
       var docTempUnit = GetDocumentTemperatureUnit(docVM);
       if (docTempUnit != null)
       {
-        // Null when the stored unit is not in the list; Ok then fails on the null selection.
-        SelectedTemperatureUnit = TemperatureUnits.Where(x => x.Unit != null && docTempUnit.Value == (TemperatureUnit)x.Unit).FirstOrDefault();
+        // Falls back to the default entry when the stored unit is not in the list.
+        SelectedTemperatureUnit = TemperatureUnits.Where(x => x.Unit != null && docTempUnit.Value == (TemperatureUnit)x.Unit).FirstOrDefault() ?? TemperatureUnits.First(x => x.IsDefault);
       }
       else
       {
@@ -142,7 +142,7 @@ namespace Valvobex.Template.Editor.ViewModels
       var docDistUnit = GetDocumentDistanceUnit(docVM);
       if (docDistUnit != null)
       {
-        SelectedDistanceUnit = DistanceUnits.Where(x => x.Unit != null && docDistUnit.Value == (DistanceUnit)x.Unit).FirstOrDefault();
+        SelectedDistanceUnit = DistanceUnits.Where(x => x.Unit != null && docDistUnit.Value == (DistanceUnit)x.Unit).FirstOrDefault() ?? DistanceUnits.First(x => x.IsDefault);
       }
       else
       {
