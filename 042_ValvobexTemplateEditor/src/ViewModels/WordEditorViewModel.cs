@@ -314,13 +314,13 @@ namespace Valvobex.Template.Editor.ViewModels
           report.Container.CreatingFileState += OnSavingFileFromMerge;
         else
           report.Container.CreatingFileState += OnSavingFileFromPackage;
-        // Exceptions are only logged, so Save still goes on and returns true after a failed
-        // update.
+        // Exceptions are logged and Save returns false after a failed update.
         UpdateImageInReport(report, this.lastImageId);
       }
       catch (Exception e)
       {
         Log.Exception(e);
+        return false;
       }
       finally
       {
