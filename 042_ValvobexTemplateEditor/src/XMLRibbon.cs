@@ -114,7 +114,7 @@ namespace Valvobex.Template.Editor
       // Binding needs both a view model and the ribbon UI. This is called from the setter and from
       // Ribbon_Load, and whichever arrives second does the actual bind. The binder check prevents
       // binding twice.
-      if ( viewModel == null || binder != null ) return;
+      if ( viewModel == null || ribbonUI == null || binder != null ) return;
 
       //Create and run the binder
       binder = new XMLRibbonBinder( viewModel, ribbonUI );
