@@ -41,6 +41,7 @@ namespace Valvobex.Cronos.IR.Formats
 			}
 			catch (Exception)
 			{
+				dt = null;
 			}
 			return dt;
 		}
@@ -61,6 +62,7 @@ namespace Valvobex.Cronos.IR.Formats
 			}
 			catch (Exception)
 			{
+				dt = null;
 			}
 			return dt;
 		}
@@ -79,6 +81,7 @@ namespace Valvobex.Cronos.IR.Formats
 			}
 			catch (Exception)
 			{
+				dt = null;
 			}
 			return dt;
 		}
@@ -97,6 +100,7 @@ namespace Valvobex.Cronos.IR.Formats
 			}
 			catch (Exception)
 			{
+				dt = null;
 			}
 			return dt;
 		}
