@@ -4,6 +4,7 @@ using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Security;
+using System.Text;
 
 namespace Valvobex.Cronos.IR.Formats
 {
@@ -121,8 +122,8 @@ namespace Valvobex.Cronos.IR.Formats
 
         /// <summary>
         /// Decodes _valueData according to Type. UInt32 is read as a signed Int32, so values above
-        /// int.MaxValue come back negative. String data is returned as BitConverter's
-        /// dash-separated hex text, not as decoded characters. Unknown types return null, and null
+        /// int.MaxValue come back negative. String data is returned as text decoded from UTF-8
+        /// bytes. Unknown types return null, and null
         /// or short data throws.
         /// </summary>
         public virtual object Value
@@ -137,7 +138,7 @@ namespace Valvobex.Cronos.IR.Formats
                 {
                     if (this.Type == Valvobex.Cronos.Metadata.ExternalSensorValueType.String)
                     {
-                        return BitConverter.ToString(this._valueData, 0);
+                        return Encoding.UTF8.GetString(this._valueData);
                     }
                     if (this.Type == Valvobex.Cronos.Metadata.ExternalSensorValueType.Blob)
                     {
