@@ -2369,15 +2369,16 @@ namespace Valvobex.Cronos.IR.Formats
 
 
         /// <summary>
-        /// Disposing callers take the managed path and return early, so DisposeUnmanaged runs only
-        /// for the non-disposing call. The attribute lets corrupted-state exceptions from the
-        /// native members reach this method.
+        /// Disposing callers release the native members and then take the managed path, while the
+        /// non-disposing call releases only the native members. The attribute lets corrupted-state
+        /// exceptions from the native members reach this method.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose( [MarshalAsAttribute(UnmanagedType.U1)] bool disposing )
         {
             if (disposing)
             {
+                DisposeUnmanaged();
                 DisposeManaged();
                 return;
             }
