@@ -238,15 +238,7 @@ namespace Valvobex.Cronos.IR.Formats
 		/// <param name="thumbnail">A thumbnail</param>
 		public virtual void Save(Stream stream, Bitmap thumbnail)
 		{
-			// Any failure while saving is swallowed, so the thumbnail overload never throws and
-			// the caller cannot tell whether the stream was written.
-			try
-			{
-				Save(stream);
-			}//try
-			catch (Exception)
-			{
-			}//catch
+			Save(stream);
 		}//Save
 
 		/// <summary>
@@ -259,15 +251,8 @@ namespace Valvobex.Cronos.IR.Formats
 		/// </remarks>
 		public virtual void Format_Save(Stream stream, XElement data)
 		{
-			// Exceptions from saving are swallowed here as well; the metadata element is not used
-			// by this path.
-			try
-			{
-				Save(stream);
-			}//try
-			catch (Exception)
-			{
-			}//catch
+			// The metadata element is not used by this path.
+			Save(stream);
 		}//Save
 
 		/// <summary>
