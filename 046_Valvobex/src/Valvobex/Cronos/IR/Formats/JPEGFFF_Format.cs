@@ -180,15 +180,7 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         virtual public void Format_Save(Stream stream, XElement data)
         {
-            try
-            {
-                // Save errors are swallowed, so a failed save gives no signal to the caller.
-                Save(stream);
-            }
-            catch (Exception)
-            {
-                // Nothing to do...
-            }
+            Save(stream);
         }
 
         // Explicit Interface Case for IFormat.Save
@@ -679,11 +671,18 @@ namespace Valvobex.Cronos.IR.Formats
                 else
                 {
                     // not a file: read the stream into memory and extract from the buffer
-                    byte[] buffer = new byte[stream.Length];
-                    // An empty read skips extraction and leaves loadedCorrectly false.
-                    if (stream.Read(buffer, 0, (int)stream.Length) > 0)
+                    int length = (int)(stream.Length - offset);
+                    byte[] buffer = new byte[length];
+                    int total = 0;
+                    int read;
+                    while (total < length && (read = stream.Read(buffer, total, length - total)) > 0)
                     {
-                        loadedCorrectly = ExtractAndLoadIRDataFromJpeg(buffer, (int)stream.Length);
+                        total += read;
+                    }
+                    // An empty read skips extraction and leaves loadedCorrectly false.
+                    if (total > 0)
+                    {
+                        loadedCorrectly = ExtractAndLoadIRDataFromJpeg(buffer, total);
                     }
                 }
             }
