@@ -570,14 +570,15 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         protected unsafe void CreateFrame()
         {
-            // A failed construction is swallowed and leaves the previous frame in place, or null
-            // if there was none.
+            // A failed construction clears the frame and passes the error on to the caller.
             try
             {
                 _frame = new JpegFrame(_iio, _exif, _commonFrameParameters, _sync);
             }
             catch (Exception)
             {
+                _frame = null;
+                throw;
             }
         }
 
