@@ -158,13 +158,8 @@ namespace Valvobex.Cronos.IR.Formats
         /// <param name="thumbnail"></param>
         virtual public void Save(Stream stream, Bitmap thumbnail)
         {
-            // The thumbnail is ignored, and save errors are swallowed.
-            try
-            {
-                Save(stream);
-            }
-            catch (Exception) { }
-
+            // The thumbnail is ignored.
+            Save(stream);
         }
 
 
@@ -173,11 +168,7 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         virtual public void Format_Save(Stream stream, XElement data)
         {
-            try
-            {
-                Save(stream);
-            }
-            catch (Exception) { }
+            Save(stream);
         }
 
         // Explicit Interface Case for IFormat.Save
