@@ -312,9 +312,9 @@ namespace Valvobex.Cronos.IR.Formats
                 dstPixels.SetSize(this._width, this._height);
             }
             IntPtr intPtr = dstPixels.PixelData;
-            // This frame's stride is used for the destination too, so the destination must use the
-            // same row pitch after SetSize.
-            FbmUtils.Resample32to32((byte*)((void*)this._pixels), this._stride, (byte*)intPtr.ToPointer(), this._stride, this._width, this._height);
+            // The destination's own stride is used for its rows, since its row pitch may differ
+            // from this frame's.
+            FbmUtils.Resample32to32((byte*)((void*)this._pixels), this._stride, (byte*)intPtr.ToPointer(), dstPixels.Stride, this._width, this._height);
             // If the copy throws, neither unlock runs, so both locks stay held.
             dstPixels.UnlockPixelData();
             this.UnlockWrite();
