@@ -379,9 +379,8 @@ namespace Valvobex.Cronos.IR.Formats
             if (dstPixels.Width != _width || dstPixels.Height != _height)
                 dstPixels.SetSize(_width, _height);
             System.IntPtr dest = dstPixels.PixelData;
-            // The destination is written using this frame's stride, which assumes the
-            // destination's row pitch matches it after resizing.
-            raw_mem_import(_buffer, _stride, (byte*)dest.ToPointer(), _stride, _width, _height);
+            // The destination is written using its own row pitch.
+            raw_mem_import(_buffer, _stride, (byte*)dest.ToPointer(), dstPixels.Stride, _width, _height);
             // Unlocking runs in the reverse order of locking. If the copy throws, neither lock is
             // released, because nothing here unlocks on failure.
             dstPixels.UnlockPixelData();
