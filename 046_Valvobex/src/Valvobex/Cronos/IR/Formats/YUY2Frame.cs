@@ -265,7 +265,7 @@ namespace Valvobex.Cronos.IR.Formats
 
             int width = _width;
             int height = _height;
-            int dstStride = _stride;
+            int dstStride = dstPixels.Stride;
 
             NativeImaging.CopyScanlines(_pixels, _stride, (byte*)pDst, dstStride, width, height);
 
