@@ -60,7 +60,7 @@ namespace Valvobex.Cronos.IR.Formats
 
         /// <summary>
         /// Disposes the frame, then frees the three native pixel buffers with LocalFree. The
-        /// pointers are not reset to null, so this must run only once per instance.
+        /// pointers are reset to null, so running this again frees nothing twice.
         /// </summary>
         private unsafe void ReleaseResources()
         {
@@ -83,16 +83,19 @@ namespace Valvobex.Cronos.IR.Formats
             if (ptr != null)
             {
                 NativeFunctions.LocalFree((void*)ptr);
+                _pixels = null;
             }
             ptr2 = _pixelsCropped;
             if (ptr2 != null)
             {
                 NativeFunctions.LocalFree((void*)ptr2);
+                _pixelsCropped = null;
             }
             ptr3 = _pRotatedDst;
             if (ptr3 != null)
             {
                 NativeFunctions.LocalFree((void*)ptr3);
+                _pRotatedDst = null;
             }
             // Keeps this object reachable until the native frees above have finished.
             GC.KeepAlive(this);
