@@ -287,7 +287,7 @@ namespace Palette_Generator
                 }
                 else
                 {
-                    dataGridView.Rows.Add(m_clDragDropRow);
+                    rowIndex = dataGridView.Rows.Add(m_clDragDropRow);
                 }
 
                 // Cells are written directly below, so the value-change handler is held off until
