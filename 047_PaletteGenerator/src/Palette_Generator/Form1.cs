@@ -79,10 +79,10 @@ namespace Palette_Generator
         /// </summary>
         private const string c_strCsvFileFilter = "CSV (*.csv)|*.csv";
         /// <summary>
-        /// Relative path, resolved against the process working directory; the constructor loads the
+        /// Folder beside the program files, whatever the working folder; the constructor loads the
         /// undo and redo icons from here.
         /// </summary>
-        private static readonly string c_sIconsPath = Path.Combine("Resources", "Icons") + Path.DirectorySeparatorChar;
+        private static readonly string c_sIconsPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Icons") + Path.DirectorySeparatorChar;
 
         #endregion
 
@@ -334,11 +334,11 @@ namespace Palette_Generator
         #endregion
 
         /// <summary>
-        /// Relative path, opened with the program the shell associates with PDF files.
+        /// Opened from beside the program files with the program the shell associates with PDF files.
         /// </summary>
         private void documentationToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Process.Start(Path.Combine("Documentation", "Palette Generator - User manual.pdf"));
+            Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Documentation", "Palette Generator - User manual.pdf"));
         }
 
         /// <summary>
