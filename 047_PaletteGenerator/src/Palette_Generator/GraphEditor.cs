@@ -497,6 +497,7 @@ namespace Palette_Generator
             // Pushes the restored curves into the palette and raises PaletteIsUpdated, as a manual
             // edit would.
             CreateColorListFromGraph();
+            UpdateColorBar();
             UpdateIcons();
         }
 
@@ -545,6 +546,10 @@ namespace Palette_Generator
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && m_clParentForm != null)
+            {
+                m_clParentForm.PaletteIsUpdated -= M_clParentForm_PaletteIsUpdated;
             }
             base.Dispose(disposing);
         }
