@@ -184,10 +184,16 @@ namespace Palm_Graph
             // and Graphics, and RenderScale draws into those.
             if (Width != 0 && Height != 0)
             {
+                Image oldImage = pbScale.Image;
+                Graphics oldGraphics = graphicsDevice;
                 pbScale.Image = new Bitmap(Width, Height);
                 // graphicsDevice draws into this particular image and has to be replaced together
                 // with it.
                 graphicsDevice = Graphics.FromImage(pbScale.Image);
+                if (oldGraphics != null)
+                    oldGraphics.Dispose();
+                if (oldImage != null)
+                    oldImage.Dispose();
             }
         }
 
