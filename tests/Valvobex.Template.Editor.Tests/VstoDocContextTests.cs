@@ -1,0 +1,26 @@
+using Microsoft.Office.Interop.Word;
+using Valvobex.Atlas.DocXEngine;
+using Valvobex.Template.Editor.Targets.WordApi;
+using Xunit;
+using ApplicationFactory = Microsoft.Office.Tools.Word.ApplicationFactory;
+
+namespace Valvobex.Template.Editor.Tests
+{
+    public class VstoDocContextTests
+    {
+        [Fact]
+        public void RemoveSectionBordersKeepsTheTextAndLeavesAnUntaggedControl()
+        {
+            var doc = new InMemoryDocument("a.docx", "First part\r");
+            object whole = doc.Content, end = null;
+            var border = doc.ContentControls.Add(WdContentControlType.wdContentControlRichText, ref whole);
+            border.Tag = Constants.VALVOBEXSectionFirst;
+            doc.ContentControls.Add(WdContentControlType.wdContentControlText, ref end);
+
+            new VstoDocContext(new ApplicationFactory().GetVstoObject(doc)).RemoveSectionBorders();
+
+            Assert.Equal(1, doc.ContentControls.Count);
+            Assert.Equal("First part\r", doc.Content.Text);
+        }
+    }
+}
