@@ -141,11 +141,17 @@ namespace Valvobex.Template.Editor.ViewModels
 
         private void AddVariable()
         {
-            // The number comes from the current count, so after removals it can repeat an existing
-            // name. With 3 variables the new name ends in _4, even if _4 is already present.
+            // The number starts at the current count plus one and is raised until the name is not
+            // taken yet, so a new variable never repeats an existing name.
+            var index = Variables.Count + 1;
+            while (Variables.Any(v => string.Equals(v.Name, "VALVOBEX_VAR_" + index, StringComparison.OrdinalIgnoreCase)))
+            {
+                index++;
+            }
+
             var variable = new DocumentVariable
                 {
-                    Name = "VALVOBEX_VAR_" + (Variables.Count + 1),
+                    Name = "VALVOBEX_VAR_" + index,
                     Value = "[edit the value]"
                 };
             Variables.Add(variable);
