@@ -1,0 +1,59 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Word;
+using Microsoft.Office.Tools;
+using Valvobex.Atlas.Localization;
+using Valvobex.Atlas.Wpf;
+using Valvobex.Template.Editor.Helpers;
+using Valvobex.Template.Editor.ViewModels;
+using Xunit;
+using ApplicationFactory = Microsoft.Office.Tools.Word.ApplicationFactory;
+
+namespace Valvobex.Template.Editor.Tests
+{
+    /// <summary>
+    /// The dialogs over the active document's properties, variables and units. The add-in registers
+    /// itself before its control flow starts, which needs WPF (missing under Mono).
+    /// </summary>
+    public class DocumentDialogTests
+    {
+        private readonly InMemoryDocument doc = new InMemoryDocument("a.docx");
+
+        public DocumentDialogTests()
+        {
+            Valvobex.Atlas.DocXEngine.Io.IOHelpers.AppName = "TemplateEditorTests";
+            LanguageManager.AddResourceAssembly(typeof(AtlasLocalization).Assembly);
+            LanguageManager.Culture = new CultureInfo("en-US");
+            var word = new InMemoryApplication();
+            word.Open(doc);
+            try { new ThisAddIn(word, new CustomTaskPaneCollection(), new ApplicationFactory()); }
+            catch (System.Exception e) when (e is FileNotFoundException || e is System.TypeLoadException) { }
+        }
+
+        private DocumentProperties Properties => (DocumentProperties)doc.CustomDocumentProperties;
+
+        [Fact]
+        public void ANewPropertyIsSavedWithTheNameAndValueTypedIntoItsRow()
+        {
+            var vm = new EditDocumentPropertiesViewModel();
+            vm.AddPropertyCommand.Execute(null);
+            var row = vm.FilteredProperties.Single();
+            row.Name = "Customer";
+            row.Content = "ACME";
+            vm.OkCommand.Execute(null);
+            Assert.Equal("ACME", Properties["Customer"].Value);
+        }
+
+        [Fact]
+        public void ANewPropertyIsSavedBesideOneNamedLikeItsDefaultName()
+        {
+            Properties.Add("VALVOBEX_PROP_2", false, MsoDocProperties.msoPropertyTypeString, "x", null);
+            var vm = new EditDocumentPropertiesViewModel();
+            vm.AddPropertyCommand.Execute(null);
+            vm.OkCommand.Execute(null);
+            Assert.Equal(2, Properties.Count);
+        }
+    }
+}
