@@ -55,5 +55,15 @@ namespace Valvobex.Template.Editor.Tests
             vm.OkCommand.Execute(null);
             Assert.Equal(2, Properties.Count);
         }
+
+        [Fact]
+        public void ANumberPropertyShownInThePropertiesDialogStaysInTheDocument()
+        {
+            Properties.Add("Pages", false, MsoDocProperties.msoPropertyTypeNumber, 3, null);
+            var vm = new EditDocumentPropertiesViewModel();
+            Assert.Equal("3", vm.FilteredProperties.Single().Content);
+            vm.OkCommand.Execute(null);
+            Assert.Equal(3, Properties["Pages"].Value);
+        }
     }
 }
