@@ -65,5 +65,15 @@ namespace Valvobex.Template.Editor.Tests
             vm.OkCommand.Execute(null);
             Assert.Equal(3, Properties["Pages"].Value);
         }
+
+        [Fact]
+        public void AnUnchangedNumberPropertyKeepsItsTypeInTheReportPropertiesDialog()
+        {
+            Properties.Add("Pages", false, MsoDocProperties.msoPropertyTypeNumber, 3, null);
+            var vm = new ReportPropertiesViewModel(new ApplicationFactory().GetVstoObject(doc));
+            Assert.Equal("3", vm.Options.Single().Content);
+            vm.OkCommand.Execute(null);
+            Assert.Equal(MsoDocProperties.msoPropertyTypeNumber, Properties["Pages"].Type);
+        }
     }
 }
