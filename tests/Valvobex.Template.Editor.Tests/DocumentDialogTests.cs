@@ -75,5 +75,15 @@ namespace Valvobex.Template.Editor.Tests
             vm.OkCommand.Execute(null);
             Assert.Equal(MsoDocProperties.msoPropertyTypeNumber, Properties["Pages"].Type);
         }
+
+        [Fact]
+        public void TheUnitsDialogConfirmsWhenTheStoredUnitIsNotListed()
+        {
+            DocumentVariableStore.ForDocument(doc).Add("VALVOBEX_TEMPERATURE_UNIT", "Signal");
+            DocumentVariableStore.ForDocument(doc).Add("VALVOBEX_DISTANCE_UNIT", "2");
+            var vm = new UnitsViewModel(new DocumentViewModel(new ApplicationFactory().GetVstoObject(doc), "doc1"));
+            vm.OkCommand.Execute(null);
+            Assert.True(vm.IsDone);
+        }
     }
 }
