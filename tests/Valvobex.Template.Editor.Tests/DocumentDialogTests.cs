@@ -85,5 +85,27 @@ namespace Valvobex.Template.Editor.Tests
             vm.OkCommand.Execute(null);
             Assert.True(vm.IsDone);
         }
+
+        [Fact]
+        public void ANewVariableIsSavedBesideOneNamedLikeItsDefaultName()
+        {
+            DocumentVariableStore.ForDocument(doc).Add("VALVOBEX_VAR_2", "x");
+            var vm = new EditDocumentVariablesViewModel();
+            vm.AddVariableCommand.Execute(null);
+            vm.OkCommand.Execute(null);
+            Assert.Equal(2, doc.Variables.Count);
+        }
+
+        [Fact]
+        public void RemoveDeletesOneOfTwoEqualVariables()
+        {
+            var vm = new EditDocumentVariablesViewModel();
+            vm.AddVariableCommand.Execute(null);
+            vm.AddVariableCommand.Execute(null);
+            vm.Variables[1].Name = vm.Variables[0].Name;
+            vm.Selected = vm.Variables[1];
+            vm.RemoveVariableCommand.Execute(null);
+            Assert.Single(vm.Variables);
+        }
     }
 }
