@@ -172,4 +172,31 @@ public class FormatTests
         Assert.Equal(3, format.Frame.Width);
         Assert.Equal(2, format.Frame.Height);
     }
+
+    /// <summary>A 32-bit destination whose rows are padded by 4 bytes.</summary>
+    sealed class PaddedPixels : IPixels
+    {
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public int Stride { get { return Width * 4 + 4; } }
+        public IntPtr PixelData { get; private set; }
+        public Valvobex.Cronos.IR.Formats.PixelFormat PixelFormat { get { return Valvobex.Cronos.IR.Formats.PixelFormat.Format32bppArgb; } }
+        public uint PixelMask { get { return uint.MaxValue; } }
+        public void SetSize(int width, int height) { Width = width; Height = height; PixelData = Marshal.AllocHGlobal(Stride * height); }
+        public void LockPixelData() { }
+        public void UnlockPixelData() { }
+        public void Attach(IPixels pix) { }
+        public void Detach() { }
+    }
+
+    [Fact]
+    public void Yuy2FrameCopiesRowsAtTheDestinationStride()
+    {
+        var frame = new YUY2Frame(new ImageSync());
+        frame.SetSize(2, 2);
+        for (int i = 0; i < 4; i++) Marshal.WriteInt32(frame.PixelData, i * 4, i + 1);
+        var dst = new PaddedPixels();
+        frame.CopyTo(dst);
+        Assert.Equal(3, Marshal.ReadInt32(dst.PixelData, dst.Stride)); // first pixel of row 1
+    }
 }
