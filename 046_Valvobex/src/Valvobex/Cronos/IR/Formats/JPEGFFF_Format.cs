@@ -116,8 +116,7 @@ namespace Valvobex.Cronos.IR.Formats
                 _needToLoadData = true;
             }
 
-            // Only the first length bytes of data are used. The offset argument is not passed to
-            // the extraction.
+            // The length bytes of data from offset are used.
             Load(data, offset, length);
 
             if (loadImageData)
@@ -135,7 +134,13 @@ namespace Valvobex.Cronos.IR.Formats
             {
                 // Extraction failures are swallowed, so a bad buffer leaves the previous frame
                 // unchanged without reporting an error.
-                ExtractAndLoadIRDataFromJpeg(data, length);
+                byte[] source = data;
+                if (offset != 0)
+                {
+                    source = new byte[length];
+                    Array.Copy(data, offset, source, 0, length);
+                }
+                ExtractAndLoadIRDataFromJpeg(source, length);
             }
             catch (Exception)
             {
