@@ -199,4 +199,13 @@ public class FormatTests
         frame.CopyTo(dst);
         Assert.Equal(3, Marshal.ReadInt32(dst.PixelData, dst.Stride)); // first pixel of row 1
     }
+
+    [Fact]
+    public void FffSavedToAReadOnlyStreamReportsTheFailure()
+    {
+        IFormat format = new IRSDKFactory(true).Create(IrImageType.Fff);
+        format.Open(new MemoryStream(Fff()));
+        Assert.NotNull(format.Frame);
+        Assert.Throws<NotSupportedException>(() => format.Save(new MemoryStream(new byte[0], false), (Bitmap)null));
+    }
 }
