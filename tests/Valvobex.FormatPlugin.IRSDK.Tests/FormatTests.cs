@@ -208,4 +208,13 @@ public class FormatTests
         Assert.NotNull(format.Frame);
         Assert.Throws<NotSupportedException>(() => format.Save(new MemoryStream(new byte[0], false), (Bitmap)null));
     }
+
+    [Fact]
+    public void JpegFffLoadsFromAnOffsetInTheBuffer()
+    {
+        byte[] data = new byte[100].Concat(JpegFff()).ToArray();
+        IFormat format = new IRSDKFactory(true).Create(IrImageType.JpgFff);
+        format.Load(data, 100, data.Length - 100);
+        Assert.Equal(3, format.Frame.Width);
+    }
 }
