@@ -19,7 +19,7 @@ namespace Palette_Generator
         private ColorLinearization m_pclPalette;
         private List<GraphObject> m_colGraphs;
         private Form1 m_clParentForm;
-        private static readonly string c_sIconsPath = Path.Combine("Resources", "Icons") + Path.DirectorySeparatorChar;
+        private static readonly string c_sIconsPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Icons") + Path.DirectorySeparatorChar;
 
         private Image m_clNewPoint;
         private Image m_clNewPointActive;
@@ -77,8 +77,8 @@ namespace Palette_Generator
             this.m_pclPalette = palette;
             this.m_clParentForm = parentForm;
 
-            // These paths are relative to the process working directory, and new Bitmap throws if
-            // a file cannot be opened.
+            // These paths lie beside the program files, and new Bitmap throws if a file cannot be
+            // opened.
             m_clNewPoint = new Bitmap(c_sIconsPath + "New Point.png");
             m_clNewPointActive = new Bitmap(c_sIconsPath + "New Point Black.png");
             m_clGarbageBin = new Bitmap(c_sIconsPath + "Garbage Bin.png");
