@@ -10,10 +10,10 @@ namespace Palette_Generator
     {
         #region Variables
         /// <summary>
-        /// This is a relative path, so the settings file is read and written in the current working
+        /// The settings file is read and written beside the program files, whatever the working
         /// directory.
         /// </summary>
-        private const String c_strSettingsFilePath = "settings.txt";
+        private static readonly String c_strSettingsFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.txt");
         public static int PaletteResolution { get; set; }
         public static String PaletteExportPath { get; set; }
         public static String PaletteFolder { get; set; }
