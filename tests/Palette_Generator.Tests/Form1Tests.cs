@@ -1,11 +1,18 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ValvobexLeptonInterface;
 using Xunit;
 
 namespace Palette_Generator.Tests
 {
     public class Form1Tests
     {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
         static void InAnotherWorkingFolder(Action action)
         {
             string cwd = Directory.GetCurrentDirectory();
@@ -24,6 +31,26 @@ namespace Palette_Generator.Tests
         public void Starts_FromAnotherWorkingFolder()
         {
             InAnotherWorkingFolder(() => new Form1().Dispose());
+        }
+
+        [Fact]
+        public void DragDrop_OnPlaceholderRow_MovesStopToTheEnd()
+        {
+            using (Form1 form = new Form1())
+            {
+                form.Show();
+                DataGridView grid = (DataGridView)typeof(Form1).GetField("dataGridView", Private).GetValue(form);
+                // Drag the black stop at 0 onto the empty new-row placeholder.
+                typeof(Form1).GetField("m_clDragDropRow", Private).SetValue(form, grid.Rows[0]);
+                typeof(Form1).GetField("m_nSelectedRowIndex", Private).SetValue(form, 0);
+                Rectangle r = grid.GetRowDisplayRectangle(grid.NewRowIndex, false);
+                Point p = grid.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
+                typeof(Form1).GetMethod("DataGridView_DragDrop", Private)
+                    .Invoke(form, new object[] { grid, new DragEventArgs(null, 0, p.X, p.Y, DragDropEffects.Move, DragDropEffects.Move) });
+
+                ColorLinearization palette = (ColorLinearization)typeof(Form1).GetField("m_clPalette", Private).GetValue(form);
+                Assert.Equal(100f, palette.ParameterList.Single(s => s.OutputColor.Equals(new RGBColor(0, 0, 0))).Input);
+            }
         }
     }
 }
