@@ -34,6 +34,16 @@ namespace Palette_Generator.Tests
         }
 
         [Fact]
+        public void GraphEditor_Opens_FromAnotherWorkingFolder()
+        {
+            using (Form1 form = new Form1())
+            {
+                InAnotherWorkingFolder(() => typeof(Form1).GetMethod("OpenGraphEditor", Private).Invoke(form, null));
+                ((Form)typeof(Form1).GetField("m_clGraphEditor", Private).GetValue(form)).Dispose();
+            }
+        }
+
+        [Fact]
         public void DragDrop_OnPlaceholderRow_MovesStopToTheEnd()
         {
             using (Form1 form = new Form1())
