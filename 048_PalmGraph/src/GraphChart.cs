@@ -632,8 +632,14 @@ namespace Palm_Graph
             // previous bitmap and graphics.
             if (this.Width != 0 && this.Height != 0)
             {
+                Image oldImage = pbGraphView.Image;
+                Graphics oldGraphics = m_clGraphicsDevice;
                 pbGraphView.Image = new Bitmap(this.Width, this.Height);
                 m_clGraphicsDevice = Graphics.FromImage(pbGraphView.Image);
+                if (oldGraphics != null)
+                    oldGraphics.Dispose();
+                if (oldImage != null)
+                    oldImage.Dispose();
             }
         }
 
