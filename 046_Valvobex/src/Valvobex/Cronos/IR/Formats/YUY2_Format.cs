@@ -206,28 +206,16 @@ namespace Valvobex.Cronos.IR.Formats
         }
 
         /// <summary>
-        /// The thumbnail is ignored and any failure while saving is swallowed.
+        /// The thumbnail is ignored.
         /// </summary>
         public virtual void Save(Stream stream, Bitmap thumbnail)
         {
-            try
-            {
-                this.Save(stream);
-            }
-            catch (Exception)
-            {
-            }
+            this.Save(stream);
         }
 
         void IFormat.Save(Stream stream, XElement data)
         {
-            try
-            {
-                this.Save(stream);
-            }
-            catch (Exception)
-            {
-            }
+            this.Save(stream);
         }
 
         /// <summary>
