@@ -40,10 +40,11 @@ namespace Valvobex.Cronos.IR.Formats
         /// Joins the FFF payload of the JPEG's APPn segments (009's JpgUtility) and opens it with
         /// the FFF format, whose frame (with its measurements, segmentation tools, fusion and delta
         /// collection) becomes this format's frame. False when the JPEG carries no FFF payload.
+        /// The JPEG starts at offset in data.
         /// </summary>
-        private unsafe bool ExtractAndLoadIRDataFromJpeg(byte[] data, int length)
+        private unsafe bool ExtractAndLoadIRDataFromJpeg(byte[] data, int length, int offset = 0)
         {
-            Stream fff = ImgProc.Helpers.JpgUtility.ExtractFff(new MemoryStream(data, 0, length, false));
+            Stream fff = ImgProc.Helpers.JpgUtility.ExtractFff(new MemoryStream(data, offset, length, false));
             if (fff == null)
                 return false;
             _fff.LoadParameters = LoadParameters;

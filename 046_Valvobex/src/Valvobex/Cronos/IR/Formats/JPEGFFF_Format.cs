@@ -134,13 +134,7 @@ namespace Valvobex.Cronos.IR.Formats
             {
                 // Extraction failures are swallowed, so a bad buffer leaves the previous frame
                 // unchanged without reporting an error.
-                byte[] source = data;
-                if (offset != 0)
-                {
-                    source = new byte[length];
-                    Array.Copy(data, offset, source, 0, length);
-                }
-                ExtractAndLoadIRDataFromJpeg(source, length);
+                ExtractAndLoadIRDataFromJpeg(data, length, offset);
             }
             catch (Exception)
             {
