@@ -54,11 +54,11 @@ internal partial class TraceLogger
 
     public static string GetStackTrace(int skipFrames)
     {
-        Diag.StackTrace stackTrace4 = null;
+        Diag.StackTrace stackTrace = null;
         // Passing true captures file and line numbers where symbols are available.
-        stackTrace4 = new Diag.StackTrace(skipFrames, true);
-        string text5 = FormatStackTrace(stackTrace4);
-        return text5;
+        stackTrace = new Diag.StackTrace(skipFrames, true);
+        string trace = FormatStackTrace(stackTrace);
+        return trace;
     }
 
     /// <summary>
@@ -67,8 +67,8 @@ internal partial class TraceLogger
     /// </summary>
     public static string GetCallerStackTrace()
     {
-        string text2 = GetStackTrace(2);
-        return text2;
+        string trace = GetStackTrace(2);
+        return trace;
     }
 
 }
