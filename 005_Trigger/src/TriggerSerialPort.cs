@@ -34,14 +34,12 @@ internal class SharedSerialPort
     public int ReleaseReference()
     {
         this.referenceCount = this.referenceCount - 1;
-        int result = this.referenceCount;
-        return result;
+        return this.referenceCount;
     }
 
     public SerialPort GetPort()
     {
-        SerialPort result = this.port;
-        return result;
+        return this.port;
     }
 
     public void Open()
@@ -63,8 +61,7 @@ internal class SharedSerialPort
     {
         get
         {
-            string result = this.portName;
-            return result;
+            return this.portName;
         }
     }
 

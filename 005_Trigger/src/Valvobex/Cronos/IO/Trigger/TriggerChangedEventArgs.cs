@@ -24,8 +24,7 @@ namespace Valvobex.Cronos.IO.Trigger
         {
             get
             {
-                XElement result = this.xmlData;
-                return result;
+                return this.xmlData;
             }
         }
 
@@ -37,8 +36,7 @@ namespace Valvobex.Cronos.IO.Trigger
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool result = this.state;
-                return result;
+                return this.state;
             }
         }
 
