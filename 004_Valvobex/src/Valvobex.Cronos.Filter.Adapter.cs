@@ -41,9 +41,9 @@ internal static class ImagingHelpers
         return global::System.Array.IndexOf<int>(image.PropertyIdList, PID) > -1;
     }
 
-    internal static string DecodeString(byte[] B, global::System.Text.Encoding encoding)
+    internal static string DecodeString(byte[] bytes, global::System.Text.Encoding encoding)
     {
-        string text = encoding.GetString(B);
+        string text = encoding.GetString(bytes);
         // Strips only one trailing NUL, as found in metadata text; further NULs stay.
         if (text.EndsWith("\0", global::System.StringComparison.Ordinal))
         {
@@ -52,13 +52,13 @@ internal static class ImagingHelpers
         return text;
     }
 
-    internal static int ToInt32(byte[] B)
+    internal static int ToInt32(byte[] bytes)
     {
         int result = 0;
         // Little-endian; shorter arrays give 0, and bytes past the fourth are ignored.
-        if (B.Length >= 4)
+        if (bytes.Length >= 4)
         {
-            result = ((((int)B[3] << 8 | (int)B[2]) << 8 | (int)B[1]) << 8 | (int)B[0]);
+            result = ((((int)bytes[3] << 8 | (int)bytes[2]) << 8 | (int)bytes[1]) << 8 | (int)bytes[0]);
         }
         return result;
     }

@@ -135,7 +135,7 @@ namespace Valvobex.Cronos.Filter.Adapter
             // The flag is set only after construction finishes, so if create_color_agc throws, the
             // finally block frees the raw block instead of leaking it.
             Valvobex.Cronos.ImageProcessing.Agc* ptr = (Valvobex.Cronos.ImageProcessing.Agc*)Module1.@new(16UL);
-            bool release = false;
+            bool constructed = false;
             Valvobex.Cronos.ImageProcessing.Agc* agc;
             try
             {
@@ -147,11 +147,11 @@ namespace Valvobex.Cronos.Filter.Adapter
                 {
                     agc = null;
                 }
-                release = true;
+                constructed = true;
             }
             finally
             {
-                if (!release)
+                if (!constructed)
                 {
                     Module1.delete(ptr, 16UL);
                 }
