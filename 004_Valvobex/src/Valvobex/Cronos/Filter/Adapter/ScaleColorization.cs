@@ -76,14 +76,14 @@ namespace Valvobex.Cronos.Filter.Adapter
         {
             // Rebuilds only when either limit moved by more than 0.01, e.g. 20.0 to 20.005 keeps
             // the old samples.
-            if ((Math.Abs((double)(valUpper - m_dblFakeHighValLim)) > 0.01) || (Math.Abs((double)(valLower - m_dblFakeLowValLim)) > 0.01))
+            if ((Math.Abs(valUpper - m_dblFakeHighValLim) > 0.01) || (Math.Abs(valLower - m_dblFakeLowValLim) > 0.01))
             {
                 m_dblFakeHighValLim = valUpper;
                 m_dblFakeLowValLim = valLower;
                 int i;
                 // 0.0625 is 1/16; for 20..40 the step is 1.25, giving 20, 21, 22, 23, 25, ... 40
                 // after truncation to int.
-                double fakeImgStep = (double)((valUpper - valLower) * 0.0625);
+                double fakeImgStep = (valUpper - valLower) * 0.0625;
                 i = 0;
                 do
                 {
