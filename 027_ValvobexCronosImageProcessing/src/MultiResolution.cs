@@ -36,20 +36,20 @@ namespace Valvobex.Cronos.ImageProcessing
 		}
 		private unsafe void FreeBuffers()
 		{
-			ushort* ptr;
-			ushort* ptr2;
-			ptr2 = firstBuffer;
+			ushort* second;
+			ushort* first;
+			first = firstBuffer;
 			// Each pointer is nulled after freeing, so a later call from Destroy or Dispose skips
 			// it instead of freeing it twice.
-			if (ptr2 != null)
+			if (first != null)
 			{
-				ValvobexImg._free(ptr2);
+				ValvobexImg._free(first);
 				firstBuffer = null;
 			}
-			ptr = secondBuffer;
-			if (ptr != null)
+			second = secondBuffer;
+			if (second != null)
 			{
-				ValvobexImg._free(ptr);
+				ValvobexImg._free(second);
 				secondBuffer = null;
 			}
 		}

@@ -81,11 +81,11 @@ namespace Valvobex.Cronos.ImageProcessing
         {
             List<ImageData> return_value = new List<ImageData>();
             int i = 0;
-            foreach (KeyValuePair<int, Group> group2 in this.groups)
+            foreach (KeyValuePair<int, Group> groupEntry in this.groups)
             {
                 if (i == group)
                 {
-                    foreach (KeyValuePair<int, Member> member in group2.Value.Members)
+                    foreach (KeyValuePair<int, Member> member in groupEntry.Value.Members)
                     {
                         return_value.Add(new ImageData(member.Value.ImageData.Format));
                         return_value[return_value.Count - 1].Transformation = member.Value.RegInfo;
@@ -130,21 +130,21 @@ namespace Valvobex.Cronos.ImageProcessing
             ImageData imageData = imageDatas[0];
             IPixels pixels = imageData.Pixels;
             int width = pixels.Width;
-            int height2 = pixels.Height;
-            for (int num = 1; num < imageDatas.Count; num++)
+            int height = pixels.Height;
+            for (int index = 1; index < imageDatas.Count; index++)
             {
-                imageData = imageDatas[num];
+                imageData = imageDatas[index];
                 pixels = imageData.Pixels;
-                if (pixels.Width != width || pixels.Height != height2)
+                if (pixels.Width != width || pixels.Height != height)
                 {
                     return false;
                 }
             }
             // Only reached when every image has the same size. The spot is a square a third of the
             // height, e.g. height 240 gives 80 x 80. On a mismatch spotSize is left unchanged.
-            int num2 = height2 / 3;
-            spotSize.Width = num2;
-            spotSize.Height = num2;
+            int side = height / 3;
+            spotSize.Width = side;
+            spotSize.Height = side;
             return true;
         }
 
@@ -156,7 +156,7 @@ namespace Valvobex.Cronos.ImageProcessing
         private void CalculateGroups(List<ImageData> imageDatas)
         {
             Dictionary<int, Group> dictionary = new Dictionary<int, Group>();
-            Transformation[,] array = new Transformation[imageDatas.Count, imageDatas.Count];
+            Transformation[,] transformations = new Transformation[imageDatas.Count, imageDatas.Count];
             int nextGroup = 0;
             // Visits each unordered pair once with first < second, so registrations are only
             // stored at [first, second]. PropagateTransformations therefore has to look in both
@@ -216,7 +216,7 @@ namespace Valvobex.Cronos.ImageProcessing
                     Transformation transformation = new Transformation();
                     if (this.Register(imageDatas[first], imageDatas[second], transformation))
                     {
-                        array[first, second] = transformation;
+                        transformations[first, second] = transformation;
                         if (firstGroup >= 0)
                         {
                             if (secondGroup >= 0)
@@ -269,11 +269,11 @@ namespace Valvobex.Cronos.ImageProcessing
                     }
                     else
                     {
-                        array[first, second] = null;
+                        transformations[first, second] = null;
                     }
                 }
             }
-            groups = BuildGroups(dictionary, array, imageDatas);
+            groups = BuildGroups(dictionary, transformations, imageDatas);
         }
 
         /// <summary>
@@ -289,12 +289,12 @@ namespace Valvobex.Cronos.ImageProcessing
             {
                 shift.X = imageData2.X - imageData1.X;
                 shift.Y = imageData2.Y - imageData1.Y;
-                IPixels pixels2 = imageData1.Pixels;
-                this.FitSpotSize(shift, this.spotSize, pixels2.Width, pixels2.Height);
-                int num = pixels2.Width - this.spotSize.Width;
-                shift.X *= num;
-                int num2 = pixels2.Height - this.spotSize.Height;
-                shift.Y *= num2;
+                IPixels pixels = imageData1.Pixels;
+                this.FitSpotSize(shift, this.spotSize, pixels.Width, pixels.Height);
+                int stepX = pixels.Width - this.spotSize.Width;
+                shift.X *= stepX;
+                int stepY = pixels.Height - this.spotSize.Height;
+                shift.Y *= stepY;
             }
             else if (this.registration == RegistrationMethod.Normal)
             {
@@ -318,18 +318,18 @@ namespace Valvobex.Cronos.ImageProcessing
         /// </summary>
         private static void SortMembers(Dictionary<int, Group> groups, int index)
         {
-            int[] array = new int[groups[index].Members.Count];
-            int num = 0;
+            int[] ids = new int[groups[index].Members.Count];
+            int count = 0;
             foreach (KeyValuePair<int, Member> current in groups[index].Members)
             {
-                array[num] = current.Value.Id;
-                num++;
+                ids[count] = current.Value.Id;
+                count++;
             }
-            Array.Sort(array);
+            Array.Sort(ids);
             groups[index].Members.Clear();
-            for (int num2 = 0; num2 < array.Length; num2++)
+            for (int i = 0; i < ids.Length; i++)
             {
-                groups[index].Members.Add(array[num2], new Member(array[num2]));
+                groups[index].Members.Add(ids[i], new Member(ids[i]));
             }
         }
 
@@ -350,10 +350,10 @@ namespace Valvobex.Cronos.ImageProcessing
                 }
                 Dictionary<int, Member> members = current.Value.Members;
                 int reference = 0;
-                bool flag = true;
+                bool isFirst = true;
                 foreach (KeyValuePair<int, Member> member in members)
                 {
-                    if (!flag)
+                    if (!isFirst)
                     {
                         if (!dictionary[key].Members.ContainsKey(member.Key))
                         {
@@ -370,17 +370,17 @@ namespace Valvobex.Cronos.ImageProcessing
                     }
                     dictionary[key].Members[reference].RegInfo = new Transformation();
                     dictionary[key].Members[reference].RegInfo.Valid = true;
-                    flag = false;
+                    isFirst = false;
                 }
                 dictionary[key] = PropagateTransformations(dictionary[key], transformations, members, reference);
                 if (members.Count > 0)
                 {
-                    int[] array = new int[members.Count];
-                    members.Keys.CopyTo(array, 0);
-                    Array.Sort(array);
-                    for (int i = 0; i < array.Length; i++)
+                    int[] ids = new int[members.Count];
+                    members.Keys.CopyTo(ids, 0);
+                    Array.Sort(ids);
+                    for (int i = 0; i < ids.Length; i++)
                     {
-                        dictionary[key].Members[array[i]].ImageData = imageDatas[array[i]];
+                        dictionary[key].Members[ids[i]].ImageData = imageDatas[ids[i]];
                     }
                 }
             }
@@ -554,8 +554,8 @@ namespace Valvobex.Cronos.ImageProcessing
             byte* buffer,
             int bufferStride,
             float angle,
-            int option1,
-            int option2,
+            int blending,
+            int imageIndex,
             float weight
         )
         {
@@ -564,11 +564,11 @@ namespace Valvobex.Cronos.ImageProcessing
             if (angle != 0f)
             {
                 NativeMethods.RotateImage(source, sourceStride, buffer, bufferStride, width, height, angle);
-                NativeMethods.BlendImage(buffer, bufferStride, width, height, target, targetStride, targetX, targetY, weight, option1, option2, true);
+                NativeMethods.BlendImage(buffer, bufferStride, width, height, target, targetStride, targetX, targetY, weight, blending, imageIndex, true);
             }
             else
             {
-                NativeMethods.BlendImage(source, sourceStride, width, height, target, targetStride, targetX, targetY, weight, option1, option2, true);
+                NativeMethods.BlendImage(source, sourceStride, width, height, target, targetStride, targetX, targetY, weight, blending, imageIndex, true);
             }
         }
 

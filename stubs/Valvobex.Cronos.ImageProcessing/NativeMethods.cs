@@ -51,7 +51,7 @@ namespace Valvobex.Cronos.ImageProcessing
         /// Blends a 32-bit image into the target at (targetX, targetY) with the given weight; pixels whose
         /// alpha is zero (outside a rotated image) are skipped when skipTransparent is set.
         /// </summary>
-        internal static void BlendImage(byte* source, int sourceStride, int width, int height, byte* target, int targetStride, int targetX, int targetY, float weight, int option1, int option2, bool skipTransparent)
+        internal static void BlendImage(byte* source, int sourceStride, int width, int height, byte* target, int targetStride, int targetX, int targetY, float weight, int blending, int imageIndex, bool skipTransparent)
         {
             for (int y = 0; y < height; y++)
             {
