@@ -34,8 +34,7 @@ namespace Valvobex.Cronos.ImageProcessing
             GetMetaData(_data);
             // Each instance gets a fresh identifier, so two ImageData objects over the same format
             // never compare equal by Identifier.
-            Guid guid = Guid.NewGuid();
-            _identifier = guid;
+            _identifier = Guid.NewGuid();
         }
 
         /// <summary>

@@ -698,7 +698,7 @@ namespace Valvobex.Cronos.ImageProcessing
         public virtual uint PixelMask
         {
             // All bits set: every pixel bit counts as data.
-            get { return 4294967295u; }
+            get { return uint.MaxValue; }
         }
 
         public virtual int Stride
@@ -710,8 +710,7 @@ namespace Valvobex.Cronos.ImageProcessing
         {
             get
             {
-                IntPtr result = new IntPtr((void*)this.pixels);
-                return result;
+                return new IntPtr((void*)this.pixels);
             }
         }
 
