@@ -41,7 +41,7 @@ internal class DisposableCollection : IDisposable
     /// <summary>
     /// Does nothing on finalizer calls, since items may already be finalized then.
     /// </summary>
-    protected virtual void Dispose2(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {
@@ -51,7 +51,7 @@ internal class DisposableCollection : IDisposable
 
     public void Dispose()
     {
-        Dispose2(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }
@@ -74,14 +74,14 @@ internal class UnmanagedBuffer : NativeBase, IDisposable
     }
 
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected virtual void Dispose3(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         Release();
     }
 
     public void Dispose()
     {
-        Dispose3(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }
@@ -116,14 +116,14 @@ internal class UnicodeStringPointer : NativeBase, IDisposable
     }
 
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected virtual void Dispose4(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         Release();
     }
 
     public void Dispose()
     {
-        Dispose4(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }
