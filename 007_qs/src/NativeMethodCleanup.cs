@@ -100,8 +100,7 @@ internal class UnicodeStringPointer : NativeBase, IDisposable
     public unsafe UnicodeStringPointer(char** target, string value)
     {
         // The string is copied as UTF-16 with a terminating zero into the process heap.
-        IntPtr allocated = Marshal.StringToHGlobalUni(value);
-        pointer = allocated;
+        pointer = Marshal.StringToHGlobalUni(value);
         *target = (char*)pointer.ToPointer();
     }
 
