@@ -13,9 +13,7 @@ internal class ResourceStrings
 		if (string.IsNullOrEmpty(name)) throw new ArgumentNullException("name");
 
 		// ResourceManager returns null for a name it does not find, so callers can receive null.
-		string val = _resMgr.GetString( name );
-
-		return val;
+		return _resMgr.GetString( name );
 	}
 
     /// <summary>
