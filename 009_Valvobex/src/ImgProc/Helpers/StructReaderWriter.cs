@@ -69,12 +69,12 @@ namespace ImgProc.Helpers
         /// </summary>
         public static T FromBinaryReaderBlock(BinaryReader binaryReader, int maxSize)
         {
-            byte[] tmp = binaryReader.ReadBytes(Math.Min(TSSize.Size, maxSize));
-            Array.Resize(ref tmp, TSSize.Size);
-            GCHandle gc = GCHandle.Alloc(tmp, GCHandleType.Pinned);
-            T s1 = (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), typeof(T));
+            byte[] buffer = binaryReader.ReadBytes(Math.Min(TSSize.Size, maxSize));
+            Array.Resize(ref buffer, TSSize.Size);
+            GCHandle gc = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+            T value = (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), typeof(T));
             gc.Free();
-            return s1;
+            return value;
         }
 
         /// <summary>
@@ -83,24 +83,24 @@ namespace ImgProc.Helpers
         public static T FromFileStream(FileStream fileStream)
         {
             byte[] buffer = new byte[TSSize.Size];
-            int s = 0;
+            int offset = 0;
             // Read might return fewer bytes than requested
-            while (s < buffer.Length)
+            while (offset < buffer.Length)
             {
-                int read = fileStream.Read(buffer, s, buffer.Length - s);
+                int read = fileStream.Read(buffer, offset, buffer.Length - offset);
                 if (read == 0)
                 {
                     break;
                 }
 
-                s += read;
+                offset += read;
             }
 
             GCHandle gc = GCHandle.Alloc(buffer, GCHandleType.Pinned);
-            T s1 = (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), typeof(T));
+            T value = (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), typeof(T));
             gc.Free();
 
-            return s1;
+            return value;
         }
 
         public static int Size
@@ -117,10 +117,10 @@ namespace ImgProc.Helpers
         public static T FromByteArray(byte[] data)
         {
             GCHandle gc = GCHandle.Alloc(data, GCHandleType.Pinned);
-            T s1 = (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), typeof(T));
+            T value = (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), typeof(T));
             gc.Free();
 
-            return s1;
+            return value;
         }
     }
 

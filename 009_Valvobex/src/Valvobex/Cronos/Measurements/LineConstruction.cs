@@ -71,7 +71,7 @@ namespace Valvobex.Cronos.Measurements
 		{
 			List<Point> arr = new List<Point>();
 
-			int dx, dy, abs_dx, abs_dy, sign_dy, sign_dx, tmp, err, e1;
+			int dx, dy, abs_dx, abs_dy, sign_dy, sign_dx, straightStep, err, diagonalStep;
 			Point pt1 = start;
 			Point pt2 = end;
 
@@ -87,35 +87,35 @@ namespace Valvobex.Cronos.Measurements
 			/* Determine drive axis */
 			if (abs_dx >= abs_dy)
 			{
-				tmp = 2 * abs_dy;                  /* minimum step */
-				e1 = tmp - 2 * abs_dx;            /* diagonal step */
-				err = tmp - abs_dx;               /* start with this value */
+				straightStep = 2 * abs_dy;                  /* minimum step */
+				diagonalStep = straightStep - 2 * abs_dx;            /* diagonal step */
+				err = straightStep - abs_dx;               /* start with this value */
 				do
 				{
 					pt1.X = (int)(pt1.X + sign_dx);               /* x in driving direction */
 					if (err > 0)            /* diagonal step necessary ? */
 					{
 						pt1.Y = (int)(pt1.Y + sign_dy);           /* increment y */
-						err += e1;                  /* diagonal */
+						err += diagonalStep;                  /* diagonal */
 					}
-					else err += tmp;                    /* straight */
+					else err += straightStep;                    /* straight */
 					arr.Add(pt1);
 				} while (pt1.X != pt2.X);
 			}
 			else                                 /* y is driving axis */
 			{
-				tmp = 2 * abs_dx;                  /* minimum step */
-				e1 = tmp - 2 * abs_dy;            /* diagonal step */
-				err = tmp - abs_dy;               /* start with this value */
+				straightStep = 2 * abs_dx;                  /* minimum step */
+				diagonalStep = straightStep - 2 * abs_dy;            /* diagonal step */
+				err = straightStep - abs_dy;               /* start with this value */
 				do
 				{
 					pt1.Y = (int)(pt1.Y + sign_dy);               /* y in driving direction */
 					if (err > 0)            /* diagonal step necessary ? */
 					{
 						pt1.X = (int)(pt1.X + sign_dx);           /* increment x */
-						err += e1;                  /* diagonal */
+						err += diagonalStep;                  /* diagonal */
 					}
-					else err += tmp;                    /* straight */
+					else err += straightStep;                    /* straight */
 					arr.Add(pt1);
 				} while (pt1.Y != pt2.Y);
 			}

@@ -439,18 +439,18 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		protected void SetNextName<T>(string prefix, List<T> measurements, T measurement)
 		{
-			int num = (measurement as Measurement).Identifier;
-			string text;
+			int number = (measurement as Measurement).Identifier;
+			string name;
 			while (true)
 			{
-				text = prefix + num;
-				if (!measurements.Exists((T x) => (x as Measurement).Name.Equals(text)))
+				name = prefix + number;
+				if (!measurements.Exists((T x) => (x as Measurement).Name.Equals(name)))
 				{
 					break;
 				}
-				num++;
+				number++;
 			}
-			(measurement as Measurement).Name = text;
+			(measurement as Measurement).Name = name;
 		}
 
 		/// <summary>
@@ -463,20 +463,20 @@ namespace Valvobex.Cronos.Measurements
 			List<IArea> list = new List<IArea>(areas);
 			list.Sort(delegate(IArea x, IArea y)
 			{
-				Measurement measurement2 = x as Measurement;
-				Measurement measurement3 = y as Measurement;
-				return measurement2.Identifier.CompareTo(measurement3.Identifier);
+				Measurement first = x as Measurement;
+				Measurement second = y as Measurement;
+				return first.Identifier.CompareTo(second.Identifier);
 			});
-			int num = 0;
+			int lastId = 0;
 			foreach (Measurement item in list)
 			{
-				if (item.Identifier - num > 1)
+				if (item.Identifier - lastId > 1)
 				{
-					return num + 1;
+					return lastId + 1;
 				}
-				num = item.Identifier;
+				lastId = item.Identifier;
 			}
-			return num + 1;
+			return lastId + 1;
 		}
 
 		/// <summary>
@@ -487,20 +487,20 @@ namespace Valvobex.Cronos.Measurements
 			List<IPolygon> list = new List<IPolygon>(polygons);
 			list.Sort(delegate(IPolygon x, IPolygon y)
 			{
-				Measurement measurement2 = x as Measurement;
-				Measurement measurement3 = y as Measurement;
-				return measurement2.Identifier.CompareTo(measurement3.Identifier);
+				Measurement first = x as Measurement;
+				Measurement second = y as Measurement;
+				return first.Identifier.CompareTo(second.Identifier);
 			});
-			int num = 0;
+			int lastId = 0;
 			foreach (Measurement item in list)
 			{
-				if (item.Identifier - num > 1)
+				if (item.Identifier - lastId > 1)
 				{
-					return num + 1;
+					return lastId + 1;
 				}
-				num = item.Identifier;
+				lastId = item.Identifier;
 			}
-			return num + 1;
+			return lastId + 1;
 		}
 
 		/// <summary>
@@ -511,20 +511,20 @@ namespace Valvobex.Cronos.Measurements
 			List<ISpot> list = new List<ISpot>(spots);
 			list.Sort(delegate(ISpot x, ISpot y)
 			{
-				Measurement measurement2 = x as Measurement;
-				Measurement measurement3 = y as Measurement;
-				return measurement2.Identifier.CompareTo(measurement3.Identifier);
+				Measurement first = x as Measurement;
+				Measurement second = y as Measurement;
+				return first.Identifier.CompareTo(second.Identifier);
 			});
-			int num = 0;
+			int lastId = 0;
 			foreach (Measurement item in list)
 			{
-				if (item.Identifier - num > 1)
+				if (item.Identifier - lastId > 1)
 				{
-					return num + 1;
+					return lastId + 1;
 				}
-				num = item.Identifier;
+				lastId = item.Identifier;
 			}
-			return num + 1;
+			return lastId + 1;
 		}
 
 		/// <summary>
@@ -535,20 +535,20 @@ namespace Valvobex.Cronos.Measurements
 			List<ILine> list = new List<ILine>(lines);
 			list.Sort(delegate(ILine x, ILine y)
 			{
-				Measurement measurement2 = x as Measurement;
-				Measurement measurement3 = y as Measurement;
-				return measurement2.Identifier.CompareTo(measurement3.Identifier);
+				Measurement first = x as Measurement;
+				Measurement second = y as Measurement;
+				return first.Identifier.CompareTo(second.Identifier);
 			});
-			int num = 0;
+			int lastId = 0;
 			foreach (Measurement item in list)
 			{
-				if (item.Identifier - num > 1)
+				if (item.Identifier - lastId > 1)
 				{
-					return num + 1;
+					return lastId + 1;
 				}
-				num = item.Identifier;
+				lastId = item.Identifier;
 			}
-			return num + 1;
+			return lastId + 1;
 		}
 
 		/// <summary>
@@ -559,20 +559,20 @@ namespace Valvobex.Cronos.Measurements
 			List<IEllipse> list = new List<IEllipse>(ellipses);
 			list.Sort(delegate(IEllipse x, IEllipse y)
 			{
-				Measurement measurement2 = x as Measurement;
-				Measurement measurement3 = y as Measurement;
-				return measurement2.Identifier.CompareTo(measurement3.Identifier);
+				Measurement first = x as Measurement;
+				Measurement second = y as Measurement;
+				return first.Identifier.CompareTo(second.Identifier);
 			});
-			int num = 0;
+			int lastId = 0;
 			foreach (Measurement item in list)
 			{
-				if (item.Identifier - num > 1)
+				if (item.Identifier - lastId > 1)
 				{
-					return num + 1;
+					return lastId + 1;
 				}
-				num = item.Identifier;
+				lastId = item.Identifier;
 			}
-			return num + 1;
+			return lastId + 1;
 		}
 	}
 }

@@ -191,30 +191,30 @@ namespace Valvobex.Cronos.Measurements
 		{
 			get
 			{
-				double num = 0.0;
+				double distance = 0.0;
 				// _radiometric must be an IFrame here, both for the distance fallback and for the
 				// size and Fov below.
 				if (base.RadiometricData != null)
 				{
-					num = base.RadiometricData.Distance;
+					distance = base.RadiometricData.Distance;
 				}
 				else
 				{
 					IFrame frame = _radiometric as IFrame;
-					num = (frame as IRadiometricData).Distance;
+					distance = (frame as IRadiometricData).Distance;
 				}
 				if (Fov < 0.1f)
 				{
 					Fov = (float)((_radiometric as IFrame) as IFov).Fov * 10f;
 				}
-				int num2 = (_radiometric as IFrame).Width;
-				int num3 = (_radiometric as IFrame).Height;
-				if (num3 > num2)
+				int longerSide = (_radiometric as IFrame).Width;
+				int height = (_radiometric as IFrame).Height;
+				if (height > longerSide)
 				{
-					num2 = num3;
+					longerSide = height;
 				}
-				double num4 = 2.0 * Math.Tan(((double)Fov / 10.0 / 2.0) * Math.PI / 180.0) * num / (double)num2;
-				return (float)(num4 * num4 * (double)CalculateNumberOfPixels());
+				double pixelSize = 2.0 * Math.Tan(((double)Fov / 10.0 / 2.0) * Math.PI / 180.0) * distance / (double)longerSide;
+				return (float)(pixelSize * pixelSize * (double)CalculateNumberOfPixels());
 			}
 			// Assigned values are discarded; the area is always derived.
 			set
@@ -312,12 +312,12 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		public override void Update()
 		{
-			ScanLine[] array = _scanLineResolver.ResolveScanLines(_points);
-			_statistics = ((base.RadiometricData != null) ? _radiometric.GetStatistics(array, base.RadiometricData) : _radiometric.GetStatistics(array));
+			ScanLine[] scanLines = _scanLineResolver.ResolveScanLines(_points);
+			_statistics = ((base.RadiometricData != null) ? _radiometric.GetStatistics(scanLines, base.RadiometricData) : _radiometric.GetStatistics(scanLines));
 			_numPixels = 0;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < scanLines.Length; i++)
 			{
-				_numPixels += array[i].Items;
+				_numPixels += scanLines[i].Items;
 			}
 			_isdirty = false;
 		}
@@ -328,13 +328,13 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		private int CalculateNumberOfPixels()
 		{
-			int num = 0;
-			ScanLine[] array = _scanLineResolver.ResolveScanLines(_points);
-			for (int i = 0; i < array.Length; i++)
+			int count = 0;
+			ScanLine[] scanLines = _scanLineResolver.ResolveScanLines(_points);
+			for (int i = 0; i < scanLines.Length; i++)
 			{
-				num += array[i].Items;
+				count += scanLines[i].Items;
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -343,17 +343,17 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		public override IRValue[] GetValues()
 		{
-			int num = CalculateNumberOfPixels();
-			IRValue[] array = new IRValue[num];
-			for (int i = 0; i < num; i++)
+			int count = CalculateNumberOfPixels();
+			IRValue[] values = new IRValue[count];
+			for (int i = 0; i < count; i++)
 			{
-				array[i] = new IRValue();
+				values[i] = new IRValue();
 			}
 			PreProcess();
-			ScanLine[] array2 = _scanLineResolver.ResolveScanLines(_points);
-			_radiometric.GetValues(array2, array);
+			ScanLine[] scanLines = _scanLineResolver.ResolveScanLines(_points);
+			_radiometric.GetValues(scanLines, values);
 			PostProcess();
-			return array;
+			return values;
 		}
 
 		protected override List<System.Drawing.Point> GetVerticesPosition()

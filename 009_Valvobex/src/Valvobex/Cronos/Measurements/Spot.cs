@@ -97,9 +97,9 @@ namespace Valvobex.Cronos.Measurements
         public override IRValue[] GetValues()
         {
             var points = new Point[] { _position };
-            var array = new IRValue[1];
-            _radiometric.GetValues(points, array);
-            return array;
+            var values = new IRValue[1];
+            _radiometric.GetValues(points, values);
+            return values;
         }
 
         protected override List<Point> GetVerticesPosition()
