@@ -81,8 +81,8 @@ namespace Valvobex.Cronos.Measurements
 			dy = pt2.Y - pt1.Y;
 			abs_dx = Math.Abs(dx);
 			abs_dy = Math.Abs(dy);
-			sign_dy = (int)((dy > 0) ? 1 : ((dy < 0) ? -1 : 0));
-			sign_dx = (int)((dx > 0) ? 1 : ((dx < 0) ? -1 : 0));
+			sign_dy = (dy > 0) ? 1 : ((dy < 0) ? -1 : 0);
+			sign_dx = (dx > 0) ? 1 : ((dx < 0) ? -1 : 0);
 
 			/* Determine drive axis */
 			if (abs_dx >= abs_dy)
@@ -92,10 +92,10 @@ namespace Valvobex.Cronos.Measurements
 				err = straightStep - abs_dx;               /* start with this value */
 				do
 				{
-					pt1.X = (int)(pt1.X + sign_dx);               /* x in driving direction */
+					pt1.X = pt1.X + sign_dx;               /* x in driving direction */
 					if (err > 0)            /* diagonal step necessary ? */
 					{
-						pt1.Y = (int)(pt1.Y + sign_dy);           /* increment y */
+						pt1.Y = pt1.Y + sign_dy;           /* increment y */
 						err += diagonalStep;                  /* diagonal */
 					}
 					else err += straightStep;                    /* straight */
@@ -109,10 +109,10 @@ namespace Valvobex.Cronos.Measurements
 				err = straightStep - abs_dy;               /* start with this value */
 				do
 				{
-					pt1.Y = (int)(pt1.Y + sign_dy);               /* y in driving direction */
+					pt1.Y = pt1.Y + sign_dy;               /* y in driving direction */
 					if (err > 0)            /* diagonal step necessary ? */
 					{
-						pt1.X = (int)(pt1.X + sign_dx);           /* increment x */
+						pt1.X = pt1.X + sign_dx;           /* increment x */
 						err += diagonalStep;                  /* diagonal */
 					}
 					else err += straightStep;                    /* straight */

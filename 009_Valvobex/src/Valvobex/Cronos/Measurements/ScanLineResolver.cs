@@ -89,8 +89,7 @@ namespace Valvobex.Cronos.Measurements
                 minus++;
             }
 
-            ScanLine[] temp = new ScanLine[scanLines.Count];
-            _scanLines = temp;
+            _scanLines = new ScanLine[scanLines.Count];
             scanLines.CopyTo(_scanLines, 0);
 
             return _scanLines;
@@ -306,8 +305,7 @@ namespace Valvobex.Cronos.Measurements
                 } while (m < nPts);
             }
 
-            ScanLine[] temp = new ScanLine[scanLines.Count];
-            _scanLines = temp;
+            _scanLines = new ScanLine[scanLines.Count];
             scanLines.CopyTo(_scanLines, 0);
             return _scanLines;
         }
@@ -524,8 +522,7 @@ namespace Valvobex.Cronos.Measurements
             }
 
             // Transfer list to array for usage...
-            ScanLine[] temp = new ScanLine[scanLines.Count];
-            _scanLines = temp;
+            _scanLines = new ScanLine[scanLines.Count];
             scanLines.CopyTo(_scanLines, 0);
 
             return _scanLines;
@@ -610,8 +607,7 @@ namespace Valvobex.Cronos.Measurements
         /// <returns>Difference of two points.</returns>
         private static Point Subtract(ref Point pt1, ref Point pt2)
         {
-            Point diff = new Point(pt1.X - pt2.X, pt1.Y - pt2.Y);
-            return diff;
+            return new Point(pt1.X - pt2.X, pt1.Y - pt2.Y);
         }
 
         /// <summary>
@@ -622,8 +618,7 @@ namespace Valvobex.Cronos.Measurements
         /// <returns>Sum of two points.</returns>
         private static Point Add(ref Point pt1, ref Point pt2)
         {
-            Point sum = new Point(pt1.X + pt2.X, pt1.Y + pt2.Y);
-            return sum;
+            return new Point(pt1.X + pt2.X, pt1.Y + pt2.Y);
         }
 
         //it rounds a float/double and returns a int
