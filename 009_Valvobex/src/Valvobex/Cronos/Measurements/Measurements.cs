@@ -460,15 +460,15 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		protected int GetNextAreaId(List<IArea> areas)
 		{
-			List<IArea> list = new List<IArea>(areas);
-			list.Sort(delegate(IArea x, IArea y)
+			List<IArea> sorted = new List<IArea>(areas);
+			sorted.Sort(delegate(IArea x, IArea y)
 			{
 				Measurement first = x as Measurement;
 				Measurement second = y as Measurement;
 				return first.Identifier.CompareTo(second.Identifier);
 			});
 			int lastId = 0;
-			foreach (Measurement item in list)
+			foreach (Measurement item in sorted)
 			{
 				if (item.Identifier - lastId > 1)
 				{
@@ -484,15 +484,15 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		protected int GetNextPolygonId(List<IPolygon> polygons)
 		{
-			List<IPolygon> list = new List<IPolygon>(polygons);
-			list.Sort(delegate(IPolygon x, IPolygon y)
+			List<IPolygon> sorted = new List<IPolygon>(polygons);
+			sorted.Sort(delegate(IPolygon x, IPolygon y)
 			{
 				Measurement first = x as Measurement;
 				Measurement second = y as Measurement;
 				return first.Identifier.CompareTo(second.Identifier);
 			});
 			int lastId = 0;
-			foreach (Measurement item in list)
+			foreach (Measurement item in sorted)
 			{
 				if (item.Identifier - lastId > 1)
 				{
@@ -508,15 +508,15 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		protected int GetNextSpotId(List<ISpot> spots)
 		{
-			List<ISpot> list = new List<ISpot>(spots);
-			list.Sort(delegate(ISpot x, ISpot y)
+			List<ISpot> sorted = new List<ISpot>(spots);
+			sorted.Sort(delegate(ISpot x, ISpot y)
 			{
 				Measurement first = x as Measurement;
 				Measurement second = y as Measurement;
 				return first.Identifier.CompareTo(second.Identifier);
 			});
 			int lastId = 0;
-			foreach (Measurement item in list)
+			foreach (Measurement item in sorted)
 			{
 				if (item.Identifier - lastId > 1)
 				{
@@ -532,15 +532,15 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		protected int GetNextLineId(List<ILine> lines)
 		{
-			List<ILine> list = new List<ILine>(lines);
-			list.Sort(delegate(ILine x, ILine y)
+			List<ILine> sorted = new List<ILine>(lines);
+			sorted.Sort(delegate(ILine x, ILine y)
 			{
 				Measurement first = x as Measurement;
 				Measurement second = y as Measurement;
 				return first.Identifier.CompareTo(second.Identifier);
 			});
 			int lastId = 0;
-			foreach (Measurement item in list)
+			foreach (Measurement item in sorted)
 			{
 				if (item.Identifier - lastId > 1)
 				{
@@ -556,15 +556,15 @@ namespace Valvobex.Cronos.Measurements
 		/// </summary>
 		protected int GetNextEllipseId(List<IEllipse> ellipses)
 		{
-			List<IEllipse> list = new List<IEllipse>(ellipses);
-			list.Sort(delegate(IEllipse x, IEllipse y)
+			List<IEllipse> sorted = new List<IEllipse>(ellipses);
+			sorted.Sort(delegate(IEllipse x, IEllipse y)
 			{
 				Measurement first = x as Measurement;
 				Measurement second = y as Measurement;
 				return first.Identifier.CompareTo(second.Identifier);
 			});
 			int lastId = 0;
-			foreach (Measurement item in list)
+			foreach (Measurement item in sorted)
 			{
 				if (item.Identifier - lastId > 1)
 				{
