@@ -155,7 +155,7 @@ namespace Valvobex.Cronos.ImageProcessing
         /// <param name="imageDatas"> Source images. </param> 
         private void CalculateGroups(List<ImageData> imageDatas)
         {
-            Dictionary<int, Group> dictionary = new Dictionary<int, Group>();
+            Dictionary<int, Group> newGroups = new Dictionary<int, Group>();
             Transformation[,] transformations = new Transformation[imageDatas.Count, imageDatas.Count];
             int nextGroup = 0;
             // Visits each unordered pair once with first < second, so registrations are only
@@ -167,14 +167,14 @@ namespace Valvobex.Cronos.ImageProcessing
                 {
                     int firstGroup = -1;
                     int secondGroup = -1;
-                    // Looks groups up as dictionary[index] for index 0..Count-1, so group keys
+                    // Looks groups up as newGroups[index] for index 0..Count-1, so group keys
                     // must stay contiguous from 0. This is why a merge is followed by
                     // RenumberGroups.
-                    for (int index = 0; index < dictionary.Count; index++)
+                    for (int index = 0; index < newGroups.Count; index++)
                     {
-                        if (dictionary[index].Members != null)
+                        if (newGroups[index].Members != null)
                         {
-                            foreach (KeyValuePair<int, Member> current in dictionary[index].Members)
+                            foreach (KeyValuePair<int, Member> current in newGroups[index].Members)
                             {
                                 if (current.Value.Id == first)
                                 {
@@ -183,9 +183,9 @@ namespace Valvobex.Cronos.ImageProcessing
                                 }
                             }
                         }
-                        if (dictionary[index].Members != null)
+                        if (newGroups[index].Members != null)
                         {
-                            foreach (KeyValuePair<int, Member> current in dictionary[index].Members)
+                            foreach (KeyValuePair<int, Member> current in newGroups[index].Members)
                             {
                                 if (current.Value.Id == second)
                                 {
@@ -221,49 +221,49 @@ namespace Valvobex.Cronos.ImageProcessing
                         {
                             if (secondGroup >= 0)
                             {
-                                if (!dictionary.ContainsKey(firstGroup))
+                                if (!newGroups.ContainsKey(firstGroup))
                                 {
-                                    dictionary.Add(firstGroup, new Group());
+                                    newGroups.Add(firstGroup, new Group());
                                 }
                                 // Merge: members of the second group are copied into the first,
                                 // re-sorted by id, and the second group is dropped.
-                                if (dictionary.ContainsKey(secondGroup))
+                                if (newGroups.ContainsKey(secondGroup))
                                 {
-                                    foreach (KeyValuePair<int, Member> current in dictionary[secondGroup].Members)
+                                    foreach (KeyValuePair<int, Member> current in newGroups[secondGroup].Members)
                                     {
-                                        dictionary[firstGroup].Members.Add(current.Value.Id, new Member(current.Value.Id));
+                                        newGroups[firstGroup].Members.Add(current.Value.Id, new Member(current.Value.Id));
                                     }
-                                    SortMembers(dictionary, firstGroup);
-                                    dictionary.Remove(secondGroup);
-                                    RenumberGroups(dictionary);
+                                    SortMembers(newGroups, firstGroup);
+                                    newGroups.Remove(secondGroup);
+                                    RenumberGroups(newGroups);
                                 }
-                                nextGroup = dictionary.Count;
+                                nextGroup = newGroups.Count;
                             }
                             else
                             {
-                                if (!dictionary.ContainsKey(firstGroup))
+                                if (!newGroups.ContainsKey(firstGroup))
                                 {
-                                    dictionary.Add(firstGroup, new Group());
+                                    newGroups.Add(firstGroup, new Group());
                                 }
-                                dictionary[firstGroup].Members.Add(second, new Member(second));
+                                newGroups[firstGroup].Members.Add(second, new Member(second));
                             }
                         }
                         else if (secondGroup >= 0)
                         {
-                            if (!dictionary.ContainsKey(secondGroup))
+                            if (!newGroups.ContainsKey(secondGroup))
                             {
-                                dictionary.Add(secondGroup, new Group());
+                                newGroups.Add(secondGroup, new Group());
                             }
-                            dictionary[secondGroup].Members.Add(first, new Member(first));
+                            newGroups[secondGroup].Members.Add(first, new Member(first));
                         }
                         else
                         {
-                            if (!dictionary.ContainsKey(nextGroup))
+                            if (!newGroups.ContainsKey(nextGroup))
                             {
-                                dictionary.Add(nextGroup, new Group());
+                                newGroups.Add(nextGroup, new Group());
                             }
-                            dictionary[nextGroup].Members.Add(first, new Member(first));
-                            dictionary[nextGroup].Members.Add(second, new Member(second));
+                            newGroups[nextGroup].Members.Add(first, new Member(first));
+                            newGroups[nextGroup].Members.Add(second, new Member(second));
                             nextGroup++;
                         }
                     }
@@ -273,7 +273,7 @@ namespace Valvobex.Cronos.ImageProcessing
                     }
                 }
             }
-            groups = BuildGroups(dictionary, transformations, imageDatas);
+            groups = BuildGroups(newGroups, transformations, imageDatas);
         }
 
         /// <summary>
@@ -340,13 +340,13 @@ namespace Valvobex.Cronos.ImageProcessing
         /// </summary>
         private Dictionary<int, Group> BuildGroups(Dictionary<int, Group> groups, Transformation[,] transformations, List<ImageData> imageDatas)
         {
-            Dictionary<int, Group> dictionary = new Dictionary<int, Group>();
+            Dictionary<int, Group> placed = new Dictionary<int, Group>();
             foreach (KeyValuePair<int, Group> current in groups)
             {
                 int key = current.Key;
-                if (!dictionary.ContainsKey(key))
+                if (!placed.ContainsKey(key))
                 {
-                    dictionary.Add(key, new Group());
+                    placed.Add(key, new Group());
                 }
                 Dictionary<int, Member> members = current.Value.Members;
                 int reference = 0;
@@ -355,24 +355,24 @@ namespace Valvobex.Cronos.ImageProcessing
                 {
                     if (!isFirst)
                     {
-                        if (!dictionary[key].Members.ContainsKey(member.Key))
+                        if (!placed[key].Members.ContainsKey(member.Key))
                         {
-                            dictionary[key].Members.Add(member.Key, new Member(member.Key, new Transformation()));
+                            placed[key].Members.Add(member.Key, new Member(member.Key, new Transformation()));
                         }
-                        dictionary[key].Members[member.Key].RegInfo = new Transformation();
-                        dictionary[key].Members[member.Key].RegInfo.Valid = false;
+                        placed[key].Members[member.Key].RegInfo = new Transformation();
+                        placed[key].Members[member.Key].RegInfo.Valid = false;
                         continue;
                     }
                     reference = member.Key;
-                    if (!dictionary[key].Members.ContainsKey(reference))
+                    if (!placed[key].Members.ContainsKey(reference))
                     {
-                        dictionary[key].Members.Add(reference, new Member(reference, new Transformation()));
+                        placed[key].Members.Add(reference, new Member(reference, new Transformation()));
                     }
-                    dictionary[key].Members[reference].RegInfo = new Transformation();
-                    dictionary[key].Members[reference].RegInfo.Valid = true;
+                    placed[key].Members[reference].RegInfo = new Transformation();
+                    placed[key].Members[reference].RegInfo.Valid = true;
                     isFirst = false;
                 }
-                dictionary[key] = PropagateTransformations(dictionary[key], transformations, members, reference);
+                placed[key] = PropagateTransformations(placed[key], transformations, members, reference);
                 if (members.Count > 0)
                 {
                     int[] ids = new int[members.Count];
@@ -380,11 +380,11 @@ namespace Valvobex.Cronos.ImageProcessing
                     Array.Sort(ids);
                     for (int i = 0; i < ids.Length; i++)
                     {
-                        dictionary[key].Members[ids[i]].ImageData = imageDatas[ids[i]];
+                        placed[key].Members[ids[i]].ImageData = imageDatas[ids[i]];
                     }
                 }
             }
-            return dictionary;
+            return placed;
         }
 
         /// <summary>
@@ -580,7 +580,7 @@ namespace Valvobex.Cronos.ImageProcessing
         {
             bool result = true;
             XAttribute xAttribute = null;
-            string text = null;
+            string lens = null;
             try
             {
                 XElement xElement = imageData.Frame.MetaData();
@@ -589,10 +589,10 @@ namespace Valvobex.Cronos.ImageProcessing
                     xAttribute = xElement.Attribute(XNames.LensAttributeXName);
                     if (xAttribute != null)
                     {
-                        text = (string)xAttribute;
-                        if (text != null)
+                        lens = (string)xAttribute;
+                        if (lens != null)
                         {
-                            result = (text != "FOL19");
+                            result = (lens != "FOL19");
                         }
                     }
                 }
