@@ -30,9 +30,9 @@ namespace Valvobex.Cronos.IR.Formats
         // Summary:
         //     Resource cleanup during finalization.
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -137,9 +137,9 @@ namespace Valvobex.Cronos.IR.Formats
         /// <summary>
         /// Only an explicit Dispose releases the visual image; the finalizer path releases nothing.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 DisposeVisualImage();
                 return;

@@ -47,7 +47,7 @@ namespace Valvobex.Cronos.IR.Formats
             return (_index = _index + 1) < _histogram.Length;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
         }
 

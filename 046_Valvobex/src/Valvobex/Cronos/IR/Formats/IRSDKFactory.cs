@@ -236,11 +236,11 @@ namespace Valvobex.Cronos.IR.Formats
         // Summary:
         //     Resource cleanup during finalization.
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Disposing releases everything through Clear(true); a finalizer call releases only
             // through Clear(false).
-            if (A_0)
+            if (disposing)
             {
                 Clear(true);
                 GC.SuppressFinalize(this);

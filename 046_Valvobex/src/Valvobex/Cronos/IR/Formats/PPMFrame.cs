@@ -106,7 +106,7 @@ namespace Valvobex.Cronos.IR.Formats
         {
         }
 
-        public virtual void SetMetaData(float a_0, float a_1, float a_2)
+        public virtual void SetMetaData(float panX, float panY, float zoomFactor)
         {
         }
 
@@ -255,7 +255,7 @@ namespace Valvobex.Cronos.IR.Formats
                 pix.UnlockPixelData();
         }
 
-        public virtual void SetSize(int a_0, int a_1)
+        public virtual void SetSize(int width, int height)
         { }
 
         /// <summary>

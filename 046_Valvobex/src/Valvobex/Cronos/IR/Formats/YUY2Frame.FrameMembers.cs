@@ -132,7 +132,7 @@ namespace Valvobex.Cronos.IR.Formats
         {
         }
 
-        public virtual void SetMetaData(float a_0, float a_1, float a_2)
+        public virtual void SetMetaData(float panX, float panY, float zoomFactor)
         {
         }
 
