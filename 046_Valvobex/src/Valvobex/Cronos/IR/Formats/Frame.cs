@@ -1940,12 +1940,12 @@ namespace Valvobex.Cronos.IR.Formats
             int ih = (int)System.Math.Round(fh * 0.5);
             ww = (double)fw / (double)zoomFactor;
 
-            int nw2 = iw - (int)System.Math.Round(ww * 0.5) + panX;
+            int nw = iw - (int)System.Math.Round(ww * 0.5) + panX;
             hh = (double)fh / (double)zoomFactor;
 
             int nh = ih - (int)System.Math.Round(hh * 0.5) + panY;
 
-            Rectangle rect = new Rectangle(nw2, nh, (int)ww, (int)hh);
+            Rectangle rect = new Rectangle(nw, nh, (int)ww, (int)hh);
             return rect;
         }
 
@@ -2023,18 +2023,18 @@ namespace Valvobex.Cronos.IR.Formats
 
         private void SerializeValueAndUnit(XElement externalSensorElement, IExternalSensor currentSensor)
         {
-            ValueAndUnit str2 = FormatExternalSensorValue(currentSensor);
+            ValueAndUnit formatted = FormatExternalSensorValue(currentSensor);
 
             // Formatting runs first so the scale and unit attributes are still written. Only the
             // value text is replaced for invalid readings.
             if (currentSensor.Value.IsValid == false)
             {
-                str2.value = "----";
+                formatted.value = "----";
             }
-            externalSensorElement.SetAttributeValue(XNames.ValueXName, str2.value);
-            externalSensorElement.SetAttributeValue(XNames.ValueScaleFactorXName, str2.valueScaleFactor);
-            externalSensorElement.SetAttributeValue(XNames.UnitPrefixXName, str2.unitPrefix);
-            externalSensorElement.SetAttributeValue(XNames.UnitXName, str2.unit);
+            externalSensorElement.SetAttributeValue(XNames.ValueXName, formatted.value);
+            externalSensorElement.SetAttributeValue(XNames.ValueScaleFactorXName, formatted.valueScaleFactor);
+            externalSensorElement.SetAttributeValue(XNames.UnitPrefixXName, formatted.unitPrefix);
+            externalSensorElement.SetAttributeValue(XNames.UnitXName, formatted.unit);
 
 
         }
@@ -2057,7 +2057,7 @@ namespace Valvobex.Cronos.IR.Formats
             int index = expr.IndexOf("E", 0);
             // The sign character is skipped here, so this is the absolute exponent. The sign is
             // read separately below.
-            int num3 = Convert.ToInt32(expr.Substring(index + 2, (expr.Length - 2) - index));
+            int exponent = Convert.ToInt32(expr.Substring(index + 2, (expr.Length - 2) - index));
 
             newValue = value;
 
@@ -2073,44 +2073,44 @@ namespace Valvobex.Cronos.IR.Formats
             {
                 // Exponents of 11 and above all map to "T". Exponents 8..10 map to "G", and 5..7
                 // map to "M".
-                if (num3 > 10)
+                if (exponent > 10)
                 {
                     newValue = value * 0.000000000001;
                     returnValue.valueScaleFactor = "1E-12";
                     returnValue.unitPrefix = "T";
                 }
-                else if (num3 >= 8)
+                else if (exponent >= 8)
                 {
                     newValue = value * 0.000000001;
                     returnValue.valueScaleFactor = "1E-9";
                     returnValue.unitPrefix = "G";
                 }
-                else if (num3 >= 5)
+                else if (exponent >= 5)
                 {
                     newValue = value * 0.000001;
                     returnValue.valueScaleFactor = "1E-6";
                     returnValue.unitPrefix = "M";
                 }
-                else if (num3 >= 3)
+                else if (exponent >= 3)
                 {
                     newValue = value * 0.001;
                     returnValue.valueScaleFactor = "1E-3";
                     returnValue.unitPrefix = "k";
                 }
             }
-            else if (num3 > 10)
+            else if (exponent > 10)
             {
                 newValue = value * 1000000000000;
                 returnValue.valueScaleFactor = "1E12";
                 returnValue.unitPrefix = "p";
             }
-            else if (num3 >= 8)
+            else if (exponent >= 8)
             {
                 newValue = value * 1000000000;
                 returnValue.valueScaleFactor = "1E9";
                 returnValue.unitPrefix = "n";
             }
-            else if (num3 >= 5)
+            else if (exponent >= 5)
             {
                 newValue = value * 1000000;
                 returnValue.valueScaleFactor = "1E6";
@@ -2252,23 +2252,23 @@ namespace Valvobex.Cronos.IR.Formats
                 case Valvobex.Cronos.Metadata.ExternalSensorQuantity.HydrogenSulfideLineSpectrumPolar:
                 case Valvobex.Cronos.Metadata.ExternalSensorQuantity.SulfurDioxideLineSpectrumPolar:
 
-                    double fred = (double)currentSensor.Value.Value;
-                    item.value = fred.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
+                    double spectrumValue = (double)currentSensor.Value.Value;
+                    item.value = spectrumValue.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
                     item.unit = currentSensor.Value.Unit;
                     break;
 
                 case Valvobex.Cronos.Metadata.ExternalSensorQuantity.Pulse:
 
-                    double temp1 = 1000;
+                    double multiplier = 1000;
                     if (this.OutputUnit == OutputUnit.Fahrenheit)
-                        temp1 = 7000;
-                    double fhdfx = (double)currentSensor.Value.Value * temp1;
-                    item.value = fhdfx.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
+                        multiplier = 7000;
+                    double scaledValue = (double)currentSensor.Value.Value * multiplier;
+                    item.value = scaledValue.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
                     item.unit = currentSensor.Value.Unit;
                     break;
                 default:
-                    double temp4 = (double)currentSensor.Value.Value;
-                    item.value = temp4.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
+                    double sensorValue = (double)currentSensor.Value.Value;
+                    item.value = sensorValue.ToString(fFormat, System.Globalization.CultureInfo.CurrentUICulture);
                     item.unit = currentSensor.Value.Unit;
                     break;
 
@@ -2285,46 +2285,46 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         private Point RotateTranslate(float x, float y, int xt, int yt, float rot, int width, int hight)
         {
-            float cos1, sin1;
+            float cos, sin;
             float xr, yr;
 
             if (rot > 0)
             {
-                cos1 = (float)System.Math.Cos(rot);
-                sin1 = (float)System.Math.Sin(rot);
-                xr = cos1 * x - sin1 * y;
-                yr = sin1 * x + cos1 * y;
+                cos = (float)System.Math.Cos(rot);
+                sin = (float)System.Math.Sin(rot);
+                xr = cos * x - sin * y;
+                yr = sin * x + cos * y;
             }
             else
             {
-                cos1 = (float)System.Math.Cos(rot);
-                sin1 = (float)System.Math.Sin(rot);
-                xr = sin1 * y + cos1 * x;
-                yr = cos1 * y - sin1 * x;
+                cos = (float)System.Math.Cos(rot);
+                sin = (float)System.Math.Sin(rot);
+                xr = sin * y + cos * x;
+                yr = cos * y - sin * x;
             }
 
             x = xt+xr;
             y = yt+yr;
 
-            float temp0 = width;
-            if (x > 0.5f * temp0)
+            float fullWidth = width;
+            if (x > 0.5f * fullWidth)
             {
-                x = 0.5f * temp0;
+                x = 0.5f * fullWidth;
             }
-            float temp1 = -width;
-            if (x < 0.5 * temp1)
+            float negativeWidth = -width;
+            if (x < 0.5 * negativeWidth)
             {
-                x = (float)(0.5 * temp1);
+                x = (float)(0.5 * negativeWidth);
             }
-            float temp2 = hight;
-            if (y > 0.5 * temp2)
+            float fullHeight = hight;
+            if (y > 0.5 * fullHeight)
             {
-                y = (float)(0.5 * temp2);
+                y = (float)(0.5 * fullHeight);
             }
-            float temp3 = -hight;
-            if (y < 0.5 * temp3)
+            float negativeHeight = -hight;
+            if (y < 0.5 * negativeHeight)
             {
-                y = (float)(0.5 * temp3);
+                y = (float)(0.5 * negativeHeight);
             }
             GC.KeepAlive(this);
 

@@ -213,12 +213,12 @@ namespace Valvobex.Cronos.IR.Formats
                 ResourceManager resources = new ResourceManager(Path.GetFileNameWithoutExtension(executingAssembly.GetManifestResourceNames()[0]), executingAssembly);
                 // The MultiFrameExtensions value is passed as the last argument, which is the
                 // multi-frame list.
-                string strIDs = resources.GetString("MultiFrameExtensions");
+                string strMultiFrameExtensions = resources.GetString("MultiFrameExtensions");
                 string strSingleFrameExtensions = resources.GetString("SingleFrameExtensions");
                 string pluginID = resources.GetString("PluginID");
                 string strID = resources.GetString("ID");
 
-                InitIDs(strID, pluginID, strSingleFrameExtensions, strIDs);
+                InitIDs(strID, pluginID, strSingleFrameExtensions, strMultiFrameExtensions);
             }
             catch (Exception e)
             {

@@ -63,14 +63,14 @@ namespace Valvobex.Cronos.IR.Formats
             {
                 if ((flip & MirrorMode.VerticalMirror) != MirrorMode.NoMirror)
                 {
-                    int num = -1 - point.Y;
-                    point.Y = imageSize.Height + num;
+                    int complementY = -1 - point.Y;
+                    point.Y = imageSize.Height + complementY;
                 }
 
                 if ((flip & MirrorMode.HorizontalMirror) != MirrorMode.NoMirror)
                 {
-                    int num2 = -1 - point.X;
-                    point.X = imageSize.Width + num2;
+                    int complementX = -1 - point.X;
+                    point.X = imageSize.Width + complementX;
                 }
             }
 
@@ -80,25 +80,25 @@ namespace Valvobex.Cronos.IR.Formats
                 // the size before rotation.
                 if (rotate.Value == RotateFlipType.Rotate90FlipNone)
                 {
-                    Point point2 = point;
-                    point.X = point2.Y;
-                    int num3 = -1 - point2.X;                                        
-                    point.Y = imageSize.Width + num3;
+                    Point original = point;
+                    point.X = original.Y;
+                    int complementX = -1 - original.X;                                        
+                    point.Y = imageSize.Width + complementX;
                 }
                 else if (rotate.Value == RotateFlipType.Rotate180FlipNone)
                 {
-                    int num5 = -1 - point.X;
-                    point.X = imageSize.Width + num5;
-                    int num6 = -1 - point.Y;
-                    point.Y = imageSize.Height + num6;                    
+                    int complementX = -1 - point.X;
+                    point.X = imageSize.Width + complementX;
+                    int complementY = -1 - point.Y;
+                    point.Y = imageSize.Height + complementY;                    
                 }
                 else if (rotate.Value == RotateFlipType.Rotate270FlipNone)
                 {
                     // Undoes a 270 degree turn. x' = Height-1-y and y' = x.
-                    Point point3 = point;
-                    int num7 = -1 - point3.Y;                    
-                    point.X = imageSize.Height + num7;                    
-                    point.Y = point3.X;
+                    Point original = point;
+                    int complementY = -1 - original.Y;                    
+                    point.X = imageSize.Height + complementY;                    
+                    point.Y = original.X;
                 }
             }
             return point;

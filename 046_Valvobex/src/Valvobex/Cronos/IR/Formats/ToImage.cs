@@ -18,14 +18,14 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         public unsafe static void CalculateShift(int srcWidth, int srcHeight, int dstWidth, float zoomFactor, int panX, int panY, double* xShift, double* yShift)
         {
-            double num;
-            double num2;
-            double num3;
-            num = (double)(float)((float)dstWidth / (float)srcWidth) * (double)zoomFactor;
-            num2 = (double)srcWidth;
-            *xShift = -((num2 * 0.5 - num2 / (double)zoomFactor * 0.5 + (double)panX) * num);
-            num3 = (double)srcHeight;
-            *yShift = -((num3 * 0.5 - num3 / (double)zoomFactor * 0.5 + (double)panY) * num);
+            double scale;
+            double width;
+            double height;
+            scale = (double)(float)((float)dstWidth / (float)srcWidth) * (double)zoomFactor;
+            width = (double)srcWidth;
+            *xShift = -((width * 0.5 - width / (double)zoomFactor * 0.5 + (double)panX) * scale);
+            height = (double)srcHeight;
+            *yShift = -((height * 0.5 - height / (double)zoomFactor * 0.5 + (double)panY) * scale);
         }
 
         /// <summary>

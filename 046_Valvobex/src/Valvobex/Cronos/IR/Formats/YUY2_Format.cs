@@ -64,9 +64,9 @@ namespace Valvobex.Cronos.IR.Formats
         /// </summary>
         private unsafe void ReleaseResources()
         {
-            byte* ptr;
-            byte* ptr2;
-            byte* ptr3;
+            byte* pixels;
+            byte* croppedPixels;
+            byte* rotatedPixels;
             IFrame frame;
             IDisposable disposable;
             frame = _frame;
@@ -79,22 +79,22 @@ namespace Valvobex.Cronos.IR.Formats
                 }
                 _frame = null;
             }
-            ptr = _pixels;
-            if (ptr != null)
+            pixels = _pixels;
+            if (pixels != null)
             {
-                NativeFunctions.LocalFree((void*)ptr);
+                NativeFunctions.LocalFree((void*)pixels);
                 _pixels = null;
             }
-            ptr2 = _pixelsCropped;
-            if (ptr2 != null)
+            croppedPixels = _pixelsCropped;
+            if (croppedPixels != null)
             {
-                NativeFunctions.LocalFree((void*)ptr2);
+                NativeFunctions.LocalFree((void*)croppedPixels);
                 _pixelsCropped = null;
             }
-            ptr3 = _pRotatedDst;
-            if (ptr3 != null)
+            rotatedPixels = _pRotatedDst;
+            if (rotatedPixels != null)
             {
-                NativeFunctions.LocalFree((void*)ptr3);
+                NativeFunctions.LocalFree((void*)rotatedPixels);
                 _pRotatedDst = null;
             }
             // Keeps this object reachable until the native frees above have finished.
