@@ -316,8 +316,7 @@ namespace Valvobex.Cronos.SegmentationTools
             {
                 // Always reports the origin and the setter discards its value, so the mask is
                 // treated as covering the frame from (0,0).
-                Point location = new Point(0, 0);
-                return location;
+                return new Point(0, 0);
             }
             set
             {
@@ -398,8 +397,7 @@ namespace Valvobex.Cronos.SegmentationTools
         public virtual Rectangle GetZoomWindow()
         {
             // Always an empty rectangle here: zero location and zero size.
-            Rectangle rect = new Rectangle();
-            return rect;
+            return new Rectangle();
         }
 
         protected void Clear(Boolean disposing)

@@ -193,8 +193,7 @@ namespace Valvobex.Cronos.IR.Formats
 		}
 		public virtual System.Drawing.Rectangle GetZoomWindow()
 		{
-			System.Drawing.Rectangle tmpRectangle = new System.Drawing.Rectangle();
-			return tmpRectangle;
+			return new System.Drawing.Rectangle();
 		}
 
 		internal int Identifier

@@ -1945,8 +1945,7 @@ namespace Valvobex.Cronos.IR.Formats
 
             int nh = ih - (int)System.Math.Round(hh * 0.5) + panY;
 
-            Rectangle rect = new Rectangle(nw, nh, (int)ww, (int)hh);
-            return rect;
+            return new Rectangle(nw, nh, (int)ww, (int)hh);
         }
 
         /// <summary>
@@ -2329,9 +2328,7 @@ namespace Valvobex.Cronos.IR.Formats
             GC.KeepAlive(this);
 
             // The int cast truncates toward zero, so -0.7 becomes 0 rather than -1.
-            Point pt = new Point((int)x, (int)y);
-           
-            return pt;
+            return new Point((int)x, (int)y);
         }
 
 

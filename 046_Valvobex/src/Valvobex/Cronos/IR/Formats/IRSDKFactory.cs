@@ -228,9 +228,7 @@ namespace Valvobex.Cronos.IR.Formats
 
         public static XElement GetMetaData(string fileName)
         {
-            XElement metaData = null;
-
-            return metaData;
+            return null;
         }
 
         // Summary:

@@ -82,9 +82,7 @@ namespace Valvobex.Cronos.IR.Formats
         virtual public XElement MetaData()
         {
             // PPM carries no metadata, so the element is always empty.
-            XElement result = new XElement("Metadata");
-
-            return result;
+            return new XElement("Metadata");
         }
 
         /// <summary>
