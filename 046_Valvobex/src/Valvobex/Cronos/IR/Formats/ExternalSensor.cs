@@ -159,9 +159,9 @@ namespace Valvobex.Cronos.IR.Formats
         [return: MarshalAs(UnmanagedType.U1)]
         private static bool ContainsLetters(string text)
         {
-            string str = text.ToLower();
+            string lowerText = text.ToLower();
             char[] letters = lowercaseLetters;
-            return (str.IndexOfAny(letters) >= 0);
+            return (lowerText.IndexOfAny(letters) >= 0);
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
