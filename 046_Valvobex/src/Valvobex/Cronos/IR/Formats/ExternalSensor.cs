@@ -149,8 +149,7 @@ namespace Valvobex.Cronos.IR.Formats
         private string ResolveLabel([MarshalAs(UnmanagedType.U1)] bool abbreviation)
         {
             string label = this._externalSensorValue.GetLabel(abbreviation);
-            int num = this._index;
-            return (label + " " + num.ToString());
+            return (label + " " + this._index.ToString());
         }
 
         /// <summary>
