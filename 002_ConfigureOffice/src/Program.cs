@@ -154,7 +154,7 @@ namespace ConfigureOffice
                     // The index goes up by one per call and the loop ends on the first nonzero
                     // return, whether that is the end of the list or an error. The same buffer is
                     // reused; each product code fills it completely.
-                    while (MsiEnumProducts(iProdIndex++, sbBuffer) == (int)0)
+                    while (MsiEnumProducts(iProdIndex++, sbBuffer) == 0)
                     {
                         // Do something with the installed product
                         const int PRODUCTNAME_BUFFER = 512;
