@@ -21,10 +21,10 @@ namespace Valvobex.DbRepairTool {
 		/// </summary>
 		private void OnPropertyChanged(string propertyName) {
 			// Copied so an unsubscribe between check and call cannot cause a null invocation.
-			var t = PropertyChanged;
+			var handler = PropertyChanged;
 			
-			if (t != null)
-				t(this, new PropertyChangedEventArgs(propertyName));
+			if (handler != null)
+				handler(this, new PropertyChangedEventArgs(propertyName));
 		}
 	}
 }
