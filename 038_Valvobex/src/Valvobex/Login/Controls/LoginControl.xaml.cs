@@ -135,7 +135,7 @@ namespace Valvobex.Login.Controls
                 return;
             }
 
-            bw.DoWork += (param0, param1) =>
+            bw.DoWork += (_, _) =>
             {
                 Run.Dispatched(() => { LoadingControl.Visibility = Visibility.Visible; });
                 RightNowLoginClient login = new RightNowLoginClient();
@@ -144,7 +144,7 @@ namespace Valvobex.Login.Controls
                 Helpers.TraceListnerManager.TraceWriteLine("Login Thread Ready");
             };
 
-            bw.RunWorkerCompleted += (param0, param1) =>
+            bw.RunWorkerCompleted += (_, _) =>
             {
                 Run.Dispatched(() => { LoadingControl.Visibility = Visibility.Hidden; });
                 if (loginResult.LogInError || loginResult.IsLoggedIn)
