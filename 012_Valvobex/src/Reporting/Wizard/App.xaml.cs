@@ -110,8 +110,8 @@ namespace Valvobex.Reporting.Wizard
 				}
 				else if (args[1] == "merge" && args.Length >= 3)
 				{
-					var partialKey = args.ElementAtOrDefault(2);
-					DoMerge(partialKey);
+					var docxPath = args.ElementAtOrDefault(2);
+					DoMerge(docxPath);
 				}
 				else if (args[1] == typeof(ExternalStateExtractor).Name && argsCount >= 3)
 				{

@@ -96,7 +96,7 @@ namespace Valvobex.Reporting.Wizard.Helpers
                     {
                         string line;
                         string[] lineData;
-                        string temp;
+                        string value;
 
                         line = rd.ReadLine();
 
@@ -115,92 +115,92 @@ namespace Valvobex.Reporting.Wizard.Helpers
                                         // Split always yields at least one piece, so this null
                                         // check never triggers; the continue would only skip to
                                         // the next line.
-                                        temp = lineData.LastOrDefault();
-                                        if (temp == null)
+                                        value = lineData.LastOrDefault();
+                                        if (value == null)
                                         {
                                             continue;
                                         }
 
-                                        temp = temp.Trim();
-                                        er.TemplateFilePath = temp;
+                                        value = value.Trim();
+                                        er.TemplateFilePath = value;
                                         // The path is flagged as given even if it is empty or does
                                         // not exist; existence is checked only by the log messages
                                         // below.
                                         templateOk = true;
                                         break;
                                     case "ReportOutputPath":
-                                        temp = lineData.LastOrDefault();
-                                        if (temp == null)
+                                        value = lineData.LastOrDefault();
+                                        if (value == null)
                                         {
                                             continue;
                                         }
 
-                                        temp = temp.Trim();
-                                        er.ReportOutputPath = temp;
+                                        value = value.Trim();
+                                        er.ReportOutputPath = value;
                                         outputOk = true;
                                         break;
                                     case "ImageFile":
-                                        temp = lineData.LastOrDefault();
-                                        if (temp == null)
+                                        value = lineData.LastOrDefault();
+                                        if (value == null)
                                         {
                                             continue;
                                         }
 
-                                        temp = temp.Trim();
+                                        value = value.Trim();
                                         // Image files that do not exist are dropped without a log
                                         // entry. They do not count toward imagesOk.
-                                        if (!File.Exists(temp))
+                                        if (!File.Exists(value))
                                         {
                                             continue;
                                         }
 
-                                        er.ImageFiles.Add(temp);
+                                        er.ImageFiles.Add(value);
                                         imagesOk = true;
                                         break;
                                     case "TempUnit":
-                                        temp = lineData.LastOrDefault();
-                                        if (temp == null)
+                                        value = lineData.LastOrDefault();
+                                        if (value == null)
                                         {
                                             continue;
                                         }
 
-                                        temp = temp.Trim();
+                                        value = value.Trim();
                                         // Parsing is case-sensitive and also accepts numeric text,
                                         // so any integer is accepted as a temperature unit.
-                                        if (System.Enum.TryParse(temp, out TemperatureUnit tempUnit))
+                                        if (System.Enum.TryParse(value, out TemperatureUnit tempUnit))
                                         {
                                             unitsConverted = true;
                                             er.TempUnit = tempUnit;
                                         }
                                         else
                                         {
-                                            Log.Message(typeof(ExternalReportData).Name + ": FromCommandLine(): Warning: Failed to parse temperature unit (text: " + temp + ")", null);
+                                            Log.Message(typeof(ExternalReportData).Name + ": FromCommandLine(): Warning: Failed to parse temperature unit (text: " + value + ")", null);
                                         }
 
                                         break;
                                     case "DistUnit":
-                                        temp = lineData.LastOrDefault();
-                                        if (temp == null)
+                                        value = lineData.LastOrDefault();
+                                        if (value == null)
                                         {
                                             continue;
                                         }
 
-                                        temp = temp.Trim();
-                                        if (System.Enum.TryParse(temp, out DistanceUnit distUnit))
+                                        value = value.Trim();
+                                        if (System.Enum.TryParse(value, out DistanceUnit distUnit))
                                         {
                                             unitsOk = true;
                                             er.DistUnit = distUnit;
                                         }
                                         else
                                         {
-                                            Log.Message(typeof(ExternalReportData).Name + ": FromCommandLine(): Warning: Failed to parse distance unit (text: " + temp + ")", null);
+                                            Log.Message(typeof(ExternalReportData).Name + ": FromCommandLine(): Warning: Failed to parse distance unit (text: " + value + ")", null);
                                         }
 
                                         break;
 
                                     case "GroupImages":
-                                        temp = lineData.LastOrDefault();
-                                        if (temp == null)
+                                        value = lineData.LastOrDefault();
+                                        if (value == null)
                                         {
                                             continue;
                                         }
@@ -209,7 +209,7 @@ namespace Valvobex.Reporting.Wizard.Helpers
                                         // Files in a group are separated by '|'. Missing files are
                                         // dropped, and a group with no existing files is not
                                         // added.
-                                        var splits = temp.Split('|');
+                                        var splits = value.Split('|');
                                         foreach (var split in splits)
                                         {
                                             var txt = split.Trim();

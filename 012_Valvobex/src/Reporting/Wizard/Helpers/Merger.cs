@@ -58,14 +58,14 @@ namespace Valvobex.Reporting.Wizard.Helpers
                 foreach (FileMerge merge in orgFileMerges)
                 {
                     string key = merge.FileState.Id;
-                    List<FileMerge> merges2 = null;
-                    if (!processMerges.TryGetValue(key, out merges2))
+                    List<FileMerge> idMerges = null;
+                    if (!processMerges.TryGetValue(key, out idMerges))
                     {
-                        merges2 = new List<FileMerge>();
-                        processMerges[key] = merges2;
+                        idMerges = new List<FileMerge>();
+                        processMerges[key] = idMerges;
                     }
 
-                    merges2.Add(merge);
+                    idMerges.Add(merge);
                 }
 
                 using (Package package = Package.Open(docxPath, FileMode.Open, FileAccess.ReadWrite))
@@ -80,8 +80,8 @@ namespace Valvobex.Reporting.Wizard.Helpers
                         string id = kvp.Key;
                         // Within one id, merges are applied oldest first, so the newest store or
                         // delete decides the final content of that part.
-                        var ms = kvp.Value.OrderBy(x => x.DateTime).ToList();
-                        foreach (var m in ms)
+                        var orderedMerges = kvp.Value.OrderBy(x => x.DateTime).ToList();
+                        foreach (var m in orderedMerges)
                         {
                             bool isDone = false;
 
@@ -90,25 +90,25 @@ namespace Valvobex.Reporting.Wizard.Helpers
                                 case FileMergeType.AddFile:
                                 case FileMergeType.ReplaceFile:
                                     bool isFileStateOk = false;
-                                    using (MemoryStream ms2 = new MemoryStream())
+                                    using (MemoryStream stream = new MemoryStream())
                                     {
-                                        using (StreamWriter sw = new StreamWriter(ms2))
+                                        using (StreamWriter sw = new StreamWriter(stream))
                                         {
                                             js.Serialize(sw, m.FileState);
                                             sw.Flush();
-                                            ms2.Seek(0, SeekOrigin.Begin);
+                                            stream.Seek(0, SeekOrigin.Begin);
 
                                             // The serialized file state is stored under the id
                                             // with "_FS" appended, next to the data stored under
                                             // the id itself.
-                                            isFileStateOk = PackageHelpers.StoreOne(package, ms2, id + "_FS", logSource, docxPath);
+                                            isFileStateOk = PackageHelpers.StoreOne(package, stream, id + "_FS", logSource, docxPath);
                                         }
                                     }
 
                                     bool storeResult = false;
-                                    using (MemoryStream ms2 = new MemoryStream(m.GetDataBytes()))
+                                    using (MemoryStream stream = new MemoryStream(m.GetDataBytes()))
                                     {
-                                        storeResult = PackageHelpers.StoreOne(package, ms2, id, logSource, docxPath);
+                                        storeResult = PackageHelpers.StoreOne(package, stream, id, logSource, docxPath);
                                     }
 
                                     // A store counts as done only when both the state part and the

@@ -141,8 +141,8 @@ namespace Valvobex.Reporting.Wizard.Helpers
         {
             // Spaces become underscores and backslashes from the sub folder join become slashes,
             // e.g. "X Logs\a.log" -> "/VALVOBEX/X_Logs/a.log".
-            Uri uriWordDocument = CreatePartUri(fileName.Replace(' ', '_').Replace('\\', '/'));
-            PackagePart part = package.CreatePart(uriWordDocument, "text/text");
+            Uri partUri = CreatePartUri(fileName.Replace(' ', '_').Replace('\\', '/'));
+            PackagePart part = package.CreatePart(partUri, "text/text");
             using (Stream dest = part.GetStream())
             {
                 stream.CopyTo(dest);
@@ -213,10 +213,10 @@ namespace Valvobex.Reporting.Wizard.Helpers
             {
                 var wmiSearcher = new ManagementObjectSearcher(String.Format("SELECT Caption FROM Win32_OperatingSystem"));
 
-                var foo = (from ManagementObject objMO in wmiSearcher.Get()
+                var captionValue = (from ManagementObject objMO in wmiSearcher.Get()
                            select objMO.GetPropertyValue("Caption")).FirstOrDefault();
-                if (foo != null)
-                    carption = foo.ToString();
+                if (captionValue != null)
+                    carption = captionValue.ToString();
             }
             catch
             {
