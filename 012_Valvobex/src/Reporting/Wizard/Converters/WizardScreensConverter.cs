@@ -38,9 +38,7 @@ namespace Valvobex.Reporting.Wizard.Converters
 
             // The view is resolved on every conversion, so each change of the bound screen model
             // produces the view for that model.
-            var view = screenVm.ResolveView();
-
-            return view;
+            return screenVm.ResolveView();
         }
 
         /// <summary>

@@ -259,13 +259,9 @@ namespace Valvobex.Reporting.Wizard.Helpers
 
         public static string GetLogsFolder(string product)
         {
-            string s = null;
-
             // Logs are under common application data, shared by all users, with one folder per
             // product.
-            s = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), IOHelpers.ValvobexSystemsStr, product, "Logs");
-
-            return s;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), IOHelpers.ValvobexSystemsStr, product, "Logs");
         }
 
         private static string HKLM_GetString(string path, string key)
