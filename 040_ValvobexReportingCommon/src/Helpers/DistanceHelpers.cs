@@ -22,8 +22,7 @@ namespace Valvobex.Reporting.Common.Helpers
             int aInner = Math.Min(Math.Abs(srcStart - testStart), Math.Abs(srcStart - testEnd));
             int bInner = Math.Min(Math.Abs(srcEnd - testStart), Math.Abs(srcEnd - testEnd));
 
-            var err = Math.Min(aInner, bInner);
-            return err;
+            return Math.Min(aInner, bInner);
         }
 
         /// <summary>

@@ -27,8 +27,7 @@ namespace Valvobex.Reporting.Common.Fxplr.LocalFiles
 		public static LocalFolder Parse (string path, bool isRoot = false)
 		{
 			DirectoryInfo directoryInfo = new DirectoryInfo (path);
-			LocalFolder localFolder = new LocalFolder (directoryInfo, null, isRoot);
-			return localFolder;
+			return new LocalFolder (directoryInfo, null, isRoot);
 		}
 
 		public LocalFolder (DirectoryInfo directoryInfo, LocalFolder parent = null, bool isRoot = false) {

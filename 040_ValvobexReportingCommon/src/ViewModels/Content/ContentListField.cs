@@ -31,8 +31,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Content
         /// </summary>
         public IEnumerable GetEntries(object proxy)
         {
-            IEnumerable enumerable = ProxyListPropertyInfo.GetValue(proxy) as IEnumerable;
-            return enumerable;
+            return ProxyListPropertyInfo.GetValue(proxy) as IEnumerable;
         }
 
         /// <summary>

@@ -377,8 +377,7 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 				isSequence = true;
 			}
 
-			var file = BrowseHelpers.SaveDialog(isSequence ? LT.T("BrowseDialogs_Sequence") : LT.T("BrowseDialogs_Image"), isSequence ? ExtensionHelpers.SequenceExtensions : ExtensionHelpers.ImageExtensions);
-			return file;
+			return BrowseHelpers.SaveDialog(isSequence ? LT.T("BrowseDialogs_Sequence") : LT.T("BrowseDialogs_Image"), isSequence ? ExtensionHelpers.SequenceExtensions : ExtensionHelpers.ImageExtensions);
 		}
 
 		protected virtual bool SaveAs()
