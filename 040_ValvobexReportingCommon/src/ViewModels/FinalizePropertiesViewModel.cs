@@ -593,17 +593,17 @@ namespace Valvobex.Reporting.Common.ViewModels
             // Hide last notification
             Atlas.Wpf.Common.Threading.Run.BlockingDispatched(() => IsDone = true);
 
-            var locked2 = false;
+            var lockedForWindowReset = false;
 
             try
             {
-                Monitor.Enter(instanceLocker, ref locked2);
+                Monitor.Enter(instanceLocker, ref lockedForWindowReset);
 
                 window = null;
             }
             finally
             {
-                if (locked2)
+                if (lockedForWindowReset)
                 {
                     Monitor.Exit(instanceLocker);
                 }
@@ -681,11 +681,11 @@ namespace Valvobex.Reporting.Common.ViewModels
                 }
 
                 // This code will only run when no ForceClose() has been called
-                var locked2 = false;
+                var lockedAfterLoop = false;
 
                 try
                 {
-                    Monitor.Enter(instanceLocker, ref locked2);
+                    Monitor.Enter(instanceLocker, ref lockedAfterLoop);
 
                     isThreadRunning = false;
                     // Ok is queued without waiting on the dispatcher, so a UI thread waiting on the
@@ -695,7 +695,7 @@ namespace Valvobex.Reporting.Common.ViewModels
                 }
                 finally
                 {
-                    if (locked2)
+                    if (lockedAfterLoop)
                     {
                         Monitor.Exit(instanceLocker);
                     }

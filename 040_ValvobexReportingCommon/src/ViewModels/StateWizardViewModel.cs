@@ -1679,11 +1679,11 @@ namespace Valvobex.Reporting.Common.ViewModels
             IsProcessing = true;
             ProgressNumerator = 0;
             Status($"{LocText.GetString("Wizard_Status_SavingReportSession")}...");
-            var fileName2 = Path.GetFileNameWithoutExtension(saveFilePath);
+            var sessionName = Path.GetFileNameWithoutExtension(saveFilePath);
             Run.Background(() =>
             {
                 var result = SaveSessionPriv(saveFilePath);
-                Notify(result ? string.Format(LT.T("Wizard_SavedReportSessionToX"), fileName2) : string.Format(LT.T("Wizard_FailedToSaveReportSessionToX"), fileName2), 3000);
+                Notify(result ? string.Format(LT.T("Wizard_SavedReportSessionToX"), sessionName) : string.Format(LT.T("Wizard_FailedToSaveReportSessionToX"), sessionName), 3000);
                 Run.Dispatched(() => IsProcessing = false);
             });
         }

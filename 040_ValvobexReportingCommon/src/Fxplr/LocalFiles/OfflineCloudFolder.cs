@@ -127,9 +127,9 @@ namespace Valvobex.Reporting.Common.Fxplr.LocalFiles
 			    }
 			
 			    // Fallback: Registry
-			    var path2 = Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\BOX\BoxSync", "SyncRootFolder", null) as string;
-			    if (Directory.Exists(path2))
-			        return path2;
+			    var registrySyncRoot = Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\BOX\BoxSync", "SyncRootFolder", null) as string;
+			    if (Directory.Exists(registrySyncRoot))
+			        return registrySyncRoot;
 			    
 		    }
 			catch (Exception e)

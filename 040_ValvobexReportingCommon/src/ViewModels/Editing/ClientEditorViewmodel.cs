@@ -928,9 +928,9 @@ namespace Valvobex.Reporting.Common.ViewModels.Editing
 
 			// If another image in the group shares this full file, GetFiles is told to leave that
 			// shared file out of the removal.
-			var needsToBeSharedWithP7 = groupAndImage.GroupState.Images.Where(x => x.Full == groupAndImage.ImageState.Full).Count() > 1;
+			var isFullFileShared = groupAndImage.GroupState.Images.Where(x => x.Full == groupAndImage.ImageState.Full).Count() > 1;
 
-			var files = groupAndImage.ImageState.GetFiles(!needsToBeSharedWithP7).ToList();
+			var files = groupAndImage.ImageState.GetFiles(!isFullFileShared).ToList();
 			report.RemoveImage(groupAndImage.ImageState);
 			foreach (var f in files)
 			{
