@@ -25,10 +25,10 @@ internal sealed partial class SupportMenuItem
 
         Foreground = FindResource(@"HeaderedMenuForeground") as Brush;
 
-        Click += WindowMenuItem_OnClick;
+        Click += SupportMenuItem_OnClick;
         // Hovering runs the same handler as a click, so entering the item acts like pressing it.
-        MouseEnter += WindowMenuItem_OnClick;
-        MouseLeave += WindowMenuItem_OnMouseLeave;
+        MouseEnter += SupportMenuItem_OnClick;
+        MouseLeave += SupportMenuItem_OnMouseLeave;
     }
 
     #endregion Construction

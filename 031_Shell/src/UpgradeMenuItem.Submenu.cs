@@ -7,7 +7,7 @@ internal sealed partial class UpgradeMenuItem
     /// <summary>
     /// Opens the item's submenu, which shows the upgrade view bound to the upgrade view model.
     /// </summary>
-    private void FileMenuItemOnClick(object sender, RoutedEventArgs e)
+    private void UpgradeMenuItemOnClick(object sender, RoutedEventArgs e)
     {
         if (Items.Count == 0)
         {
@@ -16,7 +16,7 @@ internal sealed partial class UpgradeMenuItem
         IsSubmenuOpen = true;
     }
 
-    private void FileMenuItemOnMouseLeave(object sender, MouseEventArgs e)
+    private void UpgradeMenuItemOnMouseLeave(object sender, MouseEventArgs e)
     {
         IsSubmenuOpen = false;
     }

@@ -28,10 +28,10 @@ internal sealed partial class UpgradeMenuItem
         // key throws, and a non-Brush value gives null.
         Foreground = FindResource(@"HeaderedMenuForeground") as Brush;
 
-        Click      += FileMenuItemOnClick;
+        Click      += UpgradeMenuItemOnClick;
         // Hovering runs the same handler as a click, so entering the item acts like pressing it.
-        MouseEnter += FileMenuItemOnClick;
-        MouseLeave += FileMenuItemOnMouseLeave;
+        MouseEnter += UpgradeMenuItemOnClick;
+        MouseLeave += UpgradeMenuItemOnMouseLeave;
     }
 
     #endregion Construction
