@@ -61,8 +61,7 @@ namespace Valvobex.Template.Editor
                 var docVMs = Globals.ThisAddIn.Main.DocumentViewModels;
                 if (docVMs.Count == 0)
                     return null;
-                var d = docVMs.FirstOrDefault(x => x.IsCurrent);
-                return d;
+                return docVMs.FirstOrDefault(x => x.IsCurrent);
             }
         }
 

@@ -778,8 +778,7 @@ namespace Valvobex.Template.Editor
 
       if ( obj != null )
       {
-        var bmp = obj as Bitmap;
-        return bmp;
+        return obj as Bitmap;
       }
 
       return null;

@@ -71,8 +71,7 @@ namespace Valvobex.Template.Editor.Extensions
 
         public static DocumentVariableStore CachedVariables(this Document document)
         {
-            var store = DocumentVariableStore.ForDocument(document);
-            return store;
+            return DocumentVariableStore.ForDocument(document);
         }
 
         public static string GetId(this Document document)

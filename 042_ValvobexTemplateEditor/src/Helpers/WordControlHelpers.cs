@@ -112,8 +112,7 @@ namespace Valvobex.Template.Editor.Helpers
         /// </summary>
         public static ContentControl GetFirst(string docId, string refId)
         {
-            var control = GetMany(docId, refId).FirstOrDefault();
-            return control;
+            return GetMany(docId, refId).FirstOrDefault();
         }
     }
 }

@@ -203,8 +203,7 @@ namespace Valvobex.Template.Editor.Helpers
                 }
                 // The property must be a bool; the unboxing cast throws for any other type, and
                 // for a null value.
-                var value = (bool)property.GetValue(viewModel);
-                return value;
+                return (bool)property.GetValue(viewModel);
             }
             else
             {

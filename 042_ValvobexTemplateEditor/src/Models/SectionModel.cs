@@ -315,8 +315,7 @@ namespace Valvobex.Template.Editor.Models
 				Microsoft.Office.Tools.Word.Document doc = sectionsVm.DocumentViewModel.Document;
 				object start = range.Start;
 				object end = range.End;
-				Range docRange = doc.Range(ref start, ref end);
-				return docRange;
+				return doc.Range(ref start, ref end);
 			}
 			catch (System.Runtime.InteropServices.COMException exception)
 			{				

@@ -178,8 +178,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
 
         public string GetWordId()
         {
-            var id = WordCC.Tag;
-            return id;
+            return WordCC.Tag;
         }
 
         /// <summary>
@@ -214,8 +213,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             }
 
             var siz = vstoControl.GetPictureShape().Height;
-            var sizz = VstoControlHelpers.ConvertPointsToPixels(siz, true);
-            return sizz;
+            return VstoControlHelpers.ConvertPointsToPixels(siz, true);
         }
 
         public int GetWidth()
@@ -229,8 +227,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
 
             // Width is truncated to whole points before conversion, while height is not.
             var siz = (int) vstoControl.GetPictureShape().Width;
-            var sizz = VstoControlHelpers.ConvertPointsToPixels(siz, false);
-            return sizz;
+            return VstoControlHelpers.ConvertPointsToPixels(siz, false);
         }
 
         #endregion

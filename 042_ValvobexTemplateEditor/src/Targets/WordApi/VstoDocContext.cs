@@ -126,8 +126,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
                 }
             }
             // Results are sorted by range start, so the caller gets controls in document order.
-            var result = rtn.OrderBy(x => x.Range.Start).Select(x => x.TargetCC).ToList();
-            return result;
+            return rtn.OrderBy(x => x.Range.Start).Select(x => x.TargetCC).ToList();
         }
 
         public IEnumerable<IContentControl> GetContentControlsAfterReference(IContentControl reference)
@@ -173,8 +172,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             // Start must wrap an Interop Field, or the cast throws. The value is not written; the
             // field is only updated.
             var f = (Field)field.Start.Object;
-            var rtn = f.Update();
-            return rtn;
+            return f.Update();
         }
 
         public bool RemoveDocumentProperty(string name)

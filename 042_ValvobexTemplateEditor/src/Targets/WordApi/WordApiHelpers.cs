@@ -43,8 +43,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
                 return null;
             }
 
-            var parent = pi.GetValue(o);
-            return parent;
+            return pi.GetValue(o);
         }
 
         /// <summary>
@@ -62,8 +61,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
 
             try
             {
-                var range = ((dynamic) o).Range as Range;
-                return range;
+                return ((dynamic) o).Range as Range;
             }
             catch (Exception ex)
             {
@@ -85,8 +83,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
                 return null;
             }
 
-            var table = range.Tables[1];
-            return table;
+            return range.Tables[1];
         }
 
         /// <summary>

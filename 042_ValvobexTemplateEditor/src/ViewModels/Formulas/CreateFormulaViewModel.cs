@@ -153,8 +153,7 @@ namespace Valvobex.Template.Editor.ViewModels.Formulas
                 return formulaField.FormulaExpression;
             }
             var expression = selectedField.GetExpression();
-            var result = Valvobex.Atlas.DocXEngine.Helpers.FwrHelpers.AdjustForFwr(expression);
-            return result;
+            return Valvobex.Atlas.DocXEngine.Helpers.FwrHelpers.AdjustForFwr(expression);
         }
 
         /// <summary>
