@@ -53,7 +53,7 @@ namespace Valvobex.Template.Editor.Extensions
         /// <returns></returns>
         public static string GetId(this ContentControlBase vstoControl)
         {
-            return ((ContentControl)vstoControl.InnerObject).GetId();
+            return vstoControl.InnerObject.GetId();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace Valvobex.Template.Editor.Extensions
 
         internal static string GetSummary(this ContentControlBase cc)
         {
-            return ((ContentControl)cc.InnerObject).GetSummary();
+            return cc.InnerObject.GetSummary();
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace Valvobex.Template.Editor.Extensions
 
         public static string GetTitle(this ContentControlBase contentControl)
         {
-            return ((ContentControl)contentControl.InnerObject).Title;
+            return contentControl.InnerObject.Title;
         }
 
         public static InlineShape GetPictureShape(this PictureContentControl contentControl)

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Valvobex.Atlas.DocXEngine.Containers;
 using Valvobex.Atlas.DocXEngine.Helpers;
 using Valvobex.Atlas.DocXEngine.ReportStates;
 using Valvobex.Atlas.DocXEngine.ProxyObjects.Interfaces;
@@ -65,7 +64,7 @@ namespace Valvobex.Template.Editor.ViewModels
 
                         var docVm = doc.GetVm();
                         bool isTemplate = doc.IsVALVOBEXTemplate();
-                        ReportState reportState = ((PackageContainerAlt) docVm.Container).GetReportState(false);
+                        ReportState reportState = docVm.Container.GetReportState(false);
 
 
                         Func<ContentControl, DocumentVariable, int, ReferenceSelectionModel> refSelCreateFunc = (wordCC, docVar, docOrder) =>
@@ -107,7 +106,7 @@ namespace Valvobex.Template.Editor.ViewModels
                                     {
                                         using (var ms = new MemoryStream())
                                         {
-                                            ((PackageContainerAlt) docVm.Container).Read(imageState.ImageState.Extract.Id, ms);
+                                            docVm.Container.Read(imageState.ImageState.Extract.Id, ms);
                                             // An empty stream means no stored bytes were read, so
                                             // imageDone stays false and the fallback preview is
                                             // used.

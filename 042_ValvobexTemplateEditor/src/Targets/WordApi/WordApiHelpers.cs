@@ -26,7 +26,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             if (contentControl == null && o is ContentControlBase)
             {
                 var b = (ContentControlBase) o;
-                contentControl = (ContentControl) b.InnerObject;
+                contentControl = b.InnerObject;
             }
 
             if (contentControl.ParentContentControl != null)
@@ -55,7 +55,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             var ccb = o as ContentControlBase;
             if (ccb != null)
             {
-                var cc = (ContentControl) ccb.InnerObject;
+                var cc = ccb.InnerObject;
                 return cc.Range;
             }
 
