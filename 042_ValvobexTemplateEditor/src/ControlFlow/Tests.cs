@@ -48,14 +48,14 @@ namespace Valvobex.Template.Editor.ControlFlow
                 "{LT: Ribbon_Tab_Title} MI\u0118DZY {LT: Ribbon_Group_Document}"
             };
 
-            foreach (var str in testStrings)
+            foreach (var testString in testStrings)
             {
-                var str2 = LocalizationProvider.Localize(str);
+                var localized = LocalizationProvider.Localize(testString);
 
                 Log.Message("Localization input: ");
-                Log.Message(str);
+                Log.Message(testString);
                 Log.Message("Localization output: ");
-                Log.Message(str2);
+                Log.Message(localized);
             }
         }
 

@@ -212,8 +212,8 @@ namespace Valvobex.Template.Editor.Targets.WordApi
                 return 0;
             }
 
-            var siz = vstoControl.GetPictureShape().Height;
-            return VstoControlHelpers.ConvertPointsToPixels(siz, true);
+            var heightInPoints = vstoControl.GetPictureShape().Height;
+            return VstoControlHelpers.ConvertPointsToPixels(heightInPoints, true);
         }
 
         public int GetWidth()
@@ -226,8 +226,8 @@ namespace Valvobex.Template.Editor.Targets.WordApi
             }
 
             // Width is truncated to whole points before conversion, while height is not.
-            var siz = (int) vstoControl.GetPictureShape().Width;
-            return VstoControlHelpers.ConvertPointsToPixels(siz, false);
+            var widthInPoints = (int) vstoControl.GetPictureShape().Width;
+            return VstoControlHelpers.ConvertPointsToPixels(widthInPoints, false);
         }
 
         #endregion
