@@ -277,7 +277,7 @@ namespace Palette_Generator
         /// </summary>
         private void CreateColorListFromGraph()
         {
-            List<ColorLinearizationParameter> test = new List<ColorLinearizationParameter>();
+            List<ColorLinearizationParameter> parameters = new List<ColorLinearizationParameter>();
 
             int i = m_colGraphs[0].GetPointsCount + m_colGraphs[1].GetPointsCount + m_colGraphs[2].GetPointsCount;
             int redIndex = 0;
@@ -290,7 +290,7 @@ namespace Palette_Generator
                 // directly.
                 if (m_colGraphs[0].GetPoint(redIndex).X == m_colGraphs[1].GetPoint(greenIndex).X && m_colGraphs[0].GetPoint(redIndex).X == m_colGraphs[2].GetPoint(blueIndex).X)
                 {
-                    test.Add(new ColorLinearizationParameter(m_colGraphs[0].GetPointAsPointF(redIndex).X, new RGBColor((byte)m_colGraphs[0].GetPoint(redIndex).Y, (byte)m_colGraphs[1].GetPoint(greenIndex).Y, (byte)m_colGraphs[2].GetPoint(blueIndex).Y)));
+                    parameters.Add(new ColorLinearizationParameter(m_colGraphs[0].GetPointAsPointF(redIndex).X, new RGBColor((byte)m_colGraphs[0].GetPoint(redIndex).Y, (byte)m_colGraphs[1].GetPoint(greenIndex).Y, (byte)m_colGraphs[2].GetPoint(blueIndex).Y)));
                     redIndex++; greenIndex++; blueIndex++;
                     // Together with the loop's own j++, this counts the three points just used.
                     j = j + 2;
@@ -309,7 +309,7 @@ namespace Palette_Generator
                     if (blueIndex == 0) { blue = (byte)m_colGraphs[2].GetPoint(blueIndex).Y; }
                     else { blue = (byte)Scaling.Scale(m_colGraphs[0].GetPointAsPointF(redIndex).X, m_colGraphs[2].GetPointAsPointF(blueIndex - 1).X, m_colGraphs[2].GetPointAsPointF(blueIndex).X, m_colGraphs[2].GetPointAsPointF(blueIndex - 1).Y, m_colGraphs[2].GetPointAsPointF(blueIndex).Y); }
 
-                    test.Add(new ColorLinearizationParameter(m_colGraphs[0].GetPointAsPointF(redIndex).X, new RGBColor((byte)m_colGraphs[0].GetPoint(redIndex).Y, green, blue)));
+                    parameters.Add(new ColorLinearizationParameter(m_colGraphs[0].GetPointAsPointF(redIndex).X, new RGBColor((byte)m_colGraphs[0].GetPoint(redIndex).Y, green, blue)));
                     // If one other channel has a point at this same X, it is used up too, so it
                     // does not produce a second parameter.
                     if (m_colGraphs[0].GetPoint(redIndex).X == m_colGraphs[1].GetPoint(greenIndex).X) { greenIndex++; j++; }
@@ -328,7 +328,7 @@ namespace Palette_Generator
                     if (blueIndex == 0) { blue = (byte)m_colGraphs[2].GetPoint(blueIndex).Y; }
                     else { blue = (byte)Scaling.Scale(m_colGraphs[1].GetPointAsPointF(greenIndex).X, m_colGraphs[2].GetPointAsPointF(blueIndex - 1).X, m_colGraphs[2].GetPointAsPointF(blueIndex).X, m_colGraphs[2].GetPointAsPointF(blueIndex - 1).Y, m_colGraphs[2].GetPointAsPointF(blueIndex).Y); }
 
-                    test.Add(new ColorLinearizationParameter(m_colGraphs[1].GetPointAsPointF(greenIndex).X, new RGBColor(red, (byte)m_colGraphs[1].GetPoint(greenIndex).Y, blue)));
+                    parameters.Add(new ColorLinearizationParameter(m_colGraphs[1].GetPointAsPointF(greenIndex).X, new RGBColor(red, (byte)m_colGraphs[1].GetPoint(greenIndex).Y, blue)));
                     if (m_colGraphs[1].GetPoint(greenIndex).X == m_colGraphs[0].GetPoint(redIndex).X) { redIndex++; j++; }
                     else if (m_colGraphs[1].GetPoint(greenIndex).X == m_colGraphs[2].GetPoint(blueIndex).X) { blueIndex++; j++; }
                     greenIndex++;
@@ -345,7 +345,7 @@ namespace Palette_Generator
                     if (greenIndex == 0) { green = (byte)m_colGraphs[1].GetPoint(greenIndex).Y; }
                     else { green = (byte)Scaling.Scale(m_colGraphs[2].GetPointAsPointF(blueIndex).X, m_colGraphs[1].GetPointAsPointF(greenIndex - 1).X, m_colGraphs[1].GetPointAsPointF(greenIndex).X, m_colGraphs[1].GetPointAsPointF(greenIndex - 1).Y, m_colGraphs[1].GetPointAsPointF(greenIndex).Y); }
 
-                    test.Add(new ColorLinearizationParameter(m_colGraphs[2].GetPointAsPointF(blueIndex).X, new RGBColor(red, green, (byte)m_colGraphs[2].GetPoint(blueIndex).Y)));
+                    parameters.Add(new ColorLinearizationParameter(m_colGraphs[2].GetPointAsPointF(blueIndex).X, new RGBColor(red, green, (byte)m_colGraphs[2].GetPoint(blueIndex).Y)));
                     if (m_colGraphs[2].GetPoint(blueIndex).X == m_colGraphs[0].GetPoint(redIndex).X) { redIndex++; j++; }
                     else if (m_colGraphs[2].GetPoint(blueIndex).X == m_colGraphs[1].GetPoint(greenIndex).X) { greenIndex++; j++; }
                     blueIndex++;
@@ -354,7 +354,7 @@ namespace Palette_Generator
             }
             // The palette is replaced before listeners are notified, so handlers read the new
             // parameters.
-            m_pclPalette.SetParameters(test);
+            m_pclPalette.SetParameters(parameters);
             PaletteIsUpdated(this, EventArgs.Empty);
         }
 
