@@ -200,10 +200,10 @@ namespace Palette_Generator
         {
             if (m_pclPalette == null) { return; }
 
-            List<GraphObject> gra = new List<GraphObject>();
-            GraphObject gra1 = new GraphObject();
-            GraphObject gra2 = new GraphObject();
-            GraphObject gra3 = new GraphObject();
+            List<GraphObject> graphs = new List<GraphObject>();
+            GraphObject redGraph = new GraphObject();
+            GraphObject greenGraph = new GraphObject();
+            GraphObject blueGraph = new GraphObject();
             RGBColor col = new RGBColor();
             float val = 0.0f;
 
@@ -213,23 +213,23 @@ namespace Palette_Generator
             {
                 col = m_pclPalette.ParameterList[i].OutputColor;
                 val = m_pclPalette.ParameterList[i].Input;
-                gra1.AddPoint(val, col.R);
-                gra2.AddPoint(val, col.G);
-                gra3.AddPoint(val, col.B);
+                redGraph.AddPoint(val, col.R);
+                greenGraph.AddPoint(val, col.G);
+                blueGraph.AddPoint(val, col.B);
             }
 
-            gra1.SetLineColor = System.Drawing.Color.Red;
-            gra2.SetLineColor = System.Drawing.Color.Green;
-            gra3.SetLineColor = System.Drawing.Color.Blue;
-            gra1.SetLineWidth = 2.0f;
-            gra2.SetLineWidth = 2.0f;
-            gra3.SetLineWidth = 2.0f;
+            redGraph.SetLineColor = System.Drawing.Color.Red;
+            greenGraph.SetLineColor = System.Drawing.Color.Green;
+            blueGraph.SetLineColor = System.Drawing.Color.Blue;
+            redGraph.SetLineWidth = 2.0f;
+            greenGraph.SetLineWidth = 2.0f;
+            blueGraph.SetLineWidth = 2.0f;
 
-            gra.Add(gra1);
-            gra.Add(gra2);
-            gra.Add(gra3);
+            graphs.Add(redGraph);
+            graphs.Add(greenGraph);
+            graphs.Add(blueGraph);
 
-            m_colGraphs = gra.ToList();
+            m_colGraphs = graphs.ToList();
         }
 
         private void WriteGraphToGraphChart()
@@ -367,15 +367,15 @@ namespace Palette_Generator
 
             // Only reached with a non-zero size, because a Bitmap of zero width or height throws
             // ArgumentException.
-            Bitmap bmp1 = new Bitmap(pbColorBar.Width, pbColorBar.Height);
-            int height = bmp1.Height;
-            int width = bmp1.Width;
+            Bitmap bitmap = new Bitmap(pbColorBar.Width, pbColorBar.Height);
+            int height = bitmap.Height;
+            int width = bitmap.Width;
             // A 32bpp bitmap saved as BMP stores its pixels last, 4 bytes each with no row
             // padding. For 1074×32 that is 137,472 bytes, counted back from the end of the stream.
             int compensation = height * width * 4;
             using (var memory = new MemoryStream())
             {
-                bmp1.Save(memory, System.Drawing.Imaging.ImageFormat.Bmp);
+                bitmap.Save(memory, System.Drawing.Imaging.ImageFormat.Bmp);
                 // Rows are stored bottom-up, but every row written is identical, so the order does
                 // not matter.
                 memory.Seek(-compensation, SeekOrigin.End);
