@@ -735,9 +735,7 @@ namespace Valvobex.Template.Editor
         var content = ContentFieldsFactory.Create( recentFields.RecentFields[ i ] );
 
         //Extract the text from the content
-        var text = content.GetSummary();
-
-        return text;
+        return content.GetSummary();
       }
 
       return control.Id;

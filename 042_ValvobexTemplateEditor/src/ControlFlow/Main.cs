@@ -213,9 +213,7 @@ namespace Valvobex.Template.Editor.ControlFlow
         {
             get
             {
-                TemplateSettings settings = TemplateSettings.GetCurrent();
-
-                return settings;
+                return TemplateSettings.GetCurrent();
             }
         }
 
