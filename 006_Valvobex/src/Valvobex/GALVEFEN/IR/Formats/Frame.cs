@@ -122,7 +122,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 
 		public virtual TimeSpan CreationTimeOffset => new();
 
-		public virtual void SetMetaData(float value1, float value2, float value3)
+		public virtual void SetMetaData(float panX, float panY, float zoomFactor)
 		{
 		}
 

@@ -130,13 +130,13 @@ namespace Valvobex.GALVEFEN.IR.Formats
 					// from the finalizer.
 					if (disposing)
 					{
-						Stream obj2;
-						Stream obj1 = this._streamIR;
-						if ((obj1 != null))
+						Stream ownedStream;
+						Stream stream = this._streamIR;
+						if ((stream != null))
 						{
-							obj2 = obj1;
-							IDisposable disposable1 = (IDisposable)obj2;
-							((IDisposable)obj2).Dispose();
+							ownedStream = stream;
+							IDisposable disposable = (IDisposable)ownedStream;
+							((IDisposable)ownedStream).Dispose();
 						}
 						this._streamIR = null;
 					}

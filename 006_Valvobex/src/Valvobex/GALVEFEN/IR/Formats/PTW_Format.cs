@@ -54,10 +54,10 @@ namespace Valvobex.GALVEFEN.IR.Formats
         }
 
         public virtual event EventHandler<EventArgs> AvailableUnitsMayHaveChanged;
-        protected virtual void raise_AvailableUnitsMayHaveChanged(object value0, EventArgs value1)
+        protected virtual void raise_AvailableUnitsMayHaveChanged(object sender, EventArgs e)
         {
             EventHandler<EventArgs> evt = AvailableUnitsMayHaveChanged;
-            evt?.Invoke(value0, value1);
+            evt?.Invoke(sender, e);
         }
 
         /// <summary>
