@@ -145,13 +145,13 @@ namespace Valvobex.Atlas.Live.Device
                     outStream.FusionSettings.Zoom = (float)e.ZoomFactor;
 
                     //This will work for both Argb and Jpg.
-                    Video outStream2 = (OverlayJpg)GetStreamFromType(this.Streams, StreamingType.Jpg);
-                    if (outStream2 == null) outStream2 = (OverlayPpmArgb)GetStreamFromType(this.Streams, StreamingType.PpmArgb);
-                    if (outStream2 != null)
+                    Video overlayStream = (OverlayJpg)GetStreamFromType(this.Streams, StreamingType.Jpg);
+                    if (overlayStream == null) overlayStream = (OverlayPpmArgb)GetStreamFromType(this.Streams, StreamingType.PpmArgb);
+                    if (overlayStream != null)
                     {
                         // In dual mode the visual bytes come from e.Jpg, whatever the overlay
                         // stream type.
-                        outStream2.Data = e.Jpg;
+                        overlayStream.Data = e.Jpg;
                     }
                 }
                 else if (this.CameraDeviceInfo.SelectedStreamingFormat == ImageFormat.Argb)

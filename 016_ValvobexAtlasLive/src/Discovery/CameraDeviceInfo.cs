@@ -137,9 +137,9 @@ namespace Valvobex.Atlas.Live.Discovery
 
             // Other interfaces go through the native scanner. If nothing is found, null is
             // returned.
-            VALVOBEXCameraAdapter.Identity result2 = VALVOBEXCameraAdapter.VALVOBEXScanner.Find(source, ConvertInterfaceEnumToNative(adapterInterface));
+            VALVOBEXCameraAdapter.Identity identity = VALVOBEXCameraAdapter.VALVOBEXScanner.Find(source, ConvertInterfaceEnumToNative(adapterInterface));
 
-            return result2 != null ? Discovery.CreateCameraDeviceInfo(result2) : null;
+            return identity != null ? Discovery.CreateCameraDeviceInfo(identity) : null;
         }
 
         /// <summary>
@@ -377,26 +377,26 @@ namespace Valvobex.Atlas.Live.Discovery
 
                 if (SelectedStreamingFormat == ImageFormat.Dual)
                 {
-                    foreach (VALVOBEXCameraAdapter.StreamingFormat streamingFormat2 in valvobexIdentity.Formats)
+                    foreach (VALVOBEXCameraAdapter.StreamingFormat streamingFormat in valvobexIdentity.Formats)
                     {
                         // Dual is matched by the exact format name "DFVI", not by a flag.
-                        if (streamingFormat2.Name == "DFVI")
+                        if (streamingFormat.Name == "DFVI")
                         {
-                            valvobexIdentity.SelectedFormat = streamingFormat2;
-                            return streamingFormat2.Name;
+                            valvobexIdentity.SelectedFormat = streamingFormat;
+                            return streamingFormat.Name;
                         }
                     }
                 }
 
                 if (SelectedStreamingFormat == ImageFormat.Argb)
                 {
-                    foreach (VALVOBEXCameraAdapter.StreamingFormat streamingFormat3 in valvobexIdentity.Formats)
+                    foreach (VALVOBEXCameraAdapter.StreamingFormat streamingFormat in valvobexIdentity.Formats)
                     {
                         // Argb takes the first format that is not FFF.
-                        if (!streamingFormat3.IsFFF)
+                        if (!streamingFormat.IsFFF)
                         {
-                            valvobexIdentity.SelectedFormat = streamingFormat3;
-                            return streamingFormat3.Name;
+                            valvobexIdentity.SelectedFormat = streamingFormat;
+                            return streamingFormat.Name;
                         }
                     }
                 }

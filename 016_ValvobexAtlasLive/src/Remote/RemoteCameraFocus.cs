@@ -77,20 +77,20 @@ namespace Valvobex.Atlas.Live.Remote
                 throw new InvalidOperationException("Not connected");
 
             DeviceCommand cmd = CmdLibrary.GetCommand("SetFocusMode");
-            double mode2 = 0;
+            double speed = 0;
             switch (mode)
             {
                 case FocusMode.Far:
-                    mode2 = Speed;
+                    speed = Speed;
                     break;
                 case FocusMode.Near:
-                    mode2 = Speed * -1;
+                    speed = Speed * -1;
                     break;
             }
             // The mode is sent as its enum value cast to uint, so the camera must agree with the
             // FocusMode numbering.
             cmd.SetParameterValue("FocusMode", (uint)mode);
-            cmd.SetParameterValue("Speed", mode2);
+            cmd.SetParameterValue("Speed", speed);
             // Queued rather than executed, so there is no wait for a reply and no error is
             // reported here.
             _remoteControl.AddCommand(cmd);

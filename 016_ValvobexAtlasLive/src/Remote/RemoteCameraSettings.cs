@@ -763,15 +763,15 @@ namespace Valvobex.Atlas.Live.Remote
             if (result.IsError)
                 throw new CommandFailedException(result);
 
-            double temp1 = 0.0;
-            double temp2 = 0.0;
-            if (!result.GetReturnParameterValue("Min", ref temp1))
+            double min = 0.0;
+            double max = 0.0;
+            if (!result.GetReturnParameterValue("Min", ref min))
                 throw new CommandFailedException(result);
 
-            if (!result.GetReturnParameterValue("Max", ref temp2))
+            if (!result.GetReturnParameterValue("Max", ref max))
                 throw new CommandFailedException(result);
 
-            return new Range<double>(temp1, temp2);
+            return new Range<double>(min, max);
         }
 
         /// <summary>

@@ -138,19 +138,19 @@ namespace Valvobex.Atlas.Live.Remote.Script
                 var str = parameters[2].Trim(' ');
                 // The path must look like path="...": text before '=', then the value between the
                 // first two double quotes after it, for example path="Root.A.B" gives Root.A.B.
-                int index1 = str.IndexOf('=');
-                if (index1 <= 0)
+                int equalsIndex = str.IndexOf('=');
+                if (equalsIndex <= 0)
                     return null;
 
-                // When no opening quote exists index2 is -1, so the second search starts at 0; the
+                // When no opening quote exists openQuoteIndex is -1, so the second search starts at 0; the
                 // later check on both indexes still rejects the line.
-                int index2 = str.IndexOf('"', (index1 + 1));
-                int index3 = str.IndexOf('"', (index2 + 1));
+                int openQuoteIndex = str.IndexOf('"', (equalsIndex + 1));
+                int closeQuoteIndex = str.IndexOf('"', (openQuoteIndex + 1));
 
-                if (index2 < 0 || index3 < 0)
+                if (openQuoteIndex < 0 || closeQuoteIndex < 0)
                     return null;
 
-                string path = str.Substring(index2 + 1, index3 - index2 - 1);
+                string path = str.Substring(openQuoteIndex + 1, closeQuoteIndex - openQuoteIndex - 1);
                 var valuetype = parameters[3].Trim(' ');
 
                 // Unknown type flags leave remoteValue null, so the line is reported as an error.
@@ -208,17 +208,17 @@ namespace Valvobex.Atlas.Live.Remote.Script
                     return null;                             
 
                 var path = parameters[2].Trim(' ');
-                int index1 = path.IndexOf('=');
-                if (index1 <= 0)
+                int equalsIndex = path.IndexOf('=');
+                if (equalsIndex <= 0)
                     return null;
 
-                int index2 = path.IndexOf('"', (index1 + 1));
-                int index3 = path.IndexOf('"', (index2 + 1));
+                int openQuoteIndex = path.IndexOf('"', (equalsIndex + 1));
+                int closeQuoteIndex = path.IndexOf('"', (openQuoteIndex + 1));
 
-                if (index2 < 0 || index3 < 0)
+                if (openQuoteIndex < 0 || closeQuoteIndex < 0)
                     return null;
 
-                string sPath = path.Substring(index2 + 1, index3 - index2 - 1);
+                string sPath = path.Substring(openQuoteIndex + 1, closeQuoteIndex - openQuoteIndex - 1);
                 
 
                 // Throws when only three words are present; the catch turns this into null, so the
