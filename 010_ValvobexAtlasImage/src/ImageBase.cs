@@ -199,12 +199,12 @@ namespace Valvobex.Atlas.Image
         {
             try
             {
-                LoadParameters loadParameters1 = (LoadParameters)loadParams;
+                LoadParameters loadParameters = (LoadParameters)loadParams;
                 _dirty = true;
                 // The format's load parameters are swapped only for this call and restored after
                 // the subclass hook. On an exception they are not restored.
                 LoadParameters loadParamsSave = IrsdkWrapper.Format.LoadParameters;
-                IrsdkWrapper.Format.LoadParameters = loadParameters1;
+                IrsdkWrapper.Format.LoadParameters = loadParameters;
 
                 if (IrsdkWrapper.Format3 != null)
                     IrsdkWrapper.Format3.Load(image, 0, image.Length, true);

@@ -1013,15 +1013,15 @@ namespace Valvobex.Atlas.Image
                     }
                     //if not rotation or rotation of 0, 180
                     area = GetZoomPosition(new Rectangle(0, 0, this.IrsdkWrapper.Frame.Width, this.IrsdkWrapper.Frame.Height), this.IrsdkWrapper.Frame);
-                    StatisticsValues results2 = radiometric.GetStatistics(area);
+                    StatisticsValues statistics = radiometric.GetStatistics(area);
 
                     //fill the stats
-                    result.Average = new ThermalValue(results2.Avg);
-                    result.Max = new ThermalValue(results2.Max);
-                    result.Min = new ThermalValue(results2.Min);
-                    result.StandardDeviation = new ThermalValue(results2.StdDev);
-                    result.HotSpot = results2.HotSpot;
-                    result.ColdSpot = results2.ColdSpot;
+                    result.Average = new ThermalValue(statistics.Avg);
+                    result.Max = new ThermalValue(statistics.Max);
+                    result.Min = new ThermalValue(statistics.Min);
+                    result.StandardDeviation = new ThermalValue(statistics.StdDev);
+                    result.HotSpot = statistics.HotSpot;
+                    result.ColdSpot = statistics.ColdSpot;
                 }
                 return result;
             }

@@ -175,10 +175,10 @@ namespace Valvobex.Atlas.Image.Fusion
                 try
                 {
                     IFrame frame = _irsdk.Frame;
-                    Valvobex.Cronos.IR.Formats.IPixels frame2 = frame;
-                    if (frame2 != null)
+                    Valvobex.Cronos.IR.Formats.IPixels framePixels = frame;
+                    if (framePixels != null)
                     {
-                        var image = new Byte[frame2.Height,frame2.Width,3];
+                        var image = new Byte[framePixels.Height,framePixels.Width,3];
                         Valvobex.Cronos.IR.Formats.IPixels pixelsOut;
 
                         // The caller's extra filters are converted from Atlas filters to Cronos
@@ -209,21 +209,21 @@ namespace Valvobex.Atlas.Image.Fusion
                             // for each row
                             for (var height = 0; height < pixelsOut.Height; height++)
                             {
-                                var counter3 = 0;
+                                var pixelOffset = 0;
                                 // for each pixel
 
                                 for (var width = 0; width < pixelsOut.Width; width++)
                                 {
                                     // get the data from the original image
-                                    var bValue = Marshal.ReadByte(pixelsOut.PixelData + counter + counter3);
-                                    var gValue = Marshal.ReadByte(pixelsOut.PixelData + counter + counter3 + 1);
-                                    var rValue = Marshal.ReadByte(pixelsOut.PixelData + counter + counter3 + 2);
-                                    var aValue = Marshal.ReadByte(pixelsOut.PixelData + counter + counter3 + 3);
+                                    var bValue = Marshal.ReadByte(pixelsOut.PixelData + counter + pixelOffset);
+                                    var gValue = Marshal.ReadByte(pixelsOut.PixelData + counter + pixelOffset + 1);
+                                    var rValue = Marshal.ReadByte(pixelsOut.PixelData + counter + pixelOffset + 2);
+                                    var aValue = Marshal.ReadByte(pixelsOut.PixelData + counter + pixelOffset + 3);
                                     // store it
                                     image[height, width, 0] = rValue;
                                     image[height, width, 1] = gValue;
                                     image[height, width, 2] = bValue;
-                                    counter3 += 4;
+                                    pixelOffset += 4;
                                 }
                                 counter += pixelsOut.Stride;
                             }
@@ -559,27 +559,27 @@ namespace Valvobex.Atlas.Image.Fusion
             InitThermalFusion();
 
             // figure out what kind of fusion settings are used
-            CronosFusionMode tempMode = FusionImpl.Mode;
-            FusionLevelSpanMode tempMode2 = FusionImpl.LevelSpanMode;
+            CronosFusionMode decoderMode = FusionImpl.Mode;
+            FusionLevelSpanMode levelSpanMode = FusionImpl.LevelSpanMode;
 
             // _fusionMode is assigned directly so nothing is written back to the decoder and no
             // event is raised. Thermal mode with span None means Blending when the decoder has
             // blending on, and VisualOnly otherwise. PictureInPicture is chosen whatever the span
             // mode is. Every other combination maps to Msx.
-            if (tempMode == CronosFusionMode.Thermal && tempMode2 == FusionLevelSpanMode.Thermal)
+            if (decoderMode == CronosFusionMode.Thermal && levelSpanMode == FusionLevelSpanMode.Thermal)
                 _fusionMode = ThermalOnly;
-            else if (tempMode == CronosFusionMode.Thermal && tempMode2 == FusionLevelSpanMode.None)
-                if (tempMode == CronosFusionMode.Thermal && FusionImpl.UseBlending)
+            else if (decoderMode == CronosFusionMode.Thermal && levelSpanMode == FusionLevelSpanMode.None)
+                if (decoderMode == CronosFusionMode.Thermal && FusionImpl.UseBlending)
                     _fusionMode = Blending;
                 else
                     _fusionMode = VisualOnly;
-            else if (tempMode == CronosFusionMode.Thermal && tempMode2 == FusionLevelSpanMode.Above)
+            else if (decoderMode == CronosFusionMode.Thermal && levelSpanMode == FusionLevelSpanMode.Above)
                 _fusionMode = ThermalFusionAbove;
-            else if (tempMode == CronosFusionMode.Thermal && tempMode2 == FusionLevelSpanMode.Below)
+            else if (decoderMode == CronosFusionMode.Thermal && levelSpanMode == FusionLevelSpanMode.Below)
                 _fusionMode = ThermalFusionBelow;
-            else if (tempMode == CronosFusionMode.Thermal && tempMode2 == FusionLevelSpanMode.Interval)
+            else if (decoderMode == CronosFusionMode.Thermal && levelSpanMode == FusionLevelSpanMode.Interval)
                 _fusionMode = ThermalFusionInterval;
-            else if (tempMode == CronosFusionMode.PictureInPicture)
+            else if (decoderMode == CronosFusionMode.PictureInPicture)
                 _fusionMode = PictureInPicture;
             else
                 _fusionMode = Msx;

@@ -104,14 +104,14 @@ namespace Valvobex.Atlas.Image.Measurements
                 XAttribute panXAttribute = metadata.Attribute(XNames.PanXAttributeXName);
                 if (panXAttribute != null)
                 {
-                    int val1 = (int)(float.Parse(panXAttribute.Value, CultureInfo.InvariantCulture));
-                    _panXImage = val1; 
+                    int panX = (int)(float.Parse(panXAttribute.Value, CultureInfo.InvariantCulture));
+                    _panXImage = panX; 
                 }
                 XAttribute panYAttribute = metadata.Attribute(XNames.PanYAttributeXName);
                 if (panYAttribute != null)
                 {
-                    int val2 = (int)(float.Parse(panYAttribute.Value, CultureInfo.InvariantCulture));
-                    _panYImage = val2;
+                    int panY = (int)(float.Parse(panYAttribute.Value, CultureInfo.InvariantCulture));
+                    _panYImage = panY;
                 }
                 XAttribute orgwidthAttribute = metadata.Attribute(XNames.OrgWidthAttributeXName);
                 if (orgwidthAttribute != null)
