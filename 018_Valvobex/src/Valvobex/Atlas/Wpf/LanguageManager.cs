@@ -79,36 +79,36 @@ namespace Valvobex.Atlas.Wpf
         {
             add
             {
-                EventHandler<CultureChangedEventArgs> handler1;
+                EventHandler<CultureChangedEventArgs> snapshot;
                 // Lock-free add: combine against a snapshot and publish only if the field still
                 // holds that snapshot, otherwise retry with the newer value, so concurrent
                 // subscribers are never lost.
                 EventHandler<CultureChangedEventArgs> cultureChanged = _cultureChanged;
                 do
                 {
-                    handler1 = cultureChanged;
-                    EventHandler<CultureChangedEventArgs> handler2
-                        = (EventHandler<CultureChangedEventArgs>) Delegate.Combine(handler1, value);
-                    // CompareExchange returns the value it found; equality with handler1 means the
+                    snapshot = cultureChanged;
+                    EventHandler<CultureChangedEventArgs> combined
+                        = (EventHandler<CultureChangedEventArgs>) Delegate.Combine(snapshot, value);
+                    // CompareExchange returns the value it found; equality with snapshot means the
                     // swap succeeded.
-                    cultureChanged = Interlocked.CompareExchange(ref _cultureChanged, handler2, handler1);
+                    cultureChanged = Interlocked.CompareExchange(ref _cultureChanged, combined, snapshot);
                 }
-                while (cultureChanged != handler1);
+                while (cultureChanged != snapshot);
             }
             remove
             {
-                EventHandler<CultureChangedEventArgs> handler1;
+                EventHandler<CultureChangedEventArgs> snapshot;
                 EventHandler<CultureChangedEventArgs> cultureChanged = _cultureChanged;
                 do
                 {
-                    handler1 = cultureChanged;
-                    EventHandler<CultureChangedEventArgs> handler2
-                        = (EventHandler<CultureChangedEventArgs>) Delegate.Remove(handler1, value);
+                    snapshot = cultureChanged;
+                    EventHandler<CultureChangedEventArgs> remaining
+                        = (EventHandler<CultureChangedEventArgs>) Delegate.Remove(snapshot, value);
                     // Same retry loop as add; removing a handler that is not subscribed leaves the
                     // list unchanged and the loop ends after one pass.
-                    cultureChanged = Interlocked.CompareExchange(ref _cultureChanged, handler2, handler1);
+                    cultureChanged = Interlocked.CompareExchange(ref _cultureChanged, remaining, snapshot);
                 }
-                while (cultureChanged != handler1);
+                while (cultureChanged != snapshot);
             }
         }
 

@@ -24,7 +24,7 @@ namespace Valvobex.Atlas.Wpf.Common.Converters
 
             string[] splits = s.Split(new[] { ',' });
 
-            var intValues = splits.Select(s1 => int.Parse(s1, NumberFormatInfo.InvariantInfo)).ToList();
+            var intValues = splits.Select(split => int.Parse(split, NumberFormatInfo.InvariantInfo)).ToList();
 
             // The radii are divided by the bound value, so "8,8,0,0" with a scale of 2.0 gives
             // 4,4,0,0 and keeps corners the same on screen under a zoom of that scale.

@@ -30,7 +30,7 @@ namespace Valvobex.Atlas.Wpf.Common.Converters
             double unit = (double)value;
 
             var parsedNumbers = new List<double>(splits.Select(
-                s1 => double.Parse(s1, NumberFormatInfo.InvariantInfo)));
+                split => double.Parse(split, NumberFormatInfo.InvariantInfo)));
 
             Thickness result;
             switch (parsedNumbers.Count)
