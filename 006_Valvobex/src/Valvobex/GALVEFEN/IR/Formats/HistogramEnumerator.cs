@@ -20,7 +20,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 
         public virtual Object Current
         {
-            get { return (Double)(_histogram[_index] * 100.0 / _sampleCount); }
+            get { return _histogram[_index] * 100.0 / _sampleCount; }
         }
 
         public virtual void Reset()
