@@ -834,8 +834,7 @@ namespace Valvobex.Atlas.Image
             if (ass.Location == string.Empty)
                 return null;
             
-            var version = System.Diagnostics.FileVersionInfo.GetVersionInfo(ass.Location);
-            return version;
+            return System.Diagnostics.FileVersionInfo.GetVersionInfo(ass.Location);
         }
 
         /// <summary>

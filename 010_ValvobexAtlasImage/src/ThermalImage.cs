@@ -1361,7 +1361,7 @@ namespace Valvobex.Atlas.Image
                     List<IFilter> filters = new List<IFilter>();
                     foreach (var f in ThermalPipeline.GetPipeLine())
                     {
-                        filters.Add(FilterAdapter.GetCoreFilter((Valvobex.Atlas.Image.Interfaces.IFilter)f));
+                        filters.Add(FilterAdapter.GetCoreFilter(f));
                     }
                     Pipeline.AddtoPipline(filters);
                     _pipelineCount = ThermalPipeline.Count;

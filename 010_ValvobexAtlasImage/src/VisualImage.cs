@@ -171,7 +171,7 @@ namespace Valvobex.Atlas.Image
 
             try
             {
-                var frame = IrsdkWrapper.Frame as IFrame;
+                var frame = IrsdkWrapper.Frame;
                 if (frame == null) return;
 
                 // The output is attached for this run only. The finally block always detaches it,

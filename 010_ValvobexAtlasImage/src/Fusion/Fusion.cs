@@ -259,9 +259,8 @@ namespace Valvobex.Atlas.Image.Fusion
             try
             {
                 IFrame frame = _irsdk.Frame;
-                IFrame frame2 = frame;
                 Bitmap image = null;
-                if (frame2 != null)
+                if (frame != null)
                 {
                     Valvobex.Cronos.IR.Formats.IPixels pixelsOut;
                     List<IFilter> newpipeline = new List<IFilter>();

@@ -17,7 +17,7 @@ namespace Valvobex.Atlas.Image.Measurements
         internal MeasurementDelta(Cronos.IR.Formats.IDeltaT delta, IrsdkWrapper irsdk)
             : base(delta as Cronos.IR.Formats.IMeasurement, irsdk)
         {
-            _delta = delta as Cronos.IR.Formats.IDeltaT;
+            _delta = delta;
         }
         /// <summary>
         /// Compares two objects
