@@ -97,8 +97,7 @@ namespace Valvobex.Atlas.Gigevision
 
         public  GigeVisionError Connect(string ip)
         {
-            GigeVisionError err = (GigeVisionError) VALVOBEX_Spinnaker_connect(nativeSpinnakerPtr, ip);
-            return err;
+            return (GigeVisionError) VALVOBEX_Spinnaker_connect(nativeSpinnakerPtr, ip);
         }
 
         public  void Disconnect()
@@ -132,7 +131,7 @@ namespace Valvobex.Atlas.Gigevision
                 }
                 // Only sizeBuffer bytes are written; anything past that is left from earlier
                 // frames, so use size, not the array length.
-                Marshal.Copy(ptrFrame, imageBuffer, 0, (int)sizeBuffer);
+                Marshal.Copy(ptrFrame, imageBuffer, 0, sizeBuffer);
                 frame = imageBuffer;
                 size = sizeBuffer;
                 return (GigeVisionError) err;
