@@ -556,8 +556,7 @@ namespace Valvobex.Atlas.Live.Device
             Assembly a = Assembly.GetExecutingAssembly();
             if (a.Location != string.Empty)
             {
-                FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(a.Location);
-                return myFileVersionInfo;
+                return FileVersionInfo.GetVersionInfo(a.Location);
             }
             return null;
         }

@@ -490,8 +490,7 @@ namespace Valvobex.Atlas.Live.Remote
 
                 // A null reply still yields a DeviceCommand, so callers never receive null from
                 // this method.
-                var parsedCmd = new DeviceCommand(data);
-                return parsedCmd;
+                return new DeviceCommand(data);
             }
             catch (Exception ex)
             {
