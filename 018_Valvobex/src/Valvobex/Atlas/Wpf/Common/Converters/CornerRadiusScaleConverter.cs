@@ -29,9 +29,7 @@ namespace Valvobex.Atlas.Wpf.Common.Converters
             // The radii are divided by the bound value, so "8,8,0,0" with a scale of 2.0 gives
             // 4,4,0,0 and keeps corners the same on screen under a zoom of that scale.
             double scale = (double)value;
-            CornerRadius result = new CornerRadius(intValues[0] / scale, intValues[1] / scale, intValues[2] / scale, intValues[3] / scale);
-
-            return result;
+            return new CornerRadius(intValues[0] / scale, intValues[1] / scale, intValues[2] / scale, intValues[3] / scale);
         }
 
         /// <summary>this method is not used.</summary>
