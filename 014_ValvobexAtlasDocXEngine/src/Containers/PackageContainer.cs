@@ -491,13 +491,13 @@ namespace Valvobex.Atlas.DocXEngine.Containers
                 {
                     var partUri = PackageHelpers.CreatePartUri(filesPair.Id);
 
-                    bool result1 = PackageHelpers.StoreOne(package, filesPair.StatePath, filesPair.Id + "_FS", errorPrefix, targetPackagePath);
+                    bool stateStored = PackageHelpers.StoreOne(package, filesPair.StatePath, filesPair.Id + "_FS", errorPrefix, targetPackagePath);
 
-                    bool result2 = PackageHelpers.StoreOne(package, filesPair.ContentsPath, filesPair.Id, errorPrefix, targetPackagePath);
+                    bool contentsStored = PackageHelpers.StoreOne(package, filesPair.ContentsPath, filesPair.Id, errorPrefix, targetPackagePath);
 
                     // Stops at the first pair that fails. Parts already written in this call stay
                     // in the package.
-                    if (!result1 || !result2)
+                    if (!stateStored || !contentsStored)
                     {
                         return false;
                     }

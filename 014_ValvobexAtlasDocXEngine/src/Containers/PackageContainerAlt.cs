@@ -237,10 +237,10 @@ namespace Valvobex.Atlas.DocXEngine.Containers
             using (var stream = new FileStream(actualPackagePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 Package package = Package.Open(stream, FileMode.Open, FileAccess.Read);
-                var step1 = package.GetParts().Where(x => x.ContentType == PackageHelpers.InjectionContentType);
+                var injectedParts = package.GetParts().Where(x => x.ContentType == PackageHelpers.InjectionContentType);
                 // Can match both the data part and the "_FS" state part of one ID; no match still
                 // returns true.
-                List<PackagePart> allPartsToExtract = step1.Where(x => MatchesFileId(x.Uri, fileId)).ToList();
+                List<PackagePart> allPartsToExtract = injectedParts.Where(x => MatchesFileId(x.Uri, fileId)).ToList();
                 foreach (var part in allPartsToExtract)
                 {
                     string justTheName = Path.GetFileNameWithoutExtension(part.Uri.ToString());
@@ -542,12 +542,12 @@ namespace Valvobex.Atlas.DocXEngine.Containers
                     {
                         Valvobex.Atlas.DocXEngine.Maintenance.Log.Message($"{msg}Failed to store state for file with ID: {pair.Id}");
                     }
-                    bool success2 = false;
+                    bool contentsStored = false;
                     if (!string.IsNullOrWhiteSpace(pair.ContentsPath))
                     {
-                        success2 = PackageHelpers.StoreOne(targetPackage, pair.ContentsPath, pair.Id, msg, targetPackagePath);
+                        contentsStored = PackageHelpers.StoreOne(targetPackage, pair.ContentsPath, pair.Id, msg, targetPackagePath);
                     }
-                    if (!success2)
+                    if (!contentsStored)
                     {
                         Valvobex.Atlas.DocXEngine.Maintenance.Log.Message($"{msg}Failed to store data for file with ID: {pair.Id}");
                     }

@@ -154,7 +154,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       DocumentFormat.OpenXml.CustomProperties.Properties properties = customFilePropertiesPart.Properties;
       if (properties == null)
         return false;
-      CustomDocumentProperty documentProperty1 = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x =>
+      CustomDocumentProperty existingProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x =>
       {
         if (x.Name != null)
           return x.Name.HasValue;
@@ -162,14 +162,14 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       })).Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x => x.Name.Value == name)).FirstOrDefault<CustomDocumentProperty>();
       // An existing property of the same name is removed and the new one appended, so a replaced
       // property moves to the end.
-      if (documentProperty1 != null)
-        ((OpenXmlElement) documentProperty1).Remove();
+      if (existingProperty != null)
+        ((OpenXmlElement) existingProperty).Remove();
       ((OpenXmlElement) properties).AppendChild<CustomDocumentProperty>(documentProperty);
       // Property ids are renumbered from 2 on every write, so after removing and re-adding, ids
       // stay dense: three properties get 2, 3, 4.
-      int num = 2;
-      foreach (CustomDocumentProperty documentProperty2 in (OpenXmlElement) properties)
-        documentProperty2.PropertyId = (Int32Value) num++;
+      int propertyId = 2;
+      foreach (CustomDocumentProperty property in (OpenXmlElement) properties)
+        property.PropertyId = (Int32Value) propertyId++;
       ((OpenXmlPartRootElement) properties).Save();
       return true;
     }
@@ -178,10 +178,10 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       this WordprocessingDocument doc,
       string name)
     {
-      CustomFilePropertiesPart customFilePropertiesPart1 = doc.CustomFilePropertiesPart;
-      if (customFilePropertiesPart1 == null)
+      CustomFilePropertiesPart customFilePropertiesPart = doc.CustomFilePropertiesPart;
+      if (customFilePropertiesPart == null)
         return DocumentProperty<T>.NoValue();
-      DocumentFormat.OpenXml.CustomProperties.Properties properties = customFilePropertiesPart1.Properties;
+      DocumentFormat.OpenXml.CustomProperties.Properties properties = customFilePropertiesPart.Properties;
       if (properties == null)
         return DocumentProperty<T>.NoValue();
       CustomDocumentProperty documentProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x =>
@@ -262,41 +262,41 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
     /// </summary>
     public static void FixRedundantPageBreaks(this WordprocessingDocument doc)
     {
-      Break lastOrDefault = doc.MainDocumentPart.Document.Descendants<Break>().Where<Break>((Func<Break, bool>) (x =>
+      Break pageBreak = doc.MainDocumentPart.Document.Descendants<Break>().Where<Break>((Func<Break, bool>) (x =>
       {
         if (x.Type != null && x.Type.HasValue)
           return x.Type.Value == BreakValues.Page;
         return false;
       })).LastOrDefault<Break>();
-      List<Break> breakList1 = new List<Break>();
-      List<Break> breakList2 = new List<Break>();
-      Break element;
+      List<Break> breaksToConvert = new List<Break>();
+      List<Break> chainedBreaks = new List<Break>();
+      Break earlierBreak;
       // The loop ends when no earlier page break exists or when real text separates the pair; in
       // both cases the first collected break keeps its page type.
-      for (; lastOrDefault != null; lastOrDefault = element)
+      for (; pageBreak != null; pageBreak = earlierBreak)
       {
-        breakList2.Add(lastOrDefault);
-        element = lastOrDefault.FindElementsBefore<Break>().Where<Break>((Func<Break, bool>) (x =>
+        chainedBreaks.Add(pageBreak);
+        earlierBreak = pageBreak.FindElementsBefore<Break>().Where<Break>((Func<Break, bool>) (x =>
         {
           if (x.Type != null && x.Type.HasValue)
             return x.Type.Value == BreakValues.Page;
           return false;
         })).FirstOrDefault<Break>();
-        if (element == null)
+        if (earlierBreak == null)
           break;
         // Text between the earlier break and the current one; an empty list or whitespace-only
         // runs count as back-to-back.
-        List<Text> list1 = ((IEnumerable<Text>) element.FindElementsAfter<Text>((OpenXmlElement) lastOrDefault)).ToList<Text>();
-        if (list1.Count != 0 && !((IEnumerable<Text>) list1).All<Text>((Func<Text, bool>) (x => string.IsNullOrWhiteSpace(x.Text))))
+        List<Text> textBetween = ((IEnumerable<Text>) earlierBreak.FindElementsAfter<Text>((OpenXmlElement) pageBreak)).ToList<Text>();
+        if (textBetween.Count != 0 && !((IEnumerable<Text>) textBetween).All<Text>((Func<Text, bool>) (x => string.IsNullOrWhiteSpace(x.Text))))
           break;
-        breakList1.Add(element);
+        breaksToConvert.Add(earlierBreak);
       }
-      // Each loop pass adds one break to breakList2 but at most one to breakList1, so with breaks
-      // A,B,C all adjacent breakList1 holds A and B, which are converted; nothing is converted
-      // when breakList1 is empty.
-      if (breakList1.Count == 0)
+      // Each loop pass adds one break to chainedBreaks but at most one to breaksToConvert, so with breaks
+      // A,B,C all adjacent breaksToConvert holds A and B, which are converted; nothing is converted
+      // when breaksToConvert is empty.
+      if (breaksToConvert.Count == 0)
         return;
-      foreach (Break @break in breakList1)
+      foreach (Break @break in breaksToConvert)
         @break.Type = new EnumValue<BreakValues>(BreakValues.TextWrapping);
     }
 
@@ -332,20 +332,20 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       OpenXmlElement startPara,
       OpenXmlElement endPara)
     {
-      int index1 = -1;
-      int index2 = -1;
+      int childIndex = -1;
+      int startIndex = -1;
       Body body = ((OpenXmlPart) doc.MainDocumentPart).RootElement.Descendants<Body>().FirstOrDefault<Body>();
       if (body == null)
         return (Tuple<int, int>) null;
       foreach (OpenXmlElement childElement in body.ChildElements)
       {
-        ++index1;
+        ++childIndex;
         // The end element is only searched from the child after the start, so both in one child
         // never matches.
-        if (index2 < 0 && (childElement == startPara || ((IEnumerable<OpenXmlElement>) childElement.Descendants()).Contains<OpenXmlElement>(startPara)))
-          index2 = index1;
-        else if (index2 >= 0 && (childElement == endPara || ((IEnumerable<OpenXmlElement>) childElement.Descendants()).Contains<OpenXmlElement>(endPara)))
-          return Tuple.Create<int, int>(index2, index1);
+        if (startIndex < 0 && (childElement == startPara || ((IEnumerable<OpenXmlElement>) childElement.Descendants()).Contains<OpenXmlElement>(startPara)))
+          startIndex = childIndex;
+        else if (startIndex >= 0 && (childElement == endPara || ((IEnumerable<OpenXmlElement>) childElement.Descendants()).Contains<OpenXmlElement>(endPara)))
+          return Tuple.Create<int, int>(startIndex, childIndex);
       }
       return (Tuple<int, int>) null;
     }

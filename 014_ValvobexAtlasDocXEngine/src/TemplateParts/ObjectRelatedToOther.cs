@@ -166,10 +166,10 @@ namespace Valvobex.Atlas.DocXEngine.TemplateParts
             {
                 bool found = false;
                 int openCount = 0;
-                int slice1 = -1;
-                int slice2 = -1;
+                int openBrace = -1;
+                int closeBrace = -1;
                 // Scans from just after the start of SCRIPT to the first '{' and follows nesting
-                // until the braces balance. slice1 and slice2 end up as the positions of the outer
+                // until the braces balance. openBrace and closeBrace end up as the positions of the outer
                 // braces.
                 for (int i = sPos + 1; i < wordId.Length; i++)
                 {
@@ -178,7 +178,7 @@ namespace Valvobex.Atlas.DocXEngine.TemplateParts
                         if (found == false)
                         {
                             found = true;
-                            slice1 = i;
+                            openBrace = i;
                         }
                         openCount++;
                     }
@@ -187,7 +187,7 @@ namespace Valvobex.Atlas.DocXEngine.TemplateParts
                         openCount--;
                         if (openCount == 0)
                         {
-                            slice2 = i;
+                            closeBrace = i;
                         }
                     }
 
@@ -199,9 +199,9 @@ namespace Valvobex.Atlas.DocXEngine.TemplateParts
 
                 // Empty braces or unbalanced braces leave the ID unchanged. Replace substitutes
                 // every occurrence of the script text, not only the one inside the braces.
-                if (slice1 > -1 && slice2 > slice1 + 1)
+                if (openBrace > -1 && closeBrace > openBrace + 1)
                 {
-                    scriptSnippet = wordId.Substring(slice1 + 1, slice2 - slice1 - 1);
+                    scriptSnippet = wordId.Substring(openBrace + 1, closeBrace - openBrace - 1);
                     wordId = wordId.Replace(scriptSnippet, "!#SCRIPT#!");
                 }
             }
