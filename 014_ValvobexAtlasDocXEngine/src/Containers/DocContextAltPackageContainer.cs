@@ -130,8 +130,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
       if (!includingXmlMerges)
         matchingFiles = matchingFiles.Where(x => x.MergeType != FileMergeType.XmlPatch);
 
-      var result = matchingFiles.Any();
-      return result;
+      return matchingFiles.Any();
     }
 
     protected void CreateMerge(FileState fileState, FileMergeType mergeType, Stream dataStream = null)
@@ -398,8 +397,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
       // Stored bytes may carry trailing NUL characters, which are removed along with surrounding
       // whitespace before parsing.
       var xmlString = Encoding.UTF8.GetString(bytes).Replace("\0", "").Trim();
-      var xml = XElement.Parse(xmlString);
-      return xml;
+      return XElement.Parse(xmlString);
     }
   }
 }

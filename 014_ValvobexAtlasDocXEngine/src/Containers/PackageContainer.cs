@@ -371,8 +371,7 @@ namespace Valvobex.Atlas.DocXEngine.Containers
                 return false;
             }
 
-            var result = PackageHelpers.WriteToFolder(tempFolder, file, sourceStream);
-            return result;
+            return PackageHelpers.WriteToFolder(tempFolder, file, sourceStream);
         }
 
         /// <summary>

@@ -342,9 +342,9 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
         ++childIndex;
         // The end element is only searched from the child after the start, so both in one child
         // never matches.
-        if (startIndex < 0 && (childElement == startPara || ((IEnumerable<OpenXmlElement>) childElement.Descendants()).Contains<OpenXmlElement>(startPara)))
+        if (startIndex < 0 && (childElement == startPara || childElement.Descendants().Contains<OpenXmlElement>(startPara)))
           startIndex = childIndex;
-        else if (startIndex >= 0 && (childElement == endPara || ((IEnumerable<OpenXmlElement>) childElement.Descendants()).Contains<OpenXmlElement>(endPara)))
+        else if (startIndex >= 0 && (childElement == endPara || childElement.Descendants().Contains<OpenXmlElement>(endPara)))
           return Tuple.Create<int, int>(startIndex, childIndex);
       }
       return (Tuple<int, int>) null;

@@ -78,8 +78,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
         {
             Guid guid = Guid.NewGuid();
             // Dropping the dashes leaves the 32 hexadecimal digits of the GUID.
-            string word = new string(guid.ToString().Where(x => char.IsLetterOrDigit(x)).ToArray());
-            return word;
+            return new string(guid.ToString().Where(x => char.IsLetterOrDigit(x)).ToArray());
         }
 
         /// <summary>

@@ -220,8 +220,7 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
             string u2str = u2.ToString();
             if (u2str.StartsWith("/")) u2str = u2str.Remove(0, 1);
             if (u2str.EndsWith("/")) u2str = u2str.Remove(u2str.Length - 1, 1);
-            var result = string.Equals(u1str, u2str, StringComparison.InvariantCultureIgnoreCase);
-            return result;
+            return string.Equals(u1str, u2str, StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>

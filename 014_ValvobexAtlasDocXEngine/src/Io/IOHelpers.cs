@@ -90,8 +90,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         /// <returns></returns>
         public static string GetReportingDataPath()
         {
-            string atlasDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ValvobexSystemsStr, "VALVOBEX DocX Reporting");
-            return atlasDataPath;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ValvobexSystemsStr, "VALVOBEX DocX Reporting");
         }
 
         /// <summary>
@@ -100,8 +99,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         /// <returns></returns>
         public static string GetCommonReportStudioDataPath()
         {
-            string atlasDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ValvobexSystemsStr, ValvobexReportStudioStr);
-            return atlasDataPath;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ValvobexSystemsStr, ValvobexReportStudioStr);
         }
 
         /// <summary>
@@ -111,8 +109,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         public static string GetAppDataPath()
         {
             // AppName must be set first. A null AppName makes Path.Combine throw.
-            string atlasDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ValvobexSystemsStr, AppName);
-            return atlasDataPath;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ValvobexSystemsStr, AppName);
         }
 
         /// <summary>
@@ -121,8 +118,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         /// <returns></returns>
         public static string GetCommonDataPath()
         {
-            string atlasDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ValvobexSystemsStr, AppName);
-            return atlasDataPath;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ValvobexSystemsStr, AppName);
         }
 
         /// <summary>
@@ -159,8 +155,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
             string atlasTempPath = GetTempFolder();
             // Uses a random name in the VALVOBEX temp root, since GetTempFolder() gets an empty
             // array here.
-            string filePath = Path.Combine(atlasTempPath, Path.GetRandomFileName() + ".bin");
-            return filePath;
+            return Path.Combine(atlasTempPath, Path.GetRandomFileName() + ".bin");
         }
 
         /// <summary>
@@ -169,8 +164,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         /// <returns></returns>
         public static string GetToolsDataPath()
         {
-            string atlasToolsDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ValvobexSystemsStr, "VALVOBEX Tools");
-            return atlasToolsDataPath;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ValvobexSystemsStr, "VALVOBEX Tools");
         }
 
         public static string GetDefaultTemplatesPath()

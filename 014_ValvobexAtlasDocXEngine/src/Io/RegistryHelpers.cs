@@ -18,8 +18,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         {
             // Builds a "HKEY_CURRENT_USER\SOFTWARE\..." key string in the form Registry.GetValue
             // expects.
-            string hklmEntry = string.Join("\\", "HKEY_CURRENT_USER", "SOFTWARE", IOHelpers.ValvobexSystemsStr, IOHelpers.ValvobexReportStudioStr);
-            return hklmEntry;
+            return string.Join("\\", "HKEY_CURRENT_USER", "SOFTWARE", IOHelpers.ValvobexSystemsStr, IOHelpers.ValvobexReportStudioStr);
         }
 
         /// <summary>
@@ -32,8 +31,7 @@ namespace Valvobex.Atlas.DocXEngine.Io
         {
             // GetValue returns null for a missing key and "" for a missing value, and both give
             // false. A non-string value makes the cast throw.
-            bool exists = !string.IsNullOrEmpty((string)Registry.GetValue(key, value, ""));
-            return exists;
+            return !string.IsNullOrEmpty((string)Registry.GetValue(key, value, ""));
         }
     }
 }

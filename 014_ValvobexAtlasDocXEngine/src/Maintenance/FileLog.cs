@@ -104,8 +104,7 @@ namespace Valvobex.Atlas.DocXEngine.Maintenance
         /// <returns></returns>
         public static string GetOutputFolder()
         {
-            string atlasDataPath = Path.Combine(IOHelpers.GetCommonDataPath(), "Logs");
-            return atlasDataPath;
+            return Path.Combine(IOHelpers.GetCommonDataPath(), "Logs");
         }
 
         /// <summary>

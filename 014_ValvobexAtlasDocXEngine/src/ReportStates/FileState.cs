@@ -295,8 +295,7 @@ namespace Valvobex.Atlas.DocXEngine.ReportStates
             if (!fi.Exists)
                 return null;
             // calculateCheckSum is not read; the result carries no checksum whatever is passed.
-            var rv = FromFileInfo(fi, newFileId);
-            return rv;
+            return FromFileInfo(fi, newFileId);
         }
     }
 }

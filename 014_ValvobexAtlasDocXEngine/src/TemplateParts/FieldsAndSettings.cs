@@ -180,8 +180,7 @@ namespace Valvobex.Atlas.DocXEngine.TemplateParts {
         public static List<FieldSettings> CreateAll(IDocContext doc) {
             // Each matching document variable value is parsed as a settings id. Entries whose type
             // is not recognised come through as null elements in the list, not filtered out.
-            var settings = new[]{IRSettings.WordId}.SelectMany(settingId => doc.SearchDocumentVariables(settingId).Values).Select(docVariable => CreateFromWordId(docVariable)).ToList();
-            return settings;
+            return new[]{IRSettings.WordId}.SelectMany(settingId => doc.SearchDocumentVariables(settingId).Values).Select(docVariable => CreateFromWordId(docVariable)).ToList();
         }
 
         public static FieldSettings CreateFromWordId(string wordId) {
