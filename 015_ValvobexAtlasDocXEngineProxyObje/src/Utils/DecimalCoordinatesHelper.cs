@@ -59,8 +59,7 @@ namespace Valvobex.Atlas.DocXEngine.ProxyObjects.Utils {
             }
             // With no culture given, the decimal separator follows CurrentUICulture, not
             // CurrentCulture.
-            string s = string.Format(cultureInfo ?? CultureInfo.CurrentUICulture, @"{0} {1:0}° {2:00}' {3:00.00}""", direction, degrees, roundedMinutes, roundedSeconds);
-            return s;
+            return string.Format(cultureInfo ?? CultureInfo.CurrentUICulture, @"{0} {1:0}° {2:00}' {3:00.00}""", direction, degrees, roundedMinutes, roundedSeconds);
         }
     }
 }
