@@ -25,12 +25,12 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
         {
             _imageMeasurement = measurementShape as MeasurementDelta;
 
-            Result result1 = new Result("")
+            Result result = new Result("")
             {
                 IsEnabled = true
             };
 
-            Results.Add(result1);
+            Results.Add(result);
 
             Init();
             UpdateMarkerViewModels();

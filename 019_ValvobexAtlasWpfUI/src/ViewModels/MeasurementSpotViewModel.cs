@@ -24,9 +24,9 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
 
             // A single unnamed result that is always enabled; later code addresses it as
             // Results[0].
-            var temp = new Result("");
-            temp.IsEnabled = true;
-            Results.Add(temp);
+            var result = new Result("");
+            result.IsEnabled = true;
+            Results.Add(result);
 
             // The Diameter setter ignores its argument and always stores 10.
             Diameter = thermalImage.Measurements.GetSpotRadius();

@@ -69,27 +69,27 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 // Lock-free add: the handler list is swapped with CompareExchange and retried if
                 // another thread changed it between read and write.
                 EventHandler eventHandler = _changed;
-                EventHandler eventHandler2;
+                EventHandler expected;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref _changed, value2, eventHandler2);
+                    expected = eventHandler;
+                    EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref _changed, updated, expected);
                 }
-                while (eventHandler != eventHandler2);
+                while (eventHandler != expected);
             }
             remove
             {
                 // Lock-free remove, using the same compare-and-retry loop as add.
                 EventHandler eventHandler = _changed;
-                EventHandler eventHandler2;
+                EventHandler expected;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref _changed, value2, eventHandler2);
+                    expected = eventHandler;
+                    EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref _changed, updated, expected);
                 }
-                while (eventHandler != eventHandler2);
+                while (eventHandler != expected);
             }
         }
         #endregion

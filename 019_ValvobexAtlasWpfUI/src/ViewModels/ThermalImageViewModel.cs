@@ -1267,10 +1267,10 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
             var viewModels = MeasurementViewModels.OfType<MeasurementRectangleBaseViewModel>().OrderBy(o => o.ZWight);
             // Count is taken before the loop and counted down inside it, so the ZIndex values are
             // contiguous just above MeasurementZIndex.Area and never go below Area+1.
-            int num = viewModels.Count();
+            int remaining = viewModels.Count();
             foreach (var mr in viewModels)
             {
-                mr.ZIndex = MeasurementZIndex.Area + (num--);
+                mr.ZIndex = MeasurementZIndex.Area + (remaining--);
             }
 
             IsDirty = true;

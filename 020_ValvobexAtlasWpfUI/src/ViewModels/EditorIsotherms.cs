@@ -44,14 +44,14 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                     Grid grid = new Grid() { Width = 16, Height = 16 };
                     grid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(2, GridUnitType.Star) });
                     grid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
-                    Grid downGrid1 = new Grid() { };
-                    downGrid1.SetValue(Grid.RowProperty, 1);
-                    downGrid1.Background = new SolidColorBrush(Colors.Blue);
-                    grid.Children.Add(downGrid1);
-                    Grid topGrid1 = new Grid();
-                    topGrid1.SetValue(Grid.RowProperty, 0);
-                    topGrid1.Background = new SolidColorBrush(Colors.Transparent);
-                    grid.Children.Add(topGrid1);
+                    Grid downGrid = new Grid() { };
+                    downGrid.SetValue(Grid.RowProperty, 1);
+                    downGrid.Background = new SolidColorBrush(Colors.Blue);
+                    grid.Children.Add(downGrid);
+                    Grid topGrid = new Grid();
+                    topGrid.SetValue(Grid.RowProperty, 0);
+                    topGrid.Background = new SolidColorBrush(Colors.Transparent);
+                    grid.Children.Add(topGrid);
 
                     _iconBrush = new VisualBrush() { Visual = grid };
                     if (_iconBrush.CanFreeze)
@@ -246,14 +246,14 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                     Grid grid = new Grid() { Width = 16, Height = 16 };
                     grid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
                     grid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(2, GridUnitType.Star) });
-                    Grid topGrid1 = new Grid();
-                    topGrid1.SetValue(Grid.RowProperty, 0);
-                    topGrid1.Background = new SolidColorBrush(Colors.Red);
-                    grid.Children.Add(topGrid1);
-                    Grid downGrid1 = new Grid() { };
-                    downGrid1.SetValue(Grid.RowProperty, 1);
-                    downGrid1.Background = new SolidColorBrush(Colors.Transparent);
-                    grid.Children.Add(downGrid1);
+                    Grid topGrid = new Grid();
+                    topGrid.SetValue(Grid.RowProperty, 0);
+                    topGrid.Background = new SolidColorBrush(Colors.Red);
+                    grid.Children.Add(topGrid);
+                    Grid downGrid = new Grid() { };
+                    downGrid.SetValue(Grid.RowProperty, 1);
+                    downGrid.Background = new SolidColorBrush(Colors.Transparent);
+                    grid.Children.Add(downGrid);
 
                     _iconBrush = new VisualBrush() { Visual = grid };
                     if (_iconBrush.CanFreeze)

@@ -156,22 +156,22 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
                 }
                 else if (Property.Name == ObjectAreaPropertyName)
                 {
-                    var m = measurement as MeasurementRectangle;
-                    if (m != null)
+                    var rectangle = measurement as MeasurementRectangle;
+                    if (rectangle != null)
                     {
-                        IsVisible = m.IsAreaEnabled;
-                        MeasurementValue = m.ObjectArea.Value;
+                        IsVisible = rectangle.IsAreaEnabled;
+                        MeasurementValue = rectangle.ObjectArea.Value;
                         // Area uses three decimals, a dimension of 2 (squared) and distance units.
                         // Length below uses a dimension of 1.
                         Precision = 3;
                         Dimension = 2;
                         UnitType = UnitType.Dist;
                     }
-                    var m2 = measurement as MeasurementEllipse;
-                    if (m2 != null)
+                    var ellipse = measurement as MeasurementEllipse;
+                    if (ellipse != null)
                     {
-                        IsVisible = m2.IsAreaEnabled;
-                        MeasurementValue = m2.ObjectArea.Value;
+                        IsVisible = ellipse.IsAreaEnabled;
+                        MeasurementValue = ellipse.ObjectArea.Value;
                         Precision = 3;
                         Dimension = 2;
                         UnitType = UnitType.Dist;
@@ -179,11 +179,11 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
                 }
                 else if (Property.Name == ObjectLengthPropertyName)
                 {
-                    var m = measurement as MeasurementLine;
-                    if (m != null)
+                    var line = measurement as MeasurementLine;
+                    if (line != null)
                     {
-                        IsVisible = m.IsLengthEnabled;
-                        MeasurementValue = m.ObjectLength.Value;
+                        IsVisible = line.IsLengthEnabled;
+                        MeasurementValue = line.ObjectLength.Value;
                         Precision = 3;
                         Dimension = 1;
                         UnitType = UnitType.Dist;
@@ -542,22 +542,22 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
                 case AveragePropertyName:
                     return measurement.IsAverageEnabled();
                 case ObjectAreaPropertyName:
-                    var m = measurement as MeasurementRectangle;
-                    if (m != null)
+                    var rectangle = measurement as MeasurementRectangle;
+                    if (rectangle != null)
                     {
-                        return m.IsAreaEnabled;
+                        return rectangle.IsAreaEnabled;
                     }
-                    var m2 = measurement as MeasurementEllipse;
-                    if (m2 != null)
+                    var ellipse = measurement as MeasurementEllipse;
+                    if (ellipse != null)
                     {
-                        return m2.IsAreaEnabled;
+                        return ellipse.IsAreaEnabled;
                     }
                     break;
                 case ObjectLengthPropertyName:
-                    var m3 = measurement as MeasurementLine;
-                    if (m3 != null)
+                    var line = measurement as MeasurementLine;
+                    if (line != null)
                     {
-                        return m3.IsLengthEnabled;
+                        return line.IsLengthEnabled;
                     }
                     break;
                 default:
