@@ -90,8 +90,7 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
         {
             double number = (double)value;
             // The value is always shown with one decimal, using the binding culture.
-            string s = String.Format(culture, "{0:0.0}", number);
-            return s;
+            return String.Format(culture, "{0:0.0}", number);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -181,8 +180,7 @@ namespace Valvobex.Atlas.Wpf.UI.Converters
             string unitSymbol = DistanceUnitStringConverter.Convert(proxy.DistanceUnit);
 
             double number = (double)value;
-            string s = String.Format(culture, "{0:0.0}{1}", number, unitSymbol);
-            return s;
+            return String.Format(culture, "{0:0.0}{1}", number, unitSymbol);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

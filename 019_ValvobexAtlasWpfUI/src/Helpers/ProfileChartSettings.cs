@@ -453,8 +453,7 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
                     string.Format(format, PropertyHelper.GetPropertyName(() => Lines), SerializeLines(Lines.ToList()))
                 };
 
-            var resultString = string.Join("+", segments);
-            return resultString;
+            return string.Join("+", segments);
         }
 
 
@@ -466,8 +465,7 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
             // This produces one entry per line, joined with '%'. An empty list gives an empty
             // string.
             var allLines = lines.Select(x => x.Serialize()).ToArray();
-            var result = string.Join("%", allLines);
-            return result;
+            return string.Join("%", allLines);
         }
 
         private void ApplyDeserialize(string text)

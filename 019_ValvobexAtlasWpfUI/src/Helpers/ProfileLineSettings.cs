@@ -68,8 +68,7 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
             {
                 // FromArgb(int) reads alpha from the top byte, so a value whose top byte is zero
                 // gives a transparent colour.
-                var result = System.Drawing.Color.FromArgb(color);
-                return result;
+                return System.Drawing.Color.FromArgb(color);
             }
         }
 

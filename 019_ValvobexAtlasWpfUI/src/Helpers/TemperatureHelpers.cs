@@ -9,7 +9,7 @@ namespace Valvobex.Atlas.Wpf.UI.Helpers
         {
             int decimals = 1;
 
-            var dValue = (double)value;
+            var dValue = value;
             // Values are shown with one decimal up to 99.5 in magnitude and with none above. For
             // example, 23.46 gives "23.5" and 123.46 gives "123".
             if (Math.Abs(dValue) > 99.5)

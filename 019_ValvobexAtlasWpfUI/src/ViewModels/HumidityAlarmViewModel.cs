@@ -51,8 +51,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 {
                     // The limit is the alarm isotherm's below value; 0 is returned while no alarm
                     // is attached.
-                    double limit = _alarm.Isotherm.GetBelowValue();
-                    return limit;
+                    return _alarm.Isotherm.GetBelowValue();
                 }
                 return 0;
             }

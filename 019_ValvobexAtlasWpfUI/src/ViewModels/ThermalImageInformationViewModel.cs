@@ -125,8 +125,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                     var rangeText = AtlasLocalization.Editing_Info_ImageRangeFormat;
                     // Both ends are rounded to whole degrees before formatting. For example,
                     // -20.4..120.6 becomes -20 and 121, followed by the unit string.
-                    var range = String.Format(rangeText, (int)Math.Round(image.CameraInformation.Range.Minimum), (int)Math.Round(image.CameraInformation.Range.Maximum)) + " " + ImageViewModel.TemperatureUnitString;
-                    return range;
+                    return String.Format(rangeText, (int)Math.Round(image.CameraInformation.Range.Minimum), (int)Math.Round(image.CameraInformation.Range.Maximum)) + " " + ImageViewModel.TemperatureUnitString;
                 }
                 return string.Empty;
             }

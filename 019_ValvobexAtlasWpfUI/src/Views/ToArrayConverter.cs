@@ -15,8 +15,7 @@ namespace Valvobex.Atlas.Wpf.UI.Views
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Only values[0] and values[1] are used; any further bindings are ignored.
-            Tuple<object, object> result = new Tuple<object, object>(values[0], values[1]);
-            return result;
+            return new Tuple<object, object>(values[0], values[1]);
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes,
