@@ -234,12 +234,12 @@ namespace Palm_Graph
             graphicsDevice.DrawLine(Pens.Black, pointsLower[0], pointsLower[1]);
 
             // End labels finish 2 px left of their tick and are centred on it vertically.
-            SizeF sizeString1 = graphicsDevice.MeasureString(m_dScaleValueUpper.ToString(), Font);
-            SizeF sizeString2 = graphicsDevice.MeasureString(m_dScaleValueLower.ToString(), Font);
+            SizeF sizeUpper = graphicsDevice.MeasureString(m_dScaleValueUpper.ToString(), Font);
+            SizeF sizeLower = graphicsDevice.MeasureString(m_dScaleValueLower.ToString(), Font);
             graphicsDevice.DrawString(m_dScaleValueUpper.ToString(), Font, Brushes.Black,
-                new PointF(pointsUpper[1].X - sizeString1.Width - 2, pointsUpper[1].Y - sizeString1.Height / 2));
+                new PointF(pointsUpper[1].X - sizeUpper.Width - 2, pointsUpper[1].Y - sizeUpper.Height / 2));
             graphicsDevice.DrawString(m_dScaleValueLower.ToString(), Font, Brushes.Black,
-                new PointF(pointsLower[1].X - sizeString2.Width - 2, pointsLower[1].Y - sizeString2.Height / 2));
+                new PointF(pointsLower[1].X - sizeLower.Width - 2, pointsLower[1].Y - sizeLower.Height / 2));
 
             // Number of ValueBetweenEachMark steps in the range; 0..255 in steps of 50 gives 5.1.
             // A step of 0 gives infinity, which leaves only the end labels.
@@ -273,10 +273,10 @@ namespace Palm_Graph
                 else
                     nLength = c_nMinorLineWidth;
 
-                Point smallPoints1 = new Point(pointsUpper[0].X, nPos);
-                Point smallPoints2 = new Point(smallPoints1.X - nLength, smallPoints1.Y);
+                Point markStart = new Point(pointsUpper[0].X, nPos);
+                Point markEnd = new Point(markStart.X - nLength, markStart.Y);
 
-                graphicsDevice.DrawLine(Pens.Black, smallPoints1, smallPoints2);
+                graphicsDevice.DrawLine(Pens.Black, markStart, markEnd);
 
                 if (bNumber == true)
                 {
@@ -286,7 +286,7 @@ namespace Palm_Graph
                     string sNum = Scaling.Scale(nIndex, 0, nNumMarks - 1, m_dScaleValueLower, m_dScaleValueUpper).ToString();
                     SizeF sizeString = graphicsDevice.MeasureString(sNum, Font);
                     graphicsDevice.DrawString(sNum, Font, Brushes.Black,
-                        new PointF(smallPoints2.X - sizeString.Width - 2, smallPoints2.Y - sizeString.Height / 2));
+                        new PointF(markEnd.X - sizeString.Width - 2, markEnd.Y - sizeString.Height / 2));
                 }
                 i++;
             }
@@ -314,13 +314,13 @@ namespace Palm_Graph
             graphicsDevice.DrawLine(Pens.Black, pointsLeft[0], pointsLeft[1]);
             graphicsDevice.DrawLine(Pens.Black, pointsRight[0], pointsRight[1]);
 
-            SizeF sizeString1 = graphicsDevice.MeasureString(m_dScaleValueLower.ToString(), Font);
-            SizeF sizeString2 = graphicsDevice.MeasureString(m_dScaleValueUpper.ToString(), Font);
+            SizeF sizeLower = graphicsDevice.MeasureString(m_dScaleValueLower.ToString(), Font);
+            SizeF sizeUpper = graphicsDevice.MeasureString(m_dScaleValueUpper.ToString(), Font);
             // Labels are centred under their tick, 2 px below its end.
             graphicsDevice.DrawString(m_dScaleValueLower.ToString(), Font, Brushes.Black,
-                new PointF(pointsLeft[1].X - sizeString1.Width / 2, pointsLeft[1].Y + 2));
+                new PointF(pointsLeft[1].X - sizeLower.Width / 2, pointsLeft[1].Y + 2));
             graphicsDevice.DrawString(m_dScaleValueUpper.ToString(), Font, Brushes.Black,
-                new PointF(pointsRight[1].X - sizeString2.Width / 2, pointsRight[1].Y + 2));
+                new PointF(pointsRight[1].X - sizeUpper.Width / 2, pointsRight[1].Y + 2));
 
             double dNumMediumMarks = ((double)m_dScaleValueUpper - (double)m_dScaleValueLower) / ((double)ValueBetweenEachMark);
             if (double.IsInfinity(dNumMediumMarks))
@@ -347,17 +347,17 @@ namespace Palm_Graph
                 else
                     nLength = c_nMinorLineWidth;
 
-                Point smallPoints1 = new Point(nPos, pointsRight[0].Y);
-                Point smallPoints2 = new Point(smallPoints1.X, smallPoints1.Y + nLength);
+                Point markStart = new Point(nPos, pointsRight[0].Y);
+                Point markEnd = new Point(markStart.X, markStart.Y + nLength);
 
-                graphicsDevice.DrawLine(Pens.Black, smallPoints1, smallPoints2);
+                graphicsDevice.DrawLine(Pens.Black, markStart, markEnd);
 
                 if (bNumber == true)
                 {
                     string sNum = Scaling.Scale(nIndex, 0, nNumMarks - 1, m_dScaleValueLower, m_dScaleValueUpper).ToString();
                     SizeF sizeString = graphicsDevice.MeasureString(sNum, Font);
                     graphicsDevice.DrawString(sNum, Font, Brushes.Black,
-                        new PointF(smallPoints2.X - sizeString.Width / 2, smallPoints2.Y + 2));
+                        new PointF(markEnd.X - sizeString.Width / 2, markEnd.Y + 2));
                 }
                 i++;
             }
