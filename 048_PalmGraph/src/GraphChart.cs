@@ -137,8 +137,7 @@ namespace Palm_Graph
         public List<GraphObject> CreateGraphObjectCopy()
         {
             // Create a copy of the graph list
-            List<GraphObject> colGraphCopy = CreateGraphObjectCopy(m_colGraphs);
-            return colGraphCopy;
+            return CreateGraphObjectCopy(m_colGraphs);
         }
 
         /// <summary>

@@ -243,7 +243,7 @@ namespace Palm_Graph
 
             // Number of ValueBetweenEachMark steps in the range; 0..255 in steps of 50 gives 5.1.
             // A step of 0 gives infinity, which leaves only the end labels.
-            double dNumMediumMarks = ((double)m_dScaleValueUpper - (double)m_dScaleValueLower) / ((double)ValueBetweenEachMark);
+            double dNumMediumMarks = (m_dScaleValueUpper - m_dScaleValueLower) / ((double)ValueBetweenEachMark);
             if (double.IsInfinity(dNumMediumMarks))
                 return;
             double dFractionMarks = dNumMediumMarks - Math.Truncate(dNumMediumMarks);
@@ -322,7 +322,7 @@ namespace Palm_Graph
             graphicsDevice.DrawString(m_dScaleValueUpper.ToString(), Font, Brushes.Black,
                 new PointF(pointsRight[1].X - sizeUpper.Width / 2, pointsRight[1].Y + 2));
 
-            double dNumMediumMarks = ((double)m_dScaleValueUpper - (double)m_dScaleValueLower) / ((double)ValueBetweenEachMark);
+            double dNumMediumMarks = (m_dScaleValueUpper - m_dScaleValueLower) / ((double)ValueBetweenEachMark);
             if (double.IsInfinity(dNumMediumMarks))
                 return;
             double dFractionMarks = dNumMediumMarks - Math.Truncate(dNumMediumMarks);

@@ -34,8 +34,7 @@ namespace Palm_Graph
         /// <returns>Scaled input</returns>
         public double Scale(double input)
         {
-            double output = Scale(input, InMin, InMax, OutMin, OutMax);
-            return output;
+            return Scale(input, InMin, InMax, OutMin, OutMax);
         }
         /// <summary>
         /// Scale input from an input set to an output set
@@ -51,9 +50,8 @@ namespace Palm_Graph
             // Linear map with no clamping. GraphScale passes input 5 over 0..25 onto 0..255: m =
             // 10.2, result 51. An outMin above outMax reverses the direction, as GraphScale does
             // for screen Y. Equal inMin and inMax give infinity or NaN.
-            double m = ((double)outMax - (double)outMin) / ((double)inMax - (double)inMin); // Gradient
-            double c = (input * m) + (double)outMin - ((double)inMin * m); // Y-Intercept 
-            return c;
+            double m = (outMax - outMin) / (inMax - inMin); // Gradient
+            return (input * m) + outMin - (inMin * m);
         }
     }
 }

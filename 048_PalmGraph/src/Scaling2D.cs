@@ -74,8 +74,7 @@ namespace Palm_Graph
             // Mapping 0..10 onto 0..200 gives m = 20, so 2.5 maps to 50. Equal inMin and inMax
             // divide by zero, giving infinity or NaN rather than an exception.
             float m = (outMax - outMin) / (inMax - inMin); // Gradient
-            float c = (input * m) + outMin - (inMin * m); // Y-Intercept 
-            return c;
+            return (input * m) + outMin - (inMin * m);
         }
     }
 }

@@ -35,8 +35,7 @@ namespace Palm_Graph
             // Linear map taking inMin to outMin and inMax to outMax; inputs outside the range
             // extrapolate. Equal inMin and inMax give infinity or NaN, not an exception.
             double m = (outMax - outMin) / (inMax - inMin); // Gradient
-            double c = (input * m) + outMin - (inMin * m); // Y-Intercept 
-            return c;
+            return (input * m) + outMin - (inMin * m);
         }
     }
 }
