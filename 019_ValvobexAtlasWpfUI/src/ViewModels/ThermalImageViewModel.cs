@@ -1141,7 +1141,7 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels
                 deltaName = "Dt" + no;
             }
 
-            MeasurementDelta newDeltaShape = thermalImage.Measurements.Add(lastMeasurement.Name, valueMember, "ReferenceTemperature", ValueMember.RefTemp);
+            MeasurementDelta newDeltaShape = thermalImage.Measurements.Add(lastMeasurement.Name, valueMember, InfoSections.MeasurementInfoItemViewModel.ReferenceTemperatureString, ValueMember.RefTemp);
             newDeltaShape.Name = deltaName;
 
             HasPendingChanges = true;

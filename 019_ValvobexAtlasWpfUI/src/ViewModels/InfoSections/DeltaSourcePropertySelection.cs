@@ -21,19 +21,19 @@ namespace Valvobex.Atlas.Wpf.UI.ViewModels.InfoSections
         /// </summary>
         public void SetValueMember()
         {
-            if (Property.Name == "Min")
+            if (Property.Name == MeasurementInfoItemViewModel.MinPropertyName)
             {
                 ValueMember = ValueMember.Min;
             }
-            else if (Property.Name == "Max")
+            else if (Property.Name == MeasurementInfoItemViewModel.MaxPropertyName)
             {
                 ValueMember = ValueMember.Max;
             }
-            else if (Property.Name == "Average")
+            else if (Property.Name == MeasurementInfoItemViewModel.AveragePropertyName)
             {
                 ValueMember = ValueMember.Average;
             }
-            else if (Property.Name == "Value")
+            else if (Property.Name == MeasurementInfoItemViewModel.ValuePropertyName)
             {
                 ValueMember = ValueMember.Value;
             }
