@@ -22,7 +22,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       if (settings == null)
         return string.Empty;
       // Names are matched case-sensitively; only the first match is used.
-      DocumentVariable documentVariable = settings.Descendants<DocumentVariable>().Where<DocumentVariable>((Func<DocumentVariable, bool>) (x => x.Name.HasValue && string.Equals(x.Name.Value, name))).FirstOrDefault<DocumentVariable>();
+      DocumentVariable documentVariable = settings.Descendants<DocumentVariable>().Where<DocumentVariable>(x => x.Name.HasValue && string.Equals(x.Name.Value, name)).FirstOrDefault<DocumentVariable>();
       // A missing variable and a variable without a value both give an empty string.
       if (documentVariable != null && documentVariable.Val.HasValue)
         return documentVariable.Val.Value;
@@ -44,7 +44,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       // A null or whitespace namePart returns every variable; otherwise names are matched by
       // case-sensitive substring.
       if (!string.IsNullOrWhiteSpace(namePart))
-        source = source.Where<DocumentVariable>((Func<DocumentVariable, bool>) (x => x.Name.HasValue && x.Name.Value.Contains(namePart)));
+        source = source.Where<DocumentVariable>(x => x.Name.HasValue && x.Name.Value.Contains(namePart));
       foreach (DocumentVariable documentVariable in source.ToList<DocumentVariable>())
       {
         if (documentVariable.Name != null && documentVariable.Name.HasValue)
@@ -67,7 +67,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       IEnumerable<DocumentVariable> source = settings.Descendants<DocumentVariable>();
       // A null or whitespace valuePart returns every variable.
       if (!string.IsNullOrWhiteSpace(valuePart))
-        source = source.Where<DocumentVariable>((Func<DocumentVariable, bool>) (x => x.Val.HasValue && x.Val.Value.Contains(valuePart)));
+        source = source.Where<DocumentVariable>(x => x.Val.HasValue && x.Val.Value.Contains(valuePart));
       foreach (DocumentVariable documentVariable in source.ToList<DocumentVariable>())
       {
         if (documentVariable.Name != null && documentVariable.Name.HasValue)
@@ -87,7 +87,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       Settings settings = documentSettingsPart.Settings;
       if (settings == null)
         return false;
-      DocumentVariable documentVariable = settings.Descendants<DocumentVariable>().Where<DocumentVariable>((Func<DocumentVariable, bool>) (x => x.Name.HasValue && string.Equals(x.Name.Value, name))).FirstOrDefault<DocumentVariable>();
+      DocumentVariable documentVariable = settings.Descendants<DocumentVariable>().Where<DocumentVariable>(x => x.Name.HasValue && string.Equals(x.Name.Value, name)).FirstOrDefault<DocumentVariable>();
       if (documentVariable == null)
       {
         // A new variable is only added when the settings already contain a variables container;
@@ -113,7 +113,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       Settings settings = documentSettingsPart.Settings;
       if (settings == null)
         return false;
-      DocumentVariable documentVariable = settings.Descendants<DocumentVariable>().Where<DocumentVariable>((Func<DocumentVariable, bool>) (x => x.Name.HasValue && string.Equals(x.Name.Value, name))).FirstOrDefault<DocumentVariable>();
+      DocumentVariable documentVariable = settings.Descendants<DocumentVariable>().Where<DocumentVariable>(x => x.Name.HasValue && string.Equals(x.Name.Value, name)).FirstOrDefault<DocumentVariable>();
       // Removing a name that is not present still counts as success.
       if (documentVariable == null)
         return true;
@@ -154,12 +154,12 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       DocumentFormat.OpenXml.CustomProperties.Properties properties = customFilePropertiesPart.Properties;
       if (properties == null)
         return false;
-      CustomDocumentProperty existingProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x =>
+      CustomDocumentProperty existingProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>(x =>
       {
         if (x.Name != null)
           return x.Name.HasValue;
         return false;
-      })).Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x => x.Name.Value == name)).FirstOrDefault<CustomDocumentProperty>();
+      }).Where<CustomDocumentProperty>(x => x.Name.Value == name).FirstOrDefault<CustomDocumentProperty>();
       // An existing property of the same name is removed and the new one appended, so a replaced
       // property moves to the end.
       if (existingProperty != null)
@@ -184,12 +184,12 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       DocumentFormat.OpenXml.CustomProperties.Properties properties = customFilePropertiesPart.Properties;
       if (properties == null)
         return DocumentProperty<T>.NoValue();
-      CustomDocumentProperty documentProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x =>
+      CustomDocumentProperty documentProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>(x =>
       {
         if (x.Name != null)
           return x.Name.HasValue;
         return false;
-      })).Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x => x.Name.Value == name)).FirstOrDefault<CustomDocumentProperty>();
+      }).Where<CustomDocumentProperty>(x => x.Name.Value == name).FirstOrDefault<CustomDocumentProperty>();
       if (documentProperty == null)
         return DocumentProperty<T>.NoValue();
       // obj stays null when parsing fails, which turns a malformed stored value into NoValue
@@ -242,12 +242,12 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       DocumentFormat.OpenXml.CustomProperties.Properties properties = customFilePropertiesPart.Properties;
       if (properties == null)
         return false;
-      CustomDocumentProperty documentProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x =>
+      CustomDocumentProperty documentProperty = ((IEnumerable<OpenXmlElement>) properties).OfType<CustomDocumentProperty>().Where<CustomDocumentProperty>(x =>
       {
         if (x.Name != null)
           return x.Name.HasValue;
         return false;
-      })).Where<CustomDocumentProperty>((Func<CustomDocumentProperty, bool>) (x => x.Name.Value == name)).FirstOrDefault<CustomDocumentProperty>();
+      }).Where<CustomDocumentProperty>(x => x.Name.Value == name).FirstOrDefault<CustomDocumentProperty>();
       // Absent property still counts as success; only a missing part or root gives false.
       if (documentProperty == null)
         return true;
@@ -262,12 +262,12 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
     /// </summary>
     public static void FixRedundantPageBreaks(this WordprocessingDocument doc)
     {
-      Break pageBreak = doc.MainDocumentPart.Document.Descendants<Break>().Where<Break>((Func<Break, bool>) (x =>
+      Break pageBreak = doc.MainDocumentPart.Document.Descendants<Break>().Where<Break>(x =>
       {
         if (x.Type != null && x.Type.HasValue)
           return x.Type.Value == BreakValues.Page;
         return false;
-      })).LastOrDefault<Break>();
+      }).LastOrDefault<Break>();
       List<Break> breaksToConvert = new List<Break>();
       List<Break> chainedBreaks = new List<Break>();
       Break earlierBreak;
@@ -276,18 +276,18 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
       for (; pageBreak != null; pageBreak = earlierBreak)
       {
         chainedBreaks.Add(pageBreak);
-        earlierBreak = pageBreak.FindElementsBefore<Break>().Where<Break>((Func<Break, bool>) (x =>
+        earlierBreak = pageBreak.FindElementsBefore<Break>().Where<Break>(x =>
         {
           if (x.Type != null && x.Type.HasValue)
             return x.Type.Value == BreakValues.Page;
           return false;
-        })).FirstOrDefault<Break>();
+        }).FirstOrDefault<Break>();
         if (earlierBreak == null)
           break;
         // Text between the earlier break and the current one; an empty list or whitespace-only
         // runs count as back-to-back.
         List<Text> textBetween = ((IEnumerable<Text>) earlierBreak.FindElementsAfter<Text>((OpenXmlElement) pageBreak)).ToList<Text>();
-        if (textBetween.Count != 0 && !((IEnumerable<Text>) textBetween).All<Text>((Func<Text, bool>) (x => string.IsNullOrWhiteSpace(x.Text))))
+        if (textBetween.Count != 0 && !((IEnumerable<Text>) textBetween).All<Text>(x => string.IsNullOrWhiteSpace(x.Text)))
           break;
         breaksToConvert.Add(earlierBreak);
       }
@@ -306,7 +306,7 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
     {
       // The stored name is upper-cased and trimmed but bookmarkName is not, so callers must pass
       // it already upper-case and trimmed.
-      return ((OpenXmlPart) doc.MainDocumentPart).RootElement.Descendants<BookmarkStart>().Where<BookmarkStart>((Func<BookmarkStart, bool>) (x => x.Name.HasValue && string.Equals(x.Name.Value.ToUpperInvariant().Trim(), bookmarkName))).FirstOrDefault<BookmarkStart>();
+      return ((OpenXmlPart) doc.MainDocumentPart).RootElement.Descendants<BookmarkStart>().Where<BookmarkStart>(x => x.Name.HasValue && string.Equals(x.Name.Value.ToUpperInvariant().Trim(), bookmarkName)).FirstOrDefault<BookmarkStart>();
     }
 
     public static IEnumerable<BookmarkStart> FindBookmarks(
@@ -315,12 +315,12 @@ namespace Valvobex.Atlas.DocXEngine.Extensions
     {
       // Case-sensitive substring match; the result is lazy and re-queries the document each time
       // it is enumerated.
-      return ((OpenXmlPart) doc.MainDocumentPart).RootElement.Descendants<BookmarkStart>().Where<BookmarkStart>((Func<BookmarkStart, bool>) (x =>
+      return ((OpenXmlPart) doc.MainDocumentPart).RootElement.Descendants<BookmarkStart>().Where<BookmarkStart>(x =>
       {
         if (x.Name.HasValue)
           return x.Name.Value.Contains(bookmarkNamePart);
         return false;
-      }));
+      });
     }
 
     /// <summary>
