@@ -140,34 +140,34 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         /// <summary>
         /// Raises the PreProcessing event.
         /// </summary>
-        /// <param name="value1">A <see cref="EventArgs"/> that contains the event data.</param>
-        protected virtual void raise_PreProcessing(object value0, System.EventArgs value1)
+        /// <param name="e">A <see cref="EventArgs"/> that contains the event data.</param>
+        protected virtual void raise_PreProcessing(object sender, System.EventArgs e)
         {
             EventHandler handler = this.PreProcessing;
             if (handler != null)
-                handler(value0, value1);
+                handler(sender, e);
         }
 
         /// <summary>
         /// Raises the PostProcessing event.
         /// </summary>
-        /// <param name="value1">A <see cref="EventArgs"/> that contains the event data.</param>
-        protected virtual void raise_PostProcessing(object value0, System.EventArgs value1)
+        /// <param name="e">A <see cref="EventArgs"/> that contains the event data.</param>
+        protected virtual void raise_PostProcessing(object sender, System.EventArgs e)
         {
             EventHandler handler = this.PostProcessing;
             if (handler != null)
-                handler(value0, value1);
+                handler(sender, e);
         }
 
         /// <summary>
         /// Raises the RecorderStatusChanged event.
         /// </summary>
-        /// <param name="value1">A <see cref="RecorderStatusEventArgs"/> that contains the event data.</param>
-        protected virtual void raise_RecorderStatusChanged(object value0, RecorderStatusEventArgs value1)
+        /// <param name="e">A <see cref="RecorderStatusEventArgs"/> that contains the event data.</param>
+        protected virtual void raise_RecorderStatusChanged(object sender, RecorderStatusEventArgs e)
         {
             EventHandler<RecorderStatusEventArgs>  handler = this.RecorderStatusChanged;
             if (handler != null)
-                handler(value0, value1);
+                handler(sender, e);
         }
 
 
@@ -252,12 +252,12 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
                     // The queue holds the larger of the default buffer size and the wanted size,
                     // which is -1 until set, so the default applies. Pre-recording then adds its
                     // own room: with 10 and 600, 610 slots.
-                    int x = (this.m_SizeImageBuffer > this.m_nWantedQueueSize) ? this.m_SizeImageBuffer : this.m_nWantedQueueSize;
+                    int numberOfImages = (this.m_SizeImageBuffer > this.m_nWantedQueueSize) ? this.m_SizeImageBuffer : this.m_nWantedQueueSize;
                     if ((this.m_State.GetState() == RECORDING_STATE.PRE_RECORDING) || (this.m_UsePreRecordingBuffer))
                     {
-                        x += this.m_SizeImageBufferPreRecording;
+                        numberOfImages += this.m_SizeImageBufferPreRecording;
                     }
-                    this.m_MaxNumberOfPreRecordingImages = this.m_ImageQueue.SetImageSize(this.m_ImageSize, x);
+                    this.m_MaxNumberOfPreRecordingImages = this.m_ImageQueue.SetImageSize(this.m_ImageSize, numberOfImages);
                     this.m_QueueOfImagesToWrite = new Queue<ImageToRecord>(this.m_ImageQueue.GetMaxNumberOfImages());
                     // The pre-recording capacity shown excludes the reserve slots kept free by
                     // GetOffsetForImage, for example 610 - 10 = 600.
@@ -445,12 +445,12 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
                 {
                     Monitor.Enter(this.m_objLockSeq);
                     this.m_UsePreRecordingBuffer = value;
-                    int x = (this.m_SizeImageBuffer > this.m_nWantedQueueSize) ? this.m_SizeImageBuffer : this.m_nWantedQueueSize;
+                    int numberOfImages = (this.m_SizeImageBuffer > this.m_nWantedQueueSize) ? this.m_SizeImageBuffer : this.m_nWantedQueueSize;
                     if ((this.m_State.GetState() == RECORDING_STATE.PRE_RECORDING) || (this.m_UsePreRecordingBuffer))
                     {
-                        x += this.m_SizeImageBufferPreRecording;
+                        numberOfImages += this.m_SizeImageBufferPreRecording;
                     }
-                    this.m_MaxNumberOfPreRecordingImages = this.m_ImageQueue.SetImageSize(this.m_ImageSize, x);
+                    this.m_MaxNumberOfPreRecordingImages = this.m_ImageQueue.SetImageSize(this.m_ImageSize, numberOfImages);
                     // Rebuilding the queue of images to write discards frames that are already
                     // waiting, so toggling this while frames are buffered loses them.
                     this.m_QueueOfImagesToWrite = new Queue<ImageToRecord>(this.m_ImageQueue.GetMaxNumberOfImages());
