@@ -24,7 +24,7 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
                 raise_PreProcessing(this, EventArgs.Empty);
                 this.RecordedImages = 0;
                 this.m_dLostImages = 0;
-                this.m_lTimeOffsetForStopRec = 0;
+                this.m_lLastTimeLapseTimestamp = 0;
                 this.m_NextFrameNumberToRecord = 0;
                 this.LastRecordedFrameNumber = 0;
                 if (!this.m_UsePreRecordingBuffer && this.m_QueueOfImagesToWrite != null)
@@ -78,8 +78,8 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
             {
                 Monitor.Exit(this.m_Settings);
             }
-            this.m_bStopByMaxDuration = this.m_Settings.IsTimeSpanEnabled;
-            this.m_lDurationTime = this.m_Settings.TimeSpan;
+            this.m_bTimeLapse = this.m_Settings.IsTimeSpanEnabled;
+            this.m_lTimeLapseInterval = this.m_Settings.TimeSpan;
             this.IsPreRecordingEnabled = this.m_Settings.IsPreRecordingEnabled;
             if (!this.IsRecording())
                 this.SetState(this.m_UsePreRecordingBuffer ? (RecordingState)new StatePreRecording() : new StateIdle());
@@ -93,7 +93,7 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         protected void Reset()
         {
             this.SetState(this.m_UsePreRecordingBuffer ? (RecordingState)new StatePreRecording() : new StateIdle());
-            this.m_lTimeOffsetForStopRec = 0;
+            this.m_lLastTimeLapseTimestamp = 0;
             this.m_NextFrameNumberToRecord = 0;
             this.m_Stopwatch.Stop();
             raise_RecorderStatusChanged(this, new RecorderStatusEventArgs(this.m_State.GetState()));

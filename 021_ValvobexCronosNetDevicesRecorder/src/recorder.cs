@@ -21,9 +21,9 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         private uint m_recordedImages;
         private ulong m_dLostImages;
         private Stopwatch m_Stopwatch;
-        private long m_lDurationTime;
-        private bool m_bStopByMaxDuration;
-        private long m_lTimeOffsetForStopRec;
+        private long m_lTimeLapseInterval;
+        private bool m_bTimeLapse;
+        private long m_lLastTimeLapseTimestamp;
         private object m_objLockSeq;
         protected int m_ImageSize;
         protected int m_SizeImageBuffer;
@@ -66,8 +66,8 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
             this.RecordedImages = 0x0;
             this.m_dLostImages = 0x0;
             this.m_Stopwatch = new Stopwatch();
-            this.m_bStopByMaxDuration = false;
-            this.m_lTimeOffsetForStopRec = 0x0;
+            this.m_bTimeLapse = false;
+            this.m_lLastTimeLapseTimestamp = 0x0;
             this.m_objLockSeq = new object();
             this.m_ImageSize = 0x0;
             this.m_SizeImageBuffer = 10;
@@ -288,14 +288,14 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
             {
                 Monitor.Enter(this.m_objLockSeq);
                 this.m_frameCounter++;
-                if (this.m_bStopByMaxDuration)
+                if (this.m_bTimeLapse)
                 {
                     if ((this.m_State.GetState() != RECORDING_STATE.IDLE))
                     {
                         // The first frame is always accepted.
-                        if ((this.m_lTimeOffsetForStopRec == 0x0) || ((timestamp - this.m_lTimeOffsetForStopRec) >= this.m_lDurationTime))
+                        if ((this.m_lLastTimeLapseTimestamp == 0x0) || ((timestamp - this.m_lLastTimeLapseTimestamp) >= this.m_lTimeLapseInterval))
                         {
-                            this.m_lTimeOffsetForStopRec = timestamp;
+                            this.m_lLastTimeLapseTimestamp = timestamp;
                         }
                         else
                         {
@@ -414,7 +414,7 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         {
             get
             {
-                return (this.m_bStopByMaxDuration);
+                return (this.m_bTimeLapse);
             }
         }
 
@@ -422,7 +422,7 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
         {
             get
             {
-                return (this.m_lDurationTime);
+                return (this.m_lTimeLapseInterval);
             }
         }
 
