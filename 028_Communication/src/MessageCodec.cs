@@ -191,25 +191,25 @@ internal partial class MessageCodec
 	/// </summary>
 	public unsafe static ushort ComputeCrc16(uint u32Size, byte* pu8Data)
 	{
-		ushort num = 0;
+		ushort crc = 0;
 		if (u32Size != 0 && pu8Data != null)
 		{
 			byte* ptr = pu8Data;
-			uint num2 = u32Size;
+			uint left = u32Size;
 			for (; ; )
 			{
-				uint remaining = num2;
-				num2 -= 1;
+				uint remaining = left;
+				left -= 1;
 				if (remaining == 0U)
 				{
 					break;
 				}
-				byte data = (byte)((int)(num >> 8) ^ (int)(*ptr));
-				num = unchecked((ushort)((int)((uint)(num << 8)) ^ (int)MessageCodec.CrcStep(data)));
+				byte data = (byte)((int)(crc >> 8) ^ (int)(*ptr));
+				crc = unchecked((ushort)((int)((uint)(crc << 8)) ^ (int)MessageCodec.CrcStep(data)));
 				ptr += 1;
 			}
 		}
-		return num;
+		return crc;
 	}
 
 	/// <summary>
@@ -218,12 +218,12 @@ internal partial class MessageCodec
 	/// </summary>
 	public static uint CrcStep(byte data)
 	{
-		uint num = (uint)((uint)data << 8);
+		uint shifted = (uint)((uint)data << 8);
 		uint remainder = 0U;
-		uint num2 = 0U;
-		while (num2 < 8U)
+		uint bit = 0U;
+		while (bit < 8U)
 		{
-			if (((remainder ^ num) & 32768U) != 0U)
+			if (((remainder ^ shifted) & 32768U) != 0U)
 			{
 				remainder = (remainder << 1 ^ 4129U);
 			}
@@ -231,8 +231,8 @@ internal partial class MessageCodec
 			{
 				remainder <<= 1;
 			}
-			num <<= 1;
-			num2 += 1U;
+			shifted <<= 1;
+			bit += 1U;
 		}
 		return remainder;
 	}
@@ -242,7 +242,7 @@ internal partial class MessageCodec
 	/// payload end, anything else from the current position. The result is clamped to 0..size-10;
 	/// for example, with size 20, cursor 8 and step +5, the cursor becomes 10.
 	/// </summary>
-	public unsafe static int AddClamped(byte* pBuffer, int seek, short S16)
+	public unsafe static int AddClamped(byte* pBuffer, int seek, short step)
 	{
 		MessageHeader* ptr_msg_header = (MessageHeader*)pBuffer;
 		int result;
@@ -252,32 +252,32 @@ internal partial class MessageCodec
 		}
 		else
 		{
-			ushort u16;
+			ushort cursor;
 			switch (seek)
 			{
 			case 0:
-				u16 = 0;
+				cursor = 0;
 				break;
 			case 2:
-				u16 = unchecked((ushort)(*(ushort*)ptr_msg_header - 10));
+				cursor = unchecked((ushort)(*(ushort*)ptr_msg_header - 10));
 				break;
 			default:
-				u16 = *(ushort*)(pBuffer + *(ushort*)ptr_msg_header);
+				cursor = *(ushort*)(pBuffer + *(ushort*)ptr_msg_header);
 				break;
 			}
-			if (unchecked((short)u16) + S16 < 0)
+			if (unchecked((short)cursor) + step < 0)
 			{
-				u16 = 0;
+				cursor = 0;
 			}
-			else if (u16 + S16 > unchecked((short)(*(ushort*)ptr_msg_header - 10)))
+			else if (cursor + step > unchecked((short)(*(ushort*)ptr_msg_header - 10)))
 			{
-				u16 = unchecked((ushort)((int)(*(ushort*)ptr_msg_header - 10)));
+				cursor = unchecked((ushort)((int)(*(ushort*)ptr_msg_header - 10)));
 			}
 			else
 			{
-				u16 = unchecked((ushort)((int)u16 + (int)S16));
+				cursor = unchecked((ushort)((int)cursor + (int)step));
 			}
-			*(ushort*)(pBuffer + *(ushort*)ptr_msg_header) = u16;
+			*(ushort*)(pBuffer + *(ushort*)ptr_msg_header) = cursor;
 			result = 0;
 		}
 		return result;
@@ -330,14 +330,14 @@ internal partial class MessageCodec
 	}
 
 	/// <summary>
-	/// Copies u32Size bytes from _to into from, framed by 192 at both ends. Each 192 becomes 219
+	/// Copies u32Size bytes from source into destination, framed by 192 at both ends. Each 192 becomes 219
 	/// 220 and each 219 becomes 219 221. For example, {1,192} becomes 192 1 219 220 192, which is 5
 	/// bytes. Returns the written length, or 0 if max is too small at any point; on 0 the output is
 	/// partial.
 	/// </summary>
-	public unsafe static uint EscapeBytes(byte* _to, uint u32Size, byte* from, uint max)
+	public unsafe static uint EscapeBytes(byte* source, uint u32Size, byte* destination, uint max)
 	{
-		uint num2 = 0U;
+		uint written = 0U;
 		uint result;
 		if (max < u32Size)
 		{
@@ -349,57 +349,57 @@ internal partial class MessageCodec
 		}
 		else
 		{
-			*(sbyte*)(from + num2) = unchecked((sbyte)192);
-			num2 += 1U;
-			uint num = 0U;
-			while (num < u32Size)
+			*(sbyte*)(destination + written) = unchecked((sbyte)192);
+			written += 1U;
+			uint index = 0U;
+			while (index < u32Size)
 			{
-				if (*(byte*)(_to + num) == 192)
+				if (*(byte*)(source + index) == 192)
 				{
-					if (num2 + 1U >= max)
+					if (written + 1U >= max)
 					{
 						result = 0U;
 						return result;
 					}
-					*(sbyte*)(from + num2) = unchecked((sbyte)219);
-					*(sbyte*)(from + num2 + 1U) = unchecked((sbyte)220);
-					num2 += 2U;
+					*(sbyte*)(destination + written) = unchecked((sbyte)219);
+					*(sbyte*)(destination + written + 1U) = unchecked((sbyte)220);
+					written += 2U;
 				}
-				else if (*(byte*)(_to + num) == 219)
+				else if (*(byte*)(source + index) == 219)
 				{
-					if (num2 + 1U >= max)
+					if (written + 1U >= max)
 					{
 						result = 0U;
 						return result;
 					}
-					*(sbyte*)(from + num2) = unchecked((sbyte)219);
-					*(sbyte*)(from + num2 + 1U) = unchecked((sbyte)221);
-					num2 += 2U;
+					*(sbyte*)(destination + written) = unchecked((sbyte)219);
+					*(sbyte*)(destination + written + 1U) = unchecked((sbyte)221);
+					written += 2U;
 				}
 				else
 				{
-					if (num2 >= max)
+					if (written >= max)
 					{
 						result = 0U;
 						return result;
 					}
-					*(from + num2) = *(_to + num);
-					num2 += 1U;
+					*(destination + written) = *(source + index);
+					written += 1U;
 				}
-				num += 1U;
+				index += 1U;
 			}
 			// The closing delimiter must fit strictly inside max, leaving one byte spare.
-			if (num2 + 1U < max)
+			if (written + 1U < max)
 			{
-				*(sbyte*)(from + num2) = unchecked((sbyte)192);
-				num2 += 1U;
+				*(sbyte*)(destination + written) = unchecked((sbyte)192);
+				written += 1U;
 			}
 			else
 			{
 				result = 0U;
 				return result;
 			}
-			result = num2;
+			result = written;
 		}
 		return result;
 	}
@@ -410,12 +410,12 @@ internal partial class MessageCodec
 	/// </summary>
 	public static void GetErrorText(ErrorCode iResult, ref string szError, ref string szErrorDescript)
 	{
-		int num = (int)iResult;
-		num++;
-		int num2 = num;
-		if (num2 <= 12)
+		int code = (int)iResult;
+		code++;
+		int caseIndex = code;
+		if (caseIndex <= 12)
 		{
-			switch (num2)
+			switch (caseIndex)
 			{
 			case 0:
 				szError = "errFailed";
@@ -473,13 +473,13 @@ internal partial class MessageCodec
 		}
 		else
 		{
-			if (num2 == 13)
+			if (caseIndex == 13)
 			{
 				szError = "errBadMessageLength";
 				szErrorDescript = "Message size is not what was expected or allowed";
 				return;
 			}
-			if (num2 == 14)
+			if (caseIndex == 14)
 			{
 				szError = "errMessageTimeout";
 				szErrorDescript = "Timed out while processing message (host side)";
