@@ -71,8 +71,7 @@ internal partial class MessageCodec
 		*((byte*)ptr_msg_header + 6) = retry;
 		*((sbyte*)ptr_msg_header + 7) = unchecked((sbyte)(MessageCodec.ComputeCrc16(7, pBuffer) & 255));
 		*(ushort*)ptr_msg_footer = MessageCodec.ComputeCrc16(unchecked((uint)(u16Size - 2)), pBuffer);
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	/// <summary>
@@ -132,57 +131,48 @@ internal partial class MessageCodec
 		*((sbyte*)ptr_msg_header + 6) = 0;
 		*(ushort*)((byte*)ptr_msg_header + 4) = u16seqNo;
 		MessageCodec.AddClamped(pBuffer, 0, 0);
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	public unsafe static int WriteBoolean(byte* pBuffer, [MarshalAs(UnmanagedType.U1)] bool bVal)
 	{
 		byte value = bVal ? checked((byte)1) : checked((byte)0);
-		int result = MessageCodec.WriteByte(pBuffer, &value);
-		return result;
+		return MessageCodec.WriteByte(pBuffer, &value);
 	}
 
 	public unsafe static int WriteByte(byte* pBuffer, byte* val)
 	{
-		int result = MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 1);
-		return result;
+		return MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 1);
 	}
 
 	public unsafe static int WriteShort(byte* pBuffer, short* val)
 	{
-		int result = MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 2);
-		return result;
+		return MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 2);
 	}
 
 	public unsafe static int WriteUInt16(byte* pBuffer, ushort* val)
 	{
-		int result = MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 2);
-		return result;
+		return MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 2);
 	}
 
 	public unsafe static int WriteInt32(byte* pBuffer, int* val)
 	{
-		int result = MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 4);
-		return result;
+		return MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 4);
 	}
 
 	public unsafe static int WriteUInt32(byte* pBuffer, uint* val)
 	{
-		int result = MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 4);
-		return result;
+		return MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 4);
 	}
 
 	public unsafe static int WriteFloat(byte* pBuffer, float* val)
 	{
-		int result = MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 4);
-		return result;
+		return MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 4);
 	}
 
 	public unsafe static int WriteDouble(byte* pBuffer, double* val)
 	{
-		int result = MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 8);
-		return result;
+		return MessageCodec.pxGenericSerialize(pBuffer, (void*)val, 8);
 	}
 
 	/// <summary>
@@ -204,7 +194,7 @@ internal partial class MessageCodec
 				{
 					break;
 				}
-				byte data = (byte)((int)(crc >> 8) ^ (int)(*ptr));
+				byte data = (byte)((crc >> 8) ^ (int)(*ptr));
 				crc = unchecked((ushort)((int)((uint)(crc << 8)) ^ (int)MessageCodec.CrcStep(data)));
 				ptr += 1;
 			}
@@ -218,7 +208,7 @@ internal partial class MessageCodec
 	/// </summary>
 	public static uint CrcStep(byte data)
 	{
-		uint shifted = (uint)((uint)data << 8);
+		uint shifted = (uint)data << 8;
 		uint remainder = 0U;
 		uint bit = 0U;
 		while (bit < 8U)
@@ -271,7 +261,7 @@ internal partial class MessageCodec
 			}
 			else if (cursor + step > unchecked((short)(*(ushort*)ptr_msg_header - 10)))
 			{
-				cursor = unchecked((ushort)((int)(*(ushort*)ptr_msg_header - 10)));
+				cursor = unchecked((ushort)(*(ushort*)ptr_msg_header - 10));
 			}
 			else
 			{
@@ -298,7 +288,7 @@ internal partial class MessageCodec
 		else
 		{
 			*len = *(ushort*)(pBuffer + *(ushort*)ptr_msg_header);
-			if (*(ushort*)len > unchecked((uint)(*(ushort*)ptr_msg_header - 10)))
+			if (*len > unchecked((uint)(*(ushort*)ptr_msg_header - 10)))
 			{
 				result = 12;
 			}
@@ -354,7 +344,7 @@ internal partial class MessageCodec
 			uint index = 0U;
 			while (index < u32Size)
 			{
-				if (*(byte*)(source + index) == 192)
+				if (*(source + index) == 192)
 				{
 					if (written + 1U >= max)
 					{
@@ -365,7 +355,7 @@ internal partial class MessageCodec
 					*(sbyte*)(destination + written + 1U) = unchecked((sbyte)220);
 					written += 2U;
 				}
-				else if (*(byte*)(source + index) == 219)
+				else if (*(source + index) == 219)
 				{
 					if (written + 1U >= max)
 					{
@@ -412,10 +402,9 @@ internal partial class MessageCodec
 	{
 		int code = (int)iResult;
 		code++;
-		int caseIndex = code;
-		if (caseIndex <= 12)
+		if (code <= 12)
 		{
-			switch (caseIndex)
+			switch (code)
 			{
 			case 0:
 				szError = "errFailed";
@@ -473,13 +462,13 @@ internal partial class MessageCodec
 		}
 		else
 		{
-			if (caseIndex == 13)
+			if (code == 13)
 			{
 				szError = "errBadMessageLength";
 				szErrorDescript = "Message size is not what was expected or allowed";
 				return;
 			}
-			if (caseIndex == 14)
+			if (code == 14)
 			{
 				szError = "errMessageTimeout";
 				szErrorDescript = "Timed out while processing message (host side)";
