@@ -279,13 +279,13 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
         }
 
         [SpecialName]
-        protected virtual void raise_Failed(object value0, GrabContinousFailedEventArgs value1) {
+        protected virtual void raise_Failed(object sender, GrabContinousFailedEventArgs e) {
             EventHandler<GrabContinousFailedEventArgs> handler = null;
             // The handler is copied to a local so a concurrent remove cannot null it between the
             // check and the call.
             handler = failedHandler;
             if ((handler != null)) {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -302,11 +302,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
         }
 
         [SpecialName]
-        protected virtual void raise_Completed(object value0, GrabContinousCompletedEventArgs value1) {
+        protected virtual void raise_Completed(object sender, GrabContinousCompletedEventArgs e) {
             EventHandler<GrabContinousCompletedEventArgs> handler = null;
             handler = completedHandler;
             if ((handler != null)) {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -323,11 +323,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
         }
 
         [SpecialName]
-        protected virtual void raise_Calibrating(object value0, CalibratingEventArgs value1) {
+        protected virtual void raise_Calibrating(object sender, CalibratingEventArgs e) {
             EventHandler<CalibratingEventArgs> handler = null;
             handler = calibratingHandler;
             if ((handler != null)) {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -344,11 +344,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
         }
 
         [SpecialName]
-        protected virtual void raise_CommandExecuted(object value0, CommandExecutedEventArgs value1) {
+        protected virtual void raise_CommandExecuted(object sender, CommandExecutedEventArgs e) {
             EventHandler<CommandExecutedEventArgs> handler = null;
             handler = commandExecutedHandler;
             if ((handler != null)) {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -365,11 +365,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
         }
 
         [SpecialName]
-        protected virtual void raise_RecordingStatus(object value0, RecordingStatusEventArgs value1) {
+        protected virtual void raise_RecordingStatus(object sender, RecordingStatusEventArgs e) {
             EventHandler<RecordingStatusEventArgs> handler = null;
             handler = recordingStatusHandler;
             if ((handler != null)) {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 
