@@ -25,28 +25,24 @@ internal partial class CaptureLog {
             text += GetStackTraceText(skipFrames);
         }
 
-        string result = text;
-        return result;
+        return text;
     }
 
     public static string BuildLogMessage([MarshalAs(UnmanagedType.U1)] bool includeStackTrace, string prefix, string message, string file, int line) {
         // Skipping 3 frames (GetStackTraceText and both BuildLogMessage overloads) starts the
         // trace at this overload's caller.
-        string result = BuildLogMessage(includeStackTrace, prefix, message, file, line, 3);
-        return result;
+        return BuildLogMessage(includeStackTrace, prefix, message, file, line, 3);
     }
 
     public static string GetStackTraceText(int skipFrames) {
         StackTrace trace = null;
         trace = new StackTrace(skipFrames, true);
-        string result = FormatStackTrace(trace);
-        return result;
+        return FormatStackTrace(trace);
     }
 
     public static string GetCallerStackText() {
         // Skipping 2 frames (GetStackTraceText and this method) starts the trace at the caller.
-        string result = GetStackTraceText(2);
-        return result;
+        return GetStackTraceText(2);
     }
 
     public static TraceSwitch VerboseSwitch = new TraceSwitch("Valvobex.CaptureDevice", "Logging from Valvobex.CaptureDevice.dll");

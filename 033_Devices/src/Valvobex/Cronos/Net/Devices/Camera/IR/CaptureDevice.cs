@@ -92,8 +92,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
 
         public virtual string Identifier {
             get {
-                string result = identifier;
-                return result;
+                return identifier;
             }
         }
 
@@ -146,9 +145,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
         }
 
         public virtual Array Grab() {
-            Array result = null;
-
-            return result;
+            return null;
         }
 
         public virtual void SelectDataFormat(int index) {
@@ -244,23 +241,20 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool IsGrabbing() {
-            bool result = grabbing;
-            return result;
+            return grabbing;
         }
 
         public virtual int LapTime {
             get {
                 // Narrowed from long; values above int.MaxValue wrap to negative.
-                int result = (int)lapTime;
-                return result;
+                return (int)lapTime;
             }
         }
 
         public virtual int LostFrames {
             get {
                 // Narrowed from uint; a count above int.MaxValue shows as negative.
-                int result = (int)lostFrames;
-                return result;
+                return (int)lostFrames;
             }
         }
 
@@ -578,8 +572,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR {
                 Monitor.Exit(syncRoot);
             }
 
-            int result = position;
-            return result;
+            return position;
         }
 
         /// <summary>
