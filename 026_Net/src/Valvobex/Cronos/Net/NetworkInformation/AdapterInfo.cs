@@ -22,8 +22,7 @@ namespace Valvobex.Cronos.Net.NetworkInformation
 		{
 			get
 			{
-				string result = this.name;
-				return result;
+				return this.name;
 			}
 			set
 			{
@@ -38,8 +37,7 @@ namespace Valvobex.Cronos.Net.NetworkInformation
 		{
 			get
 			{
-				int result = this.interfaceIndex;
-				return result;
+				return this.interfaceIndex;
 			}
 			set
 			{
@@ -51,8 +49,7 @@ namespace Valvobex.Cronos.Net.NetworkInformation
 		{
 			get
 			{
-				string result = this.ipAdapter;
-				return result;
+				return this.ipAdapter;
 			}
 			set
 			{
@@ -64,8 +61,7 @@ namespace Valvobex.Cronos.Net.NetworkInformation
 		{
 			get
 			{
-				string result = this.mask;
-				return result;
+				return this.mask;
 			}
 			set
 			{
@@ -77,8 +73,7 @@ namespace Valvobex.Cronos.Net.NetworkInformation
 		{
 			get
 			{
-				string result = this.description;
-				return result;
+				return this.description;
 			}
 			set
 			{
@@ -90,8 +85,7 @@ namespace Valvobex.Cronos.Net.NetworkInformation
 		{
 			get
 			{
-				string result = this.mac;
-				return result;
+				return this.mac;
 			}
 			set
 			{
