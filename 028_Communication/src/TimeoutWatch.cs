@@ -56,8 +56,7 @@ internal class TimeoutWatch
 	{
 		get
 		{
-			string sPath = this.m_sPath;
-			return sPath;
+			return this.m_sPath;
 		}
 	}
 
@@ -65,8 +64,7 @@ internal class TimeoutWatch
 	{
 		get
 		{
-			string sDescr = this.m_sDescr;
-			return sDescr;
+			return this.m_sDescr;
 		}
 	}
 
@@ -74,8 +72,7 @@ internal class TimeoutWatch
 	{
 		get
 		{
-			XElement xmlDescr = this.m_xmlDescr;
-			return xmlDescr;
+			return this.m_xmlDescr;
 		}
 	}
 }
