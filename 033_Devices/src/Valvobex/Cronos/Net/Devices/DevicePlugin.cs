@@ -52,15 +52,13 @@ namespace Valvobex.Cronos.Net.Devices {
 
         public virtual string[] Identifiers {
             get {
-                string[] result = identifiers;
-                return result;
+                return identifiers;
             }
         }
 
         public virtual string[] Formats {
             get {
-                string[] result = formats;
-                return result;
+                return formats;
             }
         }
 
@@ -82,8 +80,7 @@ namespace Valvobex.Cronos.Net.Devices {
                 }
             }
 
-            IDevice result = device;
-            return result;
+            return device;
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
