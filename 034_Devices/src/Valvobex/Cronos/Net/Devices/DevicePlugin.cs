@@ -16,16 +16,14 @@ namespace Valvobex.Cronos.Net.Devices
 		{
 			get
 			{
-				string[] array = _aIdentifiers;
-				return array;
+				return _aIdentifiers;
 			}
 		}
 		public virtual string[] Formats
 		{
 			get
 			{
-				string[] array = _aFormats;
-				return array;
+				return _aFormats;
 			}
 		}
 
@@ -42,8 +40,7 @@ namespace Valvobex.Cronos.Net.Devices
 			{
 				device = new global::Valvobex.Cronos.Net.Devices.Camera.IR.MockupCamera();
 			}
-			IDevice result = device;
-			return result;
+			return device;
 		}
 		/// <summary>
 		/// Both paths end in ReleaseResources, so explicit and finalizer disposal release the same
