@@ -264,8 +264,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
         /// <seealso cref="IGrabbable.Grab"/>
         protected virtual System.Array Grab_Grab()
         {
-            System.Array arr = null;
-            return arr;
+            return null;
         }
         /// <summary>
         /// Select the image format with for the provided index
