@@ -16,12 +16,12 @@ internal class DisposableCollection : IDisposable
     private void DisposeAll()
     {
         IDisposable disposable;
-        object obj2 = null;
+        object item = null;
         LinkedList<object>.Enumerator enumerator = this.Disposables.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            obj2 = enumerator.Current;
-            disposable = obj2 as IDisposable;
+            item = enumerator.Current;
+            disposable = item as IDisposable;
             if (disposable != null)
             {
                 disposable.Dispose();
@@ -33,7 +33,7 @@ internal class DisposableCollection : IDisposable
     /// <summary>
     /// Only the explicit Dispose path releases items; with false nothing happens.
     /// </summary>
-    protected virtual void Dispose2(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {
@@ -43,7 +43,7 @@ internal class DisposableCollection : IDisposable
 
     public void Dispose()
     {
-        this.Dispose2(true);
+        this.Dispose(true);
         GC.SuppressFinalize(this);
     }
 }

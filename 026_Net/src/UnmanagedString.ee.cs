@@ -31,7 +31,7 @@ internal class UnmanagedString : ManagedBase, IDisposable
 		}
 	}
 
-	protected virtual void Dispose4(bool disposing)
+	protected virtual void Dispose(bool disposing)
 	{
 		if (disposing)
 		{
@@ -45,7 +45,7 @@ internal class UnmanagedString : ManagedBase, IDisposable
 
 	public void Dispose()
 	{
-		this.Dispose4(true);
+		this.Dispose(true);
 		GC.SuppressFinalize(this);
 	}
 }
