@@ -24,7 +24,7 @@ internal class DisposableCollection : IDisposable
     /// <summary>
     /// Items are disposed only when disposing is true; a finalizer-path call leaves them untouched.
     /// </summary>
-    protected virtual void Dispose3([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
@@ -34,7 +34,7 @@ internal class DisposableCollection : IDisposable
 
     public void Dispose()
     {
-        Dispose3(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 };

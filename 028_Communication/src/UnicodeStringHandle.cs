@@ -34,7 +34,7 @@ internal class UnicodeStringHandle : RuntimeDefaults, IDisposable
         }
     }
 
-    protected virtual void Dispose4([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
@@ -48,7 +48,7 @@ internal class UnicodeStringHandle : RuntimeDefaults, IDisposable
 
     public void Dispose()
     {
-        Dispose4(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 };
