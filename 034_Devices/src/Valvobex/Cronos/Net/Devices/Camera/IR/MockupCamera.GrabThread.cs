@@ -27,7 +27,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
 
         private int FrameSize()
         {
-            return FrameWidth * FrameHeight * (grabResult == Toggle.On ? 3 : 2);
+            return FrameWidth * FrameHeight * (visualFormat == Toggle.On ? 3 : 2);
         }
 
         /// <summary>

@@ -62,12 +62,12 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
 
 
         /// <summary>
-        /// Image parameters of image to get.
+        /// On when the visual RGB format is selected, Off for the IR format.
         /// </summary>
         /// <remarks>
         /// Modified externaly, but only when grabber thread is not running.
         /// </remarks>
-        private Toggle grabResult;
+        private Toggle visualFormat;
 
         /// <summary>
         /// Local sequence recorder.

@@ -92,13 +92,13 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
                                         "Visual;PPM_RGB24")
             {
                 // Both formats are matched as whole strings, case-sensitive and in fixed order.
-                // The visual RGB format sets grabResult On and the IR FFF format sets it Off.
-                grabResult = Toggle.On;
+                // The visual RGB format sets visualFormat On and the IR FFF format sets it Off.
+                visualFormat = Toggle.On;
             }
             else if (identity.FormatIDs  == "2BCCDA76-3A41-48ec-99D4-C3289324D535;" +
                                             "IR;FFF")
             {
-                grabResult = Toggle.Off;
+                visualFormat = Toggle.Off;
             }
             else
             {
