@@ -193,7 +193,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             // dataFormat field.
             global::Module1.Sleep(200);
             formats = new ImageFormatXml();
-            formats.AddFormat(320, 240);
+            formats.AddFormat(FrameWidth, FrameHeight);
             formats.SelectFormat(0);
 
             return formats.XMLData;
