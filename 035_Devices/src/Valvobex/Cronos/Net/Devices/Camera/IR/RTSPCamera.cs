@@ -746,11 +746,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
         /// <seealso cref="IIRControl.GetFocusPosition"/>
         protected virtual int Control_GetFocusPosition()
         {
-            int t = 0;
+            int position = 0;
             Monitor.Enter(mLock);
             try
             {
-                t = mCommand.GetFocusPosition();
+                position = mCommand.GetFocusPosition();
             }
             catch (Exception ex)
             {
@@ -761,7 +761,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             {
                 Monitor.Exit(mLock);
             }
-            return t;
+            return position;
         }
         
         /// <summary>
@@ -776,11 +776,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             if (mFocusMax >= 0)
                 return mFocusMax;
 
-            int t = 0;
+            int max = 0;
             Monitor.Enter(mLock);
             try
             {
-                t = mCommand.GetFocusMax();
+                max = mCommand.GetFocusMax();
             }
             catch (Exception ex)
             {
@@ -789,10 +789,10 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             {
                 Monitor.Exit(mLock);
             }
-            // Whatever t holds is cached, 0 if the read threw, and the camera is not asked again
+            // Whatever max holds is cached, 0 if the read threw, and the camera is not asked again
             // afterwards.
-            mFocusMax = t;
-            return t;
+            mFocusMax = max;
+            return max;
         }
         /// <summary>
         /// Get the minimum focus value, i.e near field focused
@@ -805,11 +805,11 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             if (mFocusMin >= 0)
                 return mFocusMin;
 
-            int t = 0;
+            int min = 0;
             Monitor.Enter(mLock);
             try
             {
-                t = mCommand.GetFocusMin();
+                min = mCommand.GetFocusMin();
             }
             catch (Exception ex)
             {
@@ -818,8 +818,8 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             {
                 Monitor.Exit(mLock);
             }
-            mFocusMin = t;
-            return t;
+            mFocusMin = min;
+            return min;
         }
         /// <summary>
         /// Retrieves the frame rates supported by the camera.
@@ -1013,22 +1013,22 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
         /// <param name="arg">Event arguments</param>
         protected  void ResourceUpdated(object sender, ResourceEventArgs arg)
         {
-            CalibratingEventArgs x;
-            CalibratingEventArgs e = null;
+            CalibratingEventArgs ended;
+            CalibratingEventArgs started = null;
              
-            x = null;
+            ended = null;
             // The cookie tells which registration raised the update; other cookies are ignored.
             if (arg.Cookie == mCalibratingUpdatedCookie)
             {
                 mCalibratingUpdated = true;
-                e = new CalibratingEventArgs(true);
-                raise_Calibrating(this, e);
+                started = new CalibratingEventArgs(true);
+                raise_Calibrating(this, started);
             }
             else if (arg.Cookie == mIrUpdatedCookie)
             {
                 mCalibratingUpdated = false;
-                x = new CalibratingEventArgs(false);
-                raise_Calibrating(this, x);
+                ended = new CalibratingEventArgs(false);
+                raise_Calibrating(this, ended);
             }
         }
 
