@@ -102,6 +102,16 @@ public class PtwPluginTests
         Assert.Throws<InvalidOperationException>(() => first.Measurement1 = second);
         Assert.Null(first.Measurement1);
     }
+
+    [Fact]
+    public void Delta_ThatCannotBeWorkedOut_IsNeitherReturnedNorKept()
+    {
+        Frame frame = NewFrame();   // no SDK: the area's temperatures cannot be read
+        frame.AddArea("Bx1", new Rectangle(1, 0, 2, 2), frame);
+        Assert.Empty(frame.Deltas);
+        Assert.Null(frame.Add(frame.Areas[0], ValueMember.MaxTemp, ValueMember.MinTemp));
+        Assert.Empty(frame.Deltas);
+    }
 }
 
 /// <summary>A radiometric source made by the test: the value at (x, y) is x + 10*y.</summary>

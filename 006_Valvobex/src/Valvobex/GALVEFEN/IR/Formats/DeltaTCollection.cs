@@ -34,9 +34,8 @@ namespace Valvobex.GALVEFEN.IR.Formats
 		}
 
 		/// <summary>
-		/// Each Add overload returns null or a partly built object if setup throws, and nothing is
-		/// added to the list in that case. A recursion error is the exception this is meant to
-		/// catch.
+		/// Each Add overload returns null if setup throws, and nothing is added to the list in that
+		/// case. A recursion error is the exception this is meant to catch.
 		/// </summary>
 		public IDeltaT Add(ValueMember imageMember1, ValueMember imageMember2)
 		{
@@ -57,6 +56,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			}
 			catch (Exception)
 			{
+				deltaT = null;
 			}
 
 			return deltaT;
@@ -81,6 +81,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			}
 			catch (Exception)
 			{
+				deltaT = null;
 			}
 
 			return deltaT;
@@ -103,6 +104,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			}
 			catch (Exception)
 			{
+				deltaT = null;
 			}
 
 			return deltaT;
@@ -125,6 +127,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 			}
 			catch (Exception)
 			{
+				deltaT = null;
 			}
 
 			return deltaT;
