@@ -367,7 +367,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
         public virtual string MultiFrameExtensions => "ptw";
 
         /// <summary>
-        /// Load only the frame metadata and store it into the specified frame.
+        /// Load only the metadata of the specified frame and store it into the loaded frame.
         /// </summary>
         public virtual void LoadMetaData(IFrame frame, LoadParameters loadParameters)
         {
@@ -378,7 +378,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
         }
 
         /// <summary>
-        /// Load only the frame metadata and store it into the specified frame.
+        /// Load only the metadata of the specified frame and store it into the loaded frame.
         /// </summary>
         public virtual void LoadMetaData(IFrame frame)
         {
