@@ -90,6 +90,21 @@ namespace Valvobex.Cronos.IR.Formats.Tests
         }
 
         [Fact]
+        public void Line_values_follow_a_moved_end()
+        {
+            var fake = new Fake(typeof(IRadiometric));
+            Point[] sampled = null;
+            fake.Handlers["GetValues"] = a => { sampled = (Point[])a[0]; return null; };
+            var line = new Line("l", new Point(0, 0), new Point(4, 0), fake.As<IRadiometric>(), null, MirrorMode.None, Image);
+
+            line.End = new Point(0, 3);
+            IRValue[] values = line.GetValues();
+
+            Assert.Equal(new[] { new Point(0, 0), new Point(0, 1), new Point(0, 2), new Point(0, 3) }, sampled);
+            Assert.Equal(4, values.Length);
+        }
+
+        [Fact]
         public void Polygon_square_covers_every_pixel_of_its_scan_lines()
         {
             var fake = new Fake(typeof(IRadiometric));

@@ -409,10 +409,13 @@ namespace Valvobex.Cronos.Measurements
 		{
 			List<Point> arr = new List<Point>();
 			int i = 0;
-			// Each segment contributes its full run, so a vertex shared by two segments is sampled
-			// twice.
+			int k = 0;
+			// Each segment's run is rebuilt from the current vertices, as in Update, and contributes
+			// in full, so a vertex shared by two segments is sampled twice.
 			foreach (LineConstruction lc in _lineConstructions)
 			{
+				lc.Update(_points[k], _points[k + 1]);
+				k++;
 				i += lc.Points.Length;
 				arr.AddRange(lc.Points);
 			}
