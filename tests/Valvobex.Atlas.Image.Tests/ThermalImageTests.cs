@@ -290,6 +290,17 @@ namespace Valvobex.Atlas.Image.Tests
         }
 
         [Fact]
+        public void Filter_added_to_the_image_processing_pipeline_announces_an_image_change()
+        {
+            int changes = 0;
+            _image.Changed += (sender, e) => changes++;
+
+            _image.ImageProcessing.ThermalPipeline.Add(new Valvobex.Atlas.Image.Filters.SignalLinearColorizationFilter());
+
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public void Box_at_the_top_left_corner_gives_its_statistics()
         {
             var box = _image.Measurements.Add(new Rectangle(0, 0, 2, 2));

@@ -56,7 +56,7 @@ namespace Valvobex.Atlas.Image.ImageProcessing
         /// <param name="image">The IR image.</param>
         /// <param name="irImage">The IR image.</param>
         internal ImageProcessing(IrsdkWrapper image, ThermalImage irImage)
-            : this(image)
+            : this(image, (ImageBase)irImage)
         {
             _irImage = irImage;
         }
@@ -67,16 +67,16 @@ namespace Valvobex.Atlas.Image.ImageProcessing
         /// <param name="image">The IR image.</param>
         /// <param name="videoFrame">The visual image.</param>
         internal ImageProcessing(IrsdkWrapper image, Valvobex.Atlas.Image.VisualImage videoFrame)
-            : this(image)
+            : this(image, (ImageBase)null)
         {
             _videoFrame = videoFrame;
         }
 
-        private ImageProcessing(IrsdkWrapper image)
+        private ImageProcessing(IrsdkWrapper image, ImageBase irImage)
         {
             _irsdk = image;
             Pipeline = new Pipeline();
-            ThermalPipeline = new ThermalPipeline(_irImage);
+            ThermalPipeline = new ThermalPipeline(irImage);
         }
 
         /// <summary>
