@@ -106,10 +106,10 @@ namespace Valvobex.Atlas.Image
         {
             if (_fetchData)
             {
-                // The flag is cleared before fetching, so a failing fetch is not retried and
-                // leaves the cache null.
-                _fetchData = false;
+                // The flag is cleared only after a successful fetch, so a failing fetch is tried
+                // again on the next access.
                 _metaData = _irsdk.Frame.MetaData();
+                _fetchData = false;
             }
         }
 

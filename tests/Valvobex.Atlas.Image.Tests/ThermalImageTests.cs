@@ -301,6 +301,20 @@ namespace Valvobex.Atlas.Image.Tests
         }
 
         [Fact]
+        public void Camera_information_read_before_a_frame_is_loaded_reads_the_frame_once_loaded()
+        {
+            using (var wrapper = new IrsdkWrapper())
+            {
+                var info = new CameraInformation(wrapper);
+                Assert.ThrowsAny<Exception>(() => info.FrameRate);
+
+                Assert.True(wrapper.OpenFromFff(TestImages.Fff()));
+
+                Assert.Equal(0, info.FrameRate);
+            }
+        }
+
+        [Fact]
         public void Box_at_the_top_left_corner_gives_its_statistics()
         {
             var box = _image.Measurements.Add(new Rectangle(0, 0, 2, 2));
