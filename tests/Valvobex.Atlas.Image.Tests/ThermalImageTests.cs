@@ -182,6 +182,17 @@ namespace Valvobex.Atlas.Image.Tests
         }
 
         [Fact]
+        public void Contrast_colour_loaded_with_an_image_is_not_taken_as_a_custom_choice()
+        {
+            var isotherm = _image.Isotherms.AddAbove();
+
+            isotherm.SetContrastColor(Valvobex.Atlas.Image.Isotherms.ContrastColor.Blue);
+
+            Assert.Equal(Valvobex.Atlas.Image.Isotherms.ContrastColor.Blue, isotherm.ContrastColor);
+            Assert.False(isotherm.IsUsingCustomContrastColor);
+        }
+
+        [Fact]
         public void Xml_settings_exported_from_one_image_are_imported_into_another()
         {
             _image.Palette = PaletteManager.FromString("Iron");

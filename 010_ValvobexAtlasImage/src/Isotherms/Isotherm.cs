@@ -138,7 +138,7 @@ namespace Valvobex.Atlas.Image.Isotherms
         }
 
         /// <summary>
-        /// Set to true by both contrast colour setters and never reset in this class.
+        /// Set to true by the ContrastColor property setter and never reset in this class.
         /// </summary>
         internal bool IsUsingCustomContrastColor { get; set; }
 
@@ -151,7 +151,6 @@ namespace Valvobex.Atlas.Image.Isotherms
         internal void SetContrastColor(ContrastColor color)
         {
             // Unlike the ContrastColor property, this method raises no Changed event.
-            IsUsingCustomContrastColor = true;
             _isotherm.ContrastColor = ConvertAtlasContrastColorToCronos(color);
         }
 
