@@ -400,9 +400,9 @@ namespace Valvobex.Atlas.Image
 
             float zoom = 1.0f;
             
-            // This has no try/catch and no null check on the metadata, unlike zoomPoint. A missing
-            // metadata element or an unparsable zoom therefore throws out of Create(Rectangle).
-            var zoomAttribute = elem.Attribute(XNames.ZoomFactorAttributeXName);
+            // This has no try/catch, unlike zoomPoint, so an unparsable zoom throws out of
+            // Create(Rectangle). A frame without metadata keeps zoom 1.
+            var zoomAttribute = elem?.Attribute(XNames.ZoomFactorAttributeXName);
             if(zoomAttribute != null)
                 zoom = float.Parse(zoomAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 
@@ -430,19 +430,19 @@ namespace Valvobex.Atlas.Image
             // place for the rest: zoom 1, pan 0 and orgWidth 0.
             try
             {
-                var zoomAttribute = elem.Attribute(XNames.ZoomFactorAttributeXName);
+                var zoomAttribute = elem?.Attribute(XNames.ZoomFactorAttributeXName);
                 if(zoomAttribute != null)
                     zoom = float.Parse(zoomAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 
-                var panxAttribute = elem.Attribute(XNames.PanXAttributeXName);
+                var panxAttribute = elem?.Attribute(XNames.PanXAttributeXName);
                 if(panxAttribute != null)
                     panx = (int)(float.Parse(panxAttribute.Value, System.Globalization.CultureInfo.InvariantCulture));
 
-                var panyAttribute = elem.Attribute(XNames.PanYAttributeXName);
+                var panyAttribute = elem?.Attribute(XNames.PanYAttributeXName);
                 if(panyAttribute != null)
                     pany = (int)(float.Parse(panyAttribute.Value, System.Globalization.CultureInfo.InvariantCulture));
 
-                var orgWidthAttribute = elem.Attribute(XNames.OrgWidthAttributeXName);
+                var orgWidthAttribute = elem?.Attribute(XNames.OrgWidthAttributeXName);
                 if (orgWidthAttribute != null)
                 {
                     orgWidth = Int32.Parse(orgWidthAttribute.Value);
