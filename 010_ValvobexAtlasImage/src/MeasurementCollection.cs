@@ -514,7 +514,7 @@ namespace Valvobex.Atlas.Image
                     im = m.Lines.SingleOrDefault(item => item.Name == name);
                 if (im == null)
                     im = m.Areas.SingleOrDefault(item => item.Name == name);
-				if (im == null)
+				if (im == null && m.Polygons != null)
 					im = m.Polygons.SingleOrDefault(item => item.Name == name);
 				if (im == null)
                     im = m.Spots.SingleOrDefault(item => item.Name == name);
