@@ -196,6 +196,40 @@ namespace Valvobex.Atlas.Gigevision.Tests
             }
         }
 
+        [Fact]
+        public async Task ThermalStreamDisposedWhileGrabbingKeepsNoImage()
+        {
+            using (var camera = new GigeVisionThermalCamera())
+            {
+                await camera.Connect(await CameraAddress());
+                ThermalStream stream = camera.ThermalStream;
+
+                // Once a frame has been decoded, the next raw frame is held until the stream is
+                // being disposed, and a little longer.
+                var decoded = new ManualResetEvent(false);
+                var held = new ManualResetEvent(false);
+                var disposing = new ManualResetEvent(false);
+                stream.ThermalFrameReceived += (s, e) => decoded.Set();
+                stream.FrameReceived += (s, e) =>
+                {
+                    if (decoded.WaitOne(0) && !held.WaitOne(0))
+                    {
+                        held.Set();
+                        disposing.WaitOne(5000);
+                        Thread.Sleep(300);
+                    }
+                };
+
+                Assert.Equal(GigeVisionError.OK, stream.StartGrabbing());
+                Assert.True(held.WaitOne(5000));
+                disposing.Set();
+                stream.Dispose();
+
+                Assert.False(stream.IsStreaming);
+                Assert.Null(stream.GetThermalImage());
+            }
+        }
+
         /// <summary>
         /// A camera with the plain byte stream, so frames are seen without decoding them.
         /// </summary>

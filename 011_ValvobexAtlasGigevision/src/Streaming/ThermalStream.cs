@@ -14,6 +14,10 @@ namespace Valvobex.Atlas.Gigevision.Streaming
 
         protected override void DisposeManagedResources()
         {
+            // The grab thread is stopped first, so no frame is loaded into the image after it is
+            // disposed.
+            StopGrabbing();
+
             if (thermalImage != null)
             {
                 thermalImage.Dispose();
