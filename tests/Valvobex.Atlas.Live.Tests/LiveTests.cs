@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using Valvobex.Atlas.Image;
 using Valvobex.Atlas.Live.Device;
 using Valvobex.Atlas.Live.Discovery;
@@ -168,6 +170,40 @@ namespace Valvobex.Atlas.Live.Tests
                 settings.SetReflectedTemperature(21.5);
                 settings.SetAtmosphericTemperature(18.5);
                 Assert.True(WaitFor(() => ReadsBack(settings.GetReflectedTemperature, 21.5) && ReadsBack(settings.GetAtmosphericTemperature, 18.5)));
+            }
+        }
+
+        [Fact]
+        public void HostParameterListHoldsBooleanParametersThatReadBackFromHost()
+        {
+            using (var camera = new ThermalGigabitCamera(false))
+            {
+                camera.Connect(CameraDeviceInfo.Create("Emulator", Interface.Emulator));
+                Assert.True(WaitFor(() => camera.IsConnected));
+
+                // The emulated camera answers the host parameter list written to it.
+                var list = new XElement("GenICamParameters",
+                    new XElement("GenICamParameter", new XAttribute("Type", "Integer"), new XAttribute("Category", "Transport"),
+                        new XAttribute("Name", "PacketSize"), new XAttribute("Description", "Packet size"), new XAttribute("Value", "1500")),
+                    new XElement("GenICamParameter", new XAttribute("Type", "Boolean"), new XAttribute("Category", "Transport"),
+                        new XAttribute("Name", "PacketResend"), new XAttribute("Description", "Resend lost packets"), new XAttribute("Value", "true")));
+                using (var device = new VALVOBEXCameraAdapter.EmulatedCamera())
+                {
+                    device.Connect(VALVOBEXCameraAdapter.EmulatedCamera.Source);
+                    device.ExecuteCommand(new XElement("DeviceCommand", new XAttribute("Name", "SetHostCommunicationParameters"),
+                        new XElement("Input", new XElement("Parameter", new XAttribute("Name", "Cmds"), new XAttribute("Type", "STRING"), new XAttribute("Value", list.ToString()))),
+                        new XElement("Output")));
+                }
+
+                List<GenICamParameter> parameters = camera.DeviceControl.GetHostCommunicationParameters();
+                Assert.Equal(new[] { "PacketSize", "PacketResend" }, parameters.Select(p => p.Name));
+                var resend = Assert.IsType<GenICamBoolean>(parameters[1]);
+                Assert.Equal(GenICamType.Boolean, resend.Type);
+                Assert.True(resend.Value);
+
+                // Written as a host parameter, and read back from there.
+                resend.Value = false;
+                Assert.True(WaitFor(() => { try { resend.Refresh(); return !resend.Value; } catch (Remote.CommandFailedException) { return false; } }));
             }
         }
 

@@ -408,8 +408,8 @@ namespace Valvobex.Atlas.Live.Device
 
         /// <summary>
         /// Parses the XML list sent by the camera; a missing Type, Category, Name or Description
-        /// attribute throws NullReferenceException, and an unparsable Integer or Float value throws
-        /// FormatException.
+        /// attribute throws NullReferenceException, and an unparsable Integer, Float or Boolean
+        /// value throws FormatException.
         /// </summary>
         private List<GenICamParameter> GenICamParameters(string values)
         {
@@ -433,6 +433,9 @@ namespace Valvobex.Atlas.Live.Device
                     case "Float":
                         p = new GenICamFloat(_camera, (double)xe.Attribute("Value"));
                         break;
+                    case "Boolean":
+                        p = new GenICamBoolean(_camera, (bool)xe.Attribute("Value"));
+                        break;
                     case "Enum":
                         p = new GenICamEnum(_camera, xe.Attribute("Value").Value);
                         break;
@@ -443,8 +446,7 @@ namespace Valvobex.Atlas.Live.Device
                         p = new GenICamCommand(_camera);
                         break;
                     default:
-                        // Unknown types, including "Boolean", are dropped, so the returned list
-                        // never holds a GenICamBoolean.
+                        // Unknown types are dropped.
                         continue;
                 }
 
@@ -660,7 +662,7 @@ namespace Valvobex.Atlas.Live.Device
         /// </summary>
         public override void Refresh()
         {
-            _value = (bool)this.Camera.DeviceControl.GetDeviceParameter(this.Name, GenICamType.Boolean);
+            _value = (bool)ReadValue(GenICamType.Boolean);
         }
     }
 
