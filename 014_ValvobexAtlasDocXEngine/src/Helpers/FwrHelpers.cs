@@ -459,9 +459,8 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
 
                 var upper = BoolExpression.ToUpperInvariant();
 
-                // Contains is done on the upper-case copy, but the loop below matches only
-                // upper-case "OR" and "AND". A lower-case "or" makes the loop run but stays
-                // unchanged.
+                // "OR" and "AND" are found in any letter case, as "if" is: both the check and the
+                // loop below read the upper-case copy, which keeps every character at its index.
                 if (upper.Contains("AND") || upper.Contains("OR"))
                 {
                     var sb = new StringBuilder();
@@ -501,11 +500,11 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
                             }
                         }
                         // outside either single or double we replace OR with || and AND with &&
-                        else if (!doubleQuote && !singleQuote && SkipIfFollowing(ref i, ref source, "OR"))
+                        else if (!doubleQuote && !singleQuote && SkipIfFollowing(ref i, ref upper, "OR"))
                         {
                             sb.Append(" || ");
                         }
-                        else if (!doubleQuote && !singleQuote && SkipIfFollowing(ref i, ref source, "AND"))
+                        else if (!doubleQuote && !singleQuote && SkipIfFollowing(ref i, ref upper, "AND"))
                         {
                             sb.Append(" && ");
                         }
