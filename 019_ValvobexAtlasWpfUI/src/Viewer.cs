@@ -343,9 +343,9 @@ namespace Valvobex.Atlas.Wpf.UI
             thermalImageViewModel.Guid = Guid;
             thermalImageViewModel.SourceType = this.SourceType;
             thermalImageViewModel.OverlayOptions = this.OverlayOptions;
-            // A new view model starts with no active drawing tool. The Tool property is not
-            // applied again here, so a drawing tool takes effect only when Tool next changes.
-            thermalImageViewModel.Tool = new DisabledTool();
+            // The view model takes the drawing tool that Tool holds, or no active drawing tool when
+            // Tool holds none.
+            thermalImageViewModel.Tool = GetValue(ToolProperty) as IDrawingTool ?? new DisabledTool();
             thermalImageViewModel.CroppingModeViewModel.CroppingChanged -= CroppingModeViewModelOnCroppingChanged;
             thermalImageViewModel.CroppingModeViewModel.CroppingChanged += CroppingModeViewModelOnCroppingChanged;
             // Assigned after configuration, so the displayed view model is already set up. The
