@@ -255,8 +255,8 @@ namespace Valvobex.Atlas.DocXEngine.Tests
         [Theory]
         // The colour after '=' in the chosen branch is reported; Sp1 is 25 degrees in the dummy image.
         [InlineData("if(ana.Sp1.Temperature > 26; 1 = 0xFFFF0000; 2 = 0xFF00FF00)", "2", "0xff00ff00")]
-        // Lower-case "or" and "and" in a condition work as their upper-case forms; Sp2 is 26 degrees.
-        [InlineData("if(ana.Sp1.Temperature > 26 or ana.Sp2.Temperature > 25 and ana.Sp1.Temperature > 20; 1 = 0xFFFF0000; 2 = 0xFF00FF00)", "1", "0xffff0000")]
+        // Lower-case "or" and "and" in a condition work as their upper-case forms, and leave "floor" whole; Sp2 is 26 degrees.
+        [InlineData("if(ana.Sp1.Temperature > 26 or ana.Sp2.Temperature > 25 and Math.floor(ana.Sp1.Temperature + 0.5) == 25; 1 = 0xFFFF0000; 2 = 0xFF00FF00)", "1", "0xffff0000")]
         // Sensor readings are found by their name without blanks and dots: "AC 1" is AC1.
         [InlineData("ana.Sp2.Temperature + extsen.AC1.Value", "126", null)]
         [InlineData("2 * pi", "6", null)]

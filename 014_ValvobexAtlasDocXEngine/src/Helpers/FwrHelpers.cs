@@ -439,6 +439,15 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
                 return false;
             }
 
+            // Upper-case OR and AND count wherever they stand; any other letter case only as a whole word,
+            // so that names such as floor or ScaleFactor keep their letters.
+            static bool IsKeyword(int index, ref string source, string test)
+            {
+                return FollowingEquals(index, ref source, test)
+                    || (index == 0 || !char.IsLetterOrDigit(source[index - 1]))
+                    && (index + test.Length >= source.Length || !char.IsLetterOrDigit(source[index + test.Length]));
+            }
+
             static bool SkipIfFollowing(ref int index, ref string source, string test)
             {
                 if (FollowingEquals(index, ref source, test))
@@ -460,7 +469,8 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
                 var upper = BoolExpression.ToUpperInvariant();
 
                 // "OR" and "AND" are found in any letter case, as "if" is: both the check and the
-                // loop below read the upper-case copy, which keeps every character at its index.
+                // loop below read the upper-case copy, which keeps every character at its index; a
+                // keyword not written in upper case must stand as a whole word.
                 if (upper.Contains("AND") || upper.Contains("OR"))
                 {
                     var sb = new StringBuilder();
@@ -500,11 +510,11 @@ namespace Valvobex.Atlas.DocXEngine.Helpers
                             }
                         }
                         // outside either single or double we replace OR with || and AND with &&
-                        else if (!doubleQuote && !singleQuote && SkipIfFollowing(ref i, ref upper, "OR"))
+                        else if (!doubleQuote && !singleQuote && IsKeyword(i, ref source, "OR") && SkipIfFollowing(ref i, ref upper, "OR"))
                         {
                             sb.Append(" || ");
                         }
-                        else if (!doubleQuote && !singleQuote && SkipIfFollowing(ref i, ref upper, "AND"))
+                        else if (!doubleQuote && !singleQuote && IsKeyword(i, ref source, "AND") && SkipIfFollowing(ref i, ref upper, "AND"))
                         {
                             sb.Append(" && ");
                         }
