@@ -59,6 +59,16 @@ public class RTSPCameraTests : DevicePluginTests
     }
 
     [Fact]
+    public void ReadsTheFocusLimitFromTheCameraOnceConnected()
+    {
+        var control = (IIRCameraControl)device;
+        // Asked before the camera is connected, the read fails and gives no limit to keep.
+        control.GetFocusMax();
+        Connect();
+        Assert.Equal(1000, control.GetFocusMax());
+    }
+
+    [Fact]
     public void SwitchesImageFormatWhileGrabbing()
     {
         Connect();

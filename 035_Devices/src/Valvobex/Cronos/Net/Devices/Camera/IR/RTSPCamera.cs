@@ -781,6 +781,9 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             try
             {
                 max = mCommand.GetFocusMax();
+                // Only a value read from the camera is cached; a failed read returns 0 and the
+                // camera is asked again on the next call.
+                mFocusMax = max;
             }
             catch (Exception ex)
             {
@@ -789,9 +792,6 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             {
                 Monitor.Exit(mLock);
             }
-            // Whatever max holds is cached, 0 if the read threw, and the camera is not asked again
-            // afterwards.
-            mFocusMax = max;
             return max;
         }
         /// <summary>
@@ -810,6 +810,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             try
             {
                 min = mCommand.GetFocusMin();
+                mFocusMin = min;
             }
             catch (Exception ex)
             {
@@ -818,7 +819,6 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
             {
                 Monitor.Exit(mLock);
             }
-            mFocusMin = min;
             return min;
         }
         /// <summary>
