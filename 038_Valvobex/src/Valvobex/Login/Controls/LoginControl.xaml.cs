@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.Windows;
 using System.Windows.Controls;
 using Valvobex.Atlas.Wpf.Common.Threading;
@@ -119,8 +120,9 @@ namespace Valvobex.Login.Controls
             var loginResult = new LoginChangedEventArgs();
             var bw = new BackgroundWorker();
 
-            // Offline mode without a server login
-            if (userName == "Offline Mode" && password == "letmein")
+            // Offline mode without a server login; its user name and password are the program's
+            // OfflineUserName and OfflinePassword settings.
+            if (userName == ConfigurationManager.AppSettings["OfflineUserName"] && password == ConfigurationManager.AppSettings["OfflinePassword"])
             {
                 loginResult = new LoginChangedEventArgs()
                 {
