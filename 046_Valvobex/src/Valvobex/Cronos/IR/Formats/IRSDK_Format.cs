@@ -409,8 +409,7 @@ namespace Valvobex.Cronos.IR.Formats
 		/// <param name="cropRect">Rectangle for cropping</param>
 		public virtual void Extract(Marks[] markers, int skipCount, PresetSettings preset, Stream destination, Action<Progress> progress, Rectangle cropRect)
 		{
-			// The crop rectangle is not passed on; both overloads extract the full frame.
-			InternalExtract(markers, skipCount, preset, destination, progress, Rectangle.Empty);
+			InternalExtract(markers, skipCount, preset, destination, progress, cropRect);
 		}//Extract
 
 		/// <summary>
