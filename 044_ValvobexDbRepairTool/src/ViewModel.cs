@@ -2,6 +2,7 @@ using Microsoft.Win32;
 using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Data.SqlServerCe;
 using System.IO;
 using System.Threading.Tasks;
@@ -176,7 +177,7 @@ namespace Valvobex.DbRepairTool
         {
             // Verify returns false on a detected problem; an engine error, such as a missing or
             // locked file, counts as a failed verification.
-            using (SqlCeEngine engine = new SqlCeEngine($"Data Source = {DatabasePath}"))
+            using (SqlCeEngine engine = new SqlCeEngine(new DbConnectionStringBuilder { { "Data Source", DatabasePath } }.ConnectionString))
             {
                 try
                 {
@@ -191,7 +192,7 @@ namespace Valvobex.DbRepairTool
 
         private bool TryRepair(RepairOption option)
         {
-            using (SqlCeEngine engine = new SqlCeEngine($"Data Source = {DatabasePath}"))
+            using (SqlCeEngine engine = new SqlCeEngine(new DbConnectionStringBuilder { { "Data Source", DatabasePath } }.ConnectionString))
             {
                 try
                 {

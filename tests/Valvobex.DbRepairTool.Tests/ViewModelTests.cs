@@ -139,6 +139,20 @@ public class ViewModelTests : IDisposable
     }
 
     [Fact]
+    public async Task FileInAFolderWithASemicolon_FailsVerifyThenRepairs()
+    {
+        string folder = Path.Combine(_dir, "Survey;2019");
+        Directory.CreateDirectory(folder);
+        string path = Path.Combine(folder, "data.sdf");
+        File.Move(MakeDatabase(true), path);
+        var vm = new TestViewModel(path);
+
+        Assert.Equal(Status.Failure, await Verify(vm));
+        Assert.Equal(Status.Success, await Repair(vm));
+        Assert.Equal(Status.Success, await Verify(vm));
+    }
+
+    [Fact]
     public void Repair_Declined_ChangesNothing()
     {
         string path = MakeDatabase(true);
