@@ -62,5 +62,31 @@ namespace Palette_Generator.Tests
                 Assert.Equal(100f, palette.ParameterList.Single(s => s.OutputColor.Equals(new RGBColor(0, 0, 0))).Input);
             }
         }
+
+        [Fact]
+        public void GraphEditorEdit_AfterUndo_KeepsTheEntryUndoneTo()
+        {
+            using (Form1 form = new Form1())
+            {
+                FieldInfo paletteField = typeof(Form1).GetField("m_clPalette", Private);
+                MethodInfo graphEdited = typeof(Form1).GetMethod("graphEditor_PaletteUpdated", Private);
+                Func<RGBColor> firstStop = () => ((ColorLinearization)paletteField.GetValue(form)).ParameterList[0].OutputColor;
+                // The graph editor changes the shared palette, then tells the form.
+                Action<RGBColor> editInGraph = color =>
+                {
+                    ((ColorLinearization)paletteField.GetValue(form)).SetParameters(new[]
+                        { new ColorLinearizationParameter(0, color), new ColorLinearizationParameter(100, new RGBColor(255, 255, 255)) }.ToList());
+                    graphEdited.Invoke(form, new object[] { null, EventArgs.Empty });
+                };
+                RGBColor start = firstStop();
+
+                editInGraph(new RGBColor(255, 0, 0));
+                typeof(Form1).GetMethod("Undo", Private).Invoke(form, null);
+                editInGraph(new RGBColor(0, 0, 255));
+                typeof(Form1).GetMethod("Undo", Private).Invoke(form, null);
+
+                Assert.Equal(start, firstStop());
+            }
+        }
     }
 }

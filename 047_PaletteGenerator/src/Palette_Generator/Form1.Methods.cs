@@ -1561,11 +1561,13 @@ namespace Palette_Generator
         private void UpdateHistory(bool fromGraphEditor = false)
         {
             // A new entry discards the redo branch. Example: history [A, B, C] at index 1 plus a
-            // new edit D gives [A, B, D] at index 2.
+            // new edit D gives [A, B, D] at index 2. The entry undone to is kept, so a graph edit
+            // after an Undo adds an entry too.
             if (m_nParaHistoryIndex < (m_colParaHistory.Count - 1))
             {
                 m_colParaHistory.RemoveRange(m_nParaHistoryIndex + 1,
                     m_colParaHistory.Count - (m_nParaHistoryIndex + 1));
+                m_bGraphEditorLastUpdate = false;
             }
             if (fromGraphEditor && m_bGraphEditorLastUpdate)
             {

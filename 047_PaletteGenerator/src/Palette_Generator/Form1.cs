@@ -158,7 +158,7 @@ namespace Palette_Generator
         private int m_nParaHistoryIndex;
         /// <summary>
         /// True when the newest history entry came from the graph editor, so the next graph-editor
-        /// update overwrites that entry instead of adding one.
+        /// update overwrites that entry instead of adding one; after an Undo it adds one.
         /// </summary>
         private bool m_bGraphEditorLastUpdate;
         private bool m_bUndoInhhibit;
