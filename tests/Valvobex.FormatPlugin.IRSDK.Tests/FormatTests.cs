@@ -201,6 +201,21 @@ public class FormatTests
     }
 
     [Fact]
+    public void Yuy2FrameCopiesThePixelsAttachedToIt()
+    {
+        var frame = new YUY2Frame(new ImageSync());
+        frame.SetSize(1, 1);
+        var attached = new PaddedPixels();
+        attached.SetSize(2, 2);
+        Marshal.WriteInt32(attached.PixelData, attached.Stride, 7);
+        frame.Attach(attached);
+        var dst = new PaddedPixels();
+        frame.CopyTo(dst);
+        Assert.Equal(2, dst.Height);
+        Assert.Equal(7, Marshal.ReadInt32(dst.PixelData, dst.Stride));
+    }
+
+    [Fact]
     public void FffSavedToAReadOnlyStreamReportsTheFailure()
     {
         IFormat format = new IRSDKFactory(true).Create(IrImageType.Fff);

@@ -307,14 +307,14 @@ namespace Valvobex.Cronos.IR.Formats
             dstPixels.LockPixelData();
             // The destination is resized before the pointer is read, because resizing may replace
             // its buffer.
-            if (dstPixels.Width != this._width || dstPixels.Height != this._height)
+            if (dstPixels.Width != this.Width || dstPixels.Height != this.Height)
             {
-                dstPixels.SetSize(this._width, this._height);
+                dstPixels.SetSize(this.Width, this.Height);
             }
             IntPtr intPtr = dstPixels.PixelData;
             // The destination's own stride is used for its rows, since its row pitch may differ
             // from this frame's.
-            FbmUtils.Resample32to32((byte*)((void*)this._pixels), this._stride, (byte*)intPtr.ToPointer(), dstPixels.Stride, this._width, this._height);
+            FbmUtils.Resample32to32((byte*)this.PixelData.ToPointer(), this.Stride, (byte*)intPtr.ToPointer(), dstPixels.Stride, this.Width, this.Height);
             // If the copy throws, neither unlock runs, so both locks stay held.
             dstPixels.UnlockPixelData();
             this.UnlockWrite();

@@ -374,13 +374,13 @@ namespace Valvobex.Cronos.IR.Formats
             // concurrent writers are blocked for the whole copy.
             LockWrite();
             dstPixels.LockPixelData();
-            // The size check and the copy use this frame's own fields and buffer, not the attached
-            // pixels, so an attached source is not what gets copied.
-            if (dstPixels.Width != _width || dstPixels.Height != _height)
-                dstPixels.SetSize(_width, _height);
+            // The size check and the copy go through the pixel members, so attached pixels are
+            // what gets copied.
+            if (dstPixels.Width != Width || dstPixels.Height != Height)
+                dstPixels.SetSize(Width, Height);
             System.IntPtr dest = dstPixels.PixelData;
             // The destination is written using its own row pitch.
-            raw_mem_import(_buffer, _stride, (byte*)dest.ToPointer(), dstPixels.Stride, _width, _height);
+            raw_mem_import((byte*)PixelData.ToPointer(), Stride, (byte*)dest.ToPointer(), dstPixels.Stride, Width, Height);
             // Unlocking runs in the reverse order of locking. If the copy throws, neither lock is
             // released, because nothing here unlocks on failure.
             dstPixels.UnlockPixelData();

@@ -258,21 +258,21 @@ namespace Valvobex.Cronos.IR.Formats
             dstPixels.LockPixelData();
             // The destination is resized only when its size differs, and this happens while its
             // pixel data is locked.
-            if(dstPixels.Width != _width || dstPixels.Height != _height)
-                dstPixels.SetSize(_width, _height);
+            if(dstPixels.Width != Width || dstPixels.Height != Height)
+                dstPixels.SetSize(Width, Height);
 
             var pDst = dstPixels.PixelData.ToPointer();
 
-            int width = _width;
-            int height = _height;
+            int width = Width;
+            int height = Height;
             int dstStride = dstPixels.Stride;
 
-            NativeImaging.CopyScanlines(_pixels, _stride, (byte*)pDst, dstStride, width, height);
+            NativeImaging.CopyScanlines((byte*)PixelData.ToPointer(), Stride, (byte*)pDst, dstStride, width, height);
 
             dstPixels.UnlockPixelData();
             UnlockWrite();
 
-            // Keeps this object reachable until the native copy from _pixels has finished.
+            // Keeps this object reachable until the native copy from its pixel data has finished.
             GC.KeepAlive(this);
         }
 
