@@ -777,6 +777,10 @@ namespace Valvobex.GALVEFEN.IR.Formats
             if (!destination.CanWrite || m_io == null)
                 return;
 
+            // The current position is remembered so the viewer returns to the same frame after
+            // extraction moves through the sequence.
+            int originalIndex = m_io.SelectedIndex();
+
             // Count the frames to extract
             foreach (Marks mark in markers)
             {
@@ -800,7 +804,10 @@ namespace Valvobex.GALVEFEN.IR.Formats
             // If there is nothing to extract, the header is not written and the destination stream
             // is left untouched.
             if (frameCount == 0)
+            {
+                InternalSelectImage(originalIndex);
                 return;
+            }
 
             lock (_formatLock)
             {
@@ -809,9 +816,6 @@ namespace Valvobex.GALVEFEN.IR.Formats
                 m_io.UpdateChangeInSequenceHeader(destination, frameCount, cropRect);
                 uint total = frameCount;
                 frameCount = 0;
-                // The current position is remembered so the viewer returns to the same frame after
-                // extraction moves through the sequence.
-                int originalIndex = m_io.SelectedIndex();
 
                 foreach (Marks mark in markers)
                 {
