@@ -777,40 +777,40 @@ namespace Valvobex.GALVEFEN.IR.Formats
             if (!destination.CanWrite || m_io == null)
                 return;
 
-            // The current position is remembered so the viewer returns to the same frame after
-            // extraction moves through the sequence.
-            int originalIndex = m_io.SelectedIndex();
-
-            // Count the frames to extract
-            foreach (Marks mark in markers)
-            {
-                // Selecting the start and stop indices and reading them back clamps or snaps them
-                // to frames that really exist, so counting uses the same bounds that writing will
-                // use.
-                InternalSelectImage(mark.StartIndex);
-                int start = m_io.SelectedIndex();
-                InternalSelectImage(mark.StopIndex);
-                int stop = m_io.SelectedIndex();
-                // The loop advances from the index that was actually selected rather than by one.
-                // That way frames the reader skips are not counted, and the count matches the
-                // frames that get written.
-                for (int index = start; index <= stop; index = m_io.SelectedIndex() + 1)
-                {
-                    InternalSelectImage(index);
-                    frameCount++;
-                }
-            }
-
-            // If there is nothing to extract, the header is not written and the destination stream
-            // is left untouched.
-            if (frameCount == 0)
-            {
-                InternalSelectImage(originalIndex);
-                return;
-            }
-
             lock (_formatLock)
             {
+                // The current position is remembered so the viewer returns to the same frame after
+                // extraction moves through the sequence.
+                int originalIndex = m_io.SelectedIndex();
+
+                // Count the frames to extract
+                foreach (Marks mark in markers)
+                {
+                    // Selecting the start and stop indices and reading them back clamps or snaps them
+                    // to frames that really exist, so counting uses the same bounds that writing will
+                    // use.
+                    InternalSelectImage(mark.StartIndex);
+                    int start = m_io.SelectedIndex();
+                    InternalSelectImage(mark.StopIndex);
+                    int stop = m_io.SelectedIndex();
+                    // The loop advances from the index that was actually selected rather than by one.
+                    // That way frames the reader skips are not counted, and the count matches the
+                    // frames that get written.
+                    for (int index = start; index <= stop; index = m_io.SelectedIndex() + 1)
+                    {
+                        InternalSelectImage(index);
+                        frameCount++;
+                    }
+                }
+
+                // If there is nothing to extract, the header is not written and the destination stream
+                // is left untouched.
+                if (frameCount == 0)
+                {
+                    InternalSelectImage(originalIndex);
+                    return;
+                }
+
                 // The header gets the counted total, and the crop rectangle is passed as a boxed
                 // value or null. The counter is then reused to track progress.
                 m_io.UpdateChangeInSequenceHeader(destination, frameCount, cropRect);
