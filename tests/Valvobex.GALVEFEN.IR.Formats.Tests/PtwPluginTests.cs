@@ -39,6 +39,20 @@ public class PtwPluginTests
             Assert.Throws<AtsSdkUnavailableException>(() => format.Open(new MemoryStream(new byte[4000])));
     }
 
+    private sealed class JpegPtwProbe : JPEGPTW_Format
+    {
+        public unsafe bool HoldsNativeIo => _ptwio != null;
+    }
+
+    [Fact]
+    public void JpegPtwFormat_ReleasesItsNativeIoWhenDisposed()
+    {
+        var format = new JpegPtwProbe();
+        Assert.True(format.HoldsNativeIo);
+        format.Dispose();
+        Assert.False(format.HoldsNativeIo);
+    }
+
     private static unsafe Frame NewFrame()
     {
         return new Frame(new PTWio(), new Valvobex.GALVEFEN.IR.Formats.Measurement.Measurements(),

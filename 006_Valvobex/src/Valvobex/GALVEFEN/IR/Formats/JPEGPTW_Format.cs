@@ -70,8 +70,8 @@ namespace Valvobex.GALVEFEN.IR.Formats
 		}
 
 		/// <summary>
-		/// Explicit-dispose path. It releases managed members and then suppresses finalization,
-		/// because the finalizer has nothing left to do.
+		/// Explicit-dispose path. It releases managed members and the native IO block and then
+		/// suppresses finalization, because the finalizer has nothing left to do.
 		/// </summary>
 		private void ReleaseAll()
 		{
@@ -120,7 +120,7 @@ namespace Valvobex.GALVEFEN.IR.Formats
 		/// The flag makes later calls do nothing. It is set in finally, so a throwing stream
 		/// dispose is not attempted again.
 		/// </summary>
-		protected void Clear([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected unsafe void Clear([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			if (!this._disposed)
 			{
@@ -143,6 +143,12 @@ namespace Valvobex.GALVEFEN.IR.Formats
 				}
 				finally
 				{
+					// The native IO block is unmanaged, so both paths release it.
+					if (this._ptwio != null)
+					{
+						Module1.delete((void*)this._ptwio, 21056ul);
+						this._ptwio = null;
+					}
 					this._disposed = true;
 				}
 			}
