@@ -44,10 +44,11 @@ namespace Valvobex.Atlas.Image.Import
         internal bool Import(Func<bool> isCancellationPending, bool moveFiles, bool overwrite)
         {
             var rollbackInfo = new List<RollbackInfo>();
+            bool imported;
             try
             {
                 // isImportAll is passed but not read.
-                return StartImportFiles(true, isCancellationPending, moveFiles, overwrite, rollbackInfo);
+                imported = StartImportFiles(true, isCancellationPending, moveFiles, overwrite, rollbackInfo);
             }
             catch (FileNotFoundException e)
             {
@@ -71,6 +72,11 @@ namespace Valvobex.Atlas.Image.Import
                     throw new IOException(e.InnerException.Message, e);
                 throw new IOException(e.Message, e);
             }
+            // The files that an overwrite replaced are kept only while a rollback may need them.
+            foreach (var info in rollbackInfo)
+                if (info.BackupFilePath != null)
+                    System.IO.File.Delete(info.BackupFilePath);
+            return imported;
         }
 
         /// <summary>
@@ -102,6 +108,7 @@ namespace Valvobex.Atlas.Image.Import
                     var destFile = Path.Combine(_importPath, newFileName);
 
                     var importFileInfo = new FileInfo(destFile);
+                    string backupFile = null;
 
                     if (!moveFiles)
                     {
@@ -115,13 +122,17 @@ namespace Valvobex.Atlas.Image.Import
                             // the copy fails with UnauthorizedAccessException, which is not an
                             // IOException and so is caught only in Import.
                             importFileInfo.IsReadOnly = false;
+                            // The replaced file is kept aside so that a rollback can put it back.
+                            backupFile = Path.GetTempFileName();
+                            System.IO.File.Copy(destFile, backupFile, true);
                         }
                         System.IO.File.Copy(sourceFile, destFile, overwrite);
                         var rollback = new RollbackInfo
                         {
                             Entity = info,
                             CameraFilePath = sourceFile,
-                            PcFilePath = destFile
+                            PcFilePath = destFile,
+                            BackupFilePath = backupFile
                         };
                         rollbackInfo.Add(rollback);
                     }
@@ -133,9 +144,10 @@ namespace Valvobex.Atlas.Image.Import
                             {
                                 importFileInfo.IsReadOnly = false;
                             }
-                            // File.Move cannot overwrite, so the target is deleted first. The old
-                            // target is not kept, so a rollback cannot bring it back.
-                            System.IO.File.Delete(destFile);
+                            // File.Move cannot overwrite, so the target is moved aside first, where
+                            // a rollback can bring it back from.
+                            backupFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+                            System.IO.File.Move(destFile, backupFile);
                         }
                         System.IO.File.Move(sourceFile, destFile);
 
@@ -143,7 +155,8 @@ namespace Valvobex.Atlas.Image.Import
                         {
                             Entity = info,
                             CameraFilePath = sourceFile,
-                            PcFilePath = destFile
+                            PcFilePath = destFile,
+                            BackupFilePath = backupFile
                         };
                         rollbackInfo.Add(rollback);
                     }
@@ -195,8 +208,8 @@ namespace Valvobex.Atlas.Image.Import
 
         /// <summary>
         /// A moved file is moved back when the source slot is empty. A copied file whose source
-        /// still exists is deleted from the destination. Errors for one entry are ignored so the
-        /// rest are still tried.
+        /// still exists is deleted from the destination. A file that an overwrite replaced is then put
+        /// back. Errors for one entry are ignored so the rest are still tried.
         /// </summary>
         private static void Rollback(IEnumerable<RollbackInfo> rollbackInfo)
         {
@@ -217,6 +230,8 @@ namespace Valvobex.Atlas.Image.Import
                             System.IO.File.Delete(info.PcFilePath);
                         }
                     }
+                    if (info.BackupFilePath != null)
+                        System.IO.File.Move(info.BackupFilePath, info.PcFilePath);
                 }
                 catch (UnauthorizedAccessException)
                 {
