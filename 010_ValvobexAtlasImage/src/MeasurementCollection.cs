@@ -36,14 +36,15 @@ namespace Valvobex.Atlas.Image
             {
                 MeasurementShape mtDst = null;
 
-                // Shapes of any other type, for example polylines, leave mtDst null and are
-                // silently dropped from the copy.
+                // Shapes of any other type leave mtDst null and are silently dropped from the copy.
                 if (mtSrc is MeasurementRectangle)
                     mtDst = Add((mtSrc as MeasurementRectangle).Rectangle);
                 else if (mtSrc is MeasurementEllipse)
                     mtDst = AddEllipse((mtSrc as MeasurementEllipse).Rectangle);
                 else if (mtSrc is MeasurementSpot)
                     mtDst = Add((mtSrc as MeasurementSpot).Point);
+                else if (mtSrc is MeasurementPolyLine)
+                    mtDst = AddPolyLine((mtSrc as MeasurementPolyLine).Points);
                 else if (mtSrc is MeasurementLine)
                 {
                     var line = mtSrc as MeasurementLine;

@@ -216,6 +216,22 @@ namespace Valvobex.Atlas.Image.Tests
             }
         }
 
+        [Fact]
+        public void Copying_an_image_keeps_its_polylines()
+        {
+            var points = new System.Collections.Generic.List<Point> { new Point(0, 0), new Point(3, 1), new Point(0, 2) };
+            _image.Measurements.AddPolyLine(points);
+
+            string path = Path.Combine(_dir, "other.fff");
+            File.WriteAllBytes(path, TestImages.Fff());
+            using (var other = new ThermalImageFile(path))
+            {
+                other.Copy(_image);
+                var polyline = Assert.IsType<MeasurementPolyLine>(Assert.Single(other.Measurements));
+                Assert.Equal(points, polyline.Points);
+            }
+        }
+
         /// <summary>Insulation and humidity alarms are set in temperatures, which need the calibration.</summary>
         [Fact]
         public void Alarms_are_refused_without_the_calibration()
