@@ -43,7 +43,7 @@ namespace Valvobex.Atlas.Image
         private AlignmentData _alignmentData;
 
         /// <summary>
-        /// Null means no rotation. SetRotate only ever sets Rotate90 or Rotate270.
+        /// Null means no rotation. SetRotate only ever sets Rotate90, Rotate270 or null.
         /// </summary>
         protected RotateFlipType? m_RotationAngle; // The angle to rotate the image, in degrees 0, 90, 180, or 270.
 
@@ -390,13 +390,13 @@ namespace Valvobex.Atlas.Image
             try
             {
                 // Only the sign counts: positive means 90 degrees and negative means 270. Zero
-                // returns early without raising an event.
+                // clears the rotation.
                 if (rotAngle > 0)
                     m_RotationAngle = RotateFlipType.Rotate90;
                 else if (rotAngle < 0)
                     m_RotationAngle = RotateFlipType.Rotate270;
                 else
-                    return; // no rotation
+                    m_RotationAngle = null; // no rotation
 
                 // Making sure reset of pipeline is done at next draw
                 Pipeline.SetDirty(true);
