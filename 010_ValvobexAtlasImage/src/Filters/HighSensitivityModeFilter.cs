@@ -20,8 +20,8 @@ namespace Valvobex.Atlas.Image.Filters
             _substractionFilter = new Valvobex.Cronos.Filter.SubstractionFilter();
             // Keeps the sign of the difference, unlike SubtractionFilter, which subtracts with
             // absolute values.
-            _substractionFilter.CalculationMode = SubstractionModeCalculation.SubtractNoAbsValue;
-            _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubtractPrevFrame;
+            _substractionFilter.CalculationMode = SubstractionModeCalculation.SubstractNoAbsValue;
+            _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubstractPrevFrame;
             // Set after the modes so the engine starts with a delay of 3 frames; callers can
             // change it through Delay.
             _substractionFilter.Delay = 3;
@@ -89,17 +89,17 @@ namespace Valvobex.Atlas.Image.Filters
         {
             get
             {
-                if (SubstractionModeRefFrame.SubtractPrevFrame == _substractionFilter.ReferenceFrameMode)
-                    return Image.SubtractionModeRefFrame.SubtractPrevFrame;
+                if (SubstractionModeRefFrame.SubstractPrevFrame == _substractionFilter.ReferenceFrameMode)
+                    return SubtractionModeRefFrame.SubtractPrevFrame;
                 // Any engine mode other than SubtractPrevFrame reads back as SubtractRefFrame.
-                return Image.SubtractionModeRefFrame.SubtractRefFrame;
+                return SubtractionModeRefFrame.SubtractRefFrame;
             }
             set
             {
-                if (value == Image.SubtractionModeRefFrame.SubtractPrevFrame)
-                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubtractPrevFrame;
+                if (value == SubtractionModeRefFrame.SubtractPrevFrame)
+                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubstractPrevFrame;
                 else
-                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubtractRefFrame;
+                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubstractRefFrame;
             }
         }
 

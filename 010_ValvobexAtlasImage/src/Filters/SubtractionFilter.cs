@@ -19,8 +19,8 @@ namespace Valvobex.Atlas.Image.Filters
         public SubtractionFilter()
         {
             _substractionFilter = new Valvobex.Cronos.Filter.SubstractionFilter();
-            _substractionFilter.CalculationMode = SubstractionModeCalculation.SubtractAbsValue;
-            _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubtractPrevFrame;
+            _substractionFilter.CalculationMode = SubstractionModeCalculation.SubstractAbsValue;
+            _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubstractPrevFrame;
             // Offset added to the difference in the engine; callers can replace it through Offset.
             _substractionFilter.Offset = 1024;
             _substractionFilter.Delay = 3;
@@ -86,16 +86,16 @@ namespace Valvobex.Atlas.Image.Filters
         {
             get
             {
-                if (SubstractionModeRefFrame.SubtractPrevFrame == _substractionFilter.ReferenceFrameMode)
-                    return Image.SubtractionModeRefFrame.SubtractPrevFrame;
-                return Image.SubtractionModeRefFrame.SubtractRefFrame;
+                if (SubstractionModeRefFrame.SubstractPrevFrame == _substractionFilter.ReferenceFrameMode)
+                    return SubtractionModeRefFrame.SubtractPrevFrame;
+                return SubtractionModeRefFrame.SubtractRefFrame;
             }
             set
             {
-                if (value == Image.SubtractionModeRefFrame.SubtractPrevFrame)
-                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubtractPrevFrame;
+                if (value == SubtractionModeRefFrame.SubtractPrevFrame)
+                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubstractPrevFrame;
                 else
-                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubtractRefFrame;
+                    _substractionFilter.ReferenceFrameMode = SubstractionModeRefFrame.SubstractRefFrame;
             }
         }
 
@@ -107,16 +107,16 @@ namespace Valvobex.Atlas.Image.Filters
         {
             get
             {
-                if (SubstractionModeCalculation.SubtractAbsValue == _substractionFilter.CalculationMode)
-                    return Image.SubtractionModeCalculation.SubtractAbsValue;
-                return Image.SubtractionModeCalculation.SubtractNoAbsValue;
+                if (SubstractionModeCalculation.SubstractAbsValue == _substractionFilter.CalculationMode)
+                    return SubtractionModeCalculation.SubtractAbsValue;
+                return SubtractionModeCalculation.SubtractNoAbsValue;
             }
             set
             {
-                if (value == Image.SubtractionModeCalculation.SubtractAbsValue)
-                    _substractionFilter.CalculationMode = SubstractionModeCalculation.SubtractAbsValue;
+                if (value == SubtractionModeCalculation.SubtractAbsValue)
+                    _substractionFilter.CalculationMode = SubstractionModeCalculation.SubstractAbsValue;
                 else
-                    _substractionFilter.CalculationMode = SubstractionModeCalculation.SubtractNoAbsValue;
+                    _substractionFilter.CalculationMode = SubstractionModeCalculation.SubstractNoAbsValue;
             }
         }
 
