@@ -87,13 +87,12 @@ namespace Valvobex.Atlas.Image.Tests
         [Fact]
         public void Camera_drive_import_rolls_back_an_overwrite_to_the_file_it_replaced()
         {
-            string drive = MakeCameraDrive();
-            var import = new CameraImport();
-            List<FileInfo> images = import.GetImages(drive, files => { }, () => false);
-            images.Add(new FileInfo(Path.Combine(drive, "IR_0003.jpg")));
             string library = Path.Combine(_dir, "Library");
             Directory.CreateDirectory(library);
             File.WriteAllText(Path.Combine(library, "IR_0001.jpg"), "old");
+            var import = new CameraImport();
+            List<FileInfo> images = import.GetImages(MakeCameraDrive(), files => { }, () => false);
+            images.Add(new FileInfo(Path.Combine(_dir, "missing.jpg")));
 
             Assert.Throws<FileNotFoundException>(() => import.StartImport(images, library, false, () => false, true));
 
