@@ -223,6 +223,27 @@ namespace Valvobex.Atlas.Live.Tests
         }
 
         [Fact]
+        public void ScriptSetTakesADecimalPointInACommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var camera = new ThermalCamera(false))
+                {
+                    camera.Connect(CameraDeviceInfo.Create("Emulator", Interface.Emulator));
+                    Assert.True(WaitFor(() => camera.IsConnected));
+                    var script = new StringReader("remote SET path=\"Test.Value\" 2.5\n");
+                    Assert.Equal(2.5, Assert.Single(camera.RemoteControl.Script.Run(script, null, null).Result).Value);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void RecordingWritesAFileThatOpensAgain()
         {
             string path = Path.Combine(Path.GetTempPath(), "live-" + Guid.NewGuid().ToString("N") + ".csq");

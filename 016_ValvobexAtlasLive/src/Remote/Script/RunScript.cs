@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -226,8 +227,8 @@ namespace Valvobex.Atlas.Live.Remote.Script
                 string sValue = parameters[3].Trim(' ');
 
                 // The parse order decides the written type: "true" or "false" as bool, then whole
-                // numbers as int, then doubles in the current culture, and only the rest as
-                // strings.
+                // numbers as int, then doubles with a decimal point whatever the culture, and only
+                // the rest as strings.
                 bool boolVal;
                 if (Boolean.TryParse(sValue, out boolVal))
                 {                    
@@ -243,7 +244,7 @@ namespace Valvobex.Atlas.Live.Remote.Script
                 }
 
                 double doubleVal;
-                if (Double.TryParse(sValue, out doubleVal))
+                if (Double.TryParse(sValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleVal))
                 {
                     RemoteControl.SetValue(sPath, doubleVal);
                     return new RemoteDouble(doubleVal);
