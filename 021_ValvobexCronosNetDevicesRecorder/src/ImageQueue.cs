@@ -164,6 +164,8 @@ namespace Valvobex.Cronos.Net.Devices.Recorder
 			// bytes gives 95 MB, then 96 MB.
 			mem /= (1024 * 1024);
 			mem += 1;
+			// The buffer is one byte array addressed by int offsets, so it holds at most 2047 MB.
+			mem = Math.Min(mem, int.MaxValue / (1024 * 1024));
 			m_numImages = -1;
 			// The loop ends at the first successful allocation, or when the size drops below 1 MB.
 			// After each failure it shrinks by 10% (96, 86, 77 MB and so on).
