@@ -322,22 +322,21 @@ namespace Valvobex.Cronos.Net.NetworkInformation
             IdentityXml xmlNewDevice = null;
             xmlCurrentDevice = null;
             xmlNewDevice = new IdentityXml(device);
-            // The search and the in-place replacement run outside the list lock, and only the
-            // append takes it.
-            for(i = 0; i < this._Devices.Count; i++)
-            {
-                xmlCurrentDevice = new IdentityXml(this._Devices[i]);
-                if(xmlCurrentDevice.DeviceId == xmlNewDevice.DeviceId)
-                {
-                    this._Devices[i] = device;
-                    return true;
-                }
-            }
+            // The search, the in-place replacement and the append all run under the list lock.
             {
                 object lockObj = this._Devices;
                 Monitor.Enter(this._Devices);
                 try
                 {
+                    for(i = 0; i < this._Devices.Count; i++)
+                    {
+                        xmlCurrentDevice = new IdentityXml(this._Devices[i]);
+                        if(xmlCurrentDevice.DeviceId == xmlNewDevice.DeviceId)
+                        {
+                            this._Devices[i] = device;
+                            return true;
+                        }
+                    }
                     this._Devices.Add(device);
                 }
                 finally
