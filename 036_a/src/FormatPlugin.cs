@@ -764,10 +764,9 @@ public partial class SingleFrameFormat : IDisposable, IFormat
 		LockWrite();
 		try
 		{
-			// The cast to int caps a read at int.MaxValue bytes. Larger lengths wrap around, the
-			// allocation throws, and the exception is swallowed below, so Load is simply never
-			// called.
-			count = (int)length;
+			// A read is capped at int.MaxValue bytes; a larger length throws to the caller, as does a
+			// failing Load.
+			count = checked((int)length);
 			buffer = new byte[count];
 			stream.Seek(position, SeekOrigin.Begin);
 			// Reads until count bytes or the stream's end; Load receives the bytes read. A read of
@@ -781,6 +780,7 @@ public partial class SingleFrameFormat : IDisposable, IFormat
 		}
 		catch (Exception)
 		{
+			throw;
 		}
 		finally
 		{
@@ -1500,12 +1500,12 @@ public partial class SequenceFormat : IDisposable, IFormat
 		int count;
 		byte[] buffer;
 		// Same contract as SingleFrameFormat.Open: the position is restored, failures are
-		// swallowed, and the frame is marked dirty afterwards.
+		// passed on, and the frame is marked dirty afterwards.
 		long originalPosition = stream.Position;
 		LockWrite();
 		try
 		{
-			count = (int)length;
+			count = checked((int)length);
 			buffer = new byte[count];
 			stream.Seek(position, SeekOrigin.Begin);
 			int read = 0, n;
@@ -1517,6 +1517,7 @@ public partial class SequenceFormat : IDisposable, IFormat
 		}
 		catch (Exception)
 		{
+			throw;
 		}
 		finally
 		{

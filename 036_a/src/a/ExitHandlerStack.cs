@@ -188,8 +188,8 @@ public unsafe partial class FrameFormat : IDisposable, IFormat
         this.LockWrite();
         try
         {
-            // count is cast to int, so one read can load at most int.MaxValue bytes.
-            int num = (int)count;
+            // A count past int.MaxValue throws, so one read loads at most int.MaxValue bytes.
+            int num = checked((int)count);
             byte[] bytes = new byte[num];
             stream.Seek(offset, SeekOrigin.Begin);
             // If Read returns zero bytes, Load is skipped and the current image stays as it was.
@@ -202,6 +202,7 @@ public unsafe partial class FrameFormat : IDisposable, IFormat
         }
         catch (Exception)
         {
+            throw;
         }
         finally
         {
