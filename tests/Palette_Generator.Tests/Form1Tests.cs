@@ -88,5 +88,23 @@ namespace Palette_Generator.Tests
                 Assert.Equal(start, firstStop());
             }
         }
+
+        [Fact]
+        public void Undo_ToFewerStops_WhileScrolledDown_KeepsTheFirstShownRowInTheGrid()
+        {
+            using (Form1 form = new Form1())
+            {
+                form.Show();
+                DataGridView grid = (DataGridView)typeof(Form1).GetField("dataGridView", Private).GetValue(form);
+                ColorLinearization palette = (ColorLinearization)typeof(Form1).GetField("m_clPalette", Private).GetValue(form);
+                palette.SetParameters(Enumerable.Range(0, 40).Select(i => new ColorLinearizationParameter(i * 2.5f, new RGBColor((byte)i, 0, 0))).ToList());
+                typeof(Form1).GetMethod("graphEditor_PaletteUpdated", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+                grid.FirstDisplayedScrollingRowIndex = 35;
+
+                typeof(Form1).GetMethod("Undo", Private).Invoke(form, null);
+
+                Assert.InRange(grid.FirstDisplayedScrollingRowIndex, 0, grid.Rows.Count - 1);
+            }
+        }
     }
 }

@@ -204,10 +204,11 @@ namespace Palette_Generator
                 txtShaderMarker.BackColor = RGBColorToColor(m_clPalette.ShaderMarker);
             }
 
-            // -1 means no row was displayed, so there is no position to restore.
+            // -1 means no row was displayed, so there is no position to restore. A shorter list
+            // is shown from its last row.
             if (rowIndex >= 0)
             {
-                dataGridView.FirstDisplayedScrollingRowIndex = rowIndex;
+                dataGridView.FirstDisplayedScrollingRowIndex = Math.Min(rowIndex, dataGridView.Rows.Count - 1);
             }
         }
 
