@@ -171,6 +171,27 @@ namespace Palette_Generator.Tests
         }
 
         [Fact]
+        public void ImportFromVisualImage_ImageWithAlpha_ColoursEachPixel()
+        {
+            string path = Path.Combine(m_strDir, "visual.png");
+            Color[,] pixels = { { Color.Black, Color.White, Color.Black }, { Color.White, Color.White, Color.Black } };
+            using (Bitmap source = new Bitmap(3, 2)) // 32bpp ARGB
+            {
+                for (int y = 0; y < 2; y++)
+                    for (int x = 0; x < 3; x++)
+                        source.SetPixel(x, y, pixels[y, x]);
+                source.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            RadiometricImage image = new RadiometricImage(BlackRedWhite());
+            image.ImportFromVisualImage(path);
+
+            Bitmap bmp = (Bitmap)image.Image;
+            for (int y = 0; y < 2; y++)
+                for (int x = 0; x < 3; x++)
+                    Assert.Equal(pixels[y, x].ToArgb(), bmp.GetPixel(x, y).ToArgb());
+        }
+
+        [Fact]
         public void Settings_SaveAndLoad_KeepPathsWithSpaces()
         {
             string cwd = Directory.GetCurrentDirectory();

@@ -211,7 +211,11 @@ namespace Palette_Generator
             float lowestTemp = 0;
             bool first = true;
             float[,] temperatures;
-            Image palettedImage = (Image)m_clOriginalImage.Clone();
+            // Drawn onto a 24-bit RGB bitmap so that the saved BMP holds three bytes per pixel,
+            // also for images with an alpha channel or an indexed palette.
+            Image palettedImage = new Bitmap(m_clOriginalImage.Width, m_clOriginalImage.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            using (Graphics graphics = Graphics.FromImage(palettedImage))
+                graphics.DrawImage(m_clOriginalImage, 0, 0, palettedImage.Width, palettedImage.Height);
             // This first value is overwritten just below by the padded size, which is the one used
             // for the seek.
             imageBytes = palettedImage.Height * palettedImage.Width * 3;
