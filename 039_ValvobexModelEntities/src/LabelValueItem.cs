@@ -149,7 +149,8 @@ namespace Valvobex.Model.Entities
 
         public ILabelValueTemplateEntity TemplateEntity
         {
-            get { return TemplateEntity; }
+            // The item keeps only its template's ID (TemplateItemUniqueID), not the template itself.
+            get { return null; }
         }
 
         #endregion
