@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Office.Interop.Word;
 using Valvobex.Atlas.DocXEngine;
 using Valvobex.Template.Editor.Targets.WordApi;
@@ -21,6 +22,23 @@ namespace Valvobex.Template.Editor.Tests
 
             Assert.Equal(1, doc.ContentControls.Count);
             Assert.Equal("First part\r", doc.Content.Text);
+        }
+
+        [Fact]
+        public void ControlsAfterAReferenceAreOnlyThoseThatFollowIt()
+        {
+            var doc = new InMemoryDocument("a.docx", "one two three");
+            foreach (var at in new[] { 0, 4, 8 })
+            {
+                object start = at, end = at + 3;
+                object range = doc.Range(ref start, ref end);
+                doc.ContentControls.Add(WdContentControlType.wdContentControlText, ref range).Tag = "f" + at;
+            }
+            var context = new VstoDocContext(new ApplicationFactory().GetVstoObject(doc));
+
+            var after = context.GetContentControlsAfterReference(context.GetContentControlsById("f4").Single());
+
+            Assert.Equal(new[] { "f8" }, after.Select(x => x.GetWordId()).ToArray());
         }
     }
 }

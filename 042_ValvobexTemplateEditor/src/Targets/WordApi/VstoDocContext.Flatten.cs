@@ -10,7 +10,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
         /// </summary>
         public void Flatten()
         {
-            foreach (var control in doc.Controls.Cast<ContentControlBase>().ToList())
+            foreach (var control in doc.Controls.OfType<ContentControlBase>().ToList())
                 new VstoContentControl(control).Flatten();
         }
     }

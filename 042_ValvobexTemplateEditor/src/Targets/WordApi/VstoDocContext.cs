@@ -131,10 +131,11 @@ namespace Valvobex.Template.Editor.Targets.WordApi
 
         public IEnumerable<IContentControl> GetContentControlsAfterReference(IContentControl reference)
         {
-            // The reference argument is ignored; every control in the document is returned.
-            var r = doc.Controls.Cast<ContentControlBase>();
-            foreach (var rr in r)
-                yield return new VstoContentControl(rr);
+            // Only controls that start after the reference does are returned; all of them when there is none.
+            var start = reference == null ? -1 : ((VstoContentControl)reference).WordCC.Range.Start;
+            foreach (var cctmp in doc.InnerObject.ContentControls.OfType<ContentControl>())
+                if (cctmp.Range.Start > start)
+                    yield return new VstoContentControl(cctmp);
         }
 
         public string FindDocumentVariable(string name)
