@@ -161,8 +161,8 @@ namespace Valvobex.Atlas.DocXEngine.Targets.DocX
                 }
                 else if (_sdtElement.Parent == null)
                 {
-                    _sdtElement.Append(new Run(new DocumentFormat.OpenXml.OpenXmlElement[] { new Text(" ") }));
-                    _sdtElement.Append(linkImage);
+                    // The space and icon go in one run after the field's last run, inside its content.
+                    _sdtElement.Descendants<Run>().Last().InsertAfterSelf(new Run(new DocumentFormat.OpenXml.OpenXmlElement[] { new Text(" "), linkImage }));
                 }
                 else
                 {
