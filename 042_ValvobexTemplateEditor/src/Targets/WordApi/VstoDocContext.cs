@@ -133,9 +133,7 @@ namespace Valvobex.Template.Editor.Targets.WordApi
         {
             // Only controls that start after the reference does are returned; all of them when there is none.
             var start = reference == null ? -1 : ((VstoContentControl)reference).WordCC.Range.Start;
-            foreach (var cctmp in doc.InnerObject.ContentControls.OfType<ContentControl>())
-                if (cctmp.Range.Start > start)
-                    yield return new VstoContentControl(cctmp);
+            return GetAllContentControlsQuery().Where(x => ((VstoContentControl)x).WordCC.Range.Start > start);
         }
 
         public string FindDocumentVariable(string name)
