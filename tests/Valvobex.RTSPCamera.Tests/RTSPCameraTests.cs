@@ -36,6 +36,28 @@ public class RTSPCameraTests : DevicePluginTests
     }
 
     [Fact]
+    public void NumbersFramesOnOnceAStartHasWaitedForTheCameraToRestore()
+    {
+        var camera = Valvobex.Cronos.Net.Communication.EmulatedCamera.Find("127.0.0.1");
+        camera.RestoreSupported = true;
+        try
+        {
+            Connect();
+            var grab = (IGrabContinous)device;
+            grab.Start();
+            var numbers = Enumerable.Range(0, 40).Select(i => Next().FrameNumber).ToList();
+            grab.Stop();
+
+            Assert.Equal(numbers.Distinct(), numbers);
+        }
+        finally
+        {
+            camera.RestoreSupported = false;
+            camera.ContinuesAdjust = true;
+        }
+    }
+
+    [Fact]
     public void ReadsBackTheSettingsWrittenToTheCamera()
     {
         var control = (IIRCameraControl)device;

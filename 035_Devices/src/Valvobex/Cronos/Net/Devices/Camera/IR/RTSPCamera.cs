@@ -347,8 +347,12 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
 
                 if (Device_IsConnected() == false) throw new InvalidOperationException("Not connected");
 
-                // A start failure throws before any counter or flag changes, so IsGrabbing stays
-                // false.
+                // Counters restart at zero on every start, before the stream delivers its first
+                // frame, so LostFrames and the frame count cover only the current run.
+                mLostImages = 0;
+                mFrameNumber = 0;
+
+                // A start failure throws before the flag changes, so IsGrabbing stays false.
                 if (GTL_Interop.StartStream(mGTL) < 0)
                     throw new CommandFailedException("start grabbing failed");
 
@@ -384,10 +388,7 @@ namespace Valvobex.Cronos.Net.Devices.Camera.IR
                 }
 
                 // Any failure in the restore handling above is ignored and this point is still
-                // reached. Counters restart at zero on every start, so LostFrames and the frame
-                // count cover only the current run.
-                mLostImages = 0;
-                mFrameNumber = 0;
+                // reached.
 
                 // Set last, so IsGrabbing reports true only after the stream has started.
                 mIsGrabbing = true;
